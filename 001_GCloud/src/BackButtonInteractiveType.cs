@@ -1,0 +1,9 @@
+/// <summary>
+/// Response is 0 and is the default.
+/// </summary>
+public enum BackButtonInteractiveType
+{
+    Response,
+    Block,
+    Ignore,
+}

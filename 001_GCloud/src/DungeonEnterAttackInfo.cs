@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using SwipeEffect;
+/// <summary>
+/// Plain fields only; nothing here keeps a min below its max.
+/// </summary>
+public class DungeonEnterAttackInfo
+{
+    public int minPerfect;
+    public int maxPerfect;
+    public int min;
+    public int max;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
+
+
+[ExecuteInEditMode]
+public class IslandConfigSaver : MonoBehaviour {
+}
