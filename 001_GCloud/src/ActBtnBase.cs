@@ -443,6 +443,9 @@ public class ActBtnBase : MonoBehaviour,ActBtnRedPointUpdate {
 		
 	}
 
+	// Refreshes the button from its data; false when it has none.
+	public virtual bool updateData() { return _data != null; }
+
     /// <summary>
     /// Updates the red point.
     /// </summary>

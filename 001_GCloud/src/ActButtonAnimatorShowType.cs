@@ -1,5 +1,3 @@
-using MilitaryRank;
-using UnityCommon;
 using UnityEngine;
 using UnityEngine.UI;
 

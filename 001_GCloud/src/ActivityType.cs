@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Level;
 /// <summary>
 /// HideList is 0 and is the default, so an unset value keeps the activity out of the list.
 /// </summary>

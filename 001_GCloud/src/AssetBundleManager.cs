@@ -134,10 +134,7 @@ public class AssetBundleManager
         string url = Global.AssetBundleBaseUrl + Config.AssetBundlePath + "/" + Utils.GetPlatformFolder() + "/" + moduleFileName;
         CacheFile cacheFile = new CacheFile();
 
-        foreach (var item in cacheFile.Request(Config.AssetBundlesConfig, moduleFileName, url))
-        {
-            yield return item;
-        }
+        yield return cacheFile.Request(Config.AssetBundlesConfig, moduleFileName, url);
 
         modules = cacheFile.Data;
     }
@@ -398,6 +395,29 @@ public class IslandAssetsLoader : IEnumerator
     public bool NeedDownload { get; private set; }
 
     public string Error { get; private set; }
+
+    /// <summary>
+    /// Starts loading the island's bundles, its scene's bundle and the modules it needs.
+    /// </summary>
+    public IslandAssetsLoader(int islandId, Action<float> onProgressUpdate)
+    {
+        _operations = new Dictionary<string, AssetBundleOperation>();
+        _progressWeights = new Dictionary<string, float>();
+        _onProgressUpdate = onProgressUpdate;
+
+        IslandAsset island = AssetBundleManager.GetIslandAsset(islandId);
+        List<string> bundles = new List<string> { island.islandAssetBundle, island.uiIslandAssetBundle,
+            AssetBundleManager.GetSceneAsset(MapUtil.GetSceneNumFromIslandNum(islandId)).mainSceneAssetBundle };
+        bundles.AddRange(AssetBundleManager.GetNeedDownloadBundles(islandId));
+        foreach (string bundle in bundles)
+        {
+            if (string.IsNullOrEmpty(bundle) || _operations.ContainsKey(bundle))
+                continue;
+            NeedDownload |= AssetBundleManager.NeedDownload(bundle);
+            _progressWeights[bundle] = GetWeight(bundle);
+            _operations[bundle] = AssetBundleManager.Load(bundle);
+        }
+    }
 
     private void UnloadMudleAssets()
     {

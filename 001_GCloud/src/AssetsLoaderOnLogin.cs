@@ -1,4 +1,3 @@
-using Hotfix_LT.UI;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

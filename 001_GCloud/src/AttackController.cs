@@ -532,7 +532,7 @@ public class AttackController : MonoBehaviour
             case AttackFailType.BuildingDestroy:
                 // The building is marked destroyed locally and the island is rebuilt so it can no
                 // longer be picked.
-                currentIslandData.SetBuildingStatus(GoalBuildingIndex, 0, BuildingStatus.Destroyed);
+                currentIslandData.SetBuildingStatus(GoalBuildingIndex, 0, BuildingStatus.Destroy);
                 StartCoroutine(MonoSingleton<AttackActionMgr>.Instance.Island.CreatIsland());
                 OnAttackFailToTryAgain();
                 if (currentIslandData.IsEmpty)

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;
-using Cmd;
 using XLua;
 
 public class AttackFriendsGuide : GuideBase {

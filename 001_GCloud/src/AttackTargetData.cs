@@ -57,7 +57,7 @@ public class AttackTargetData
         unionFlag = JsonUtils.GetInt(json, "icon", 0);
         unionName = JsonUtils.GetString(json, "familyName", string.Empty);
         // Anything other than exactly "m", including a missing key, maps to Girl.
-        sex  = "m" == JsonUtils.GetString(json, "sex", string.Empty) ? SexClassify.Sex.Boy : SexClassify.Sex.Girl;
+        sex  = "m" == JsonUtils.GetString(json, "sex", string.Empty) ? SexClassify.Sex.male : SexClassify.Sex.female;
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ public class AttackTargetData
         isVIP = 1 == JsonUtils.GetInt(json, "vip", 0);
         unionFlag = JsonUtils.GetInt(json, "icon", 0);
         unionName = JsonUtils.GetString(json, "familyName", string.Empty);
-        sex = JsonUtils.GetString(json, "sex", string.Empty) == "m" ? SexClassify.Sex.Boy : SexClassify.Sex.Girl;
+        sex = JsonUtils.GetString(json, "sex", string.Empty) == "m" ? SexClassify.Sex.male : SexClassify.Sex.female;
     }
 
     public void ParseSecondDegreeFriend(JsonData json)

@@ -73,7 +73,7 @@ public class BadmanListItem : MonoBehaviour
             head.SetHead(mData.head, mData.headUrl);
             var nickInfo = new NickAndIconsUtil.NickInfo(mData.nick, 4);
             nickInfo.SetVipStatus(mData.isVIP, false, true);
-            nickInfo.SetSex(mData.sex.Equals("m") ? SexClassify.Sex.Male : SexClassify.Sex.Female);
+            nickInfo.SetSex(mData.sex.Equals("m") ? SexClassify.Sex.male : SexClassify.Sex.female);
             nickInfo.onVipIconClick = UIBadman.Hide;
             nick.Init(nickInfo);
             lv.text = value.star.ToString();

@@ -1,4 +1,3 @@
-using Assets.Scripts.Framework.LuaFramework.Common;
 
 public class BeyondFriendRankData {
     public int uid;

@@ -13,7 +13,7 @@ public class ChatMsg
     public int recordTime;
     public bool isSystem;
 
-    public ChatMsg(int senderID, ulong requestID, string msg, ErrorCode status)
+    public ChatMsg(int senderID, ulong requestID, string msg, ErrorCode status = ErrorCode.Success)
     {
         // The msg argument must be a JSON object with "msg" and an encoded "ext" string; the
         // stored msg is the inner text, not the raw payload.

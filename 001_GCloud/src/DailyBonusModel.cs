@@ -1,5 +1,4 @@
 using System.Collections;
-using TableTool;
 using UnityEngine;
 using XLua;
 

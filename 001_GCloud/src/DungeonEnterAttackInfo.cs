@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using SwipeEffect;
 /// <summary>
 /// Plain fields only; nothing here keeps a min below its max.
 /// </summary>

@@ -25,6 +25,29 @@ public class EventCenter
 		}
 	}
 
+	static public void AddListener(string type, UnityAction<object> handler)
+	{
+		UnityAction<object> listener;
+		listeners.TryGetValue(type, out listener);
+		listeners[type] = listener + handler;
+	}
+
+	// The typed forms are used with object only, so the handler is the same delegate.
+	static public void AddListener<T>(string type, UnityAction<T> handler)
+	{
+		AddListener(type, (UnityAction<object>)(object)handler);
+	}
+
+	static public void RemoveListener<T>(string type, UnityAction<T> handler)
+	{
+		RemoveListener(type, (UnityAction<object>)(object)handler);
+	}
+
+	static public void Invoke<T>(string type, T args)
+	{
+		Invoke(type, (object)args);
+	}
+
 	static private void PrintInvokeDetail(string type, UnityAction<object> listener)
 	{
 		if (listener == null)

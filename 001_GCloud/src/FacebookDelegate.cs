@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Gardatra;
 /// <summary>
 /// Every member here is empty: login, sharing and requests do nothing and the token is always
 /// empty.

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Mogo.Util;
 using UnityEngine.UI;
 using DG.Tweening;
 using XLua;

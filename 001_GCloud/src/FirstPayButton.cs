@@ -1,5 +1,4 @@
 using System.Collections;
-using Shop.Ext;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
-using cn.sharesdk.unity3d;
 using XLua;
 using UnityEngine.Events;
 

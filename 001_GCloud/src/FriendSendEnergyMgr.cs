@@ -324,7 +324,7 @@ public class FriendSendEnergyMgr : MonoBehaviour {
             // before the message prompt is shown.
             OnSendSpins2Tencent(true);
             // 弹出发送丝带提示
-            FriendsController.GetInstance().ShowSureQuietMessage(SureQuietMessageType.SpinSent, null, ids, "SpinSent", null);
+            FriendsController.GetInstance().ShowSureQuietMessage(SureQuietMessageType.SendHeart, null, ids, "SpinSent", null);
         } else {
             FriendsController.GetInstance().SendHeartToFriend(platformId, OnSendSpins2FB);
         }

@@ -1,5 +1,3 @@
-using Data;
-using Mobile;
 
 /// <summary>
 /// NPC to Nearby take 0 to 3. union is pinned at 101.

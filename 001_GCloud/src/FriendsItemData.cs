@@ -1,4 +1,3 @@
-using DataResponse;
 using LitJson;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Lang;
 using UnityEngine;
 using UnityEngine.Events;
 

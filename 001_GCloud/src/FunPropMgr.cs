@@ -551,9 +551,9 @@ public class FunPropMgr : MonoSingleton<FunPropMgr>
     {
         var status = JsonUtils.GetInt(json, "fstate");
         // Only codes 0 to 4 map to FriendProtectPropStatus. Code 5 means the friend's island is
-        // empty and 6 means the use limit is reached, and both count as status None. For example,
-        // fstate 6 gives None with reachTimesLimit true.
-        var propStatus = status > 4 ? FriendProtectPropStatus.None : (FriendProtectPropStatus)status;
+        // empty and 6 means the use limit is reached, and both count as status Normal. For example,
+        // fstate 6 gives Normal with reachTimesLimit true.
+        var propStatus = status > 4 ? FriendProtectPropStatus.Normal : (FriendProtectPropStatus)status;
         var isFriendIslandEmpty = 5 == status;
         var reachTimesLimit = 6 == status;
 
@@ -623,7 +623,7 @@ public class FunPropMgr : MonoSingleton<FunPropMgr>
         {
             tipsKey = "FunProp.Protect.Tips.ReachUseTimesLimit";
         }
-        else if (friendStatus != FriendProtectPropStatus.None)
+        else if (friendStatus != FriendProtectPropStatus.Normal)
         {
             switch (friendStatus)
             {

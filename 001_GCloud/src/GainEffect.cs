@@ -1,4 +1,3 @@
-using UnityCommon;
 using UnityEngine;
 
 /// <summary>

@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ExcelImp;
 using BestHTTP;
-using cer;
 using LitJson;
 using YIM;
 

@@ -1,10 +1,8 @@
-using BlackJack.ProtobuffMsg;
 using LitJson;
 using System;
 using System.Collections;
 using UnityEngine;
 using XLua;
-using XLuaLib;
 
 /// <summary>
 /// 游戏控制类 场景切换
@@ -408,10 +406,10 @@ public class GameController : MonoBehaviour
         FriendsController.GetInstance().IsNoTiliTrigger = Global.userData.guide == 0 && Global.userData.Energy.ValueInt < 10;
 
         Pet.LoadDatas();
-        HandbookMgr.LoadData();
+        HandbookMgr.LoadData(null);
 
         UIMainContext.Instance.SetBuyActive(true);
-        UIMainContext.Instance.SetActive(true);
+        UIMainContext.Instance.SetActive(true, UIMainActiveChannel.Default);
 
         // Background preloading runs only on a real device that is on mobile data, and not in the
         // QA environment.

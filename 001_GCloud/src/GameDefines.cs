@@ -124,6 +124,7 @@ public enum PopupType
 /// </summary>
 public enum QuitSource
 {
+    Normal = 0,
     Setting = 1,
     AndroidBackBtn = 2,
 }
@@ -214,8 +215,10 @@ public enum TestButtonType
 
 public enum ToMapType
 {
+    Default = -1,
     Normal = 0,
     FindNewIsland = 1,
+    Overview = 2,
 }
 
 public enum UIConfirmResult

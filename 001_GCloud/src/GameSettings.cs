@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum GameTargetPlatform
-{
-    TencentWg,
-    TencentQA,
-    TencentRelease,
-    OasisDev
-}
-
 public class GameSettings : ScriptableObject
 {
     private static GameSettings mInstance;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UIExtend;
 using UnityEngine.Events;
 
 public class GameTrigger

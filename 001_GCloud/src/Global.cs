@@ -363,12 +363,12 @@ public class Global
     }
     public static bool isTencentGuest
     {
-        get { return (int)LoginType.TencentGuest == loginType; }
+        get { return (int)LoginType.iOSGuestTencent == loginType; }
     }
 
     public static bool isWeiXin
     {
-        get { return loginType == (int)LoginType.WeiXin; }
+        get { return loginType == (int)LoginType.WX; }
     }
 
     public static bool isQQ

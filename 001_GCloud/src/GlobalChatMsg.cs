@@ -22,7 +22,7 @@ public class GlobalChatMsg : ChatMsg
     public int star;
     public MatchMsgType matchMsgType;
 
-    public GlobalChatMsg(int senderID, ulong requestID, string msg, ErrorCode status)
+    public GlobalChatMsg(int senderID, ulong requestID, string msg, ErrorCode status = ErrorCode.Success)
         : base(senderID, requestID, LitJson.JsonMapper.ToObject(msg).ToJson(), status)
     {
         LitJson.JsonData json = LitJson.JsonMapper.ToObject(msg);
@@ -52,7 +52,7 @@ public class UnionChatMsg : GlobalChatMsg
 {
     public int position;
     
-    public UnionChatMsg(int senderID, ulong requestID, string msg, ErrorCode status)
+    public UnionChatMsg(int senderID, ulong requestID, string msg, ErrorCode status = ErrorCode.Success)
         : base(senderID, requestID, msg, status)
     {
         LitJson.JsonData json = LitJson.JsonMapper.ToObject(msg);

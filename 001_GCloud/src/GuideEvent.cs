@@ -1,5 +1,4 @@
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Explicit 0 at the start, then 0 to 14 in declared order.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using SimpleJson;
 using LitJson;
 using System.Collections.Generic;
 

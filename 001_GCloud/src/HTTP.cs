@@ -1,5 +1,4 @@
 using LitJson;
-using Mono.Xml;
 using UnityEngine;
 using System.Security.Cryptography;
 using System.Collections;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Security.Cryptography;
 using LitJson;
-using Loader;
 
 public delegate void HTTPCallback(JsonData json);
 public delegate void HTTPBeforeCallback(HTTPCallback callback, HTTPOperation operation);

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using ICSharpCode.SharpZipLib.GZip;
-using MiniJSON;
 
 /// <summary>
 /// Driven as a coroutine: each MoveNext call advances one step of guide, DNS, connect or retry, and

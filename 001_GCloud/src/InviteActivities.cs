@@ -175,7 +175,7 @@ public class InviteActivities:MonoBehaviour
 
     private void showInvite()
     {
-        FriendsController.GetInstance().TencentFriend.InviteFriend(InviteFriendCallBack);
+        FriendsController.GetInstance().TencentFriend.InviteFriend(r => InviteFriendCallBack(r.IsSucc));
     }
 
     void OnDestroy()

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Story;
-using UI;
 using UnityEngine;
 
 public class IslandController : MonoBehaviour

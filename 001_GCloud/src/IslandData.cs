@@ -200,7 +200,7 @@ public class IslandData
             for (int i = 0; i < buildingCount; i++)
             {
                 // A building counts only when its level is above 0 and it is not destroyed.
-                if (buildings[i] != 0 && GetBuildingStatus(i) != (int)BuildingStatus.Destroied)
+                if (buildings[i] != 0 && GetBuildingStatus(i) != (int)BuildingStatus.Destroy)
                 {
                     empty = false;
                     break;
@@ -214,16 +214,16 @@ public class IslandData
     public int GetBuildingStatus(int index)
     {
         if (buildingHps[index] == 0)
-            return (int)BuildingStatus.Destroied;
+            return (int)BuildingStatus.Destroy;
 
         if (buildingHps[index] == 1f)
-            return (int)BuildingStatus.Normal;
+            return (int)BuildingStatus.Undamaged;
 
         if (buildingHps[index] > 0 && buildingHps[index] < 1f)
-            return (int)BuildingStatus.Broken;
+            return (int)BuildingStatus.Damage;
 
-        // Hp values outside the range 0 to 1 are treated as Normal.
-        return (int)BuildingStatus.Normal;
+        // Hp values outside the range 0 to 1 are treated as Undamaged.
+        return (int)BuildingStatus.Undamaged;
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gardatra;
 /// <summary>
 /// Buy and ShowFeedback do nothing; queryedPayment is only initialised here.
 /// </summary>

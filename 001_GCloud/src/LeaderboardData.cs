@@ -44,7 +44,7 @@ public class LeaderboardData
             head = JsonUtils.GetInt(json, "cur_pic", 0);
             headUrl = JsonUtils.GetString(json, "fbpic", string.Empty);
             isVIP = JsonUtils.GetInt(json, "vip", 0) == 1;
-            sex = JsonUtils.GetString(json, "sex", string.Empty)== "m"? SexClassify.Sex.Male:SexClassify.Sex.Female;
+            sex = JsonUtils.GetString(json, "sex", string.Empty)== "m"? SexClassify.Sex.male:SexClassify.Sex.female;
             familyIcon = JsonUtils.GetInt(json, "icon", 0);
             familyName = JsonUtils.GetString(json, "familyName", string.Empty);
             // When both flags are set, svip wins because it is checked last. When neither is set,

@@ -1,4 +1,3 @@
-using SimpleI18N;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -6,12 +6,8 @@ using System.Collections.Generic;
 using System;
 using XLua;
 using LitJson;
-using PureMVC.Interfaces;
 using Holoville.HOTween;
 using Msdk;
-using PureMVC.Patterns;
-using Daldelor.Framework;
-using Game;
 
 public class LoginController : MonoBehaviour
 {
@@ -486,7 +482,7 @@ public class LoginController : MonoBehaviour
 
     IEnumerator LoadAssetsAndMainScene()
     {
-        AudioPlayer.Preload();
+        AudioPlayer.Instance.Preload();
         yield return Global.assets.LoadAssets();
         yield return SceneManager.LoadSceneAsync(2);
         GameObject bgGo = new GameObject("Background");

@@ -78,11 +78,11 @@ public class LoginMgr : MonoBehaviour
     {
         if (Application.isEditor && HardCode.Editor_UseGuestOnTencent())
         {
-            Login((int)LoginMode.GUEST);
+            Login(LoginType.Guest);
             return;
         }
 
-        if (loginType == (int)LoginMode.GUEST && Global.IsOasisPlatform)
+        if (loginType == LoginType.Guest && Global.IsOasisPlatform)
         {
             _loginUI.HandleFbGuestLogin(PlayerPrefs.HasKey("Facebook.nick"));
         }

@@ -11,8 +11,7 @@ public abstract class LoginPlatformBase : ILoginPlatform
     // 登录失败提示 
     public virtual string GetLoginFailTipsKey(bool isCancel)
     {
-        // This returns the looked-up string itself, not a key.
-        return isCancel ? Global.StringTable.Get(StringKey.MSDK_LOGIN_CANCEL) : Global.StringTable.Get(StringKey.MSDK_LOGIN_FAIL);
+        return isCancel ? "Common.loginCancel" : "Common.loginFail";
     }
 
     /// <summary>

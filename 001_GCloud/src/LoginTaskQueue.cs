@@ -3,7 +3,6 @@ using System.Collections;
 using LitJson;
 using Holoville.HOTween;
 using System.Collections.Generic;
-using MaxLib;
 using UnityEngine.UI;
 using System;
 using XLua;

@@ -74,7 +74,7 @@ public class Manta : PetModel {
                 SetModelStatus();
                 PlaySkillMotion();
 
-                yield return TimeLine();
+                yield return ShowTime();
 
                 break;
             }
@@ -121,7 +121,7 @@ public class Manta : PetModel {
     }
 
 
-    private IEnumerator TimeLine() {
+    public override IEnumerator ShowTime() {
         yield return new WaitForSeconds(1.07f);
 
         shadow.enabled = true;

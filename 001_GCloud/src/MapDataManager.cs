@@ -1,5 +1,12 @@
 public class MapDataManager : CSharpSingleton<MapDataManager>
 {
+    // Result codes ("ret") of the map requests.
+    enum ErrorCode
+    {
+        SUCCESS = 0,
+        INNER_SERVER_ERROR = -1,
+    }
+
     bool _shipConfigLoaded;
     MapIslandItemData[] _islandInfoArray;
     MapFishCollectData _fishCollectData;

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using ProtoBuf;
-using BELLATIX.Scripts.UI;
-using CustomLitJson;
 
 /// <summary>
 /// Drives camera and scene changes between the island and the world map. currentMapControlStatus

@@ -47,7 +47,7 @@ public class MapFishCount : MonoBehaviour {
 		text_fishCount = GetComponent<Text>();
 		animator = GetComponent<Animator>();
 		EventCenter.AddListener("MapEnter", OnMapEnter);
-		EventCenter.AddListener(EventName.FishChanged.ToString(), OnFishCountChanged);
+		EventCenter.AddListener(EventNames.FishChanged.ToString(), OnFishCountChanged);
 	}
 	
 	void Update()
@@ -80,7 +80,7 @@ public class MapFishCount : MonoBehaviour {
 	void OnDestroy()
 	{
 		EventCenter.RemoveListener("MapEnter", OnMapEnter);
-		EventCenter.RemoveListener(EventName.FishChanged.ToString(), OnFishCountChanged);
+		EventCenter.RemoveListener(EventNames.FishChanged.ToString(), OnFishCountChanged);
 	}
 
 	void OnMapEnter(object args)

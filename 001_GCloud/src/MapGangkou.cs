@@ -29,12 +29,12 @@ public class MapGangkou : MonoBehaviour
 
 	void Start()
 	{
-		EventCenter.AddListener(EventName.MoneyChanged.ToString(), StarsNeedrotate);
+		EventCenter.AddListener(EventNames.MoneyChanged.ToString(), StarsNeedrotate);
 	}
 
 	void OnDestroy()
 	{	
-		EventCenter.RemoveListener(EventName.MoneyChanged.ToString(), StarsNeedrotate);
+		EventCenter.RemoveListener(EventNames.MoneyChanged.ToString(), StarsNeedrotate);
 		ChuanLevel = null;
 		StarsRoot = null;
 		Stars = null;

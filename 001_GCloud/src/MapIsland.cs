@@ -24,12 +24,12 @@ public class MapIsland : MonoBehaviour
 			Debug.LogError("MapModel为空");
 		}
 
-		EventCenter.AddListener(EventName.MapArriveAtNextIsland.ToString(), OnArriveAtNextIsland);
+		EventCenter.AddListener(EventNames.MapArriveAtNextIsland.ToString(), OnArriveAtNextIsland);
 	}
 
 	void OnDestroy()
 	{
-		EventCenter.RemoveListener(EventName.MapArriveAtNextIsland.ToString(), OnArriveAtNextIsland);
+		EventCenter.RemoveListener(EventNames.MapArriveAtNextIsland.ToString(), OnArriveAtNextIsland);
 	}
 
 	void OnArriveAtNextIsland(object obj = null)

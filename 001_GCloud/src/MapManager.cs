@@ -14,7 +14,7 @@ public class MapManager
 
 	public MapManager()
 	{
-		EventCenter.AddListener(EventName.Logout.ToString(), OnLogout);
+		EventCenter.AddListener(EventNames.Logout.ToString(), OnLogout);
 
 		//MapModel
 		mapModel = new MapModel();
@@ -43,7 +43,7 @@ public class MapManager
 		//InitData
 		mapModel.Release();
 		// Unsubscribing here means this instance handles Logout only once.
-		EventCenter.RemoveListener(EventName.Logout.ToString(), OnLogout);
+		EventCenter.RemoveListener(EventNames.Logout.ToString(), OnLogout);
 	}
 
 	public void StartGuide()

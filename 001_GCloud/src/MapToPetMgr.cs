@@ -1,7 +1,5 @@
 using System.Collections;
-using FastBuilder;
 using Holoville.HOTween;
-using SPacket;
 using UnityEngine;
 using UnityEngine.UI;
 

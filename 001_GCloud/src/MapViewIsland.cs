@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using SPacket;
 
 /// <summary>
 /// Map button that shows "view island" when a past island is selected and "build island" when the

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using DG.Tweening;
-using Qarth;
 
 /// <summary>
 /// Singleton that holds the message and mail lists fetched from the server and drives the message

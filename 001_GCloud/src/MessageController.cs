@@ -51,7 +51,7 @@ public class MessageController : MonoBehaviour
     UIMailItem.hideMessage = HideAction;
     tabGroup.onChanged += OnTabChanged;
     // Starts on the notice tab; ShowInternal resets to it again on every open.
-    tabGroup.selectedIndex = 0;
+    tabGroup.SelectedIndex = 0;
   }
 
   void Update()
@@ -211,7 +211,7 @@ public class MessageController : MonoBehaviour
 
   IEnumerator ShowInternal( bool requestData )
   {
-    tabGroup.selectedIndex = 0;
+    tabGroup.SelectedIndex = 0;
     if (!popup.visible)
     {
       if (requestData)

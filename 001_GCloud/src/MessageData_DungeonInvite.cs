@@ -1,5 +1,4 @@
 using LitJson;
-using Newbie.Render;
 
 /// <summary>
 /// 副本邀请

@@ -446,7 +446,7 @@ public class MessageItem : MonoBehaviour
             // The offset is set on every call, so a reused row does not keep the shift from a
             // previous message.
             _nameAndSex.transform.GetComponent<RectTransform>().anchoredPosition3D = Vector3.right * 24f;
-            nickInfo.SetSex(sex == 1 ? SexClassify.Sex.Male : SexClassify.Sex.Female);
+            nickInfo.SetSex(sex == 1 ? SexClassify.Sex.male : SexClassify.Sex.female);
         }
         else
         {

@@ -104,7 +104,7 @@ public class MyChatMgr : MonoBehaviour, YIMEngine.LoginListen, YIMEngine.Message
 
     public SexClassify.Sex Sex
     {
-        get { return _sex.Equals("m") ? SexClassify.Sex.Male : SexClassify.Sex.Female; }
+        get { return _sex.Equals("m") ? SexClassify.Sex.male : SexClassify.Sex.female; }
     }
 
     public void Init(JsonData json)

@@ -27,7 +27,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
     private Tweener lineScaleTweener;
     private Tweener hideHandAlphaTweener;
 
-    private static XLua.__Gen_Hotfix_Delegate2 _c__Hitfix0_ctor;
+    private static XLua.__Gen_Hotfix_Delegate6 _c__Hitfix0_ctor;
 
     public NewGuideSwipe ()
     {
@@ -37,7 +37,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_Awake;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_Awake;
 
     private void Awake()
     {
@@ -62,7 +62,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_OnDestroy;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_OnDestroy;
 
     private void OnDestroy()
     {
@@ -76,7 +76,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate289 __Hitfix0_Show;
+    private static XLua.__Gen_Hotfix_Delegate819 __Hitfix0_Show;
 
     public static IEnumerator Show(UnityEngine.RectTransform StartPos, UnityEngine.RectTransform EndPos, UnityEngine.Vector2 startOffset, UnityEngine.Vector2 endOffset, float delay = 1, float lineScaleFactor = 2)
     {
@@ -138,7 +138,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate290 __Hitfix0_ShowHand;
+    private static XLua.__Gen_Hotfix_Delegate820 __Hitfix0_ShowHand;
 
     private IEnumerator ShowHand(UnityEngine.Vector2 endShowHandPos)
     {
@@ -175,7 +175,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         handEffect.gameObject.SetActive(true);
     }
 
-    private static XLua.__Gen_Hotfix_Delegate67 __Hitfix0_MoveHand;
+    private static XLua.__Gen_Hotfix_Delegate88 __Hitfix0_MoveHand;
 
     private IEnumerator MoveHand(float lineScaleFactor)
     {
@@ -215,7 +215,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         endEffect.gameObject.SetActive(true);
     }
 
-    private static XLua.__Gen_Hotfix_Delegate38 __Hitfix0_HideHand;
+    private static XLua.__Gen_Hotfix_Delegate20 __Hitfix0_HideHand;
 
     private IEnumerator HideHand()
     {
@@ -239,7 +239,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         line.localScale = new UnityEngine.Vector3(0f, 1f, 1f);
     }
 
-    private static XLua.__Gen_Hotfix_Delegate53 __Hitfix0_Hide;
+    private static XLua.__Gen_Hotfix_Delegate39 __Hitfix0_Hide;
 
     public static IEnumerator Hide()
     {
@@ -260,7 +260,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
         yield return Instance.HideAll();
     }
 
-    private static XLua.__Gen_Hotfix_Delegate38 __Hitfix0_HideAll;
+    private static XLua.__Gen_Hotfix_Delegate20 __Hitfix0_HideAll;
 
     private IEnumerator HideAll()
     {

@@ -6,7 +6,6 @@ using Holoville.HOTween.Core;
 using Lean;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Table;
 
 public class NewbieGuide : MonoBehaviour
 {
@@ -228,7 +227,7 @@ public class NewbieGuide : MonoBehaviour
                             click.Show(clickTargets["Wheel"], guide > 0 ? 1f : 5f);
                         }
                         swipe.Hide();
-                    } else if (UIIslandUpgrade.canBuildNum > 0 && !UIMenu.isShow && !(Global.wheelData.energy > 0 && guide == 0)) {
+                    } else if (UIIslandUpgrade.CanBuildNum > 0 && !UIMenu.isShow && !(Global.wheelData.energy > 0 && guide == 0)) {
                         if (swipe.hidden) {
                             swipe.Show(true, 1f);
                         }
@@ -240,7 +239,7 @@ public class NewbieGuide : MonoBehaviour
                 } else if (cameraStatus == CameraStatus.Island) {
                     // On the island, with nothing left to build and energy available, the swipe
                     // hint points back to the wheel.
-                    if (UIIslandUpgrade.canBuildNum <= 0 && !Global.busy && !UIMenu.isShow && Global.wheelData.energy > 0) {
+                    if (UIIslandUpgrade.CanBuildNum <= 0 && !Global.busy && !UIMenu.isShow && Global.wheelData.energy > 0) {
                         if (swipe.hidden) {
                             swipe.Show(false, 1f);
                         }
@@ -248,7 +247,7 @@ public class NewbieGuide : MonoBehaviour
                         swipe.Hide();
                     }
 
-                    if (UIIslandUpgrade.canBuildNum <= 0 || buildTweening || (!buildActive && Global.busy)) {
+                    if (UIIslandUpgrade.CanBuildNum <= 0 || buildTweening || (!buildActive && Global.busy)) {
                         click.Hide();
                     } else {
                         GuideClickTarget target;
@@ -444,7 +443,7 @@ public class NewbieGuide : MonoBehaviour
 
     private void OnNoEnergy(object args)
     {
-        if (UIIslandUpgrade.canBuildNum > 0 && cameraStatus == CameraStatus.Play && guide != 11)
+        if (UIIslandUpgrade.CanBuildNum > 0 && cameraStatus == CameraStatus.Play && guide != 11)
             swipe.Show(true, 1f);
     }
 
@@ -713,7 +712,7 @@ public class NewbieGuide : MonoBehaviour
     {
         // Skipped when nothing can be built or this sub-guide has already been completed for this
         // user.
-        if (UIIslandUpgrade.canBuildNum <= 0 || isGuidedToBuild)
+        if (UIIslandUpgrade.CanBuildNum <= 0 || isGuidedToBuild)
             yield break;
         wheelButtonEnabled = false;
         locked = true;
@@ -784,7 +783,7 @@ public class NewbieGuide : MonoBehaviour
         }
         StopAudio();
 
-        while (cameraStatus != CameraStatus.Island || UIIslandUpgrade.canBuildNum > 0 || Global.busy)
+        while (cameraStatus != CameraStatus.Island || UIIslandUpgrade.CanBuildNum > 0 || Global.busy)
         {
             if (cameraStatus != CameraStatus.Island)
                 yield break;

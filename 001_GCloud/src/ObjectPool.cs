@@ -61,7 +61,7 @@ public class ObjectPool{
 	private int instantiatedCount;
 	private bool autoRecycle;
 	private bool dontDestoryOnLoad;
-	public ObjectPool(GameObject prefab, int size, bool autoRecycle):this(prefab, size, autoRecycle, false)
+	public ObjectPool(GameObject prefab, int size, bool autoRecycle = false):this(prefab, size, autoRecycle, false)
 	{
 		
 	}

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Gardatra.Bundle;
 /// <summary>
 /// Open Push Notification class
 /// </summary>

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using PetGlobalConst;
-using QuavoTro2dSystem.QuavoTroConst;
 
 /// <summary>
 /// Pets camera controller

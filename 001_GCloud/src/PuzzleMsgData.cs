@@ -1,10 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Core.Enums;
 using LitJson;
-using System.Runtime.Remoting.Messaging;
 
 public class PuzzleMsgData
 {
@@ -30,7 +27,7 @@ public class PuzzleMsgData
 		picId = JsonUtils.GetInt(json, "picId", 0);
 		time = JsonUtils.GetInt(json, "time", 0);
 		// Any value other than "m", including a missing "sex" key, maps to FEMALE.
-		sex = JsonUtils.GetString(json,"sex",string.Empty) == "m" ? SexClassify.Sex.MALE : SexClassify.Sex.FEMALE;
+		sex = JsonUtils.GetString(json,"sex",string.Empty) == "m" ? SexClassify.Sex.male : SexClassify.Sex.female;
 	}
 
 }

@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.Oasis.Share;
 using System;
 using DG.Tweening;
-using Msg;
 using LitJson;
-using com.tencent.gdt;
 using UnityEngine.Events;
 /// <summary>
 /// Singleton that holds recall state and drives the recall, red-point and energy-lack prompts for

@@ -32,7 +32,7 @@ public class RelationData
         isVIP = JsonUtils.GetInt(json, "vip", 0) == 1;
         star = JsonUtils.GetInt(json, "star", 0);
         // Any value other than "m", including a missing one, maps to Female.
-        sex = JsonUtils.GetString(json, "sex", string.Empty).Equals("m") ? SexClassify.Sex.Male : SexClassify.Sex.Female;
+        sex = JsonUtils.GetString(json, "sex", string.Empty).Equals("m") ? SexClassify.Sex.male : SexClassify.Sex.female;
         int headPicId = JsonUtils.GetInt(json, "cur_pic", 0);
 
         // A cur_pic of 0 means the user has no built-in avatar, so the platform picture URL is

@@ -34,7 +34,7 @@ public class RepairPanel : MonoBehaviour
             {
                 // A button shows only for a built slot in JUST_REPAIR status, and never while
                 // guide step 8 is active.
-                if (islandData.buildings[i] > 0 && islandData.GetBuildingStatus(i) == BuildingStatus.JUST_REPAIR && Global.userData.guide != 8)
+                if (islandData.buildings[i] > 0 && islandData.GetBuildingStatus(i) == BuildingStatus.Damage && Global.userData.guide != 8)
                 {
                     repare = true;
                     buttons[i].Show();

@@ -1,7 +1,5 @@
 using UnityEngine;
-using ResInfo;
 using UnityEngine.SceneManagement;
-using Cross;
 
 public enum AudioType {
 	Sound, Music

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UIExtend;
 using System.Collections.Generic;
 
 public class RewardImgLoader

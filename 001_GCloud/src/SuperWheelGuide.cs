@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using EL;
 
 public class SuperWheelGuide:MonoBehaviour {
     public GameObject textGuide;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Holoville.HOTween;
 using LitJson;
-using MaxLib;
 using UnityEngine.Assertions;
 using XLua;
 

@@ -21,7 +21,7 @@ public partial class TencentDelegate : MonoBehaviour
     public static TencentDelegate Instance { get; private set; }
 
     // 当前账号登录信息
-    public TencentLoginStatus CurLoginStatus = TencentLoginStatus.None;
+    public TencentLoginStatus CurLoginStatus = TencentLoginStatus.Init;
 
     // 当前登录的平台
     public Msdk.ePlatform CurPlatform { get; protected set; }
@@ -260,6 +260,31 @@ public partial class TencentDelegate : MonoBehaviour
     #endregion
 
     #region 平台回调
+
+    /// <summary>
+    /// An authorised login goes on to fetch the profile; a stored record that fails falls back to
+    /// the platform's own authorisation, any other failure ends the login.
+    /// </summary>
+    private void LoginCallback(Msdk.LoginRet ret)
+    {
+        if (!IsOnAuthProcess())
+            return;
+
+        if (ret.flag == 0)
+        {
+            CurPlatform = (Msdk.ePlatform)ret.platform;
+            UpdateGlobalLoginType(ConvertToLoginType(CurPlatform));
+            GetUserInfoOnLogin();
+        }
+        else if (CurLoginStatus == TencentLoginStatus.LocalAuth && CurPlatform != Msdk.ePlatform.ePlatform_None)
+        {
+            LoginWithSDK(false);
+        }
+        else
+        {
+            HandleLoginFail();
+        }
+    }
 
     private void WakeupCallback(Msdk.WakeupRet ret)
     {

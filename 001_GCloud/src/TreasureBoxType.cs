@@ -3,11 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum UserPropertyType
-{
-	Free = 0,
-	Pay = 1,
-}
 public class UserProperty
 {
     public long money = 0;

@@ -39,13 +39,13 @@ public class UIDungeonExit : MonoBehaviour
     void Awake()
     {
         InitStatus();
-        EventCenter.AddListener<object>(EventName.DungeonEnterEvnt, EnterDungeonShow);
+        EventCenter.AddListener<object>(EventNames.DungeonEnterEvnt, EnterDungeonShow);
     }
     void OnDestroy()
     {
         mInstance = null;
         request.Unload();
-        EventCenter.RemoveListener<object>(EventName.DungeonEnterEvnt, EnterDungeonShow);
+        EventCenter.RemoveListener<object>(EventNames.DungeonEnterEvnt, EnterDungeonShow);
     }
     void InitStatus()
     {

@@ -43,7 +43,7 @@ public class UIDungeonFailed : MonoBehaviour
         yield return popup.Show();
         BackInfo backInfo = new BackInfo(UIDungeonFailed.mInstance.name);
         backInfo.close = UIDungeonFailed.mInstance.Hide;
-        EventCenter.Invoke(EventName.WindowChange, backInfo);
+        EventCenter.Invoke(EventNames.OpenWindow, backInfo);
     }
     public void Hide()
     {
@@ -51,7 +51,7 @@ public class UIDungeonFailed : MonoBehaviour
         var back =new BackInfo(UIDungeonFailed.mInstance.name);
         // Close only this entry instead of clearing the whole window list.
         back.isCleanList = false;
-        EventCenter.Invoke(EventName.CloseWindow,back);
+        EventCenter.Invoke(EventNames.CloseWindow,back);
     }
     void OnDestroy()
     {

@@ -1,4 +1,3 @@
-using GemCrush.Model;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GemCrush.Model;
 
 /// <summary>
 /// One row in the dungeon reward list. It is filled by UIDungeonRewardList.RequestItem and claims

@@ -189,27 +189,27 @@ public class UIDungeonRules : MonoBehaviour {
         string desc;
         // The self header takes its resource flag from tier 0, and so does the assist header
         // inserted before tier 1.
-        bool showRsc = DungeonData.dataBase.DungeonRewardRules.rewardItemList[0].randomRsc == 1;
+        bool showRsc = DungeonData.dataBase.RewardRules.rewardItemList[0].randomRsc == 1;
         CreateRewardItem(-1, Language.GetText("UI.Dungeon.Rules.RewardItemSelf"),string.Empty, showRsc) ;
-        for (index = 0; index < DungeonData.dataBase.DungeonRewardRules.rewardItemList.Count; index++)
+        for (index = 0; index < DungeonData.dataBase.RewardRules.rewardItemList.Count; index++)
         {
             if(index == 1)
             {
-                showRsc = DungeonData.dataBase.DungeonRewardRules.rewardItemList[0].randomRsc == 1;
+                showRsc = DungeonData.dataBase.RewardRules.rewardItemList[0].randomRsc == 1;
                 CreateRewardItem(-1, Language.GetText("UI.Dungeon.Rules.RewardItemAssist"), string.Empty, showRsc);
             }
             // The last two tiers get a minimum-damage note. With 5 tiers, index 4 uses
             // minDamageCanGetReward and index 3 uses minDamageCanGetMoreReward.
-            if (index > DungeonData.dataBase.DungeonRewardRules.rewardItemList.Count - 3)
+            if (index > DungeonData.dataBase.RewardRules.rewardItemList.Count - 3)
             {
-                desc = index == DungeonData.dataBase.DungeonRewardRules.rewardItemList.Count - 1  ? string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.DungeonRewardRules.minDamageCanGetReward) 
-                    : string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.DungeonRewardRules.minDamageCanGetMoreReward) ;
-                CreateRewardItem(index, string.Empty, desc, DungeonData.dataBase.DungeonRewardRules.rewardItemList[index].randomRsc == 1);
+                desc = index == DungeonData.dataBase.RewardRules.rewardItemList.Count - 1  ? string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.RewardRules.minDamageCanGetReward) 
+                    : string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.RewardRules.minDamageCanGetMoreReward) ;
+                CreateRewardItem(index, string.Empty, desc, DungeonData.dataBase.RewardRules.rewardItemList[index].randomRsc == 1);
             }
             else
             {
-                showRsc = DungeonData.dataBase.DungeonRewardRules.rewardItemList[index].randomRsc == 1;
-                CreateRewardItem(index, string.Empty, string.Empty, DungeonData.dataBase.DungeonRewardRules.rewardItemList[index].randomRsc == 1);
+                showRsc = DungeonData.dataBase.RewardRules.rewardItemList[index].randomRsc == 1;
+                CreateRewardItem(index, string.Empty, string.Empty, DungeonData.dataBase.RewardRules.rewardItemList[index].randomRsc == 1);
             }
         }
     }
@@ -244,10 +244,10 @@ public class UIDungeonRules : MonoBehaviour {
     {
         string result = string.Empty;
         // Empty when minMoney is 0 or below, so tiers with no gold show no range.
-        if (DungeonData.dataBase.DungeonRewardRules.rewardItemList[index].minMoney > 0)
+        if (DungeonData.dataBase.RewardRules.rewardItemList[index].minMoney > 0)
         {
-            result = result + Utils.ShortenMoney(DungeonData.dataBase.DungeonRewardRules.rewardItemList[index].minMoney, false) + "～"
-                + Utils.ShortenMoney(DungeonData.dataBase.DungeonRewardRules.rewardItemList[index].maxMoney, false);
+            result = result + Utils.ShortenMoney(DungeonData.dataBase.RewardRules.rewardItemList[index].minMoney, false) + "～"
+                + Utils.ShortenMoney(DungeonData.dataBase.RewardRules.rewardItemList[index].maxMoney, false);
         }
         return result;
     }
@@ -256,22 +256,22 @@ public class UIDungeonRules : MonoBehaviour {
     {
         string desc = string.Empty;
         // Empty when minEnergy is 0 or below.
-        if(DungeonData.dataBase.DungeonRewardRules.rewardItemList[order].minEnergy > 0)
+        if(DungeonData.dataBase.RewardRules.rewardItemList[order].minEnergy > 0)
         {
-            desc = desc + DungeonData.dataBase.DungeonRewardRules.rewardItemList[order].minEnergy.ToString() + "～" + DungeonData.dataBase.DungeonRewardRules.rewardItemList[order].maxEnergy.ToString();
+            desc = desc + DungeonData.dataBase.RewardRules.rewardItemList[order].minEnergy.ToString() + "～" + DungeonData.dataBase.RewardRules.rewardItemList[order].maxEnergy.ToString();
         }
         return desc;
     }
 
     string FormatMinDamageDetail(int order)
     {
-        if(order == DungeonData.dataBase.DungeonRewardRules.rewardItemList.Count - 1)
+        if(order == DungeonData.dataBase.RewardRules.rewardItemList.Count - 1)
         {
-            return string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.DungeonRewardRules.minDamageCanGetReward);
+            return string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.RewardRules.minDamageCanGetReward);
         }
         else
         {
-            return string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.DungeonRewardRules.minDamageCanGetMoreReward);
+            return string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip.minDamage"), DungeonData.dataBase.RewardRules.minDamageCanGetMoreReward);
         }
     }
     /// <summary>

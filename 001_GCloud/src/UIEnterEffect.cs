@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Gardatra.Bundle;
 /// <summary>
 /// UI enter animation play script
 /// </summary>

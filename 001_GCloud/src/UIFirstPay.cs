@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using DG.Tweening;
-using Shop.Ext;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -1,9 +1,7 @@
 using System;
-using Maths;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
-using Boomlagoon.JSON;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Telnefen.Code.Logic;
 #if UNITY_EDITOR
 using UnityEditor;
 using UnityEditor.SceneManagement;

@@ -1,7 +1,6 @@
 using System.Collections;
 using DG.Tweening;
 using LitJson;
-using SharkAssistant;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

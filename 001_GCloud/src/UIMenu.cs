@@ -4,11 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Message;
 using System;
 using System.Linq;
-using Helper;
-using cn.sharesdk.unity3d;
 
 public class UIMenu : MonoBehaviour
 {

@@ -373,7 +373,7 @@ public class UIMessageItem : MonoBehaviour
         // after the purchase.
         if (Global.userData.wanted <= 0)
         {
-            UIWantedBuy.useImmediately = true;
+            UIWantedBuy.UseImmediately = true;
             CoroutineProxy.Start(UIWantedBuy.Show(uid, wantedName, subType));
             return;
         }

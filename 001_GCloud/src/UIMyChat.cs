@@ -136,7 +136,7 @@ public class UIMyChat : MonoBehaviour
 	void ReleaseListItem(Transform trans, int index)
 	{
 		UIMyFriendsChat tmp = trans.GetComponent<UIMyFriendsChat>();
-		if (tmp.senderID == Global.userData.uid)
+		if (tmp.SenderID == Global.userData.uid)
 		{
 			chatMinePool.Recycle(trans.gameObject);
 		}

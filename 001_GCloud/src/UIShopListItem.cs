@@ -1,4 +1,3 @@
-using FormulaBase;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

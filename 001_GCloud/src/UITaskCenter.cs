@@ -7,7 +7,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ActivityLimit;
 using System.Collections.Generic;
 using System;
 using XLua;

@@ -158,7 +158,7 @@ public class UIUnionChat : MonoBehaviour
     /// <summary>
     /// Without a panel, reopens the guild panel instead of showing chat.
     /// </summary>
-    public void Show(UIUnionPanel uiUnionPanel,Action showContentCallBack)
+    public void Show(UIUnionPanel uiUnionPanel,Action showContentCallBack = null)
     {
         if(uiUnionPanel == null)
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Game.UI;
 using LitJson;
 
 /// <summary>

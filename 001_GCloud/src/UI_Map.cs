@@ -73,7 +73,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     private UnityEngine.Vector3 v_FishFlyLeft = new UnityEngine.Vector3(20f, 204f, 9f);
     private UnityEngine.Vector3 v_FishFlyRight = new UnityEngine.Vector3(0f, 315f, 5.5f);
 
-    private static XLua.__Gen_Hotfix_Delegate2 _c__Hitfix0_ctor;
+    private static XLua.__Gen_Hotfix_Delegate6 _c__Hitfix0_ctor;
     public UI_Map() {
         // When a script patch is installed for a member, it replaces the whole C# body and the C#
         // code after it is skipped; every member here follows this pattern.
@@ -84,7 +84,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate76 __Hitfix0_get_Cloud;
+    private static XLua.__Gen_Hotfix_Delegate315 __Hitfix0_get_Cloud;
     public UnityEngine.GameObject Cloud {
         get {
             if (__Hitfix0_get_Cloud != null) {
@@ -118,7 +118,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
 
 
-    private static XLua.__Gen_Hotfix_Delegate82 __Hitfix0_get_MapShipGuide_FishCollect;
+    private static XLua.__Gen_Hotfix_Delegate70 __Hitfix0_get_MapShipGuide_FishCollect;
     public UnityEngine.RectTransform MapShipGuide_FishCollect {
         get {
             if (__Hitfix0_get_MapShipGuide_FishCollect != null) {
@@ -129,7 +129,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
   
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_Awake;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_Awake;
     private void Awake () {
         if (__Hitfix0_Awake != null) {
             __Hitfix0_Awake.Invoke(this);
@@ -150,7 +150,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     
 
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_Start;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_Start;
     private void Start () {
         if (__Hitfix0_Start != null) {
             __Hitfix0_Start.Invoke(this);
@@ -165,7 +165,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     
 
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_Update;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_Update;
     private void Update () {
         if (__Hitfix0_Update != null) {
             __Hitfix0_Update.Invoke(this);
@@ -178,7 +178,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     
 
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_OnDestroy;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_OnDestroy;
     private void OnDestroy () {
         if (__Hitfix0_OnDestroy != null) {
             __Hitfix0_OnDestroy.Invoke(this);
@@ -216,7 +216,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
 
 
 
-    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_SetMap;
+    private static XLua.__Gen_Hotfix_Delegate12 __Hitfix0_SetMap;
     public void SetMap(Map tMap) {
         if (__Hitfix0_SetMap != null) {
             __Hitfix0_SetMap.Invoke(this, tMap);
@@ -227,7 +227,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate53 __Hitfix0_Initialize;
+    private static XLua.__Gen_Hotfix_Delegate39 __Hitfix0_Initialize;
     public static System.Collections.IEnumerator Initialize() {
         if (__Hitfix0_Initialize != null) {
             return (System.Collections.IEnumerator)__Hitfix0_Initialize.Invoke();
@@ -266,7 +266,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_Release;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_Release;
     public void Release() {
         if (__Hitfix0_Release != null) {
             __Hitfix0_Release.Invoke(this);
@@ -278,7 +278,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         UnityEngine.GameObject.Destroy(gameObject, 1f);
     }
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_initUI;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_initUI;
     private void initUI() {
         if (__Hitfix0_initUI != null) {
             __Hitfix0_initUI.Invoke(this);
@@ -312,7 +312,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_BackToIsland;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_BackToIsland;
     public void BackToIsland() {
         if (__Hitfix0_BackToIsland != null) {
             __Hitfix0_BackToIsland.Invoke(this);
@@ -322,7 +322,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
     
-    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_BtnBackToIsland;
+    private static XLua.__Gen_Hotfix_Delegate12 __Hitfix0_BtnBackToIsland;
     public void BtnBackToIsland(object o = null) {
         if (__Hitfix0_BtnBackToIsland != null) {
             __Hitfix0_BtnBackToIsland.Invoke(this, o);
@@ -332,7 +332,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_clickDelegate;
+    private static XLua.__Gen_Hotfix_Delegate12 __Hitfix0_clickDelegate;
     public void clickDelegate(System.Collections.Hashtable ht) {
         if (__Hitfix0_clickDelegate != null) {
             __Hitfix0_clickDelegate.Invoke(this, ht);
@@ -363,7 +363,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate16 __Hitfix0_UIMapToggle;
+    private static XLua.__Gen_Hotfix_Delegate34 __Hitfix0_UIMapToggle;
     private void UIMapToggle(bool visible) {
         if (__Hitfix0_UIMapToggle != null) {
             __Hitfix0_UIMapToggle.Invoke(this, visible);
@@ -437,7 +437,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     
 
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_CollectFish;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_CollectFish;
     public void CollectFish(){
         if (__Hitfix0_CollectFish != null) {
             __Hitfix0_CollectFish.Invoke(this);
@@ -462,7 +462,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
 
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_FishCollectClickAnimation;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_FishCollectClickAnimation;
     public void FishCollectClickAnimation() {
         if (__Hitfix0_FishCollectClickAnimation != null) {
             __Hitfix0_FishCollectClickAnimation.Invoke(this);
@@ -476,7 +476,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         FishIncreaseAnimation();
     }
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_FishIncreaseAnimation;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_FishIncreaseAnimation;
     public void FishIncreaseAnimation() {
         if (__Hitfix0_FishIncreaseAnimation != null) {
             __Hitfix0_FishIncreaseAnimation.Invoke(this);
@@ -488,7 +488,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         FishAnimation();
     }
 
-    private static XLua.__Gen_Hotfix_Delegate38 __Hitfix0_FishUICollectAnimation;
+    private static XLua.__Gen_Hotfix_Delegate20 __Hitfix0_FishUICollectAnimation;
     public System.Collections.IEnumerator FishUICollectAnimation() {
         if (__Hitfix0_FishUICollectAnimation != null) {
             return (System.Collections.IEnumerator)__Hitfix0_FishUICollectAnimation.Invoke(this);
@@ -509,7 +509,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
 
     private static XLua.__Gen_Hotfix_Delegate15 __Hitfix0_get_interactable;
-    private static XLua.__Gen_Hotfix_Delegate16 __Hitfix0_set_interactable;
+    private static XLua.__Gen_Hotfix_Delegate34 __Hitfix0_set_interactable;
     private bool interactable {
         get {
             if (__Hitfix0_get_interactable != null) {
@@ -533,7 +533,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate38 __Hitfix0_initCollectFishStatus;
+    private static XLua.__Gen_Hotfix_Delegate20 __Hitfix0_initCollectFishStatus;
     private System.Collections.IEnumerator initCollectFishStatus() {
         if (__Hitfix0_initCollectFishStatus != null) {
             return (System.Collections.IEnumerator)__Hitfix0_initCollectFishStatus.Invoke(this);
@@ -565,7 +565,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_ToMain;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_ToMain;
     public void ToMain() {
         if (__Hitfix0_ToMain != null) {
             __Hitfix0_ToMain.Invoke(this);
@@ -579,7 +579,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_UpdateFishNumPerDay;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_UpdateFishNumPerDay;
     public void UpdateFishNumPerDay(){
         if (__Hitfix0_UpdateFishNumPerDay != null) {
             __Hitfix0_UpdateFishNumPerDay.Invoke(this);
@@ -588,7 +588,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         mMapFishCount.UpdateFishNumPerDay();
     }
     
-    private static XLua.__Gen_Hotfix_Delegate38 __Hitfix0_InitFriendsUI;
+    private static XLua.__Gen_Hotfix_Delegate20 __Hitfix0_InitFriendsUI;
     private System.Collections.IEnumerator InitFriendsUI() {
         if (__Hitfix0_InitFriendsUI != null) {
             return (System.Collections.IEnumerator)__Hitfix0_InitFriendsUI.Invoke(this);
@@ -604,7 +604,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
      
     
-    private static XLua.__Gen_Hotfix_Delegate74 __Hitfix0_ShowFriendsUI;
+    private static XLua.__Gen_Hotfix_Delegate99 __Hitfix0_ShowFriendsUI;
     public System.Collections.IEnumerator ShowFriendsUI(int islandId) {
         if (__Hitfix0_ShowFriendsUI != null) {
             return (System.Collections.IEnumerator)__Hitfix0_ShowFriendsUI.Invoke(this, islandId);
@@ -640,7 +640,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         }
     }
     
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_CloseFriendsInfo;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_CloseFriendsInfo;
     public void CloseFriendsInfo() {
         if (__Hitfix0_CloseFriendsInfo != null) {
             __Hitfix0_CloseFriendsInfo.Invoke(this);
@@ -650,7 +650,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
     
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_UIMapToPetShow;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_UIMapToPetShow;
     public void UIMapToPetShow() {
         if (__Hitfix0_UIMapToPetShow != null) {
             __Hitfix0_UIMapToPetShow.Invoke(this);
@@ -660,7 +660,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
     
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_UIMapToPetHide;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_UIMapToPetHide;
     private void UIMapToPetHide() {
         if (__Hitfix0_UIMapToPetHide != null) {
             __Hitfix0_UIMapToPetHide.Invoke(this);
@@ -670,7 +670,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
     
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_GoToPet;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_GoToPet;
     public void GoToPet() {
         if (__Hitfix0_GoToPet != null) {
             __Hitfix0_GoToPet.Invoke(this);
@@ -680,7 +680,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
 
 
-    private static XLua.__Gen_Hotfix_Delegate16 __Hitfix0_SetCollectFishStatus;
+    private static XLua.__Gen_Hotfix_Delegate34 __Hitfix0_SetCollectFishStatus;
     public void SetCollectFishStatus(bool canCollect) {
         if (__Hitfix0_SetCollectFishStatus != null) {
             __Hitfix0_SetCollectFishStatus.Invoke(this, canCollect);
@@ -690,7 +690,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         FishText.grey = !canCollect;
     }
 
-    private static XLua.__Gen_Hotfix_Delegate82 __Hitfix0_get_CollectFishEndPositin;
+    private static XLua.__Gen_Hotfix_Delegate70 __Hitfix0_get_CollectFishEndPositin;
     public RectTransform CollectFishEndPositin {
         get {
             if (__Hitfix0_get_CollectFishEndPositin != null) {
@@ -700,7 +700,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate76 __Hitfix0_Btn4MapToPetEntrance;
+    private static XLua.__Gen_Hotfix_Delegate315 __Hitfix0_Btn4MapToPetEntrance;
     public UnityEngine.GameObject Btn4MapToPetEntrance() {
         if (__Hitfix0_Btn4MapToPetEntrance != null) {
             return (UnityEngine.GameObject)__Hitfix0_Btn4MapToPetEntrance.Invoke(this);
@@ -709,7 +709,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
     
     private static XLua.__Gen_Hotfix_Delegate15 __Hitfix0_get_ViewIsland;
-    private static XLua.__Gen_Hotfix_Delegate16 __Hitfix0_set_ViewIsland;
+    private static XLua.__Gen_Hotfix_Delegate34 __Hitfix0_set_ViewIsland;
     public bool ViewIsland {
         get {
             if (__Hitfix0_get_ViewIsland != null) {
@@ -726,7 +726,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         }
     }
 
-    private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_SetViewIslandUIPosition;
+    private static XLua.__Gen_Hotfix_Delegate48 __Hitfix0_SetViewIslandUIPosition;
     public void SetViewIslandUIPosition(int islandNO) {
         if (__Hitfix0_SetViewIslandUIPosition != null) {
             __Hitfix0_SetViewIslandUIPosition.Invoke(this, islandNO);
@@ -737,7 +737,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         mapViewIsland.SetPosition(islandRootTrans);
     }
 
-    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_FishFlyAnimation;
+    private static XLua.__Gen_Hotfix_Delegate12 __Hitfix0_FishFlyAnimation;
     private void FishFlyAnimation(object trans) {
         if (__Hitfix0_FishFlyAnimation != null) {
             __Hitfix0_FishFlyAnimation.Invoke(this, trans);
@@ -784,7 +784,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         }));
     }
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_FishAnimation;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_FishAnimation;
     private void FishAnimation() {
         if (__Hitfix0_FishAnimation != null) {
             __Hitfix0_FishAnimation.Invoke(this);
@@ -799,7 +799,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
     }
 
 
-    private static XLua.__Gen_Hotfix_Delegate38 __Hitfix0_FishigUI;
+    private static XLua.__Gen_Hotfix_Delegate20 __Hitfix0_FishigUI;
     public System.Collections.IEnumerator FishigUI() {
         if (__Hitfix0_FishigUI != null) {
             return (System.Collections.IEnumerator)__Hitfix0_FishigUI.Invoke(this);
@@ -819,7 +819,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         fishUISB.ChangeAnimation("loop");
     }
     
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_HideUI;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_HideUI;
     public void HideUI() {
         if (__Hitfix0_HideUI != null) {
             __Hitfix0_HideUI.Invoke(this);
@@ -834,7 +834,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         UIMapToPetHide();
     }
 
-    private static XLua.__Gen_Hotfix_Delegate2 __Hitfix0_StarRotation;
+    private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_StarRotation;
     public void StarRotation() {
         if (__Hitfix0_StarRotation != null) {
             __Hitfix0_StarRotation.Invoke(this);

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Facebook.MiniJSON;
 using LitJson;
 
 public class UIPuzzlePieceGet : MonoBehaviour

@@ -1,6 +1,5 @@
 using System;
 using LitJson;
-using LorveViaTool;
 
 /// <summary>
 /// One guild member's profile; properties have private setters, so only SetData and the Set methods

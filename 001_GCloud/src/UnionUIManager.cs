@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 

@@ -1,4 +1,3 @@
-using Mogo.Util;
 using System;
 using System.Collections.Generic;
 using System.IO;

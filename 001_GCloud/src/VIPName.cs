@@ -25,7 +25,6 @@ public class VIPName: MonoBehaviour
 	[SerializeField] bool isShowIcon = true;
     Button icon;
 	[SerializeField] float iconScale = 1f;
-	public UIVIP.Source source;
 
 	static Color _vipColor = new Color(226/255f, 6/255f, 6/255f);
 	public static Color vipColor { get { return _vipColor; } }
@@ -100,7 +99,7 @@ public class VIPName: MonoBehaviour
 		// Gives an ancestor with a HideOnVIP method the chance to close first; nothing happens if
 		// none has one.
 		SendMessageUpwards("HideOnVIP", SendMessageOptions.DontRequireReceiver);
-		CoroutineProxy.Start(UIVIP.Show(source,null));
+		CoroutineProxy.Start(UIVIP.Show());
 	}
 
     void OnEnable()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DataResponse;
 using LitJson;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 namespace DG.Tweening
 {

@@ -8,7 +8,7 @@ namespace GCloud
     /// referenced for as long as it may be called, or the garbage collector can reclaim it.
     /// </summary>
     [UnmanagedFunctionPointerAttribute(CallingConvention.Cdecl)]
-    internal delegate void LogDelegate(LogPriority pri, IntPtr msg);
+    internal delegate void LogDelegate(ADebug.LogPriority pri, IntPtr msg);
 
     /// <summary>
     /// LPStr marshals the function name as a null-terminated ANSI string.

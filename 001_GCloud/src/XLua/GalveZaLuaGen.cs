@@ -107,7 +107,11 @@ namespace XLua
         [HotfixDelegateAttribute]
     public delegate UnityEngine.Sprite __Gen_Hotfix_Delegate818(object p0, long p1);
         [HotfixDelegateAttribute]
+    public delegate System.Collections.IEnumerator __Gen_Hotfix_Delegate819(object p0, object p1, UnityEngine.Vector2 p2, UnityEngine.Vector2 p3, float p4, float p5);
+        [HotfixDelegateAttribute]
     public delegate void __Gen_Hotfix_Delegate82(object p0, float p1);
+        [HotfixDelegateAttribute]
+    public delegate System.Collections.IEnumerator __Gen_Hotfix_Delegate820(object p0, UnityEngine.Vector2 p1);
         [HotfixDelegateAttribute]
     public delegate void __Gen_Hotfix_Delegate83(object p0, bool p1, object p2);
         [HotfixDelegateAttribute]

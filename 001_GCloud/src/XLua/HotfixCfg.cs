@@ -512,41 +512,8 @@ namespace XLua
 	[HotfixDelegateAttribute]
 	public delegate UnityEngine.MonoBehaviour __Gen_Hotfix_Delegate487(object p0);
 
-	/// <summary>
-	/// These return nested callback delegate types of LoginPlatformMonoStub. Each nested type is
-	/// distinct, so every property or getter needs its own entry even though all of them take only
-	/// the receiver.
-	/// </summary>
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.AwakeCallback __Gen_Hotfix_Delegate488(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.StartCallback __Gen_Hotfix_Delegate489(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.EnableCallback __Gen_Hotfix_Delegate490(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.DestroyCallback __Gen_Hotfix_Delegate491(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.ApplicationPauseCallback __Gen_Hotfix_Delegate492(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.ApplicationFocusCallback __Gen_Hotfix_Delegate493(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStub.NativeCallCallback __Gen_Hotfix_Delegate494(object p0);
-
 	[HotfixDelegateAttribute]
 	public delegate void __Gen_Hotfix_Delegate495(object p0, object[] p1);
-
-	/// <summary>
-	/// The Update callback sits on the WithUpdate subclass, so its return type differs from the
-	/// callbacks above.
-	/// </summary>
-	[HotfixDelegateAttribute]
-	public delegate LoginPlatformMonoStubWithUpdate.UpdateCallback __Gen_Hotfix_Delegate496(object p0);
 
 	/// <summary>
 	/// A static void method taking only the QuitSource enum maps here.

@@ -3,6 +3,20 @@ namespace XLua
     using System;
 	using System.Collections.Generic;
 	
+    [HotfixDelegateAttribute]
+    public delegate bool __Gen_Hotfix_Delegate1(object p0);
+    [HotfixDelegateAttribute]
+    public delegate void __Gen_Hotfix_Delegate12(object p0, object p1);
+    [HotfixDelegateAttribute]
+    public delegate void __Gen_Hotfix_Delegate120(object p0, object p1, object p2, bool p3);
+    [HotfixDelegateAttribute]
+    public delegate UnityEngine.Transform __Gen_Hotfix_Delegate125(object p0);
+    [HotfixDelegateAttribute]
+    public delegate void __Gen_Hotfix_Delegate132(object p0, object p1, bool p2);
+    [HotfixDelegateAttribute]
+    public delegate System.Collections.IEnumerator __Gen_Hotfix_Delegate138(object p0, object p1, object p2, bool p3);
+    [HotfixDelegateAttribute]
+    public delegate bool __Gen_Hotfix_Delegate15(object p0);
     /// <summary>
     /// Signatures declared here must match the hooked methods exactly in parameter order, arity,
     /// ref/out markers and return type. Reference-type parameters are widened to object, but value
@@ -201,8 +215,6 @@ namespace XLua
     /// </summary>
     [HotfixDelegateAttribute]
     public delegate void __Gen_Hotfix_Delegate223(object p0, object p1, out UnityEngine.Camera p2);
-    [HotfixDelegateAttribute]
-    public delegate GameWater.WaterMode __Gen_Hotfix_Delegate224(object p0);
     /// <summary>
     /// This returns a Vector4 built from two objects, two Vector3 values and a float. The result is
     /// a value type, so there are no null or shared-reference cases.
@@ -314,8 +326,6 @@ namespace XLua
     [HotfixDelegateAttribute]
     public delegate System.Func<bool> __Gen_Hotfix_Delegate267(object p0);
     [HotfixDelegateAttribute]
-    public delegate TopTipData __Gen_Hotfix_Delegate268(object p0);
-    [HotfixDelegateAttribute]
     public delegate void __Gen_Hotfix_Delegate269(object p0, float p1, object p2);
     [HotfixDelegateAttribute]
     public delegate bool __Gen_Hotfix_Delegate27(object p0, object p1, bool p2);
@@ -326,7 +336,7 @@ namespace XLua
     [HotfixDelegateAttribute]
     public delegate TopTipContext __Gen_Hotfix_Delegate272();
     [HotfixDelegateAttribute]
-    public delegate void __Gen_Hotfix_Delegate273(object p0, UIShaker.ShakeType p1);
+    public delegate void __Gen_Hotfix_Delegate273(object p0, ButtonShaker.ShakeType p1);
     [HotfixDelegateAttribute]
     public delegate UnityEngine.Sprite __Gen_Hotfix_Delegate274(object p0);
     [HotfixDelegateAttribute]
@@ -349,10 +359,6 @@ namespace XLua
     public delegate string[] __Gen_Hotfix_Delegate280(object p0, object p1);
     [HotfixDelegateAttribute]
     public delegate string __Gen_Hotfix_Delegate281(long p0);
-    /// <summary>
-    /// Water.WaterMode and GameWater.WaterMode are separate enum types. Each needs its own delegate
-    /// even though the shapes look alike.
-    /// </summary>
     [HotfixDelegateAttribute]
     public delegate string __Gen_Hotfix_Delegate282(object p0, object[] p1);
     [HotfixDelegateAttribute]
@@ -375,8 +381,6 @@ namespace XLua
     public delegate void __Gen_Hotfix_Delegate289(object p0, object p1, out UnityEngine.Camera p2, out UnityEngine.Camera p3);
     [HotfixDelegateAttribute]
     public delegate double __Gen_Hotfix_Delegate29(object p0, object p1, double p2);
-    [HotfixDelegateAttribute]
-    public delegate Water.WaterMode __Gen_Hotfix_Delegate290(object p0);
     [HotfixDelegateAttribute]
     public delegate string __Gen_Hotfix_Delegate291(object p0, OperationFailureFeedbackType p1);
     [HotfixDelegateAttribute]

@@ -1,0 +1,10 @@
+/// <summary>
+/// Paths of shared game assets.
+/// </summary>
+public static class AssetPath
+{
+    public static string GetPetCamera()
+    {
+        return "Pet/PetCamera";
+    }
+}

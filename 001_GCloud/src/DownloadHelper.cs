@@ -1,0 +1,6 @@
+/// <summary>
+/// Named by the hotfix configuration only; no game file downloads through it.
+/// </summary>
+public class DownloadHelper
+{
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Click handler added to any UI object on demand; onClick receives the clicked object.
+/// </summary>
+public class EventTriggerListener : MonoBehaviour, IPointerClickHandler
+{
+    public delegate void VoidDelegate(GameObject go);
+
+    public VoidDelegate onClick;
+
+    public static EventTriggerListener Get(GameObject go)
+    {
+        var listener = go.GetComponent<EventTriggerListener>();
+        if (listener == null)
+        {
+            listener = go.AddComponent<EventTriggerListener>();
+        }
+        return listener;
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (onClick != null)
+        {
+            onClick(gameObject);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The Facebook account signed in through FacebookDelegate.
+/// </summary>
+public class FacebookUserData : LoginUserDataBase
+{
+}

@@ -1,0 +1,24 @@
+using LitJson;
+
+/// <summary>
+/// The mercy card: while it runs, attacks on the player are turned away.
+/// </summary>
+public class FunPropData_Mercy : FunPropData
+{
+    public FunPropData_Mercy(JsonData json) : base(json)
+    {
+    }
+
+    protected override UserPropertyData Property
+    {
+        get { return Global.userData.FunProp_Mercy; }
+    }
+
+    /// <summary>
+    /// A pushed notice that the card took effect once.
+    /// </summary>
+    public void RefreshData(JsonData json)
+    {
+        SetupData(json);
+    }
+}

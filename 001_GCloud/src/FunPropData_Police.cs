@@ -1,0 +1,24 @@
+using LitJson;
+
+/// <summary>
+/// The police card: while it runs, raiders of the player are caught.
+/// </summary>
+public class FunPropData_Police : FunPropData
+{
+    public FunPropData_Police(JsonData json) : base(json)
+    {
+    }
+
+    protected override UserPropertyData Property
+    {
+        get { return Global.userData.FunProp_Police; }
+    }
+
+    /// <summary>
+    /// A pushed notice that the card caught a raider.
+    /// </summary>
+    public void RefreshData(JsonData json)
+    {
+        SetupData(json);
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// QQ sign-in (login type 3).
+/// </summary>
+public class LoginPlatformQQ : LoginPlatformMSDK
+{
+    public override int LoginPlatformType { get { return LoginType.QQ; } }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain member: may only leave.
+/// </summary>
+public class MemberPosition : PositionBase
+{
+    public MemberPosition() : base(UnionMemberType.Member, Color.white) { }
+}

@@ -1,0 +1,273 @@
+// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete and keyed events; nothing is posed or drawn.
+using System;
+using System.Collections.Generic;
+
+namespace Spine
+{
+    public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
+    public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
+
+    public class EventData
+    {
+        public EventData(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+    }
+
+    public class Event
+    {
+        public Event(float time, EventData data)
+        {
+            Time = time;
+            Data = data;
+        }
+
+        public float Time { get; private set; }
+        public EventData Data { get; private set; }
+    }
+
+    public class Animation
+    {
+        public Animation(string name, float duration)
+        {
+            Name = name;
+            Duration = duration;
+        }
+
+        public string Name { get; private set; }
+        public float Duration { get; set; }
+
+        // Events keyed on the timeline, each at its own time
+        public readonly List<Event> Events = new List<Event>();
+    }
+
+    public class SlotData
+    {
+        public SlotData(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+    }
+
+    public class SkeletonData
+    {
+        // Duration given to an animation the data does not define (no skeleton file is read)
+        public const float DefaultDuration = 1f;
+
+        public readonly List<Animation> Animations = new List<Animation>();
+        public readonly List<SlotData> Slots = new List<SlotData>();
+
+        // An unknown name is taken as an animation of the default duration
+        public Animation FindAnimation(string animationName)
+        {
+            if (string.IsNullOrEmpty(animationName))
+            {
+                return null;
+            }
+            Animation a = Animations.Find(x => x.Name == animationName);
+            if (a == null)
+            {
+                a = new Animation(animationName, DefaultDuration);
+                Animations.Add(a);
+            }
+            return a;
+        }
+    }
+
+    public class Skin
+    {
+    }
+
+    public class Attachment
+    {
+        public Attachment(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+    }
+
+    public class AtlasPage
+    {
+        public string name;
+        public object rendererObject;
+    }
+
+    public class AtlasRegion
+    {
+        public string name;
+        public AtlasPage page;
+    }
+
+    public class RegionAttachment : Attachment
+    {
+        public RegionAttachment(string name) : base(name)
+        {
+            ScaleX = ScaleY = 1;
+        }
+
+        public float ScaleX { get; set; }
+        public float ScaleY { get; set; }
+        public object RendererObject { get; set; }
+
+        // Nothing is drawn, so there are no vertex offsets to refresh
+        public void UpdateOffset()
+        {
+        }
+    }
+
+    public class Slot
+    {
+        public Slot(SlotData data)
+        {
+            Data = data;
+        }
+
+        public SlotData Data { get; private set; }
+        public Attachment Attachment { get; set; }
+    }
+
+    public class Skeleton
+    {
+        public Skeleton(SkeletonData data)
+        {
+            Data = data;
+            foreach (SlotData s in data.Slots)
+            {
+                Slots.Add(new Slot(s));
+            }
+        }
+
+        public SkeletonData Data { get; private set; }
+        public float Time { get; private set; }
+        public readonly List<Slot> Slots = new List<Slot>();
+
+        public Slot FindSlot(string slotName)
+        {
+            return Slots.Find(s => s.Data.Name == slotName);
+        }
+
+        public void Update(float delta)
+        {
+            Time += delta;
+        }
+    }
+
+    public class AnimationStateData
+    {
+        readonly Dictionary<KeyValuePair<string, string>, float> mixes = new Dictionary<KeyValuePair<string, string>, float>();
+
+        public AnimationStateData(SkeletonData skeletonData)
+        {
+            SkeletonData = skeletonData;
+        }
+
+        public SkeletonData SkeletonData { get; private set; }
+
+        // Kept only: without a pose there is nothing to blend
+        public void SetMix(string fromName, string toName, float duration)
+        {
+            mixes[new KeyValuePair<string, string>(fromName, toName)] = duration;
+        }
+    }
+
+    public class TrackEntry
+    {
+        internal TrackEntry(Animation animation, bool loop)
+        {
+            Animation = animation;
+            Loop = loop;
+        }
+
+        public Animation Animation { get; private set; }
+        public bool Loop { get; private set; }
+        public float Time { get; internal set; }
+
+        // Passes through the end so far (a non-looping entry completes once)
+        internal int completions;
+    }
+
+    public class AnimationState
+    {
+        readonly List<TrackEntry> tracks = new List<TrackEntry>();
+
+        public AnimationState(AnimationStateData data)
+        {
+            Data = data;
+        }
+
+        public AnimationStateData Data { get; private set; }
+
+        public event CompleteDelegate Complete;
+        public event EventDelegate Event;
+
+        public TrackEntry GetCurrent(int trackIndex)
+        {
+            return trackIndex < tracks.Count ? tracks[trackIndex] : null;
+        }
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            Animation animation = Data.SkeletonData.FindAnimation(animationName);
+            if (animation == null)
+            {
+                throw new ArgumentException("Animation not found: " + animationName);
+            }
+            while (tracks.Count <= trackIndex)
+            {
+                tracks.Add(null);
+            }
+            return tracks[trackIndex] = new TrackEntry(animation, loop);
+        }
+
+        public void Update(float delta)
+        {
+            for (int i = 0; i < tracks.Count; i++)
+            {
+                TrackEntry entry = tracks[i];
+                if (entry == null)
+                {
+                    continue;
+                }
+                float from = entry.Time, d = entry.Animation.Duration;
+                entry.Time += delta;
+                RaiseEvents(i, entry, from, entry.Time);
+                int passes = d > 0 ? (int)(entry.Time / d) : 1;
+                if (!entry.Loop)
+                {
+                    passes = Math.Min(passes, 1);
+                }
+                if (passes > entry.completions)
+                {
+                    entry.completions = passes;
+                    if (Complete != null) Complete(this, i, passes);
+                }
+            }
+        }
+
+        // Raises each keyed event whose time (per loop) falls in [from, to)
+        void RaiseEvents(int trackIndex, TrackEntry entry, float from, float to)
+        {
+            float d = entry.Animation.Duration;
+            bool looping = entry.Loop && d > 0;
+            for (int k = looping ? (int)(from / d) : 0; k * d < to; k++)
+            {
+                foreach (Spine.Event e in entry.Animation.Events.ToArray())
+                {
+                    float t = k * d + e.Time;
+                    if (t >= from && t < to && Event != null) Event(this, trackIndex, e);
+                }
+                if (!looping)
+                {
+                    break;
+                }
+            }
+        }
+    }
+}

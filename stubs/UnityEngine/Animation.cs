@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine's core (UnityEngine): Animator, its state info and controller, AnimationClip and AnimationCurve.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        internal int m_hash;
+        internal float m_time, m_length;
+        public float normalizedTime { get { return m_length > 0 ? m_time / m_length : 0; } }
+        public float length { get { return m_length; } }
+        public float speed { get { return 1; } }
+        public bool loop { get { return false; } }
+        public int shortNameHash { get { return m_hash; } }
+        public bool IsName(string name) { return Animator.StringToHash(name) == m_hash; }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public float frameRate { get; set; } = 60;
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+    }
+
+    // No controller asset ships: every state runs a nominal one-second clip on the frame clock
+    public class Animator : Behaviour
+    {
+        const float StateLength = 1;
+        static readonly List<Animator> s_all = new List<Animator>();
+        readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
+        int m_state;
+        float m_time;
+
+        static Animator() { EngineLoop.FrameStart += Tick; }
+        public Animator() { s_all.Add(this); }
+        static void Tick()
+        {
+            s_all.RemoveAll(a => a.m_destroyed);
+            foreach (Animator a in s_all.ToArray()) if (a.isActiveAndEnabled) a.Update(Time.deltaTime);
+        }
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1;
+        public bool isInitialized { get { return true; } }
+
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
+            }
+            return (int)~crc;
+        }
+
+        public void Update(float deltaTime) { m_time += deltaTime * speed; }
+        public void Rebind() { m_state = 0; m_time = 0; m_params.Clear(); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_hash = m_state, m_time = m_time, m_length = StateLength }; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            m_state = stateNameHash;
+            m_time = float.IsInfinity(normalizedTime) ? 0 : normalizedTime * StateLength;
+        }
+        public void CrossFade(string stateName, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateName, layer, normalizedTime); }
+        public void CrossFade(int stateHash, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateHash, layer, normalizedTime); }
+
+        T Get<T>(int id) { object v; return m_params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
+        public void SetTrigger(string name) { m_params[StringToHash(name)] = true; }
+        public void SetTrigger(int id) { m_params[id] = true; }
+        public void SetBool(string name, bool value) { m_params[StringToHash(name)] = value; }
+        public void SetBool(int id, bool value) { m_params[id] = value; }
+        public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
+        public bool GetBool(int id) { return Get<bool>(id); }
+        public void SetInteger(string name, int value) { m_params[StringToHash(name)] = value; }
+        public void SetInteger(int id, int value) { m_params[id] = value; }
+        public void SetFloat(string name, float value) { m_params[StringToHash(name)] = value; }
+        public void SetFloat(int id, float value) { m_params[id] = value; }
+        public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
+        public float GetFloat(int id) { return Get<float>(id); }
+    }
+
+
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+    }
+
+    // Hermite curve through its keys, clamped outside them
+    [Serializable]
+    public class AnimationCurve
+    {
+        public Keyframe[] keys = new Keyframe[0];
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+        public int length { get { return keys.Length; } }
+        public Keyframe this[int index] { get { return keys[index]; } }
+        public float Evaluate(float t)
+        {
+            if (keys.Length == 0) return 0;
+            if (t <= keys[0].time) return keys[0].value;
+            Keyframe last = keys[keys.Length - 1];
+            if (t >= last.time) return last.value;
+            int i = 1;
+            while (keys[i].time < t) i++;
+            Keyframe a = keys[i - 1], b = keys[i];
+            float dt = b.time - a.time, s = (t - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+        }
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float t = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, t), new Keyframe(timeEnd, valueEnd, t, 0));
+        }
+    }
+}
