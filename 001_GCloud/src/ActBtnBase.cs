@@ -312,7 +312,7 @@ public class ActBtnBase : MonoBehaviour,ActBtnRedPointUpdate {
 
 		switch(_data.id){
 		case "dungeon":
-				yield return DungeonSceneManager.EnterDungeon(DungeonSceneManager.DungeonType.KING);
+				yield return DungeonSceneManager.EnterDungeon(0);
 				break;
 		case "pic":
 				yield return UIPuzzle.Show();
@@ -342,11 +342,11 @@ public class ActBtnBase : MonoBehaviour,ActBtnRedPointUpdate {
 				break;
 		case "privilege":
 				//vip大礼包面板选择
-				if(Global.loginType == PlatformType.QQ)
+				if(Global.loginType == (int)LoginType.QQ)
 				{
 					UIBenefitQQSelector.Show();
 				}
-				else if(Global.loginType == PlatformType.WC)
+				else if(Global.loginType == (int)LoginType.WX)
 				{
 					UIBenefitWC.Show();
 				}
@@ -361,7 +361,7 @@ public class ActBtnBase : MonoBehaviour,ActBtnRedPointUpdate {
 		case "firstPay":
 				if(UIFirstPay.model.needShow)
 				{
-					yield return UIFirstPay.Show();
+					yield return UIFirstPay.Show(ShopType.None, true);
 				}
 				break;
 		case "CumuReward":

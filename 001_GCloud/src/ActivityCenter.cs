@@ -281,7 +281,7 @@ public class ActivityCenter : MonoBehaviour
 
     IEnumerator InitActList()
     {
-        List<ActivityData> dataList = ActivityModule.instance.GetActListData();
+        List<ActivityData> dataList = ActivityModule.instance.GetActDataList();
         foreach (var item in dataList)
         {
             if (item.isShow)
@@ -452,7 +452,7 @@ public class ActivityCenter : MonoBehaviour
     {
         CreateTaskBtn();
 
-        List<ActivityData> datas = ActivityModule.instance.GetExtListData();
+        List<ActivityData> datas = ActivityModule.instance.GetExtDataList();
         foreach (var item in datas)
         {
             if (item.isShow)
@@ -465,7 +465,7 @@ public class ActivityCenter : MonoBehaviour
 
     IEnumerator InitPayServerList()
     {
-        List<ActivityData> datas = ActivityModule.instance.GetPayServerListData();
+        List<ActivityData> datas = ActivityModule.instance.GetPayServerDataList();
         foreach (var item in datas)
         {
             if (item.isShow)

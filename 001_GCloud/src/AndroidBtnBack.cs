@@ -93,11 +93,11 @@ public class AndroidBtnBack {
                 , ", game status=", Global.gameStatus
                 , ", busy=", Global.busy);
         }
-        // Priority order: close the top window, else quit from the init screen, else ask to quit
+        // Priority order: close the top window, else quit from the login screen, else ask to quit
         // while loading, else step the camera back when not busy.
         if (btnBack.list.Count > 0) {
 			DisposeWindow ();
-		} else if (Global.gameStatus == GameStatus.Inited) {
+		} else if (Global.gameStatus == GameStatus.Login) {
 			Utils.QuitGame ();
 		} else if (Global.gameStatus == GameStatus.Loading) {
 			UIQuit.Show (QuitSource.AndroidBackBtn);

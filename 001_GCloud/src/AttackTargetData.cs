@@ -7,6 +7,11 @@ using LitJson;
 /// </summary>
 public class AttackTargetData
 {
+    // Target types, as AttackTargetType holds them.
+    public const int TYPE_RANDOM = AttackTargetType.Random;
+    public const int TYPE_REVENGE = AttackTargetType.Revenge;
+    public const int TYPE_FRIEND = AttackTargetType.Friend;
+    public const int TYPE_SECOND_DEGREE_FRIEND = AttackTargetType.SecondDegreeFriend;
     public int         type;          // 攻击类型（打劫，复仇，邮件复仇等蛤蟆先锋）
     public int         uid;           // 被攻击玩家的uid（注意对比邮件与搜索列表关键字的区别）
     public string      srcname;       // 攻击者名称

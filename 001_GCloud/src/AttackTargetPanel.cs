@@ -903,6 +903,11 @@ public class AttackTargetPanel : MonoBehaviour
         get { return _visible; }
     }
 
+    public static bool IshaveFriends()
+    {
+        return AttackController.Instance.attackInfoData.friendList.Count > 0;
+    }
+
     /// <summary>
     /// 获取Tab-朋友按钮
     /// </summary>

@@ -81,10 +81,10 @@ public class AudioPlayer : MonoBehaviour
     /// <summary>
     /// A guide voice: music is turned down until it ends.
     /// </summary>
-    public int PlayGuide(string name, Action<bool> onFinish)
+    public int PlayGuide(string name, Action<bool> onFinish, float delay = 0f)
     {
         DownMusic(1f);
-        return Play(new AudioParms(name), ok =>
+        return Play(new AudioParms(name).Delay(delay), ok =>
         {
             UpMusic();
             if (onFinish != null)

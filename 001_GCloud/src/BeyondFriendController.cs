@@ -98,7 +98,7 @@ public class BeyondFriendController
 
 	public void ShowBeyondRewardPanel()
 	{
-		BeyondFriendReward.Task();
+		BeyondFriendReward.Task.Invoke();
 	}
 
 	public void ShowBeyondFriendPanel(JsonData json)

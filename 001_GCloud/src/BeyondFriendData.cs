@@ -23,6 +23,24 @@ public class BeyondFriendData
 
 	public Dictionary<string, int> rewards;
 
+	public BeyondFriendData(LitJson.JsonData json)
+	{
+		nick = JsonUtils.GetString(json, "name", string.Empty);
+		headUrl = JsonUtils.GetString(json, "fbpic", string.Empty);
+		head = JsonUtils.GetInt(json, "cur_pic", 0);
+		level = JsonUtils.GetInt(json, "star", 0);
+		energy = JsonUtils.GetInt(json, "energy", 0);
+		money = JsonUtils.GetInt(json, "money", 0);
+		rewarded = JsonUtils.GetBool(json, "rewarded");
+		rewards = new Dictionary<string, int>();
+		LitJson.JsonData items = JsonUtils.GetJson(json, "rewards");
+		if (items != null && items.IsObject)
+		{
+			foreach (string key in items.Keys)
+				rewards[key] = JsonUtils.GetInt(items, key);
+		}
+	}
+
 	/// <summary>
 	/// Mirrors the controller's CanReward and ignores this object's own mCanReward and rewarded
 	/// fields.

@@ -45,8 +45,8 @@ public class BeyondFriendRankItem : MonoBehaviour
         StarBg.sprite = _data.isSelf? Parent.starBgy :Parent.starBgb;
 
         nameText.color = _data.isSelf? new Color32(197, 136, 8, 255):new Color32(59, 99, 160, 255);
-        rankText.gameObject.GetComponent<Language>().SetEffectType(_data.isSelf?Language.TextEffectType.TYPE_SPECIAL_NAME_9_1:Language.TextEffectType.TYPE_SPECIAL_NAME_9_2);
-        starText.gameObject.GetComponent<Language>().SetEffectType(_data.isSelf?Language.TextEffectType.TYPE_SPECIAL_ITEM_NAME_2_1: Language.TextEffectType.TYPE_SPECIAL_ITEM_NAME_2_2);
+        rankText.gameObject.GetComponent<Language>().SetEffectType(_data.isSelf?Language.TextEffectType.OutlineBrown:Language.TextEffectType.OutlineBlue);
+        starText.gameObject.GetComponent<Language>().SetEffectType(_data.isSelf?Language.TextEffectType.OutlineBrown: Language.TextEffectType.OutlineBlue);
     }
 
     public void IsUp(bool isUp)

@@ -44,7 +44,7 @@ public class BeyondFriendReward : MonoBehaviour
     public static GameTask Task
     {
         // Created on first use; the task runs only while ShowPredicate holds.
-        get { return _mTask ?? (_mTask = new GameTask(ShowAction, GameTarget.BeyondFriendReward, ShowPredicate)); }
+        get { return _mTask ?? (_mTask = new GameTask(ShowAction, TaskPriority.BeyondFriendReward, ShowPredicate)); }
     }
 
     static bool ShowPredicate()

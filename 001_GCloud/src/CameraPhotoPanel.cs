@@ -83,8 +83,8 @@ public class CameraPhotoPanel : MonoBehaviour
         imageScaleX = imageCap.transform.localScale.x;
 
         mShareFriendLanguage.gameObject.GetComponent<Text>().text = Language.GetText("UI.CameraPhoto.friend");
-        // QZone logins get the QQ sprites and text; every other login type gets the WeChat set.
-        if (Global.loginType == PROTO.LoginType.QZone)
+        // QQ logins get the QQ sprites and text; every other login type gets the WeChat set.
+        if (Global.loginType == LoginType.QQ)
         {
             mShareSprite.sprite = qqSprite;
             mShareSprite.SetNativeSize();

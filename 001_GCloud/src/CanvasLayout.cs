@@ -63,7 +63,7 @@ public class CanvasLayout : MonoBehaviour
             }
             else
             {
-                if (Global.gameStatus != GameStatus.Home)
+                if (Global.gameStatus != GameStatus.Login)
                 {
                     Debug.LogError(string.Format("Global.canvas is null. Game status: {0} GameObject: {1}", Global.gameStatus, gameObject.name));
                 }

@@ -20,6 +20,8 @@ public static class Config
     public static readonly bool UseManifest = true;
     // whether to use OasisSDK
     public static readonly bool UseOasisSDK = false;
+    // This version has the friends feature (friend tab, FriendsController).
+    public static readonly bool FriendEnabled = true;
 
     // UI TWeen
     public static readonly float MainUITweenDuration = 0.4f;

@@ -23,6 +23,43 @@ public class DailyBonusModel
 		}
 	}
 
+	// Fetches the day table; each entry maps a property to its "num" and "img".
+	public IEnumerator ReqeustData()
+	{
+		requesting = true;
+		WWWForm form = new WWWForm();
+		form.AddField("id", "CumuReward");
+		HTTP.Submit("action/detail/", form, (LitJson.JsonData json) => {
+			requesting = false;
+			if (JsonUtils.GetRequestRet(json) != 0)
+			{
+				return;
+			}
+			json = JsonUtils.GetJson(json, "data");
+			dayIndex = JsonUtils.GetInt(json, "count");
+			rewarded = JsonUtils.GetInt(json, "isReward") > 0;
+			LitJson.JsonData[] list = JsonUtils.GetArray(json, "rewardList");
+			datas = new Hashtable[list.Length];
+			for (int i = 0; i < list.Length; i++)
+			{
+				datas[i] = new Hashtable();
+				if (!list[i].IsObject)
+				{
+					continue;
+				}
+				foreach (string key in list[i].Keys)
+				{
+					datas[i][key] = Utils.Hash("num", JsonUtils.GetLong(list[i][key], "num"), "img", JsonUtils.GetString(list[i][key], "img"));
+				}
+			}
+			UpdateNotice();
+		});
+		while (requesting)
+		{
+			yield return null;
+		}
+	}
+
 	public void UpdateNotice()
 	{
 		if (!ActivityCenter.mInstance || this.datas == null)

@@ -25,4 +25,22 @@ public class DailyTaskData
 	/// Same completion test as isDone, plus reward not yet claimed.
 	/// </summary>
 	public bool canClaim => !hasReward && !(cur<max); //完成了 
+
+    // One entry of the task/list reply; progress keys as in MainMissionData.
+    public DailyTaskData(LitJson.JsonData json)
+    {
+        id = JsonUtils.GetString(json, "id");
+        hasReward = JsonUtils.GetInt(json, "isReward") > 0;
+        max = JsonUtils.GetInt(json, "target");
+        cur = JsonUtils.GetInt(json, "real");
+        rewards = new Dictionary<string, int>();
+        LitJson.JsonData reward = JsonUtils.GetJson(json, "reward");
+        if (reward != null && reward.IsObject)
+        {
+            foreach (string key in reward.Keys)
+            {
+                rewards[key] = JsonUtils.GetInt(reward, key);
+            }
+        }
+    }
 }

@@ -43,6 +43,7 @@ public class DungeonData
 	{
 		switch (type) {
 		case Classify.entrance:
+        {
             json = JsonUtils.GetJson(json, "data");
 
             dataBase.isGuiding = JsonUtils.GetInt(json, "dunGuide", 0) == 1;
@@ -77,6 +78,7 @@ public class DungeonData
             dataBase.attackInfo.min = JsonUtils.GetInt(dungeonAttack, "min", 0);
             dataBase.attackInfo.max = JsonUtils.GetInt(dungeonAttack, "max", 0);
             break;
+        }
         case Classify.create:
             dataBase.damageList.Clear();
             json = JsonUtils.GetJson(json, "data");

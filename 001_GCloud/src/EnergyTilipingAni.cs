@@ -15,7 +15,7 @@ public class EnergyTilipingAni : MonoBehaviour
         }
         // The trigger is chosen on each enable, so it follows the wheel type at the moment of
         // showing.
-        if (Wheel.isSuperWheel)
+        if (Wheel.OnSuperWheel)
         {
             animator.SetTrigger("SuperWheel");
         }

@@ -32,6 +32,14 @@ public class FindNewIslandLock : MonoBehaviour {
         emptyIslandEffect.SetActive(false);
     }
 
+    /// <summary>
+    /// Plays the unlock effect where the locked island stands.
+    /// </summary>
+    public void NewIslandShowAnim() {
+        emptyIslandEffect.transform.position = transform.position;
+        emptyIslandEffect.SetActive(true);
+    }
+
     public void Release() {
         if (emptyIslandEffect != null)
         {

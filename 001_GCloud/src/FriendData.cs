@@ -98,7 +98,7 @@ public class FriendData
 
         // When gameCenter is not 1 the previous privilegeEnter stays.
         if (JsonUtils.GetInt(json, "gameCenter", 0) == 1) {
-            privilegeEnter = Global.loginType == LoginPlatformType.QQ_Platform ? PrivilegeEnter.QQScene : PrivilegeEnter.WeChatScene;
+            privilegeEnter = Global.loginType == LoginType.QQ ? PrivilegeEnter.qq : PrivilegeEnter.wc;
         }
     }
 

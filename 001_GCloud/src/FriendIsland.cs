@@ -190,7 +190,7 @@ public class FriendIsland : MonoBehaviour
 			if (operation.isDone && !string.IsNullOrEmpty(operation.error))
 			{
 				yield return new WaitForSeconds(3f);
-				AssetBundleManager.Unload(operation.assetBundleName, unloadAllObjs: true);
+				AssetBundleManager.Unload(operation.assetBundleName, true);
 				operation = AssetBundleManager.Load(operation.assetBundleName);
 			}
 			yield return null;
@@ -208,7 +208,7 @@ public class FriendIsland : MonoBehaviour
 		hideCoroutine = null;
 		if (operation != null)
 		{
-			AssetBundleManager.Unload(operation.assetBundleName, unloadAllObjs: true);
+			AssetBundleManager.Unload(operation.assetBundleName, true);
 			operation = null;
 		}
 	}

@@ -154,7 +154,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
             HashSet<int> uidHash = new HashSet<int>();
 
             //命运师
-            if (json.Has("fate") && json["fate"].Has("fuid"))
+            if (JsonUtils.IsIncludeKey(json, "fate") && JsonUtils.IsIncludeKey(json["fate"], "fuid"))
             {
                 FriendData fateFriend = FormatNpcData();
                 fateFriend.friendType = FriendType.Fate;
@@ -164,11 +164,11 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                     "http://img.example/head/7.png");
                 fateFriend.star = JsonUtils.GetInt(json["fate"], "star");
                 fateFriend.isVip = JsonUtils.GetInt(json["fate"], "vip") > 0;
-                fateFriend.sex = JsonUtils.GetAttr(json["fate"], "lv") > 15 ? UserSex.BOY : UserSex.GIRL;
+                fateFriend.sex = JsonUtils.GetAttr(json["fate"], "lv") > 15 ? SexClassify.Sex.male : SexClassify.Sex.female;
                 uidHash.Add(fateFriend.uid);
             }
             //全服所有好友
-            if (json.Has("allUsers"))
+            if (JsonUtils.IsIncludeKey(json, "allUsers"))
             {
                 foreach (JsonData item in json["allUsers"])
                 {
@@ -179,13 +179,13 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                     friend.headUrl = JsonUtils.GetString(item, "headurl", "http://img.example/head/7.png");
                     friend.star = JsonUtils.GetInt(item, "star");
                     friend.isVip = JsonUtils.GetInt(item, "vip") > 0;
-                    friend.sex = JsonUtils.GetInt(item, "sex") == 1 ? UserSex.BOY : UserSex.GIRL;
+                    friend.sex = JsonUtils.GetInt(item, "sex") == 1 ? SexClassify.Sex.male : SexClassify.Sex.female;
                     if (!uidHash.Contains(friend.uid))
                         uidHash.Add(friend.uid);
                 }
             }
             //鲜花榜前三、连胜榜前三、排位赛第一(npc不保证在线)
-            if (json.Has("npcList"))
+            if (JsonUtils.IsIncludeKey(json, "npcList"))
             {
                 string[] npcKeys = { "npcWinSele", "npcContViet", "npcFlower", "npcTopAlone",
                     "npcTopGroup", "npcStrGod", "nbcTopPet", "npcTopFlower", "npcWinStr", "npcAchiBefore",
@@ -246,13 +246,13 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                 }
             }
 
-            if (json.Has("arenaInfo"))
+            if (JsonUtils.IsIncludeKey(json, "arenaInfo"))
             {
                 NewsMgr.Instance.FormatArenaInfo(json["arenaInfo"]);
             }
 
             //好友
-            if (json.Has("friends"))
+            if (JsonUtils.IsIncludeKey(json, "friends"))
             {
                 foreach (JsonData item in json["friends"])
                 {
@@ -267,7 +267,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
             // Family data counts only while the player belongs to a family. Both branches must
             // clear _isRequestingFriendList and raise OnRefreshFriendList, or later loads would be
             // skipped forever.
-            if (Global.userData.unionId > 0 && json.Has("union") && json["union"].Has("info"))
+            if (UnionManager.Instance.UnionId > 0 && JsonUtils.IsIncludeKey(json, "union") && JsonUtils.IsIncludeKey(json["union"], "info"))
             {
                 JsonData familyInfo = json["union"]["info"];
                 // The family reply sets the friend limit, with 20 when the field is missing.
@@ -287,7 +287,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                         "http://img.example/head/7.png");
                     bossFriend.star = JsonUtils.GetInt(familyInfo, "star", 0);
                     bossFriend.isVip = JsonUtils.GetInt(familyInfo, "vip", 0) > 0;
-                    bossFriend.sex = JsonUtils.GetInt(familyInfo, "sex", 1) == 1 ? UserSex.BOY : UserSex.GIRL;
+                    bossFriend.sex = JsonUtils.GetInt(familyInfo, "sex", 1) == 1 ? SexClassify.Sex.male : SexClassify.Sex.female;
                 }
                 else if ((int)_friendDict[ownerUid].friendType > bossFriendType)
                 {

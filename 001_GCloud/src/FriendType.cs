@@ -1,6 +1,6 @@
 
 /// <summary>
-/// NPC to Nearby take 0 to 3. union is pinned at 101.
+/// NPC to Self take 0 to 7. union is pinned at 101.
 /// </summary>
 public enum FriendType
 {
@@ -8,5 +8,9 @@ public enum FriendType
     FBandTencent,
     Search,
     Nearby,
+    Fate,
+    Special,
+    Relation,
+    Self,
     union = 101,
 }

@@ -115,7 +115,7 @@ public class FriendsList : MonoBehaviour
         if (string.IsNullOrEmpty(searchInput.text))
         {
             cleanBtn.gameObject.SetActive(false);
-            siftFriends.Clear();
+            this.siftFriends.Clear();
             list.Rebuild(datas.Length);
             list.scrollRect.verticalNormalizedPosition = 1;
             return;

@@ -77,7 +77,7 @@ public class FucUnlockMgr : MonoSingleton<FucUnlockMgr> {
         yield return null;
     }
     private void ParseFucUnlockConfig(JsonData json, int bit2) {
-        JsonData jsonArr = JsonUtils.GetArray(json, "ary");
+        JsonData[] jsonArr = JsonUtils.GetArray(json, "ary");
         foreach (JsonData childJd in jsonArr) {
             FucUnlockData data = new FucUnlockData(childJd);
             // Example: with index 3 and bit2 = 0b0100, bit 2 is set, so the entry counts as open.

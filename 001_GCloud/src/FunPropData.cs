@@ -6,6 +6,7 @@ using LitJson;
 /// </summary>
 public class FunPropData
 {
+    public FunPropType type { get; protected set; }
     public bool isOpen;
     public FunPropStatus Status = FunPropStatus.None;
     // Local time stamp (s) at which the running card expires.

@@ -7,6 +7,7 @@ public class FunPropData_Mercy : FunPropData
 {
     public FunPropData_Mercy(JsonData json) : base(json)
     {
+        type = FunPropType.Mercy;
     }
 
     protected override UserPropertyData Property

@@ -7,6 +7,7 @@ public class FunPropData_Police : FunPropData
 {
     public FunPropData_Police(JsonData json) : base(json)
     {
+        type = FunPropType.Police;
     }
 
     protected override UserPropertyData Property

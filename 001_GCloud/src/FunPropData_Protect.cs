@@ -17,10 +17,12 @@ public class FunPropData_Protect : FunPropData
 
     public FunPropData_Protect()
     {
+        type = FunPropType.Protect;
     }
 
     public FunPropData_Protect(JsonData json) : base(json)
     {
+        type = FunPropType.Protect;
     }
 
     /// <summary>

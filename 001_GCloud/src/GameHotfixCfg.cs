@@ -92,7 +92,6 @@ public static class GameHotfixCfg
 		typeof(HTTPBeforeCallback),
 		typeof(AniFinished),
 		typeof(Animate),
-		typeof(CountDown.OnStop),
     };
 
       //黑名单
@@ -124,9 +123,6 @@ public static class GameHotfixCfg
 	public static List<Type> HotfixTypeList = new List<Type>()
 	{
 		typeof(MyWWW),
-		typeof(DownloadHelper),
-		typeof(XLuaHotfixHelper),
-		typeof(PatchBundleLoader),
 		typeof(ResourcePatchMgr),
 		// 2	     公用类
 		typeof(SortNick),
@@ -228,7 +224,6 @@ public static class GameHotfixCfg
 		// 042	     资源管理
 		typeof(AssetBundleLoader),
 		typeof(AssetBundleManager),
-		typeof(AssetBundleBaseOperation),
 		typeof(AssetBundleOperation),
 		typeof(IslandAssetsLoader),
 		// 044	     鲨鱼助手
@@ -242,10 +237,7 @@ public static class GameHotfixCfg
 		typeof(StartPlayAttackParams),
 		typeof(AttackResultData),
 		// 047	     声音播放
-		typeof(AndroidNativeAudio),
-		typeof(AndroidNativeMedia),
 		typeof(AudioPlayer),
-		typeof(PlayAudioOnAwake),
 		typeof(UIClickAudio),
 		// 048	     其他装饰物
 		typeof(Moon),
@@ -287,7 +279,6 @@ public static class GameHotfixCfg
 		// 083	     Mono脚本及工具类
 		typeof(AndroidBtnBack),
 		typeof(AttachSpriteToSpine),
-		typeof(BtnSpineGaper),
 		typeof(CGIUtil),
 		typeof(CacheFile),
 		typeof(CanvasSingleton),
@@ -297,7 +288,6 @@ public static class GameHotfixCfg
 		typeof(DynamicSpineConfig),
 		typeof(DynamicSpine),
 		typeof(EnterSeabedEffect),
-		typeof(FontTextureRebuilt),
 		typeof(FriendSrcIcon),
 		typeof(FriendSrcIconSprite),
 		typeof(FriendSrcIconSprite.srcIcon),
@@ -306,13 +296,9 @@ public static class GameHotfixCfg
 		typeof(CrashInfoNode),
 		typeof(GameCrashHelper),
 		typeof(GameStartTask),
-		typeof(GameWater),
-		typeof(GameWaterColor),
 		typeof(Global),
-		typeof(HeadAnimation),
 		typeof(HeadImage),
 		typeof(HeadImageDownload),
-		typeof(HorizontalLayoutContent),
 		typeof(Horn),
 		typeof(HornGuide),
 		typeof(JumpInfoHelper),
@@ -339,19 +325,16 @@ public static class GameHotfixCfg
 		typeof(TipsPanel.Param),
 		typeof(TopTip),
 		typeof(TopTipContext),
-		typeof(UIActivityButtonShaker),
 		typeof(UIGroupAppear),
 		typeof(UIShaker),
 		typeof(UserPropertyData),
 		typeof(Utils),
-		typeof(Water),
 		typeof(FeedBackController),
 		typeof(OperationFailureFeedbackController),
 		// 103	     地下城玩法
 		typeof(Dolphin),
 		typeof(DolphinMgr),
 		// 105	     地下城动画
-		typeof(DungeonAni),
 		// 106	     地下城动画_进攻
 		typeof(DungeonAttackController),
 		// 108	     地下城玩法_数据
@@ -376,7 +359,6 @@ public static class GameHotfixCfg
 		typeof(UIDungeonFriendItem),
 		typeof(UIDungeonFriendList),
 		typeof(UIDungeonInvite),
-		typeof(UIDungeonInviteItem),
 		typeof(UIDungeonMain),
 		typeof(UIDungeonRewardDetail),
 		typeof(UIDungeonRewardGet),
@@ -389,7 +371,6 @@ public static class GameHotfixCfg
 		typeof(FindNewIsland),
 		typeof(FindNewIslandLock),
 		// 124	     监狱系统_炮台表现
-		typeof(GiftItemCannon),
 		typeof(GiftItemPetsController),
 		// 126	     好友玩法的底层支撑
 		typeof(FriendData),
@@ -405,15 +386,10 @@ public static class GameHotfixCfg
 		typeof(FunPropData_Mercy),
 		typeof(FunPropData_Police),
 		typeof(FunPropData_Protect),
-		typeof(FunPropEntrance),
 		typeof(FunPropEntranceRoot),
-		typeof(FunPropEntrance_Mercy),
-		typeof(FunPropEntrance_Police),
-		typeof(FunPropEntrance_Protect),
 		typeof(FunPropMgr),
 		// 133	     功能道具表现模块
 		typeof(FunPropSpine),
-		typeof(ProtectFriendItem),
 		// 135	     守护靴子单个好友的道具及好友刷新mgr
 		typeof(ProtectPropEntrance_Friend),
 		typeof(ProtectPropFriendData),
@@ -452,27 +428,20 @@ public static class GameHotfixCfg
 		typeof(GuideLocalData),
 		typeof(GuideMaskNew),
 		typeof(GuideServerNew),
-		typeof(GuideSlide),
-		typeof(GuideTexts),
 		typeof(UIGuide),
 		typeof(AttackCannon),
 		typeof(AttackSelect),
 		typeof(AttackTargetUser),
 		// 142	     对手的世界地图界面
 		typeof(BigMapScene),
-		typeof(BuildingLevelUp),
 		typeof(CashKingEffect),
-		typeof(CashKingSpine),
 		typeof(ConfirmContent),
 		typeof(ConfirmContentItem),
 		typeof(ConfirmParms),
 		typeof(ConfirmPanel),
 		typeof(Island),
 		typeof(IslandButton),
-		typeof(SerializableTransform),
-		typeof(IslandConfig),
 		typeof(IslandLoading),
-		typeof(IslandStage),
 		typeof(MainSceneLoader),
 		typeof(MainSceneStaticAssets),
 		typeof(RepairButton),
@@ -485,7 +454,7 @@ public static class GameHotfixCfg
 		typeof(StealSelect),
 		typeof(StealUser),
 		typeof(Treasure),
-		typeof(UnderwaterEffect),
+		typeof(UnderwaterBlendEffect),
 		typeof(ViewToIsland),
 		// 001	     本地资源调整-多语言API化
 		typeof(Language),
@@ -514,7 +483,6 @@ public static class GameHotfixCfg
 		typeof(PearlController),
 		typeof(MiniShieldData),
 		typeof(MiniShieldGuide),
-		typeof(MiniShieldIconTransform),
 		typeof(UIUseMiniShield),
 		typeof(AndroidNative),
 		typeof(IOSNative),
@@ -527,7 +495,6 @@ public static class GameHotfixCfg
 		typeof(GuideClickKeys),
 		typeof(GuideDialog),
 		typeof(GuideDrag),
-		typeof(GuideItem),
 		typeof(GuideMask),
 		typeof(GuideMaskTarget),
 		typeof(GuideMaskKeys),
@@ -554,7 +521,6 @@ public static class GameHotfixCfg
 		typeof(OnlineBoxData),
 		// 186	     宠物-展示小动画
 		typeof(ElectricEel),
-		typeof(FadInOut),
 		typeof(GoldFish),
 		typeof(Manta),
 		typeof(Octopus),
@@ -576,8 +542,6 @@ public static class GameHotfixCfg
 		typeof(PetShow),
 		typeof(PetSwim),
 		// 204	     宠物-新游戏小动物
-		typeof(Shark),
-		typeof(SpiritController),
 		typeof(Starfish),
 		typeof(StarFishRepair),
 		typeof(Turtle),
@@ -602,7 +566,6 @@ public static class GameHotfixCfg
 		typeof(UIPetUnlockTip),
 		typeof(UISkillPet),
 		typeof(UISkillSelector),
-		typeof(UVChainLightning),
 		// 243	     MSDK登录平台管理类
 		typeof(LoginPlatformBase),
 		typeof(LoginPlatformMono),
@@ -633,10 +596,7 @@ public static class GameHotfixCfg
 		typeof(RoomChatMgr),
 		typeof(RoomChatPanel),
 		typeof(RoomChaterItem),
-		typeof(RoomChaterList),
-		typeof(UIRoomChat),
 		typeof(ShortCutManager),
-		typeof(AttackCannotText),
 		typeof(AttackLoadAnim),
 		typeof(AttackTargetListItem),
 		typeof(AttackTargetPanel),
@@ -668,7 +628,6 @@ public static class GameHotfixCfg
 		// 259	     查看对方装修
 		typeof(UICheckIsland),
 		// 260	     老摄像机适配方案
-		typeof(AdjustPlaneDistance),
 		typeof(BlackMask),
 		typeof(CanvasLayer),
 		typeof(CanvasLayout),
@@ -765,7 +724,6 @@ public static class GameHotfixCfg
 		typeof(MapGoldData),
 		typeof(MapGoldGuide),
 		typeof(Miners),
-		typeof(ShellFloat),
 		typeof(UIMapGold),
 		// 301	     地图层实现
 		typeof(GameAssetsRequestHolder),
@@ -798,7 +756,6 @@ public static class GameHotfixCfg
 		typeof(MapSceneShipBuildCompleteEffect),
 		typeof(MapSingleSceneRefStub),
 		// 313	     地图的外海
-		typeof(MapSnowController),
 		// 321	     母场景/MapScene
 		typeof(MapScene),
 		typeof(MapSceneIsland),
@@ -841,9 +798,6 @@ public static class GameHotfixCfg
 		// 376	     消息中心内容
 		typeof(MailData),
 		typeof(MailItem),
-		typeof(MessageCenterContent),
-		typeof(MessageCenterContent_Message),
-		typeof(MessageCenterContent_Mail),
 		typeof(MessageCenterMgr),
 		typeof(MessageData),
 		typeof(MessageData_WantedFinish),
@@ -903,16 +857,12 @@ public static class GameHotfixCfg
 		typeof(UIChatFoot),
 		typeof(UIChatTip),
 		typeof(UIMyChatBase),
-		typeof(UIMyChatRecord),
 		typeof(UIMyFriend),
 		typeof(UIMyFriends),
 		typeof(UIMyFriendsChat),
-		typeof(UIMyFriendsFootDespose),
 		typeof(UIMyFriendsPrivateList),
 		typeof(UIMyFriendsSpins),
 		typeof(UIMyFriendsTab),
-		typeof(UIMyFriendsTitle),
-		typeof(UIMyGlobalChat),
 		typeof(UIMyNewFriend),
 		typeof(UIMyNewFriends),
 		typeof(UIMyNewFriends.OpenParams),
@@ -981,12 +931,8 @@ public static class GameHotfixCfg
 		typeof(UIShopTabShower),
 		typeof(UIShopTrade),
 		typeof(UIToIsland),
-		typeof(UIToPlay),
 		typeof(UpdatePayIcon),
 		// 398	     旋转UI组件
-		typeof(Rotation),
-		typeof(TabBtnChange),
-		typeof(UIBtnAnimatorOptimize),
 		typeof(UIUpgrade),
 		// 405	     VIP已有特权的界面
 		typeof(UIVIP),
@@ -1020,7 +966,6 @@ public static class GameHotfixCfg
 		typeof(ElderPosition),
 		typeof(MemberPosition),
 		typeof(PositionProxy),
-		typeof(UnionPositionController),
 		typeof(UnionData),
 		typeof(UnionDefine),
 		typeof(UnionHandleController),
@@ -1079,7 +1024,6 @@ public static class GameHotfixCfg
 		typeof(UnionGuide),
 		typeof(WebSocketClient),
 		typeof(SuperWheelAniController),
-		typeof(SuperWheelAwakeCanvas),
 		typeof(SuperWheelConfig),
 		typeof(SuperWheelItemData),
 		typeof(SuperWheelEffect),

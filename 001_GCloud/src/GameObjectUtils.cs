@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-public class GameObjectUtils
+public static class GameObjectUtils
 {
     private static Transform tempTransform;
 
@@ -100,7 +100,7 @@ public class GameObjectUtils
     /// <typeparam name="T"></typeparam>
     /// <param name="go"></param>
     /// <returns></returns>
-    public static T EnsureComponent<T>(GameObject go) where T : MonoBehaviour
+    public static T EnsureComponent<T>(this GameObject go) where T : MonoBehaviour
     {
         T com = go.GetComponent<T>();
         if (com == null)

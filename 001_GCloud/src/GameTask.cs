@@ -51,6 +51,7 @@ public class TaskPriority
 {
     public const int GameStart = 100;
     public const int GetPuzzle = 1;
+    public const int BeyondFriendReward = 0;
     public const int FindNewIsland = -1;
     public const int FucUnlock = -10;
 

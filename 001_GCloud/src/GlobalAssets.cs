@@ -21,6 +21,7 @@ public class GlobalAssets
 
     public ObjectCache activeIcon = null;
     public SpriteCache rewardAssets = null;
+    public ObjectCache shopAssets = null;
 
     public GameObject uiMainPrefab = null;
     public GameObject uiMenuPrefab = null;

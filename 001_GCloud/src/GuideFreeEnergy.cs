@@ -90,7 +90,7 @@ public class GuideFreeEnergy : MonoBehaviour
         // Guests and platform-linked players see different text.
         guestTexts.SetActive(Global.isGuest);
         facebookTexts.SetActive(!Global.isGuest);
-        yield return popup.Show(false);
+        yield return popup.Show();
     }
 
     #endregion
@@ -115,7 +115,7 @@ public class GuideFreeEnergy : MonoBehaviour
         // again.
         if (JsonUtils.GetInt(jsonData, "ret", int.MinValue) == 0)
         {
-            yield return popup.Hide(false);
+            yield return popup.Hide();
 
             // Currency is updated only after the popup has hidden.
             yield return UserProperty.Update(JsonUtils.GetJson(jsonData, "data")).WaitForCompletion();

@@ -118,7 +118,7 @@ public class GuideMask : MonoBehaviour
         }
     }
 
-    public void Show(GuideMaskTarget target, bool animation)
+    public void Show(GuideMaskTarget target, bool animation = true)
     {
         // The target setter resets the cached values, so the next LateUpdate always recomputes the
         // hole.
@@ -126,7 +126,7 @@ public class GuideMask : MonoBehaviour
         Show(animation);
     }
 
-    public void Show(bool animation)
+    public void Show(bool animation = true)
     {
         gameObject.SetActive(true);
 
@@ -152,7 +152,7 @@ public class GuideMask : MonoBehaviour
         }
     }
 
-    public void Hide(bool animation)
+    public void Hide(bool animation = true)
     {
         // Without a CanvasGroup, hiding is always immediate.
         if (canvasGroup != null)
@@ -305,6 +305,10 @@ public class GuideMaskTarget
     public Canvas canvas;
     public Vector2 scale;
     public Vector2 screenOffset;
+
+    public GuideMaskTarget(RectTransform rectTransform) : this(rectTransform, Vector2.one)
+    {
+    }
 
     public GuideMaskTarget(RectTransform rectTransform, Vector2 scale)
     {

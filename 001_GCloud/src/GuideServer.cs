@@ -93,7 +93,7 @@ public static class GuideServer
       localData["building"] = buildsJson;
     }
     guide = JsonUtils.GetInt(localData, "guide", 0);
-    Global.userData.money = JsonUtils.GetLong(localData, "money", 0);
+    Global.userData.Money.Value = JsonUtils.GetLong(localData, "money", 0);
     Global.userData.stars = JsonUtils.GetInt(localData, "star", 0);
     Global.wheelData.energy = JsonUtils.GetInt(localData, "tili", 0);
     islandData.ParseBuildings(localData);
@@ -150,7 +150,7 @@ public static class GuideServer
             switch (item.type)
             {
               case "money":
-                json["data"]["money"] = localData["money"] = Global.userData.__money + item.value;
+                json["data"]["money"] = localData["money"] = Global.userData.Money.Value + item.value;
                 step = 0;
                 break;
               case "steal":
@@ -188,7 +188,7 @@ public static class GuideServer
         string from = Global.isGuest ? "vis" : "fb";
         long money = JsonUtils.GetLong(JsonUtils.GetJson(Global.userData.guideReward, from), "money", 0L);
         int tili = JsonUtils.GetInt(JsonUtils.GetJson(Global.userData.guideReward, from), "tili", 0);
-        json["data"]["money"] = localData["money"] = Global.userData.__money + money;
+        json["data"]["money"] = localData["money"] = Global.userData.Money.Value + money;
         json["data"]["tili"] = localData["tili"] = tili;
         step = 0;
         break;
@@ -247,7 +247,7 @@ public static class GuideServer
         data["star"] = localData["star"] = Global.userData.__stars;
         data["building"] = localData["building"] = builds;
         json["planet"] = data;
-        json["money"] = localData["money"] = Global.userData.__money;
+        json["money"] = localData["money"] = Global.userData.Money.Value;
         json["ret"] = 0;
         // Only the first step advances on a purchase; later purchases just update the saved
         // island.
@@ -259,7 +259,7 @@ public static class GuideServer
         break;
       case "userweapon/attack/":
         json = jsd[modact];
-        json["money"] = localData["money"] = Global.userData.__money + JsonUtils.ToLong(json["reward"]);
+        json["money"] = localData["money"] = Global.userData.Money.Value + JsonUtils.ToLong(json["reward"]);
         break;
       case "userweapon/steal/":
         json = jsd[modact];
@@ -286,9 +286,9 @@ public static class GuideServer
           }
         }
         // Reads the picked slot, so id must be 0, 1 or 2 or the lookup fails.
-        json["money"] = localData["money"] = Global.userData.__money + JsonUtils.ToLong(data2[stole]["money"]);
+        json["money"] = localData["money"] = Global.userData.Money.Value + JsonUtils.ToLong(data2[stole]["money"]);
         json["data"]["money"] = json["money"];
-        Global.wheelData.cashKing = Global.wheelData.mGuideCashking;
+        Global.wheelData.cashKing = Global.wheelData.guideCashking;
         EventCenter.Invoke("CashKingChange", false);
         break;
       case "petNew/list/":
@@ -352,13 +352,13 @@ public static class GuideServer
     // Starts from the scripted money, or the saved money if the script has none. It then takes off
     // the value built so far beyond the starting buildings, plus one fixed price entry.
     toMinus -= islandData.GetTotalPrice(null, null) - islandData.GetTotalPrice(initBuildingsLevel, new float[] { 1, 1, 1, 1, 1 }) - islandData.prices[2, 0];
-    localData["money"] = Global.userData.money = toMinus;
+    localData["money"] = Global.userData.Money.Value = toMinus;
     localData["energy"] = 0;
     EventCenter.Invoke("AddEnergy", Utils.Hash("energy", 0));
     // Grants the guide cash king only when the step that sets it has not been reached.
     if (guide <= 9)
     {
-      Global.wheelData.cashKing = Global.wheelData.mGuideCashking;
+      Global.wheelData.cashKing = Global.wheelData.guideCashking;
       EventCenter.Invoke("CashKingChange", true);
     }
     if (Global.islandData.shield > 0)

@@ -23,6 +23,10 @@ public class GuideText : MonoBehaviour
     public static float duration = 0.5f;
 
     public GameObject DiaObj;
+    /// <summary>
+    /// Shown by NewbieGuide while a dialog waits for a click.
+    /// </summary>
+    public GameObject nextButton;
 
     private GuideDialog Dialog;
     private GameObject currentObj;
@@ -94,7 +98,7 @@ public class GuideText : MonoBehaviour
         GuideAudioPlayer.Instance.PlayAudio(name);
     }
 
-    public void Hide(bool animation, float delay = 0.0f)
+    public void Hide(bool animation = true, float delay = 0.0f)
     {
         DOTween.Kill(canvasGroup, false);
 

@@ -359,7 +359,7 @@ public class ImgUtils : MonoBehaviour {
 	
 	static private string GetCacheFilePath()
 	{
-		return Env.dataPath + cacheDir;
+		return Application.persistentDataPath + "/" + cacheDir;
 	}
 	
 	static private string GetFBIdFromUrl(string url)

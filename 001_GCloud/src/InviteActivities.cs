@@ -45,13 +45,13 @@ public class InviteActivities:MonoBehaviour
         diamondObj.gameObject.SetActive(Global.platform == Platform.Tencent);
         tencentObj.gameObject.SetActive(Global.platform == Platform.Tencent);
         popup = GetComponent<Popup>();
-        virtualList.requestItem = new VirtualList.RequestItem(RequestItem);
-        virtualList.releaseItem = new VirtualList.ReleaseItem(ReleaseItem);
+        virtualList.requestItem = new VirtualListRequestItem(RequestItem);
+        virtualList.releaseItem = new VirtualListReleaseItem(ReleaseItem);
         loading.SetActive(false);
         itemPool = new ObjectPool(itemPrefab, 12, false);
         tencentIcon.sprite = Global.loginType==3?qq:wx;
         inviteBtnBg.sprite = Global.loginType==3?qqbg:wxbg;
-        inviteText.SetEffectType(Global.loginType==3?Language.TextEffectType.QQBtn:Language.TextEffectType.FriendsInviteDiamondBtn);
+        inviteText.SetEffectType(Global.loginType==3?Language.TextEffectType.OutlineBlue:Language.TextEffectType.OutlineGreen);
         SetRule();
         tencentIcon.SetNativeSize();
         string dataValue = string.Format(@"UI.shop.name.{0}",FriendsController.GetInstance().InviteRewardType);
@@ -120,7 +120,7 @@ public class InviteActivities:MonoBehaviour
     {
         schedule.text = string.Empty;
         virtualList.ClearList();
-        CoroutineProxy.Start(popup.Show(true));
+        CoroutineProxy.Start(popup.Show());
         BackInfo back = new BackInfo(name);
         back.close = close;
         EventCenter.Invoke("WindowChange", back);
@@ -153,7 +153,7 @@ public class InviteActivities:MonoBehaviour
     public void close()
     {
         loading.SetActive(false);
-        StartCoroutine(popup.Hide(false));
+        StartCoroutine(popup.Hide());
         GuideAudioPlayer.Instance.StopActAudio();
         BackInfo back = new BackInfo(name);
         back.isCleanList = true;

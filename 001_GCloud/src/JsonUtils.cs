@@ -320,6 +320,24 @@ public class JsonUtils {
         return null;
     }
 
+    public static bool IsIncludeKey(JsonData json, string key)
+    {
+        return json != null && json.IsObject && json.Keys.Contains(key);
+    }
+
+    public static bool IsArray(JsonData json, string key)
+    {
+        return IsIncludeKey(json, key) && json[key] != null && json[key].IsArray;
+    }
+
+    /// <summary>
+    /// An attribute read as a whole number, 0 when missing.
+    /// </summary>
+    public static int GetAttr(JsonData json, string key)
+    {
+        return GetInt(json, key, 0);
+    }
+
     /// <summary>
     /// 获取网络访问是否成功的结果
     /// </summary>

@@ -196,6 +196,20 @@ public class Language : MonoBehaviour
         }
     }
 
+    // Greys the shadow or outline of a disabled button's text; false restores the effect colour.
+    public bool grey
+    {
+        set
+        {
+            SetEffectType(effect);
+            Shadow shadow = GetComponent<Shadow>();
+            if (value && shadow != null)
+            {
+                shadow.effectColor = Color.grey;
+            }
+        }
+    }
+
     /// <summary>
     /// Applies the font, style and line spacing configured for this font index; out-of-range values
     /// such as DoNotChange change nothing.

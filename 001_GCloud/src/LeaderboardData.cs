@@ -59,7 +59,7 @@ public class LeaderboardData
             }
             if(JsonUtils.GetInt(json,"gameCenter",0) == 1)
             {
-                privilegeEnter = Global.loginType == LoginType.GameCenter ? PrivilegeEnter.GameCenter : PrivilegeEnter.QZone;
+                privilegeEnter = Global.loginType == LoginType.QQ ? PrivilegeEnter.qq : PrivilegeEnter.wc;
             }
         }
     }

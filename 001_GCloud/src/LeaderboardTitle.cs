@@ -53,15 +53,15 @@ public class LeaderboardTitle : MonoBehaviour
 
         Transform tTemp = leaderboardTitle.headContainer.transform.FindChild("Nick");
         tTemp.GetComponent<Text>().text = name;
-        tTemp.GetComponent<VIPName>().SetVIPStatus(item.isVIP);
-        leaderboardTitle.headContainer.transform.FindChild("LevelText").GetComponent<Text>().text = item.vlaue.text;
+        tTemp.GetComponent<VIPName>().SetVIPStatus(item.data.isVIP);
+        leaderboardTitle.headContainer.transform.FindChild("LevelText").GetComponent<Text>().text = item.valueText.text;
 
         if (head.Contains("local+"))
         {
             // Strips the six-character "local+" prefix and leaves the numeric avatar id;
             // Convert.ToInt16 throws if the remainder is not a valid short.
             head = head.Remove(0, 6);
-            leaderboardTitle.headImg.SetHead(Convert.ToInt16(head));
+            leaderboardTitle.headImg.SetHead(Convert.ToInt16(head), null);
         }
         else
         {

@@ -91,7 +91,7 @@ public class MainUIMoney : MonoBehaviour
                 return;
 
             mMoney = value;
-            text.text = Utils.FormatMoneyString(mMoney.ToString(), _strBuilder);
+            text.text = Utils.FormatMoneyString(mMoney.ToString());
         }
 
         get { return mMoney; }

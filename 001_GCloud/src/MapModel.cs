@@ -153,7 +153,7 @@ public class MapModel
 		{
 			islandNO = 1;
 		}
-        return AssetBundleManager.islandAssets[islandNO].sceneIndex;
+        return AssetBundleManager.GetIslandAsset(islandNO + 1).sceneIndex;
 	}
 	/// <summary>
 	/// 根据当前旋转角度计算经过了多少个岛屿
@@ -230,9 +230,8 @@ public class MapModel
 			yield break;
 		}
 		CacheFile file = new CacheFile();
-		file.Init("mapConfig.json", Global.userData.mapConfig);
-		yield return file.Request();
-		JsonData js_shipConfig = file.data;
+		yield return file.Request("mapConfig.json", Global.userData.mapConfig);
+		JsonData js_shipConfig = file.Data;
 		if (js_shipConfig == null)
 		{
 			Debug.LogError("load mapConfig failed!");

@@ -231,7 +231,7 @@ public class MessageController : MonoBehaviour
       backInfo.close = Hide;
       EventCenter.Invoke( "WindowChange", backInfo );
 
-      CoroutineProxy.Start( popup.Show(true) );
+      CoroutineProxy.Start( popup.Show() );
       messageModel.opened = true;
 
       // The popup opens right away; the lists are filled only after any fetch in flight has
@@ -298,7 +298,7 @@ public class MessageController : MonoBehaviour
   {
     BackInfo backInfo = new BackInfo( MessageController.mInstance.name );
     EventCenter.Invoke( "CloseWindow", backInfo );
-    StartCoroutine( popup.Hide(true) );
+    StartCoroutine( popup.Hide() );
     // Mail opened during this visit is reported as read only when the popup closes.
     ReadMail();
   }

@@ -256,8 +256,6 @@ public class MessageItem : MonoBehaviour
                 // Kept so the wanted button can report which kind of wanted it was for.
                 _wantedType = (_messageData as MessageData_Steal).wantedType;
                 break;
-            case MessageDataType.Stoled:
-                break;
             case MessageDataType.SystemMessage:
                 SetSex((_messageData as MessageData_SystemMessage).title, -1);
                 break;
@@ -265,8 +263,6 @@ public class MessageItem : MonoBehaviour
                 _rewardID = (_messageData as MessageData_RecallReward).id;
                 break;
             case MessageDataType.Ask:
-                break;
-            case MessageDataType.Answer:
                 break;
             case MessageDataType.WantedByOthers:
                 _wantedType = (_messageData as MessageData_WantedByOthers).wantedType.ToString();

@@ -295,6 +295,14 @@ public class MyChatMgr : MonoBehaviour, YIMEngine.LoginListen, YIMEngine.Message
             record.hasNew = false;
         }
     }
+    public void RemoveChatRecord(int uid)
+    {
+        PersonalChatRecord record = GetPersonalChatByUID(uid);
+        if (record != null)
+        {
+            _personalMsgList.Remove(record);
+        }
+    }
     public bool PersonalChatHasNewMsg(int uid)
     {
         PersonalChatRecord record = GetPersonalChatByUID(uid);

@@ -20,7 +20,7 @@ public class MyFriendData
     {
         uid = 0;
         nick = Language.GetText("UI.FreeSpins.Boom");
-        friendType = FriendType.FREE_SPIN_PLATFORM_NONE;
+        friendType = FriendType.NPC;
         platformID = string.Empty;
         spinStatus = (char)1;
         spinStatus = (char)(spinStatus | 2);

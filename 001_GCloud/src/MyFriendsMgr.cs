@@ -152,7 +152,7 @@ public class MyFriendsMgr : MonoBehaviour
         {
             foreach (var item in _relationsList)
             {
-                if (item.status == RelationData.inviteStatus.notManaged)
+                if (item.status == RelationData.inviteStatus.getApply)
                     return true;
             }
             return false;
@@ -169,7 +169,7 @@ public class MyFriendsMgr : MonoBehaviour
             int num = 0;
             foreach (var item in _relationsList)
             {
-                if (item.status == RelationData.inviteStatus.notManaged)
+                if (item.status == RelationData.inviteStatus.getApply)
                     ++num;
             }
             return num;
@@ -501,7 +501,7 @@ public class MyFriendsMgr : MonoBehaviour
             foreach (var item in _relationsList)
             {
                 if (item.uid == uid)
-                    item.status = RelationData.inviteStatus.accept;
+                    item.status = RelationData.inviteStatus.pass;
             }
 
             LoadSpinsData();
@@ -519,7 +519,7 @@ public class MyFriendsMgr : MonoBehaviour
         var uidList = new List<string>();
         foreach (var item in _relationsList)
         {
-            if (item.status == RelationData.inviteStatus.notManaged)
+            if (item.status == RelationData.inviteStatus.getApply)
                 uidList.Add(item.uid.ToString());
         }
         // The callback reports false when nothing is pending, and no request is sent.
@@ -545,7 +545,7 @@ public class MyFriendsMgr : MonoBehaviour
             // arrived during the request.
             for (int counter = _relationsList.Count - 1; counter >= 0; counter--)
             {
-                if (_relationsList[counter].status == RelationData.inviteStatus.notManaged)
+                if (_relationsList[counter].status == RelationData.inviteStatus.getApply)
                     _relationsList.RemoveAt(counter);
             }
 
@@ -679,7 +679,7 @@ public class MyFriendsMgr : MonoBehaviour
             // On Tencent the server send starts at once. The message dialog that follows only
             // decides whether the platform message is also sent.
             OnSendSpins2Tencent(true);
-            UIQuietMessage.ShowSendHeart(OnQuietMessageCallBack);
+            UIQuietMessage.ShowSendHeart(null, openIdList, null);
         }
         else
         {
@@ -870,7 +870,7 @@ public class MyFriendsMgr : MonoBehaviour
         private void SendTencent(List<string> ids)
         {
             idsTempList = ids;
-            UIQuietMessage.ShowSendHeart(OnQuietMessageCallBack1);
+            UIQuietMessage.ShowSendHeart(null, ids, null);
             _hasChanged = true;
         }
 

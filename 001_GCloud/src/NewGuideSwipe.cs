@@ -103,7 +103,7 @@ public class NewGuideSwipe : UnityEngine.MonoBehaviour
 
             UnityEngine.GameObject swipeObject = Object.Instantiate<UnityEngine.GameObject>(request.asset as UnityEngine.GameObject);
             Instance = swipeObject.GetComponent<NewGuideSwipe>();
-            swipeObject.transform.SetParent(PetGuide.guide.transform, false);
+            swipeObject.transform.SetParent(UIGuide.Instance.transform, false);
         }
 
         // Resets the overlay to fully visible, since a Hide that was started earlier fades it to

@@ -93,11 +93,10 @@ public abstract class PayBase
         {
             yield break;
         }
-        //没有充值记录报错显示也是交付成功, 同时避免被卡死
+        // Only OK counts as delivered: this version has no code for "already certified".
         switch (JsonUtils.GetRequestRet(jsonProperty))
         {
-            case ((int)HttpErrorCode.OK):
-            case ((int)HttpErrorCode.Certificated):
+            case ((int)HTTPRequestCode.rcOK):
             DesposeDeliverySucc();
                 break;
             default:
@@ -148,7 +147,7 @@ public abstract class PayBase
         {
             jsonOrder = json;
             var retCode = JsonUtils.GetRequestRet(json);
-            var ret = retCode == ((int)HttpErrorCode.OK);
+            var ret = retCode == ((int)HTTPRequestCode.rcOK);
             if (callBack != null)
             {
                 callBack(ret);

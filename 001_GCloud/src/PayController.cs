@@ -181,7 +181,7 @@ public static class PayController {
         }
         EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "had_pay"));
         if (UIShopTrade.NeedAutoShowShop) {
-            UIShop.Show(UIShop.Tab.Buy);
+            UIShop.Show(3);
         }
         UIPayVerify.Hide();
         UIFirstPay.OnSuccess();

@@ -51,10 +51,9 @@ public class PayJumpRecorder
 
         // Wanted purchases reopen their own window with the stored uid and nick whatever the
         // scene, so SetWantedInfo must be called before the event fires.
-        if (item.buyType == ShopType.Wanted)
+        if (item.subItem.Equals("tongjiling"))
         {
-            // This returns before the store check, so for Wanted items the Wanted case in ShowShop
-            // is not reached from here.
+            // This returns before the store check, so wanted items never reach ShowShop from here.
             CoroutineProxy.Start(UIWantedBuy.Show(uid,nick,string.Empty));
             return;
         }
@@ -83,7 +82,6 @@ public class PayJumpRecorder
             case ShopType.Energy:
                 UIShop.Show(1);
                 break;
-            case ShopType.Wanted:
             case ShopType.Prop:
                 UIShop.Show(2);
                 break;
@@ -95,10 +93,10 @@ public class PayJumpRecorder
         switch (item.buyType)
         {
             case ShopType.Money:
-                UIQuickPayment.Show(ShopType.Money, null, ShortCutManager.quickPayMoeny);
+                UIQuickPayment.Show(ShopType.Money, string.Empty, string.Empty, null, ShortCutManager.QuickPayMoeny);
                 break;
             case ShopType.Energy:
-                UIQuickPayment.Show(ShopType.Energy, null, 0);
+                UIQuickPayment.Show(ShopType.Energy, string.Empty, string.Empty, null, 0);
                 break;
             default:
                 // For any other type the sub item string picks the quick-buy window; an unlisted
@@ -112,13 +110,13 @@ public class PayJumpRecorder
                         QuickBuy4Pet.BuyFish();
                         break;
                     case "speaker":
-                        QuickBuyProp.BuySpeaker();
+                        QuickBuyProp.Buy("speaker", string.Empty, string.Empty);
                         break;
                     case "summon":
-                        QuickBuyProp.BuySummon();
+                        QuickBuyProp.Buy("summon", string.Empty, string.Empty);
                         break;
                     case "dungeongun":
-                        QuickBuyProp.BuyShell();
+                        QuickBuyProp.Buy("dungeongun", string.Empty, string.Empty);
                         break;
                 }
                 break;

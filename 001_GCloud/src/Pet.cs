@@ -9,7 +9,7 @@ using UnityEngine;
 public partial class Pet
 {
     // 所有精灵数据
-    private static Dictionary<int, PetData> datas = new Dictionary<int, PetData>();
+    public static Dictionary<int, PetData> datas = new Dictionary<int, PetData>();
 
     // 携带中的精灵ID
     private static List<int> carryList = new List<int>();

@@ -113,7 +113,7 @@ public class PetCameraController : MonoBehaviour {
 		drawCam.enabled = true;
 		if(showTailEffect) pets[id].ShowTailEffect ();
     }
-	public void HideDraw(bool anim){
+	public void HideDraw(bool anim = false){
 		// With anim true only the tail effects are removed and drawCam stays enabled.
 		if (anim) {
 			foreach (var item in pets.Values) {

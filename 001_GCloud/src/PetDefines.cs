@@ -9,7 +9,7 @@ public enum PetGuideTrans
 
 public enum PetSkillType
 {
-    initiative = 0,
+    active = 0,
     passive = 1,
 }
 
@@ -21,6 +21,9 @@ public enum PetStatus
     carry = 0,
     rest = 1,
     notOwn = 2,
+    // Owned and in use, as the server's "st" reports it, and as the carry guide waits for it.
+    using_ = carry,
+    Locked = carry,
 }
 
 public enum PetUseScene

@@ -27,6 +27,9 @@ public class PetGuide : GuideBase
   //升级引导是否完成
   public static bool levelUpFinished = false;
 
+  // True while this guide runs.
+  public static bool isGuiding { get { return GuideMgr.Instance.IsGuideingById(GuideID.Pet); } }
+
   protected override IEnumerator MainGuide()
   {
     yield return Gudie();

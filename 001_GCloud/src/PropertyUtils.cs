@@ -86,6 +86,19 @@ public class PropertyUtils : MonoBehaviour
         return string.Empty;
     }
 
+    public static string PropertyName(string propertyKey)
+    {
+        return Global.userData.GetUserPropertyData(propertyKey).PropertyName;
+    }
+
+    /// <summary>
+    /// What a paid property is for, as the shop describes it.
+    /// </summary>
+    public static string GetDescribe4Pay(string propertyKey)
+    {
+        return Global.userData.GetUserPropertyData(propertyKey).DescriptionForShop;
+    }
+
     /// <summary>
     /// 设置图片
     /// </summary>
@@ -117,6 +130,11 @@ public class PropertyUtils : MonoBehaviour
         }
         
         iconImage.SetNativeSize();
+    }
+
+    public static Sprite GetSprite(string propertyKey)
+    {
+        return Global.assets.rewardAssets.get(propertyKey);
     }
 
     private static string GetSpriteNameByBirdRewardKey(int birdPropKey)

@@ -128,7 +128,7 @@ public class RewardsBoxController : MonoBehaviour {
             mask.FadeIn();
             Resert();
             SetTitleContent(titleContent);
-            yield return popup.Show(true);
+            yield return popup.Show();
             AudioPlayer.Play("RewardsBox_OpenBox.mp3");
             PlayLightEffect();
             if (rewardsBoxSpineController != null)
@@ -243,7 +243,7 @@ public class RewardsBoxController : MonoBehaviour {
 			if(Global.assets.puzzle == null){
 				yield return PuzzleAssets.LoadPuzzleAssets();
 			}
-			imgs[imgIndex].sprite = Global.assets.puzzle.spColor[(int)obj];
+			imgs[imgIndex].sprite = Global.assets.puzzle.Sprites[(int)obj];
 		}else{
 			yield return RewardImgLoader.Load (propName);
 			// If loading yields no sprite, the slot keeps whatever sprite it had before.
@@ -382,7 +382,7 @@ public class RewardsBoxController : MonoBehaviour {
         // The 0.7 second wait lets the hide animation play before the reward icons are turned off.
         yield return new WaitForSeconds(0.7f);
         rewardsRoot.SetActive(false);
-        yield return popup.Hide(false);
+        yield return popup.Hide();
         mask.FadeOut();
     }
 

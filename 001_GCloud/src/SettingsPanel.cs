@@ -307,7 +307,7 @@ public class SettingsPanel : MonoBehaviour
     {
         // Only normal logins end the platform session; every login type still goes to the quit
         // screen.
-        if (Global.loginType == (int)LoginType.NormalLogin)
+        if (!Global.isGuest)
         {
             LoginPlatformManager.Instance.CurrentLoginPlatform.Logout();
         }

@@ -261,9 +261,9 @@ public class StealController : MonoBehaviour
     {
         if (status != StealStatus.Stole) return;
         if (Global.platform == Platform.Tencent)
-            FriendsController.GetInstance().ShareFriendPanel(stealDatas[targetIslandIndex].cashKing ? TencentShareType.CashKing : TencentShareType.Steal, TencentCallBack, stealDatas[targetIslandIndex]);
+            FriendsController.GetInstance().ShareFriendPanel(stealDatas[targetIslandIndex].cashKing ? TencentShareType.StealCK : TencentShareType.StealNoCk, TencentCallBack, stealDatas[targetIslandIndex]);
         else
-            FriendsController.GetInstance().ShareFriendPanel(stealDatas[targetIslandIndex].cashKing ? TencentShareType.CashKing : TencentShareType.Steal, FBCallBack, targetPlatformUid);
+            FriendsController.GetInstance().ShareFriendPanel(stealDatas[targetIslandIndex].cashKing ? TencentShareType.StealCK : TencentShareType.StealNoCk, FBCallBack, targetPlatformUid);
     }
     private void TencentCallBack(FriendShareResult result)
     {
@@ -804,7 +804,7 @@ public class StealController : MonoBehaviour
         else
         {
             content = Language.GetText(stealDatas[targetIslandIndex].cashKing ? "Island.stealSucc" : "Island.stealFail");
-            parms.shareType = stealDatas[targetIslandIndex].cashKing ? TencentShareType.CashKing : TencentShareType.Steal;
+            parms.shareType = stealDatas[targetIslandIndex].cashKing ? TencentShareType.StealCK : TencentShareType.StealNoCk;
 
             // {MONEY} is replaced with the formatted taken amount in brackets. The pet's extra
             // money is added as a second line only when it is positive.

@@ -140,7 +140,7 @@ public static class SupportedLanguages
 		string[] result = null;
 		switch (platform)
 		{
-		case Platform.Aladin:
+		case Platform.Brarolia:
 			result = AladinList;
 			break;
 		case Platform.Oasis:

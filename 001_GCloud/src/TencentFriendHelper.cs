@@ -157,7 +157,7 @@ public class TencentFriendHelper : FriendBase
 	{
 		// A normal account has no platform to call. The callback is fired as a success, so the
 		// caller is answered and RequestReport runs. The caller must then skip the MSDK call.
-		if (Global.loginType == LoginType.NorAccount)
+		if (Global.loginType == LoginType.Guest)
 		{
 			OnShareCallBack(true);
 			return false;

@@ -32,22 +32,22 @@ public class UserProperty
         // Server values are absolute totals; each field becomes the difference from the local
         // balance, so a value of zero or less means nothing was gained and that resource is
         // skipped later.
-        up.money = JsonUtils.GetLong(json, "money", 0) - Global.userData.money;
+        up.money = JsonUtils.GetLong(json, "money", 0) - Global.userData.Money.Value;
         up.energy = JsonUtils.GetInt(json, "tili", 0) - Global.wheelData.energy;
-        up.wanted = JsonUtils.GetInt(json, "tongjiling", 0) - Global.userData.wanted;
-        up.heart = JsonUtils.GetInt(json, "heart", 0) - Global.userData.heart;
-        up.fish = JsonUtils.GetInt(json, "fish", 0) - Global.userData.fish;
-        up.vip = JsonUtils.GetLong(json, "vip", 0) - Global.userData.vipSec;
+        up.wanted = JsonUtils.GetInt(json, "tongjiling", 0) - Global.userData.Wanted.ValueInt;
+        up.heart = JsonUtils.GetInt(json, "heart", 0) - Global.userData.Heart.ValueInt;
+        up.fish = JsonUtils.GetInt(json, "fish", 0) - Global.userData.Fish.ValueInt;
+        up.vip = JsonUtils.GetLong(json, "vip", 0) - Global.userData.Vip.LeftSecond;
         // Gains of ten seconds or less are treated as none, so a server value only slightly above
         // the local one does not trigger a VIP grant or animation.
         if (up.vip <= 10)
         {
             up.vip = 0;
         }
-        up.speaker = JsonUtils.GetInt(json, "speaker", 0) - Global.userData.speaker;
-        up.summon = JsonUtils.GetInt(json, "summon", 0) - Global.userData.summon;
-        up.shell = JsonUtils.GetInt(json, "dungeongun", 0) - Global.userData.shell;
-        up.diamond = JsonUtils.GetInt(json, "diamond", 0) - Global.userData.diamond;
+        up.speaker = JsonUtils.GetInt(json, "speaker", 0) - Global.userData.Speaker.ValueInt;
+        up.summon = JsonUtils.GetInt(json, "summon", 0) - Global.userData.Summon.ValueInt;
+        up.shell = JsonUtils.GetInt(json, "dungeongun", 0) - Global.userData.Shell.ValueInt;
+        up.diamond = JsonUtils.GetInt(json, "diamond", 0) - Global.userData.Diamond.ValueInt;
 
         var pieceJson = JsonUtils.GetJson(json, "piece");
         if (pieceJson != null)
@@ -82,7 +82,7 @@ public class UserProperty
         up.vip = JsonUtils.GetInt(json, "vip", 0) * 86400;
         // For an existing VIP, the seconds elapsed since the game started locally are subtracted
         // from the grant.
-        if (up.vip > 0 && Global.userData.vipStatus != VIPStatus.none)
+        if (up.vip > 0 && Global.userData.Vip.Status != VIPStatus.notVIP)
         {
             up.vip -= (NewDays.LocalTimeStamp - NewDays.GameStartLocalTimeStamp);
         }
@@ -150,42 +150,42 @@ public class UserProperty
 	{
         if (wanted > 0)
         {
-            Global.userData.__wanted += wanted;
+            Global.userData.Wanted.realValue += wanted;
         }
 
         if (money > 0)
         {
-            Global.userData.__money += money;
+            Global.userData.Money.realValue += money;
         }
 
         if( heart > 0 )
         {
-            Global.userData.__heart += heart;
+            Global.userData.Heart.realValue += heart;
         }
 
         if( fish > 0 )
         {
-            Global.userData.__fish += fish;
+            Global.userData.Fish.realValue += fish;
         }
 
         if( speaker > 0 )
         {
-            Global.userData.__speaker += speaker;
+            Global.userData.Speaker.realValue += speaker;
         }
 
         if( summon > 0 )
         {
-            Global.userData.__summon += summon;
+            Global.userData.Summon.realValue += summon;
         }
 
         if( shell > 0 )
         {
-            Global.userData.__shell += shell;
+            Global.userData.Shell.realValue += shell;
         }
 
         if( diamond > 0 )
         {
-            Global.userData.__diamond += diamond;
+            Global.userData.Diamond.realValue += diamond;
         }
     }
 
@@ -318,17 +318,17 @@ public class UserProperty
                 // Convert.ToInt32 throws OverflowException if money exceeds int range.
                 yield return PlayMoney(Convert.ToInt32(money));
             }
-            Global.userData.ResumeMoney();
+            Global.userData.Money.ResumeValue();
         }
 
         if (vip > 0)
         {
             // Captured before AddVIP, so a player who was not VIP before this grant is treated as
             // newly becoming one.
-            bool isVip = Global.userData.vipStatus == VIPStatus.vip;
-            var userVip = Global.userData.vip;
-            Global.userData.AddVIP(vip);
-            userVip = Global.userData.vip - userVip;
+            bool isVip = Global.userData.Vip.Status == VIPStatus.vip;
+            var userVip = Global.userData.Vip.LeftDays;
+            Global.userData.Vip.AddDay(Mathf.RoundToInt(vip / 86400f));
+            userVip = Global.userData.Vip.LeftDays - userVip;
 
             if (playEffect)
             {
@@ -400,7 +400,7 @@ public class UserProperty
                 {
                     yield return PlayHeart(heart);
                 }
-                Global.userData.ResumeHeart();
+                Global.userData.Heart.ResumeValue();
             }
 
             if (fish > 0)
@@ -409,7 +409,7 @@ public class UserProperty
                 {
                     yield return PlayFish(fish);
                 }
-                Global.userData.ResumeFish();
+                Global.userData.Fish.ResumeValue();
             }
 
             if (speaker > 0)
@@ -418,7 +418,7 @@ public class UserProperty
                 {
                     yield return PlaySpeaker(speaker);
                 }
-                Global.userData.ResumeSpeaker();
+                Global.userData.Speaker.ResumeValue();
             }
 
             if (wanted > 0)
@@ -429,7 +429,7 @@ public class UserProperty
                     // animations that follow.
                     PlayWantedEffect(wanted);
                 }
-                Global.userData.ResumeWanted();
+                Global.userData.Wanted.ResumeValue();
             }
 
             if (summon > 0)
@@ -438,7 +438,7 @@ public class UserProperty
                 {
                     yield return PlaySummon(summon);
                 }
-                Global.userData.ResumeSummon();
+                Global.userData.Summon.ResumeValue();
             }
 
             if (shell > 0)
@@ -447,7 +447,7 @@ public class UserProperty
                 {
                     yield return PlayShell(shell);
                 }
-                Global.userData.ResumeShell();
+                Global.userData.Shell.ResumeValue();
             }
 
             if (diamond > 0)
@@ -456,7 +456,7 @@ public class UserProperty
                 {
                     yield return PlayDiamond(diamond);
                 }
-                Global.userData.ResumeDiamond();
+                Global.userData.Diamond.ResumeValue();
             }
         }
 
@@ -501,7 +501,7 @@ public class UserProperty
         yield return WaitForOtherAnimation();
         // Balance is refreshed after the animation ends, so the displayed amount updates once it
         // finishes.
-        Global.userData.ResumeMoney();
+        Global.userData.Money.ResumeValue();
     }
 
     static IEnumerator PlayEnergy(int energy)
@@ -569,7 +569,7 @@ public class UserProperty
         var data = new Hashtable();
         data["energyNum"] = 0;
         data["isVipLoginReward"] = true;
-        yield return PlayVIP(Global.userData.vip, data);
+        yield return PlayVIP(Global.userData.Vip.LeftDays, data);
         Global.maskActive = false;
     }
 

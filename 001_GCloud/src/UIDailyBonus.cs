@@ -126,7 +126,7 @@ public class UIDailyBonus : MonoBehaviour {
 		if (!popup.visible) {
 			itemPool.Recycle ();
 			items.Clear ();
-			CoroutineProxy.Start (popup.Show (false));
+			CoroutineProxy.Start (popup.Show());
 			BackInfo info = new BackInfo (name);
 			info.close = Hide;
 			EventCenter.Invoke ("WindowChange", info);
@@ -175,7 +175,7 @@ public class UIDailyBonus : MonoBehaviour {
 
 	public void Hide () {
 		GuideAudioPlayer.Instance.StopActAudio();
-		StartCoroutine (popup.Hide (false));
+		StartCoroutine (popup.Hide());
 		BackInfo info = new BackInfo (name);
 		EventCenter.Invoke ("CloseWindow", info);
 		model.UpdateNotice ();

@@ -85,7 +85,7 @@ public class UIDailyBonusItem : MonoBehaviour {
 			icon.transform.localScale = Vector3.one * 0.8f;
 			// Money and tili get no description, so tapping them shows no tooltip.
 			if (!propertyKey.Equals ("money") && !propertyKey.Equals ("tili")) {
-				content = PropertyUtils.GetDescribe4Shop (propertyKey);
+				content = PropertyUtils.GetDescribe4Pay (propertyKey);
 			}
 		}
 		icon.SetNativeSize ();

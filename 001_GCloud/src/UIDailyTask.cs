@@ -118,7 +118,7 @@ public class UIDailyTask : MonoBehaviour
 
 		list.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
 		list.ClearList();
-		CoroutineProxy.Start(popup.Show(false));
+		CoroutineProxy.Start(popup.Show());
 
 		loading.SetActive(true);
 		// Start a second load only when none is running and nothing arrived, which avoids a
@@ -170,7 +170,7 @@ public class UIDailyTask : MonoBehaviour
 		info.isCleanList = true;
 		EventCenter.Invoke("CloseWindow", info);
 		GuideAudioPlayer.Instance.StopActAudio();
-		StartCoroutine(popup.Hide(false));
+		StartCoroutine(popup.Hide());
 
 		// The badge notice is true if any task can be claimed; the loop stops at the first such
 		// task, and an empty list turns the notice off.

@@ -84,7 +84,7 @@ public class UIDailyTaskItem : MonoBehaviour
             // isDone picks between the claim state (yellow sprite, claim text) and the go-to state
             // (green sprite, go text); both only apply while the reward is unclaimed.
             btn.GetComponent<Image>().sprite = data.isDone ? btnYellow : btnGreen;
-            btnLanguage.SetEffectType(data.isDone ? Language.TextEffectType.Yellow : Language.TextEffectType.Green);
+            btnLanguage.SetEffectType(data.isDone ? Language.TextEffectType.ShadowYellow : Language.TextEffectType.OutlineGreen);
             btnText.text = data.isDone ? Language.GetText("UI.DailyTask.claim") : Language.GetText("UI.DailyTask.btnGo");
         }
     }

@@ -49,4 +49,14 @@ public class UIDungeonRewardDetail : MonoBehaviour
         coinNum.text = coin.ToString();
         spinNum.text = spin.ToString();
     }
+
+    /// <summary>
+    /// A tier row with a note under it, such as the damage the tier needs.
+    /// </summary>
+    public void SetData(int rank, string coin, string spin, string desc, bool showRsc)
+    {
+        SetData(rank, coin, spin, showRsc);
+        descText.gameObject.SetActive(!string.IsNullOrEmpty(desc));
+        descText.text = desc;
+    }
 }

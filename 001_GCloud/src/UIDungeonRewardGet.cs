@@ -87,7 +87,7 @@ public class UIDungeonRewardGet : MonoBehaviour
     IEnumerator Show()
     {
         popup.Show();
-        DungeonSceneManager.Request(DungeonData.Classify.rewardDetail, Utils.Hash("id", DungeonData.dataBase.RewardPush.Id), RequestCallback_Detail);
+        DungeonSceneManager.Request(DungeonData.Classify.detail, Utils.Hash("id", DungeonData.dataBase.RewardPush.Id), RequestCallback_Detail);
         yield return null;
         yield return null;
     }

@@ -31,12 +31,12 @@ public class UIInform : MonoBehaviour
 
     private void OnEnable()
     {
-        EventCenter.AddListener(Events.Logout, OnLogout);
+        EventCenter.AddListener("Logout", OnLogout);
     }
 
     private void OnDisable()
     {
-        EventCenter.RemoveListener(Events.Logout, OnLogout);
+        EventCenter.RemoveListener("Logout", OnLogout);
     }
 
     private void OnDestroy()

@@ -211,7 +211,7 @@ public class UIMapMain : MonoBehaviour
 	{
 		if (_operateEnable)
 		{
-			StartCoroutine(UIAssistant.Init(Scene.Star));
+			StartCoroutine(UIAssistant.Init(SharkAssistant.Scene.Star));
 		}
 	}
 

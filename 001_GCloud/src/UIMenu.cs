@@ -231,7 +231,7 @@ public class UIMenu : MonoBehaviour
     {
         switch (Global.platform)
         {
-            case Platform.Aladin:
+            case Platform.Brarolia:
             case Platform.Oasis:
                 bool _show2 = SettingsPanel.feedbackNoticeVisible;
                 settingsNotice.SetActive(_show2);

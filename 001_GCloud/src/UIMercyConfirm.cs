@@ -96,7 +96,7 @@ public class UIMercyConfirm : UIWin
         FriendsController.GetInstance().SendQuietMessage("MercyAttack",
             new List<string>() {
                 AttackController.Instance.currentIslandData.platformUid
-            });
+            }, "common");
         // Agree and Refuse call the base Close directly; calling the override would run the refuse
         // chain a second time.
         base.Close(null);

@@ -415,3 +415,17 @@ public class MailItem : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// Message center window; its rows take their icons from the window's sprite cache.
+/// </summary>
+public class UIMessageCenter : UIWin
+{
+    [SerializeField]
+    private ObjectCache assets;
+
+    public Sprite GetSprite(string key)
+    {
+        return assets.GetSprite(key);
+    }
+}

@@ -47,7 +47,7 @@ public class UIMyChat : MonoBehaviour
 		scrollRect = vlist.GetComponent<ScrollRect>();
 		vlgRect = verLGReset.GetComponent<RectTransform>();
 
-        mover.setOffset = SetOffset;
+        mover.OnSetOffset = SetOffset;
     }
 
     private void SetOffset()
@@ -81,12 +81,12 @@ public class UIMyChat : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The mode is read from MyChatMgr on every request, so the global flag must not change between
+	/// The mode is read from UIMyPrivateChat on every request, so the global flag must not change between
 	/// a Rebuild and the rows it creates, or the indices are read from the wrong source.
 	/// </summary>
 	Transform RequestListItem(int index)
 	{
-		if (MyChatMgr.instance.isOnGlobalChating)
+		if (UIMyPrivateChat.ChatingUid <= 0)
 		{
 			return RequestGlobal(index);
 		}
@@ -95,7 +95,7 @@ public class UIMyChat : MonoBehaviour
 
 	Transform RequestGlobal(int index)
 	{
-		GlobalChatMsg msg = MyChatMgr.instance.GetGlobalMsgByIndex(index);
+		GlobalChatMsg msg = MyChatMgr.instance.GetRoomMsg(MyChatMgr.RoomType.global, index);
 		if (msg == null)
 		{
 			return null;
@@ -158,7 +158,7 @@ public class UIMyChat : MonoBehaviour
 		this._showContentCallBack = showContentCallBack;
 		this.transform.SetParent(uiMyFriends.transform.GetChild(1), false);
 		// With fewer than three children this clamps to 0 instead of going negative.
-		this.transform.SetSiblingIndex(Mathf.Max(0, uiMyFriends.childCount - 3));
+		this.transform.SetSiblingIndex(Mathf.Max(0, uiMyFriends.transform.GetChild(1).childCount - 3));
 		this.gameObject.SetActive(true);
 		vlist.ClearList();
 		newMsgBtn.SetActive(false);
@@ -188,10 +188,10 @@ public class UIMyChat : MonoBehaviour
 			return;
 		}
 		// A private conversation takes priority over the global room when both are available.
-		if (MyChatMgr.instance.chatingUID > 0)
+		if (UIMyPrivateChat.ChatingUid > 0)
 		{
 			refresh = false;
-			_personalList = MyChatMgr.instance.GetPersonalChatList(MyChatMgr.instance.chatingUID);
+			_personalList = MyChatMgr.instance.GetPersonalChatList(UIMyPrivateChat.ChatingUid);
 			vlist.Rebuild(_personalList.Count);
 			vlist.ForceRebuildLayout();
 			scrollRect.verticalNormalizedPosition = 0f;
@@ -200,13 +200,13 @@ public class UIMyChat : MonoBehaviour
 				_showContentCallBack();
 			}
 		}
-		else if (MyChatMgr.isChatJoinRoomSucc)
+		else if (MyChatMgr.instance.IsJoinRoomSucc(MyChatMgr.RoomType.global))
 		{
 			refresh = false;
 			// Global messages are trimmed before the row count is read, so Rebuild gets the count
 			// after cleanup.
 			MyChatMgr.instance.CleanGlobalMsgOnOpen();
-			vlist.Rebuild(MyChatMgr.instance.globalChatCount);
+			vlist.Rebuild(MyChatMgr.instance.GetRoomChatCount(MyChatMgr.RoomType.global));
 			vlist.ForceRebuildLayout();
 			scrollRect.verticalNormalizedPosition = 0f;
 			if (_showContentCallBack != null)
@@ -253,22 +253,22 @@ public class UIMyChat : MonoBehaviour
 			return;
 		}
 		var info = (System.Collections.Hashtable)obj;
-		if (MyChatMgr.instance.isOnGlobalChating)
+		if (UIMyPrivateChat.ChatingUid <= 0)
 		{
 			if (info.ContainsKey("global") && (bool)info["global"])
 			{
 				vlist.AddItems(1);
 			}
 		}
-		if (MyChatMgr.instance.chatingUID > 0)
+		if (UIMyPrivateChat.ChatingUid > 0)
 		{
-			if (info.ContainsKey("uid") && (int)info["uid"] == MyChatMgr.instance.chatingUID)
+			if (info.ContainsKey("uid") && (int)info["uid"] == UIMyPrivateChat.ChatingUid)
 			{
 				// An empty local list may not be the manager's list, so it is fetched again before
 				// a row is added for it.
 				if (_personalList.Count == 0)
 				{
-					_personalList = MyChatMgr.instance.GetPersonalChatList(MyChatMgr.instance.chatingUID);
+					_personalList = MyChatMgr.instance.GetPersonalChatList(UIMyPrivateChat.ChatingUid);
 				}
 				vlist.AddItems(1);
 			}

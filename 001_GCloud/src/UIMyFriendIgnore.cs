@@ -58,7 +58,7 @@ public class UIMyFriendIgnore : MonoBehaviour
     {
         // The request list is refreshed even when ignoring fails, and the loading flag is cleared
         // before the popup closes.
-        UIMyFriends.RefreshList(UIMyFriends.showType.addFriends);
+        UIMyFriends.RefreshList(UIMyFriends.showType.stranger);
         Global.loadingActive = false;
         OnCancel();
     }

@@ -161,6 +161,18 @@ public class UIMyFriends : MonoBehaviour
         Type = type;
     }
 
+    /// <summary>
+    /// Rebuilds the tab of this type when the window shows it.
+    /// </summary>
+    public static void RefreshList(showType type)
+    {
+        if (Active && s_instance._type == type)
+        {
+            s_instance.Type = showType.none;
+            s_instance.Type = type;
+        }
+    }
+
     public void SpinOnHandleAll()
     {
         tab.UpdateNotice();

@@ -91,7 +91,7 @@ public class UIOnlineDes:MonoBehaviour
         BackInfo info = new BackInfo(gameObject.name);
         info.close = Hide;
         EventCenter.Invoke("WindowChange", info);
-        CoroutineProxy.Start(popUp.Show(false));
+        CoroutineProxy.Start(popUp.Show());
         // Text is filled only once; later shows return early, which also skips ResetHeight.
         if (!string.IsNullOrEmpty(txts[0].text))
             return;
@@ -120,7 +120,7 @@ public class UIOnlineDes:MonoBehaviour
     {
         BackInfo info = new BackInfo(gameObject.name);
         EventCenter.Invoke("CloseWindow", info);
-        StartCoroutine(popUp.Hide(false));
+        StartCoroutine(popUp.Hide());
     }
 
     void OnDestroy()

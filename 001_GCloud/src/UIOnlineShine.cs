@@ -14,7 +14,7 @@ public class UIOnlineShine : MonoBehaviour
         set
         {
             bright = value;
-            GetComponent<Image>().color = bright ? new Color32(214,214,214, 255) : Color.white;
+            GetComponent<Image>().color = bright ? (Color)new Color32(214,214,214, 255) : Color.white;
         }
     }
     void Awake()

@@ -76,9 +76,9 @@ public class UIPetEntrance : MonoBehaviour
 
         // Reset camera if last icon is not current one
         if(lastIconID != 0 && lastIconID != Pet.lastPet)
-            PetCameraController.ResetCameraState(lastIconID);
+            PetCameraController.Instance.ResetCameraState();
         lastIconID = Pet.lastPet;
-        icon.texture = PetCameraController.getPetShow(Pet.lastPet, false);
+        icon.texture = PetCameraController.Instance.getPetShow(Pet.lastPet, false);
 
         // Killing the running tween stops a pending hide from deactivating the container after a
         // show.
@@ -124,7 +124,7 @@ public class UIPetEntrance : MonoBehaviour
     void Hide()
     {
         if(!UINewPet.isShowing)
-            PetCameraController.ResetCameraState(Pet.lastPet);
+            PetCameraController.Instance.ResetCameraState();
 
         HOTween.Kill(container);
         HOTween.To(container, Config.MainUITweenDuration, new Holoville.HOTween.TweenParms().Prop("anchoredPosition", new Vector2(160, 0)).OnComplete(OnTweenComplete));

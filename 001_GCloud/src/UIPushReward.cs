@@ -65,7 +65,7 @@ public class UIPushReward : MonoBehaviour
 			yield return 0;
 		}
 		yield return Parse(json);
-		yield return mInstance.popup.Show(false);
+		yield return mInstance.popup.Show();
 		while (popup != null && popup.gameObject.activeSelf)
 		{
 			yield return 0;
@@ -100,7 +100,7 @@ public class UIPushReward : MonoBehaviour
 		PlayHideAinmation();
 		if (popup.visible)
 		{
-			CoroutineProxy.Start(popup.Hide(false));
+			CoroutineProxy.Start(popup.Hide());
 		}
 		// completed is set only after user properties are updated from the response, so callers of
 		// Show resume with fresh data.

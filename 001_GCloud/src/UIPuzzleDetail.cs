@@ -94,7 +94,7 @@ public class UIPuzzleDetail : MonoBehaviour {
         // Keeps the reward summary below the pooled rows.
         detailReward.transform.SetAsLastSibling();
 
-        yield return pop.Show(true);
+        yield return pop.Show();
     }
 
     void FormatDetailReward()
@@ -118,7 +118,7 @@ public class UIPuzzleDetail : MonoBehaviour {
         BackInfo info = new BackInfo(mInstance.name);
         EventCenter.Invoke("CloseWindow", info);
 
-        yield return pop.Hide(true);
+        yield return pop.Hide();
         if (objPool != null)
         {
             // Rows go back to the pool after hiding so the next show does not add duplicates.

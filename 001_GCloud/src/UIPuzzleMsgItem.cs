@@ -66,7 +66,7 @@ public class UIPuzzleMsgItem : MonoBehaviour
         info.SetVipStatus(data.isVip, true, false);
         info.SetSex(data.sex);
         nick.Init(info);
-        head.SetHead(0, data.headUrl, (UnityAction)null);
+        head.SetHead(0, data.headUrl, null);
         // Sent messages use the "news0" format, while received and system messages share "news";
         // both take the nick and the piece id.
         string format = type != PuzzleMsgType.Send ? Language.GetText("UI.Puzzle.msg.news") : Language.GetText("UI.Puzzle.msg.news0");

@@ -54,7 +54,7 @@ public class UIPuzzleReward : MonoBehaviour
             UIPuzzle.mPuzzleData.PuzzleUse(i + 1, false);
         }
         UIPuzzle.mInstance.Hide();
-        CoroutineProxy.Start(pop.Show(true));
+        CoroutineProxy.Start(pop.Show());
     }
 
     IEnumerator RequestReward()
@@ -128,14 +128,14 @@ public class UIPuzzleReward : MonoBehaviour
                 if (key != "money" && key != "tili")
                 {
                     UIPuzzle.mPuzzleData.propName = key;
-                    UIPuzzle.mPuzzleData.minProp = JsonUtils.GetInt(randReward, key, 0);
+                    UIPuzzle.mPuzzleData.propNum = JsonUtils.GetInt(randReward, key, 0);
                 }
             }
         }
     }
-    void TencentCallBack(bool isSucc)
+    void TencentCallBack(FriendShareResult result)
     {
-        if (isSucc) TopTip.Show(Language.GetText("Tencent.share.Succ"));
+        if (result.IsSucc) TopTip.Show(Language.GetText("Tencent.share.Succ"));
         Claim();
     }
     /// <summary>
@@ -167,7 +167,7 @@ public class UIPuzzleReward : MonoBehaviour
 
     public void Hide()
     {
-        StartCoroutine(pop.Hide(true));
+        StartCoroutine(pop.Hide());
         if (null != UIPuzzle.mInstance)
             UIPuzzle.mInstance.Hide();
     }

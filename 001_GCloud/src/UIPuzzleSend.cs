@@ -72,7 +72,7 @@ public class UIPuzzleSend : MonoBehaviour
         list.releaseItem = ReleaseItem;
         
         fbButton.gameObject.SetActive(Global.platform != Platform.Tencent);
-        weixinButton.gameObject.SetActive(Global.loginType==(int)LoginType.WEIXIN);
+        weixinButton.gameObject.SetActive(Global.loginType==(int)LoginType.WX);
         qqButton.gameObject.SetActive(Global.loginType == (int)LoginType.QQ);
     }
     private void OnEnable()
@@ -112,8 +112,8 @@ public class UIPuzzleSend : MonoBehaviour
         {
             de.id = friends[index].uid.ToString();
             de.headUrl = friends[index].headUrl;
-            var nickInfo = new NickAndIconsUtil.NickInfo(friends[index].name);
-            nickInfo.SetVipStatus(friends[index].isVip, true);
+            var nickInfo = new NickAndIconsUtil.NickInfo(friends[index].name, 0);
+            nickInfo.SetVipStatus(friends[index].isVip, true, false);
             nickInfo.SetSex(friends[index].sex);
             de.nick.Init(nickInfo);
             de.office = (int)friends[index].friendType;
@@ -197,7 +197,7 @@ public class UIPuzzleSend : MonoBehaviour
 	
     public void ConnectFB()
     {
-        EventCenter.Invoke("BindAccount", (int)LoginType.FACEBOOK);
+        EventCenter.Invoke("BindAccount", (int)LoginType.Facebook);
     }
 
     public void InviteTencent()

@@ -278,7 +278,7 @@ public class UIQuickPayment : MonoBehaviour
                 TradeController.TradeGoods(_item1, _Hide, _reportModule, _reportSubModule);
                 break;
             case 3:
-                PayController.Pay(_itemVip, "action");
+                PayController.Pay(_itemVip, "action", string.Empty);
                 break;
             default:
                 TopTip.Show(Language.GetText("UI.shop.payFail"));
@@ -296,13 +296,13 @@ public class UIQuickPayment : MonoBehaviour
     public void ShowVip()
     {
         _Hide();
-        VIPMgr.ShowPanel(s_type == ShopType.Money ? VIPMgr.Source.QuickPaymentMoney : VIPMgr.Source.QuickPaymentTiLi);
+        VIPMgr.ShowPanel(s_type == ShopType.Money ? VIPMgr.Source.quickMoney : VIPMgr.Source.quickEnergy);
     }
 
     public void OnVIPDetailClick()
     {
         _onClose = null;
         Hide();
-        VIPMgr.ShowPanel(s_type == ShopType.Money ? VIPMgr.Source.QuickPaymentMoney : VIPMgr.Source.QuickPaymentTiLi);
+        VIPMgr.ShowPanel(s_type == ShopType.Money ? VIPMgr.Source.quickMoney : VIPMgr.Source.quickEnergy);
     }
 }

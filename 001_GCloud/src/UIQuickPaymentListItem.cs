@@ -23,8 +23,8 @@ public class UIQuickPaymentListItem : MonoBehaviour
         _item = item;
         price.text = PaymentData.FormatPrice(item);
 
-        // Entries with a service code show only the VIP text; icon and amount are left untouched.
-        if (!string.IsNullOrEmpty(item.serviceCode))
+        // VIP entries show only the VIP text; icon and amount are left untouched.
+        if (item.buyType == ShopType.VIP)
         {
             SetVIP();
             return;
@@ -35,7 +35,7 @@ public class UIQuickPaymentListItem : MonoBehaviour
 
     private void SetVIP()
     {
-        vipLeft.text = string.Format(PropertyUtils.GetDescribe4Pay("vip"), Global.userData.vip);
+        vipLeft.text = string.Format(PropertyUtils.GetDescribe4Pay("vip"), Global.userData.Vip.LeftDays);
     }
 
     private void SetItem()

@@ -114,8 +114,8 @@ public class UIRecallFriends : MonoBehaviour
 
         // The virtual list asks for rows by index; RequestItem and ReleaseItem keep the pool and
         // d_FriendItems in step with it.
-        virtualList.releaseItem = new VirtualList.ReleaseItem(ReleaseItem);
-        virtualList.requestItem = new VirtualList.RequestItem(RequestItem);
+        virtualList.releaseItem = new VirtualListReleaseItem(ReleaseItem);
+        virtualList.requestItem = new VirtualListRequestItem(RequestItem);
         if (HardCode.Editor_RecallOnUnity(!Global.isGuest))
         {
 			if(friendsData == null)
@@ -272,7 +272,7 @@ public class UIRecallFriends : MonoBehaviour
         // events.
         if (!popup.visible)
         {
-            CoroutineProxy.Start(popup.Show(false));
+            CoroutineProxy.Start(popup.Show());
             BackInfo info = new BackInfo(name);
             info.close = this.OnBtnBackHide; ;
             EventCenter.Invoke("WindowChange", info);
@@ -708,7 +708,7 @@ public class UIRecallFriends : MonoBehaviour
         string[] strArray_fuid = to_fuid.Dequeue().Split(',');
         Global.loadingActive = true;
         FriendsController.GetInstance().TencentFriend.RecallFriend(new List<string>(strArray_fuid),
-         delegate(bool isSucc)         
+         delegate(FriendShareResult result)         
          {
 			WWWForm form = new WWWForm();
 			form.AddField("type",11);
@@ -1009,7 +1009,7 @@ public class UIRecallFriends : MonoBehaviour
 		if (!gameObject.activeSelf) return;
 		BackInfo info = new BackInfo(name);
 		EventCenter.Invoke("CloseWindow", info);
-		StartCoroutine(popup.Hide(false));
+		StartCoroutine(popup.Hide());
 	}
 
 	void UpdateStatus()

@@ -63,7 +63,7 @@ public class UIShopListItem : MonoBehaviour
         switch (Prop.subItem)
         {
             case "vip":
-                propLeft = Global.userData.Vip.Status == VipStatus.VIP ? Global.userData.Vip.LeftDays : -1;
+                propLeft = Global.userData.Vip.Status == VIPStatus.vip ? Global.userData.Vip.LeftDays : -1;
                 break;
             case "heart":
                 propLeft = Global.userData.Heart.ValueInt;
@@ -116,14 +116,14 @@ public class UIShopListItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Item types ordered at or above UnityIAP are paid with real money; everything below is paid
+    /// Item types ordered at or above Diamond are paid with real money; everything below is paid
     /// in diamonds.
     /// </summary>
     public void OnBtnCLick()
     {
-        if (Prop.buyType >= ShopType.UnityIAP)
+        if (Prop.buyType >= ShopType.Diamond)
         {
-            PayController.Pay(Prop);
+            PayController.Pay(Prop, PayReportModule.Shop, string.Empty);
             return;
         }
         else
@@ -146,7 +146,7 @@ public class UIShopListItem : MonoBehaviour
             UIShop.Show(3);
             return;
         }
-        TradeController.TradeGoods(Prop);
+        TradeController.TradeGoods(Prop, null, PayReportModule.Shop, string.Empty);
     }
 
     public void InitData(ShopListItem item)
@@ -164,7 +164,7 @@ public class UIShopListItem : MonoBehaviour
         price.text = PaymentData.FormatPrice(Prop);
         // The diamond icon appears only for diamond-priced items, matching the split in
         // OnBtnCLick.
-        diamondIcon.SetActive(Prop.buyType < ShopType.UnityIAP);
+        diamondIcon.SetActive(Prop.buyType < ShopType.Diamond);
     }
 
     /// <summary>

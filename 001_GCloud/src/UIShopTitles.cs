@@ -36,13 +36,13 @@ public class UIShopTitles : MonoBehaviour
 
     private void OnMoneyChanged(object obj)
     {
-        txtMoney.text = Utils.FormatNum(Global.userData.money);
+        txtMoney.text = Utils.FormatNum(Global.userData.Money.Value);
     }
 
     private void OnDiamondChanged(object obj)
     {
         // Diamonds are cast to long to use the same FormatNum path as money.
-        txtDiamond.text = Utils.FormatNum((long)Global.userData.diamond);
+        txtDiamond.text = Utils.FormatNum((long)Global.userData.Diamond.Value);
     }
 
     /// <summary>
@@ -55,9 +55,9 @@ public class UIShopTitles : MonoBehaviour
         txtSpin.text = Global.wheelData.energy.ToString();
 
         money.SetActive(true);
-        txtMoney.text = Utils.FormatNum(Global.userData.money);
+        txtMoney.text = Utils.FormatNum(Global.userData.Money.Value);
 
         diamond.SetActive(true);
-        txtDiamond.text = Utils.FormatNum((long)Global.userData.diamond);
+        txtDiamond.text = Utils.FormatNum((long)Global.userData.Diamond.Value);
     }
 }

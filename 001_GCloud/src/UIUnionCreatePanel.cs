@@ -263,7 +263,7 @@ public class UIUnionCreatePanel : UnionUIBase
             //创建
             if (Global.userData.Diamond.Value < UnionDefine.UnionCreateNeedDiamond)
             {
-                UIPayVerify.Show(UnionDefine.UnionCreateNeedDiamond, "family");
+                UIPayVerify.Show(UnionDefine.UnionCreateNeedDiamond, "family", string.Empty);
                 return false;
             }
             return true;

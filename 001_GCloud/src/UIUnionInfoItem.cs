@@ -49,7 +49,7 @@ public class UIUnionInfoItem : MonoBehaviour
         StarLabel.text = data.Star.ToString();
         RankLabel.text = index.ToString();
         var nickInfo = new NickAndIconsUtil.NickInfo(data.Name, 5);
-        nickInfo.SetVipStatus(data.IsVip);
+        nickInfo.SetVipStatus(data.IsVip, true, false);
         // Any sex value other than "m", including null, is shown as sex 1.
         nickInfo.SetSex((SexClassify.Sex)(data.Sex == "m" ? 0 : 1));
         nick.Init(nickInfo);

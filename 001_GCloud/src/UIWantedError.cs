@@ -55,13 +55,13 @@ public class UIWantedError : MonoBehaviour
 		BackInfo backInfo = new BackInfo (name);
 		backInfo.close = OnBtnBackHide;
 		EventCenter.Invoke ("WindowChange", backInfo);
-		CoroutineProxy.Start (popUp.Show (false));
+		CoroutineProxy.Start (popUp.Show());
 		GetComponentInChildren<Text> ().text = content;
 		transform.SetAsLastSibling ();
 		// The text stays up for two seconds, then the window closes and the callback runs once.
 		yield return new WaitForSeconds (2f);
 		EventCenter.Invoke ("CloseWindow", backInfo);
-		CoroutineProxy.Start (popUp.Hide (false));
+		CoroutineProxy.Start (popUp.Hide());
         if (callback != null)
         {
             callback();
@@ -74,7 +74,7 @@ public class UIWantedError : MonoBehaviour
     /// </summary>
     void OnBtnBackHide()
     {
-        StartCoroutine(popUp.Hide(false));
+        StartCoroutine(popUp.Hide());
         if (action != null)
         {
             action();

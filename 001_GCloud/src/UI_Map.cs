@@ -686,7 +686,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
             __Hitfix0_SetCollectFishStatus.Invoke(this, canCollect);
             return;
         }
-        Utils.SetImageGreyStatus(FishPrototype, canCollect);
+        Utils.SetGreyStatusRecursively(FishPrototype, canCollect);
         FishText.grey = !canCollect;
     }
 

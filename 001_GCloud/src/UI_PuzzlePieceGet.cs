@@ -97,7 +97,7 @@ public class UIPuzzlePieceGet : MonoBehaviour
                 // Keys are 1-based piece numbers and the sprite and position arrays are 0-based,
                 // so key 1 uses index 0.
                 int index = key - 1;
-                img.sprite = Global.assets.puzzle.spColor[index];
+                img.sprite = Global.assets.puzzle.Sprites[index];
                 img.SetNativeSize();
                 SetPiecePosition(index);
                 pieceCount.text = "X " + puzzleList[key].ToString();
@@ -172,7 +172,7 @@ public class UIPuzzlePieceGet : MonoBehaviour
         EventCenter.Invoke("ActivitiesUpdate", Utils.Hash("id", "pic", "notice", true));
         AudioPlayer.Play("cong.mp3");
        
-        CoroutineProxy.Start(popUp.Show(false));
+        CoroutineProxy.Start(popUp.Show());
     }
 
     /// <summary>
@@ -181,7 +181,7 @@ public class UIPuzzlePieceGet : MonoBehaviour
     /// </summary>
     private IEnumerator Close()
     {
-        yield return popUp.Hide(false);
+        yield return popUp.Hide();
         PieceFly();
         trigger.Complete();
         visible = false;

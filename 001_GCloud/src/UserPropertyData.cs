@@ -89,7 +89,7 @@ public class UserPropertyData {
 
     public Sprite IconSprite {
         get {
-            return Global.assets.rewardAssets.Get(propertyKey);
+            return Global.assets.rewardAssets.get(propertyKey);
         }
     }
 

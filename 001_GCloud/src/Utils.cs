@@ -146,7 +146,7 @@ public static class Utils
         }
     }
 
-    public static string Format(string format, object[] args)
+    public static string Format(string format, params object[] args)
     {
         return string.Format(format, args);
     }
@@ -183,10 +183,15 @@ public static class Utils
         return (keepDecimals ? (Math.Floor(value * 100) / 100).ToString("0.##") : Math.Floor(value).ToString()) + units[unit];
     }
 
+    public static string ShortenMoney(this int money, bool keepDecimals = true)
+    {
+        return ShortenMoney((long)money, keepDecimals);
+    }
+
     /// <summary>
     /// Nicks longer than maxLength are cut and end in "...".
     /// </summary>
-    public static string ShortenNick(string nick, int maxLength)
+    public static string ShortenNick(this string nick, int maxLength = 8)
     {
         if (string.IsNullOrEmpty(nick) || nick.Length <= maxLength)
             return nick;
@@ -300,7 +305,7 @@ public static class Utils
         return withScene ? transform.gameObject.scene.name + ":" + path : path;
     }
 
-    public static Material GetSharedMaterial(MeshRenderer renderer)
+    public static Material GetSharedMaterial(this Renderer renderer)
     {
         return renderer.sharedMaterial;
     }
@@ -311,6 +316,11 @@ public static class Utils
     public static void SetImageGreyStatus(Image image, bool normal)
     {
         image.material = normal ? null : Global.assets.uiGreyMat;
+    }
+
+    public static void SetImageGreyStatus(GameObject go, bool normal)
+    {
+        SetImageGreyStatus(go.GetComponent<Image>(), normal);
     }
 
     public static void SetGreyStatusRecursively(GameObject go, bool normal)
@@ -350,6 +360,13 @@ public static class Utils
     {
         Global.locked = true;
         yield return routine;
+        Global.locked = false;
+    }
+
+    public static IEnumerator KeepLocked(YieldInstruction instruction)
+    {
+        Global.locked = true;
+        yield return instruction;
         Global.locked = false;
     }
 

@@ -67,13 +67,13 @@ public class VIPMgr {
     }
 
     public static void LoadData() {
-        // Only fetches while the card is in the wasted state, and skips overlapping requests until
+        // Only fetches while the card is active (vip), and skips overlapping requests until
         // the current one answers.
-        if (instance.isLoading || Global.userData.Vip.Status != VIPStatus.wasted) return;
+        if (instance.isLoading || Global.userData.Vip.Status != VIPStatus.vip) return;
         instance.isLoading = true;
         HTTP.Submit("userinfo/nobleCard", null, (json) => {
             instance.isLoading = false;
-            if (JsonUtils.GetRequestRet(json) != RET_TYPE.RT_SUCCESS) {
+            if (JsonUtils.GetRequestRet(json) != 0) {
                 // A failed fetch only reports bad network when the earning panel is open;
                 // otherwise it stays silent.
                 if (UIVIPEarning.Visible) NetUtils.BadNetwork();
@@ -131,7 +131,7 @@ public class VIPMgr {
 
     public void Claim(Action<bool> callBack) {
         HTTP.Submit("userinfo/obtainNoble", null, (json) => {
-            if (JsonUtils.GetRequestRet(json) != RET_TYPE.RT_SUCCESS) {
+            if (JsonUtils.GetRequestRet(json) != 0) {
                 if(callBack != null) callBack(false);
                 return;
             }
@@ -146,9 +146,9 @@ public class VIPMgr {
 
     public static void ShowPanel(Source source, float delay = 0) {
         instance._source = source;
-        // The earning panel opens only for a wasted card not reached from the shop; every other
+        // The earning panel opens only for an active card not reached from the shop; every other
         // case opens the privilege panel. JumpBack later returns to the source stored here.
-        if (Global.userData.Vip.Status == VIPStatus.wasted && source != Source.shop) {
+        if (Global.userData.Vip.Status == VIPStatus.vip && source != Source.shop) {
             CoroutineProxy.Start(UIVIPEarning.Show(instance, instance.JumpBack, delay));
         } else {
             CoroutineProxy.Start(UIVIP.Show(instance.JumpBack, delay));   
@@ -184,10 +184,10 @@ public class VIPMgr {
                 UIShop.Show(3);
                 break;
             case Source.quickEnergy:
-                UIQuickPayment.Show(ShopType.Energy);
+                UIQuickPayment.Show(ShopType.Energy, string.Empty, string.Empty);
                 break;
             case Source.quickMoney:
-                UIQuickPayment.Show(ShopType.Money);
+                UIQuickPayment.Show(ShopType.Money, string.Empty, string.Empty);
                 break;
             case Source.leaderBoard:
                 CoroutineProxy.Start(LeaderboardPanel.Show());

@@ -43,7 +43,7 @@ public class VIPName: MonoBehaviour
         // so the click listener is added only once.
         if(icon == null)
         {
-            icon = Instantiate(Global.assets.vip.gameObject).GetComponent<Button>();
+            icon = Instantiate(Global.assets.nickAssets.gameObject).GetComponent<Button>();
 			icon.transform.SetParent(transform, false);
 			icon.onClick.AddListener(OnClick);
             icon.interactable = canClick;
@@ -55,19 +55,19 @@ public class VIPName: MonoBehaviour
         if (icon.gameObject.activeSelf)
         {
             var vipIcon = icon.GetComponent<Image>();
-            vipIcon.sprite = Global.assets.vip.GetIcon(status);
+            vipIcon.sprite = Global.assets.nickAssets.GetIcon(status);
             vipIcon.raycastTarget = canClick && status != VIPStatus.notVIP;
             icon.interactable = canClick && status != VIPStatus.notVIP;
             icon.transform.localScale = iconScale * Vector3.one;
         }
 
 		if (head != null) {
-			head.sprite = Global.assets.vip.GetHeadBG(status == VIPStatus.vip);
+			head.sprite = Global.assets.nickAssets.GetHeadBG(status == VIPStatus.vip);
 			head.SetNativeSize();
 		}
 
 		if (level != null) {
-			level.sprite = Global.assets.vip.GetLvBG(status == VIPStatus.vip);
+			level.sprite = Global.assets.nickAssets.GetLvBG(status == VIPStatus.vip);
 			level.SetNativeSize();
 		}
 
@@ -150,7 +150,7 @@ public class VIPName: MonoBehaviour
     public void OnPointerClick(PointerEventData eventData)
     {
         // Checks the local user's VIP status, not the status shown on this label.
-        if (!canClick || Global.userData.vipStatus == VIPStatus.notVIP)
+        if (!canClick || Global.userData.Vip.Status == VIPStatus.notVIP)
             return;
         OnClick();
     }

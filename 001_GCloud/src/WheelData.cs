@@ -146,6 +146,12 @@ public class WheelData
 		ChangedList = new List<int> ();
 	}
 
+	// The spins (energy) the player holds, kept in the user's properties.
+	public int energy{
+		get{ return Global.userData.Energy.ValueInt; }
+		set{ Global.userData.Energy.Value = value; }
+	}
+
 	public bool energyFull{
 		get{ return Global.userData.Energy.ValueInt >= maxEnergy; }
 	}

@@ -12,7 +12,7 @@ public class WheelMask : MonoBehaviour
         canvasGroup.alpha = 0;
     }
 
-    public void Show(bool animation)
+    public void Show(bool animation = true)
     {
         gameObject.SetActive(true);
 
@@ -26,7 +26,7 @@ public class WheelMask : MonoBehaviour
         }
     }
 
-    public void Hide(bool animation)
+    public void Hide(bool animation = true)
     {
         // Any running fade is killed first, so a Show fade cannot finish after this Hide and leave
         // the mask visible.

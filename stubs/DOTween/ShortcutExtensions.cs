@@ -120,6 +120,10 @@ namespace DG.Tweening
         {
             return On(t, DOTween.To(() => t.anchoredPosition, x => t.anchoredPosition = x, end, duration));
         }
+        public static Tweener DOAnchorPos3D(this RectTransform t, Vector3 end, float duration, bool snapping = false)
+        {
+            return On(t, DOTween.To(() => t.anchoredPosition3D, x => t.anchoredPosition3D = x, end, duration));
+        }
         public static Tweener DOAnchorPosX(this RectTransform t, float end, float duration, bool snapping = false)
         {
             return On(t, DOTween.To(() => t.anchoredPosition.x, x => { Vector2 p = t.anchoredPosition; p.x = x; t.anchoredPosition = p; }, end, duration));

@@ -113,7 +113,6 @@ namespace DG.Tweening
     {
         internal struct Part { public Tween tween; public float start; }
         internal readonly List<Part> parts = new List<Part>();
-        private float lastInsert;
 
         internal Sequence()
         {
@@ -122,20 +121,17 @@ namespace DG.Tweening
 
         public Sequence Insert(float at, Tween t)
         {
-            if (t == null || !t.isActive) return this;
             t.sequence = this;
             DOTween.active.Remove(t);
             if (t.loops < 0) t.loops = 1;
             at += t.delay;
             t.delay = t.elapsedDelay = 0f;
             parts.Add(new Part { tween = t, start = at });
-            lastInsert = at;
             duration = Math.Max(duration, at + t.FullDuration);
             return this;
         }
 
         public Sequence Append(Tween t) { return Insert(duration, t); }
-        public Sequence Join(Tween t) { return Insert(lastInsert, t); }
 
         internal override void Startup() { }
 

@@ -24,12 +24,9 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         public static void Kill(this Tween t, bool complete = false) { t.DoKill(complete); }
-        public static void Complete(this Tween t) { t.DoComplete(); }
-        public static T Pause<T>(this T t) where T : Tween { t.isPlaying = false; return t; }
         public static T Play<T>(this T t) where T : Tween { if (t.isActive && !t.isComplete) t.isPlaying = true; return t; }
         public static bool IsPlaying(this Tween t) { return t.isActive && t.isPlaying; }
         public static bool IsComplete(this Tween t) { return t.isComplete; }
-        public static float Duration(this Tween t, bool includeLoops = true) { return includeLoops ? t.FullDuration : t.duration; }
 
         // Yieldable in a coroutine until the tween completes or is killed.
         public static YieldInstruction WaitForCompletion(this Tween t)

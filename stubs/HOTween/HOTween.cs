@@ -35,10 +35,11 @@ namespace Holoville.HOTween
         public TweenParms Ease(EaseType easeType) { ease = easeType; return this; }
         public TweenParms Delay(float delay) { this.delay = delay; return this; }
         public TweenParms OnComplete(TweenDelegate.TweenCallback function) { onComplete = function; return this; }
-        public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms function, params object[] funcParms)
+        // One fixed parameter: a params array here would make "OnComplete(delegate { ... })" ambiguous.
+        public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms function, object funcParm)
         {
             onCompleteWParms = function;
-            onCompleteParms = funcParms;
+            onCompleteParms = new[] { funcParm };
             return this;
         }
         public TweenParms OnUpdate(TweenDelegate.TweenCallback function) { onUpdate = function; return this; }
@@ -54,7 +55,8 @@ namespace Holoville.HOTween
         private readonly List<PropTween> props = new List<PropTween>();
         private float elapsed;
         private bool started;
-        internal bool isComplete, isKilled;
+        internal bool isKilled;
+        public bool isComplete { get; private set; }
 
         internal Tweener(object target, float duration, TweenParms parms)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's core (UnityEngine): Animator, its state info and controller, AnimationClip and AnimationCurve.
+// Stand-in for the Unity engine's core (UnityEngine): Animator, its state info and controller, the legacy Animation, AnimationClip and AnimationCurve.
 using System;
 using System.Collections.Generic;
 
@@ -20,11 +20,29 @@ namespace UnityEngine
     {
         public float length { get; set; }
         public float frameRate { get; set; } = 60;
+        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+        public AnimationEvent[] events { get { return m_events.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; } = "";
+        public float time { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+    }
+
+    // Legacy clip player; no clip asset ships, so it keeps the name of the clip playing until Stop
+    public class Animation : Behaviour
+    {
+        string m_clip;
+        public bool Play(string animation) { m_clip = animation; return true; }
+        public void Stop() { m_clip = null; }
     }
 
     // No controller asset ships: every state runs a nominal one-second clip on the frame clock

@@ -32,7 +32,7 @@ namespace UnityEngine
         }
         public static string persistentDataPath { get { return Dir("persistent"); } }
         public static string temporaryCachePath { get { return Dir("cache"); } }
-        public static string dataPath { get { return Dir("data"); } }
+        public static string dataPath { get { string d = Environment.GetEnvironmentVariable("UNITY_STANDIN_DATAPATH"); return string.IsNullOrEmpty(d) ? Dir("data") : d; } }
         public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -59,6 +59,7 @@ namespace UnityEngine
             LogCallback a = logMessageReceived, b = logMessageReceivedThreaded;
             if (a == null && b == null) return;
             if (s_inLog) return;
+            stack = stack ?? Environment.StackTrace;
             s_inLog = true;
             try
             {

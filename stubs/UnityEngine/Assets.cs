@@ -37,7 +37,7 @@ namespace UnityEngine
         internal static T Op<T>(T op) where T : AsyncOperation { int f = Time.frameCount; op.m_done = () => Time.frameCount > f; return op; }
     }
 
-    // Loads files placed under <dataPath>/Resources: any file as a TextAsset, an image file also as a Texture2D
+    // Loads files placed under <dataPath>/Resources: any file as a TextAsset, an image file also as a Texture2D, a .json file as a ScriptableObject
     public static class Resources
     {
         public static Object Load(string path, Type type)
@@ -50,6 +50,7 @@ namespace UnityEngine
                 Object o = null;
                 if (type.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset(File.ReadAllBytes(f));
                 else if (type.IsAssignableFrom(typeof(Texture2D))) { Texture2D t = new Texture2D(2, 2); if (t.LoadImage(File.ReadAllBytes(f))) o = t; }
+                else if (typeof(ScriptableObject).IsAssignableFrom(type) && f.EndsWith(".json")) { o = ScriptableObject.CreateInstance(type); JsonUtility.FromJsonOverwrite(File.ReadAllText(f), o); }
                 if (o != null) { o.name = Path.GetFileName(path); return o; }
             }
             return null;

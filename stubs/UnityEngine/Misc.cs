@@ -82,6 +82,16 @@ namespace UnityEngine
         }
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
         public static object FromJson(string json, Type type) { return System.Text.Json.JsonSerializer.Deserialize(json, type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }); }
+        // Sets the serialized fields (public or [SerializeField]) that the json names
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            foreach (System.Text.Json.JsonProperty p in System.Text.Json.JsonDocument.Parse(json).RootElement.EnumerateObject())
+            {
+                System.Reflection.FieldInfo f = objectToOverwrite.GetType().GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    f.SetValue(objectToOverwrite, FromJson(p.Value.GetRawText(), f.FieldType));
+            }
+        }
     }
 
     public static class GUI

@@ -308,6 +308,14 @@ namespace UnityEngine
     {
         public static bool fog { get; set; }
         public static Color fogColor { get; set; }
+        public static float fogStartDistance { get; set; }
+        public static float fogEndDistance { get; set; } = 300;
+    }
+
+    // Nothing is drawn, so combining meshes into static batches leaves the objects as they are
+    public static class StaticBatchingUtility
+    {
+        public static void Combine(GameObject staticBatchRoot) { }
     }
 
     public enum LightType { Spot, Directional, Point, Area }

@@ -9,8 +9,6 @@ namespace XLua
 	/// attribute is what makes xLua consider the type. Parameter count, order and every value type
 	/// must match the target method exactly, or that method cannot be patched.
 	/// </summary>
-	[HotfixDelegateAttribute]
-	public delegate DownloadHelper __Gen_Hotfix_Delegate4();
 
 	/// <summary>
 	/// A parameterless void signature fits any static void method that takes no arguments, so many
@@ -267,9 +265,6 @@ namespace XLua
 
 	[HotfixDelegateAttribute]
 	public delegate Shield __Gen_Hotfix_Delegate411(object p0);
-
-	[HotfixDelegateAttribute]
-	public delegate SerializableTransform __Gen_Hotfix_Delegate412(int p0, int p1);
 
 	[HotfixDelegateAttribute]
 	public delegate UnityEngine.Vector3 __Gen_Hotfix_Delegate413(int p0, int p1);
