@@ -279,6 +279,13 @@ public class ActivityCenter : MonoBehaviour
         mInstance.isInitialized = true;
 	}
 
+    // The game start asks for the challenge activity's info, but this version has no challenge
+    // activity, so there is nothing to fetch.
+    public static IEnumerator GetChallengeActivityInfo()
+    {
+        yield break;
+    }
+
     IEnumerator InitActList()
     {
         List<ActivityData> dataList = ActivityModule.instance.GetActDataList();

@@ -121,7 +121,7 @@ public class AttackTargetListItem : MonoBehaviour
         SetNewsText();
 
         // 复仇好友，新手引导
-        if (_data.type == 1 && Global.userData.guide != GuideID.Disable)
+        if (_data.type == 1 && Global.userData.guide != 0)
         {
             GuideMgr.Instance.SetTarget("RevengeButton", _attackButton.transform, Vector2.one * 2.0f);
         }

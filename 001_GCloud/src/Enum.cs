@@ -96,6 +96,7 @@ internal enum MessageType
     /// </summary>
     DungonInvite = 400,//有邀请功能
     DungonReward = 401,//无邀请功能
+    ExchangeDungeon = 402,
 
     Ask = 1001
 }

@@ -192,7 +192,7 @@ public class GameAssetRequest : IEnumerator
 		request = null;
         if (AssetBundleManager.SimulateAssetBundleInEditor == false)
         {
-            AssetBundleManager.Unload(mAssetBundleName);
+            AssetBundleManager.Unload(mAssetBundleName, false);
         }
 
 		return true;

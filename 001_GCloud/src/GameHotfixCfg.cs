@@ -516,8 +516,6 @@ public static class GameHotfixCfg
 		typeof(WheelMask),
 		// 173	     公共模块 - 公告板专用界面
 		typeof(UINoticeBoard),
-		typeof(UINoticeBoardArrow),
-		typeof(UI_NoticeBoardContentItem),
 		typeof(OnlineBoxData),
 		// 186	     宠物-展示小动画
 		typeof(ElectricEel),
@@ -568,14 +566,9 @@ public static class GameHotfixCfg
 		typeof(UISkillSelector),
 		// 243	     MSDK登录平台管理类
 		typeof(LoginPlatformBase),
-		typeof(LoginPlatformMono),
-		typeof(LoginPlatformMonoWithUpdate),
 		typeof(LoginUserDataBase),
-		typeof(LoginPlatformMonoStub),
-		typeof(LoginPlatformMonoStubWithUpdate),
 		typeof(PlatformUtil),
 		// 247	     浏览器特别设置模块
-		typeof(WebGLScreenAdaptive),
 		// 249	     鱼币退出游戏
 		typeof(UIQuit),
 		typeof(UIQuitPreEvent),

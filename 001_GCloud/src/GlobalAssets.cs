@@ -21,7 +21,7 @@ public class GlobalAssets
 
     public ObjectCache activeIcon = null;
     public SpriteCache rewardAssets = null;
-    public ObjectCache shopAssets = null;
+    public ObjectCache shopAssets = null; // shop item sprites by image name; nothing here loads them
 
     public GameObject uiMainPrefab = null;
     public GameObject uiMenuPrefab = null;

@@ -11,6 +11,8 @@ public class HTTP
 {
     public static HTTPBeforeCallback beforeCallback;
     public static HTTPBeforRequest beforeReqeust;
+    // Error of the last finished request, empty after one succeeds.
+    public static string errMsg = string.Empty;
 
 	/// <summary>
 	/// The callback runs only after the operation finishes, and receives whatever JSON was set,

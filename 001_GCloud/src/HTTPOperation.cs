@@ -286,7 +286,7 @@ public class HTTPOperation : IEnumerator
                 // A finished request clears any saved timestamp, so the next send of this url gets
                 // a fresh one.
                 RequestTSDict.Remove( _url );
-                _errorInfo = www.error;
+                HTTP.errMsg = _errorInfo = www.error;
                 if (HTTP.beforeCallback != null)
                 {
                     HTTP.beforeCallback(SetJsonData, this);
@@ -311,7 +311,7 @@ public class HTTPOperation : IEnumerator
             {
                 HTTP.beforeCallback(SetJsonData, this);
             }
-            _errorInfo = "Request timeout.";
+            HTTP.errMsg = _errorInfo = "Request timeout.";
             _isDone = true;
             return false;
         }

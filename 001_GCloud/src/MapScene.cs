@@ -5,7 +5,7 @@ using UnityEngine;
 /// Holds a scene id and a desired visibility that is applied later, so callers can set many flags
 /// first and toggle the GameObjects in one pass.
 /// </summary>
-public class MapScene : MonoBehaviour
+public partial class MapScene : MonoBehaviour
 {
 	private int _sceneId;
 	private bool _visibleCache;

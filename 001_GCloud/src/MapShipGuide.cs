@@ -66,9 +66,9 @@ public class MapShipGuide : MonoBehaviour
                 return;
             }
             // Unless the status is PetEntrance, the guide deletes itself once fish collection has
-            // nothing to collect and the current island is at or past the unlock island. This
-            // check runs before the switch, so every status except PetEntrance can end here.
-            if (!MapManager.Instance.collectFishController.CanCollect() && Global.islandData.islandId >= Global.userData.mapUnlockIslandId && mMapShipGuideStatus != MapShipGuideStatus.PetEntrance)
+            // nothing to collect and the map is unlocked. This check runs before the switch, so
+            // every status except PetEntrance can end here.
+            if (!MapManager.Instance.collectFishController.CanCollect() && Global.userData.MapIsOpen && mMapShipGuideStatus != MapShipGuideStatus.PetEntrance)
             {
                 DestroySelf();
                 return;
@@ -158,9 +158,8 @@ public class MapShipGuide : MonoBehaviour
     {
         get
         {
-            // The guide runs only after the map guide data is ready and while the current island
-            // is at or past the unlock island.
-            return MapModel.GuideIsInit && Global.islandData.islandId >= Global.userData.mapUnlockIslandId;
+            // The guide runs only after the map guide data is ready and while the map is unlocked.
+            return MapModel.GuideIsInit && Global.userData.MapIsOpen;
         }
     }
     #region 功能引导函数

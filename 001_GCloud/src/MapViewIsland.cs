@@ -146,7 +146,7 @@ public class MapViewIsland : MonoBehaviour
         // being viewed renders; OnBack2Map is the callback that restores the map.
         CoroutineProxy.Start(Global.camera.Play(CameraStatus.Friend, 0));
         //查看往期岛屿loader的显示
-        var describe = new CheckIslandInfo(Global.userData.uid, Utils.ShortenNick(Global.userData.nick, 8), Global.userData.head > 0 ? "local+" + Global.userData.head : Global.userData.headUrl, Global.userData.vipStatus == VIPStatus.vip, Global.userData.stars, OnBack2Map, MapManager.Instance.mapModel.CurrentIslandNum);
+        var describe = new CheckIslandInfo(Global.userData.uid, Utils.ShortenNick(Global.userData.nick, 8), Global.userData.head > 0 ? "local+" + Global.userData.head : Global.userData.headUrl, Global.userData.Vip.Status == VIPStatus.vip, Global.userData.stars, OnBack2Map, MapManager.Instance.mapModel.CurrentIslandNum);
         CoroutineProxy.Start(UICheckIsland.CheckIsland(describe, true));
         Global.camera.cameraComponent.farClipPlane = 1000;
         mUIMap.gameObject.SetActive(false);

@@ -1016,7 +1016,7 @@ public class MapWorld : MonoBehaviour
                 }
                 else if (islandId <= MapDataManager.Instance.CurrentIslandId)
                 {
-                    EventCenter.Invoke(MapInnerEvent.WantViewOrBuildIsland, islandSceneRef.transform.GetChild(0).position, islandId, islandId == MapDataManager.Instance.CurrentIslandId);
+                    EventCenter.Invoke(MapInnerEvent.WantViewOrBuildIsland, new object[] { islandSceneRef.transform.GetChild(0).position, islandId, islandId == MapDataManager.Instance.CurrentIslandId });
                 }
             }
         }

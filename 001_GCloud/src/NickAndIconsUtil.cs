@@ -275,7 +275,7 @@ public class NickAndIconsUtil : MonoBehaviour, IPointerClickHandler
 
     public class NickInfo
     {
-        public NickInfo(string nick, int limitLenth)
+        public NickInfo(string nick, int limitLenth = 0)
         {
             // A limit of zero or less keeps the nickname unshortened.
             Nick = limitLenth <= 0 ? nick : Utils.ShortenNick(nick, limitLenth);
@@ -296,7 +296,7 @@ public class NickAndIconsUtil : MonoBehaviour, IPointerClickHandler
         public bool IsShowPrivilege { get; private set; }
         public QQVipType Privilege { get; private set; }
 
-        public void SetVipStatus(bool isVip, bool isShowIcon, bool canClick)
+        public void SetVipStatus(bool isVip, bool isShowIcon = true, bool canClick = false)
         {
             SetVipStatus(isVip ? VIPStatus.vip : VIPStatus.notVIP, isShowIcon, canClick);
         }

@@ -62,7 +62,7 @@ public class QuickBuy4Pet : MonoBehaviour
         // The popup is set to independent once in Awake, before any Show call on it.
         popup.independent = true;
 
-        this.diamondLeft.text = Global.userData.diamond.ToString();
+        this.diamondLeft.text = Global.userData.Diamond.Value.ToString();
 
         EventCenter.AddListener("DiamondChanged", OnChangeDiamond);
         closeButton.onClick.AddListener(Hide);
@@ -106,7 +106,7 @@ public class QuickBuy4Pet : MonoBehaviour
 
     private void OnChangeDiamond(object obj)
     {
-        this.diamondLeft.text = Global.userData.diamond.ToString();
+        this.diamondLeft.text = Global.userData.Diamond.Value.ToString();
     }
 
     void OnDestroy()
@@ -120,7 +120,7 @@ public class QuickBuy4Pet : MonoBehaviour
     private IEnumerator ShowInternal(string type)
     {
         transform.SetAsLastSibling();
-        CoroutineProxy.Start(popup.Show(false));
+        CoroutineProxy.Start(popup.Show());
 
         // Points the item's buy callback at Hide, so a purchase started from this panel closes it.
         QuickBuy4PetItem.HideQuickBuy = QuickBuy4Pet.Hide;
@@ -216,7 +216,7 @@ public class QuickBuy4Pet : MonoBehaviour
     {
         BackInfo info = new BackInfo(name);
         EventCenter.Invoke("CloseWindow", info);
-        CoroutineProxy.Start(popup.Hide(false));
+        CoroutineProxy.Start(popup.Hide());
 
         rope.Hide();
     }

@@ -31,7 +31,7 @@ public class QuickBuy4PetItem : MonoBehaviour
 
         // "quick" is the scene string PayJumpRecorder matches to reopen a quick-buy window after a
         // top-up.
-        TradeController.TradeGoods(mData,HideQuickBuy,"quick",ShopType.None);
+        TradeController.TradeGoods(mData,HideQuickBuy,"quick",string.Empty);
     }
 
     public ShopListItem data

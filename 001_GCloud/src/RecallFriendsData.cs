@@ -326,7 +326,7 @@ public class RecallFriendsData
 					SetRewardStatus(num,2);
                 // Once no stage is claimable, the next round's steps are read, or all three reset
                 // if the server sent none.
-                if (data.recallStageRewards[0].canReward != (int) RecallRewardState.AVALIABLE && data.recallStageRewards[1].canReward != (int) RecallRewardState.AVALIABLE && data.recallStageRewards[2].canReward != (int) RecallRewardState.AVALIABLE)
+                if (data.recallStageRewards[0].canReward != (int) RecallGiftBoxStatus.CanGet && data.recallStageRewards[1].canReward != (int) RecallGiftBoxStatus.CanGet && data.recallStageRewards[2].canReward != (int) RecallGiftBoxStatus.CanGet)
                 {
                     JsonData js_step = JsonUtils.GetJson(json, "step");
                     if (js_step != null)
@@ -343,12 +343,12 @@ public class RecallFriendsData
                     }
                     else // 这一轮全部领完了
                     {
-                        data.recallStageRewards[0].canReward = (int) RecallRewardState.UNAVAILABLE;
+                        data.recallStageRewards[0].canReward = (int) RecallGiftBoxStatus.CannotGet;
                         SetRewardStatus(0,0);
 
-                        data.recallStageRewards[1].canReward = (int) RecallRewardState.UNAVAILABLE;
+                        data.recallStageRewards[1].canReward = (int) RecallGiftBoxStatus.CannotGet;
                         SetRewardStatus(1,0);
-                        data.recallStageRewards[2].canReward = (int) RecallRewardState.UNAVAILABLE;
+                        data.recallStageRewards[2].canReward = (int) RecallGiftBoxStatus.CannotGet;
                         SetRewardStatus(2,0);
                         SetRecallStatus(data.clickedRecallBtn);
                     }
@@ -414,9 +414,9 @@ public class RecallFriendsData
         }
         bool fGotAll = false, hasRecall = false;
 
-        if (data.recallStageRewards[0].canReward == (int) RecallRewardState.AVALIABLE 
-            ||data.recallStageRewards[1].canReward == (int) RecallRewardState.AVALIABLE 
-            ||data.recallStageRewards[2].canReward == (int) RecallRewardState.AVALIABLE 
+        if (data.recallStageRewards[0].canReward == (int) RecallGiftBoxStatus.CanGet 
+            ||data.recallStageRewards[1].canReward == (int) RecallGiftBoxStatus.CanGet 
+            ||data.recallStageRewards[2].canReward == (int) RecallGiftBoxStatus.CanGet 
              || !getRecallReward)
         {
             fGotAll = true;
@@ -425,9 +425,9 @@ public class RecallFriendsData
 		{
 			fGotAll = false;
 		}
-        if (data.recallStageRewards[0].canReward != (int) RecallRewardState.AVALIABLE 
-            && data.recallStageRewards[1].canReward != (int) RecallRewardState.AVALIABLE
-            && data.recallStageRewards[2].canReward != (int) RecallRewardState.AVALIABLE 
+        if (data.recallStageRewards[0].canReward != (int) RecallGiftBoxStatus.CanGet 
+            && data.recallStageRewards[1].canReward != (int) RecallGiftBoxStatus.CanGet
+            && data.recallStageRewards[2].canReward != (int) RecallGiftBoxStatus.CanGet 
             && getRecallReward != false)
         {
             hasRecall = false;

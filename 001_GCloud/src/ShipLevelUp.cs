@@ -249,8 +249,8 @@ public class ShipLevelUp : MonoBehaviour
                 .Ships[buyLevel - 1].Money;
         if (temp < 0)
         {
-            ShortCutManager.quickPayMoeny = temp;
-            ShortCutManager.Show(ShopType.Money);
+            ShortCutManager.QuickPayMoeny = temp;
+            ShortCutManager.Show(ShopType.Money, "bigMap", string.Empty);
             isBuying = false;
             Status(false);
         }
@@ -302,7 +302,7 @@ public class ShipLevelUp : MonoBehaviour
                 if (data.Keys.Contains ("friendRank") && JsonUtils.ToArray (JsonUtils.GetJson (data, "friendRank")).Length != 0) { // 有好友排名数据
                     EventCenter.Invoke ("DailyTaskRecord", Utils.Hash ("id", "rankBeyondFri", "record", 1));
                     if (MapShipGuide.isGuiding == false) { // 新手引导中不会播放
-                        BeyondFriendPanel.Show (data);
+                        BeyondFriendController.Instance.ShowBeyondFriendPanel (data);
                     }
                 }
 

@@ -194,7 +194,7 @@ public class UICheckIsland : MonoBehaviour
         // Island switch buttons appear only when browsing from the map; friend visits hide both.
         allBtnActive = _isFromMap;
 
-        var nickInfo = new NickAndIconsUtil.NickInfo(_info.nick, NickAndIconsUtil.NickPanelType.Small);
+        var nickInfo = new NickAndIconsUtil.NickInfo(_info.nick, 5);
         _nick.Init(nickInfo);
 
         head.SetHead(_info.headURL);
@@ -394,7 +394,7 @@ public class UICheckIsland : MonoBehaviour
         // nothing is deleted.
         if (Global.userData.Broken.Value <= 0)
         {
-            QuickBuyProp.Buy("broken", "friend");
+            QuickBuyProp.Buy("broken", "friend", string.Empty);
             return;
         }
 

@@ -27,8 +27,8 @@ public class UIDungeonUnlock : MonoBehaviour {
         EventCenter.Invoke("WindowChange", info);
         // The format argument is the dungeon "open" value, so the unlock text needs the activity
         // data to contain a "dungeon" entry.
-        text.text = string.Format(Language.GetText("UI.Dungeon.Unlock.detail"), ActivityModule.mInstance.extDatas["dungeon"].open);
-        yield return popup.Show(true);
+        text.text = string.Format(Language.GetText("UI.Dungeon.Unlock.detail"), ActivityModule.instance.GetActivityData("dungeon").openIslandID);
+        yield return popup.Show();
         // The dungeon notice is cleared only after popup.Show has finished.
         EventCenter.Invoke("ActivitiesUpdate", Utils.Hash("id", "dungeon", "notice", false));
         info = new BackInfo(mInstance.name);
@@ -44,7 +44,7 @@ public class UIDungeonUnlock : MonoBehaviour {
 		// hide animation.
 		info.isCleanList = true;
 		EventCenter.Invoke("CloseWindow", info);
-		StartCoroutine(popup.Hide(false));
+		StartCoroutine(popup.Hide());
 		info = new BackInfo(mInstance.name);
 		info.isCleanList = false;
 		EventCenter.Invoke("CloseWindow", info);

@@ -129,7 +129,7 @@ public class UIMapShipUpgradeItem : MonoBehaviour
         else if (_index == level)
         {
             // Money equal to the cost counts as satisfied.
-            RefreshStatus(moneyProperty.Value < _data.Money ? UIMapShipUpgradeItemStatus.ConditionUnsatisfy : UIMapShipUpgradeItemStatus.ConditionSatisfy);
+            RefreshStatus(moneyProperty.Value < _data.Money ? UIMapShipUpgradeItemStatus.ConditionDissatisfy : UIMapShipUpgradeItemStatus.ConditionSatisfy);
         }
         else
         {

@@ -338,19 +338,18 @@ public class UIMessageItem : MonoBehaviour
         // negative ids clear the head click.
         if (string.IsNullOrEmpty(uid) || int.Parse(uid) <= 0)
         {
-            _headClick.CleanInfo();
+            _headClick.Init(null);
         }
         else
         {
-            _headClick.Init(
+            _headClick.Init(() => new CheckIslandInfo(
                 int.Parse(uid),
                 (string)ht["name"],
                 (string)ht["head"],
                 (bool)ht["vip"],
                 (int)ht["star"],
-                OnCheckIslandBack,
-                MessageController.HidePanel
-                );
+                OnCheckIslandBack
+                ));
         }
     }
 
@@ -371,13 +370,13 @@ public class UIMessageItem : MonoBehaviour
         ReportOpen();
         // With no bounties left, the buy panel opens instead and is told to use the bounty right
         // after the purchase.
-        if (Global.userData.wanted <= 0)
+        if (Global.userData.Wanted.ValueInt <= 0)
         {
             UIWantedBuy.UseImmediately = true;
             CoroutineProxy.Start(UIWantedBuy.Show(uid, wantedName, subType));
             return;
         }
-        if (Global.userData.wanted > 0)
+        if (Global.userData.Wanted.ValueInt > 0)
         {
             CoroutineProxy.Start(UIWantedUse.Show(uid, wantedName));
         }
@@ -649,41 +648,41 @@ public class UIMessageItem : MonoBehaviour
         {
             int sub = Convert.ToInt32(hts[i]["subType"]);
             int petsId = 0;
-            switch ((SubMessageType)sub)
+            switch ((SubMsgType)sub)
             {
-                case SubMessageType.WantedBeAttacked:
+                case SubMsgType.Wanted:
                     string tName = hts[i]["tName"].ToString();
                     pets[i].gameObject.SetActive(true);
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[0];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[0];
                     // Drop-down rows fill from the bottom: with Count sub-messages, row i goes to
                     // slot i + (3 - Count), so Count 1 uses slot 2 and Count 3 uses slots 0 to 2.
                     // Count above 3 gives a negative slot index and throws.
-                    uiMessageDropDownItems[i + (3-Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[0];
+                    uiMessageDropDownItems[i + (3-Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[0];
                     uiMessageDropDownItems[i + (3 - Count)].subMsg.text = string.Format(Language.GetText("UI.msg.wantedBeAttacked"), tName);
                     break;
-                case SubMessageType.GoldFish:
+                case SubMsgType.GoldFish:
                     petsId = Convert.ToInt32(hts[i]["petId"]);
                     pets[i].gameObject.SetActive(true);
                     // petId indexes the shared sprite list directly, so it must be a valid index
-                    // into wantedAndPetIcon.sprites; index 0 is the one WantedBeAttacked also
+                    // into petAndPropIcon.petIconSprites; index 0 is the one WantedBeAttacked also
                     // uses.
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
-                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
+                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
                     uiMessageDropDownItems[i + (3 - Count)].subMsg.text = string.Format(Language.GetText("UI.msg.GoldFish"), hts[i]["petAddMoney"]);
                     break;
-                case SubMessageType.ElectricEel:
+                case SubMsgType.ElectricEel:
                     petsId = Convert.ToInt32(hts[i]["petId"]);
                     pets[i].gameObject.SetActive(true);
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
-                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
+                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
                     uiMessageDropDownItems[i + (3 - Count)].subMsg.text = Language.GetText("UI.msg.ElectricEelAttack");
                     break;
-                case SubMessageType.Defend:
+                case SubMsgType.Turtle:
                     int dfType = Convert.ToInt32(hts[i]["dfType"]);
                     petsId = Convert.ToInt32(hts[i]["petId"]);
                     pets[i].gameObject.SetActive(true);
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
-                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
+                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
                     // Only dfType 1 and 2 set text; any other value leaves the slot's text as it
                     // was.
                     if (dfType == 2)
@@ -695,25 +694,25 @@ public class UIMessageItem : MonoBehaviour
                         uiMessageDropDownItems[i + (3 - Count)].subMsg.text = Language.GetText("UI.msg.ShieldProtect");
                     }
                     break;
-                case SubMessageType.Octopus:
+                case SubMsgType.Octopus:
                     petsId = Convert.ToInt32(hts[i]["petId"]);
                     pets[i].gameObject.SetActive(true);
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
-                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
+                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
                     uiMessageDropDownItems[i + (3 - Count)].subMsg.text = string.Format(Language.GetText("UI.msg.Octopus"));
                     break;
-                case SubMessageType.RepairBuilding:
+                case SubMsgType.PetStar:
                     petsId = Convert.ToInt32(hts[i]["petId"]);
                     pets[i].gameObject.SetActive(true);
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
-                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
+                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
                     uiMessageDropDownItems[i + (3 - Count)].subMsg.text = Language.GetText("UI.msg.repairBuilding");
                     break;
-                case SubMessageType.Shark:
+                case SubMsgType.Shark:
                     petsId = Convert.ToInt32(hts[i]["petId"]);
                     pets[i].gameObject.SetActive(true);
-                    pets[i].sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
-                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.wantedAndPetIcon.sprites[petsId];
+                    pets[i].sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
+                    uiMessageDropDownItems[i + (3 - Count)].Head.sprite = Global.assets.petAndPropIcon.petIconSprites[petsId];
                     uiMessageDropDownItems[i + (3 - Count)].subMsg.text = Language.GetText("UI.msg.SharkAttack");
                     break;
                 default:

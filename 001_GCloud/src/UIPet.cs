@@ -132,7 +132,7 @@ public class UIPet : MonoBehaviour
     UIMainContext.Instance.SetActive(false, UIMainActiveChannel.Seabed);
     if (Global.camera.status == CameraStatus.Play)
       CoroutineProxy.Start(Global.camera.Play(CameraStatus.Seabed));
-    var ie = CoroutineProxy.Start(EnterSeabedEffect.Instance.Show());
+    var ie = CoroutineProxy.Start(EnterSeabedEffect.Instance.Show(false));
     // The seabed effect and the camera move keep running while pet data loads or a carry request
     // is pending, so the transition hides the wait.
     while (Pet.isLoading || Pet.isCarring)
@@ -315,7 +315,7 @@ public class UIPet : MonoBehaviour
     PetCameraController.Instance.HideDraw(false);
     StartCoroutine(Wait4ShowPet());
     EventCenter.Invoke("PetCarryEffect", false);
-    QuickBuyProp.Buy("fish", "pet");
+    QuickBuyProp.Buy("fish", "pet", string.Empty);
   }
 
   public void OnBuyHeartClick()
@@ -323,7 +323,7 @@ public class UIPet : MonoBehaviour
     PetCameraController.Instance.HideDraw(false);
     StartCoroutine(Wait4ShowPet());
     EventCenter.Invoke("PetCarryEffect", false);
-    QuickBuyProp.Buy("heart", "pet");
+    QuickBuyProp.Buy("heart", "pet", string.Empty);
   }
 
   /// <summary>

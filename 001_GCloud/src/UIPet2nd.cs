@@ -149,7 +149,7 @@ public class UIPet2nd : MonoBehaviour
 			// The 3D pet render is hidden so it does not draw over the quick purchase.
 			// Wait4ShowPet brings it back afterwards.
 			PetCameraController.Instance.HideDraw();
-			QuickBuyProp.Buy("heart", "pet");
+			QuickBuyProp.Buy("heart", "pet", string.Empty);
 			StartCoroutine(_uiBG.Wait4ShowPet());
 		}
 		else
@@ -176,7 +176,7 @@ public class UIPet2nd : MonoBehaviour
 		else if (data.levelUpConsume > Global.userData.Fish.Value)
 		{
 			PetCameraController.Instance.HideDraw();
-			QuickBuyProp.Buy("fish", "pet");
+			QuickBuyProp.Buy("fish", "pet", string.Empty);
 			StartCoroutine(_uiBG.Wait4ShowPet());
 		}
 		else

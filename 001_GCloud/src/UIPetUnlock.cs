@@ -27,7 +27,7 @@ public class UIPetUnlock : MonoBehaviour
 
 	public void Show()
 	{
-		CoroutineProxy.Start(popUp.Show(true));
+		CoroutineProxy.Start(popUp.Show());
 		BackInfo info = new BackInfo(gameObject.name);
 		info.close = Hide;
 		EventCenter.Invoke("WindowChange", info);
@@ -38,7 +38,7 @@ public class UIPetUnlock : MonoBehaviour
 
 	public void Hide()
 	{
-		CoroutineProxy.Start(popUp.Hide(true));
+		CoroutineProxy.Start(popUp.Hide());
 		BackInfo info = new BackInfo(gameObject.name);
 		// isCleanList lets the close event clear this window's entry from the window list.
 		info.isCleanList = true;

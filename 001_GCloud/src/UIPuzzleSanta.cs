@@ -55,8 +55,8 @@ public class UIPuzzleSanta : MonoBehaviour
         // Throws if extDatas has no "christmas" entry, so the activity data must be loaded before
         // the panel is shown.
         date.text = Language.GetText("UI.Puzzle.Santa.Deadline") +
-                    ActivityModule.mInstance.extDatas["christmas"].start + "-" +
-                    ActivityModule.mInstance.extDatas["christmas"].end;
+                    ActivityModule.instance.GetActivityData("christmas").start + "-" +
+                    ActivityModule.instance.GetActivityData("christmas").end;
         BackInfo back = new BackInfo(mInstance.name);
         back.close = Hide;
         EventCenter.Invoke("WindowChange", back);

@@ -85,13 +85,13 @@ public class UIPuzzleSendItem : MonoBehaviour
     IEnumerator SendPuzzle()
     {
         var form = new WWWForm();
-        form.AddField("uid", Global.GodId);
+        form.AddField("uid", Global.userData.uid);
         form.AddField("friend", id);
         form.AddField("platformid", siteuid);
 
-        var op = new HTTPOperation(URLConstants.SEND_PUZZLE, form);
+        var op = HTTP.Submit(URLs.SendPuzzle, form);
         yield return op;
-        var data = JsonMapper.ToObject(op.responseText);
+        var data = op.GetJsonData();
         int status = int.Parse(data["status"].ToString());
         UIPuzzleSend.mInstance.Hide();
 
@@ -99,28 +99,27 @@ public class UIPuzzleSendItem : MonoBehaviour
         // full-width comma, then stops; other statuses continue to the invite handling.
         if (status == 5100)
         {
-            string errToolIds = data["result"]["error"].ToJson();
-            var ids = LitJson.JsonMapper.ToObject<Table_ID[]>(errToolIds);
+            var ids = JsonUtils.GetArray(data["result"], "error");
             string ErrIds = "";
             foreach (var tempID in ids)
             {
-              ErrIds = ErrIds + Language.GetText(Table.GetTool((int)tempID.id).displayName) + "，"; 
+              ErrIds = ErrIds + PropertyUtils.PropertyName(JsonUtils.GetString(tempID, "id")) + "，"; 
             } 
                ErrIds = ErrIds.TrimEnd('，');
-               string  message=  Language.Get("UI.Puzzle.SendFail",ErrIds);
-               UIPuzzleFailTop.ShowTip(message);
+               string  message=  string.Format(Language.GetText("UI.Puzzle.SendFail"), ErrIds);
+               TopTip.Show(message, 2.0f);
             yield break;
         }
         else if(status==5001)
         {
             string message = Language.GetText("UI.Puzzle.not.own");
-            UIPuzzleFailTop.ShowTip(message);
+            TopTip.Show(message, 2.0f);
         
         }
         else if(status==5002)
         {
             string message = Language.GetText("UI.Puzzle.not.max");
-            UIPuzzleFailTop.ShowTip(message);       
+            TopTip.Show(message, 2.0f);       
         }
         
 
@@ -129,7 +128,7 @@ public class UIPuzzleSendItem : MonoBehaviour
         int fbInvite = int.Parse(data["result"]["invite_friend"].ToString());
         if (fbInvite == 1)
         {
-            CoroutineProxy.Start(FBHelper.Instance().PuzzleSend(id, UIPuzzle.mPuzzleData.id));
+            FriendsController.GetInstance().InviteFriend(null, new[] { siteuid });
         }
 		
 		

@@ -347,7 +347,7 @@ public class UI_Map : UnityEngine.MonoBehaviour {
             // Names that match no case are ignored.
             switch (objectName) {
                 case "BuyMoney":
-                    UIQuickPayment.Show(ShopType.Money);
+                    UIQuickPayment.Show(ShopType.Money, "bigMap", string.Empty);
                     break;
                 case "BuyFish":
                     QuickBuy4Pet.BuyFish();

@@ -49,7 +49,7 @@ public class UpdatePanel : MonoBehaviour
     {
         laterButton.onClick.AddListener(OnLater);
         updateButton.onClick.AddListener(OnUpdate);
-        oldVersion.text = Utils.AddVersionFlag(Global.userData.version);
+        oldVersion.text = Utils.AddVersionFlag(Global.version);
     }
 
     private void OnDestroy()
@@ -107,7 +107,7 @@ public class UpdatePanel : MonoBehaviour
         }
         // The panel shows when the local code is below the threshold or when a different app id is
         // offered; otherwise only content patches are checked.
-        if (Global.userData.versionCode < versionCode || !string.IsNullOrEmpty(newAppId))
+        if (Utils.GetVersionCode(Global.version) < versionCode || !string.IsNullOrEmpty(newAppId))
         {
             // The prefab loads once; the static request stays held until the panel is destroyed.
             if (instance == null)
@@ -121,7 +121,7 @@ public class UpdatePanel : MonoBehaviour
                 instance = go.GetComponent<UpdatePanel>();
             }
             // The update is forced when the local code is at or below minVersion.
-            instance.Show(Global.userData.versionCode <= minVersionCode, newAppId);
+            instance.Show(Utils.GetVersionCode(Global.version) <= minVersionCode, newAppId);
             if (showLoading)
             {
                 Global.loadingActive = false;
@@ -183,7 +183,7 @@ public class UpdatePanel : MonoBehaviour
         {
             return;
         }
-        CoroutineProxy.Start(popup.Show(false));
+        CoroutineProxy.Start(popup.Show());
         if (!string.IsNullOrEmpty(newAppId))
         {
             this.newAppId = newAppId;
@@ -216,7 +216,7 @@ public class UpdatePanel : MonoBehaviour
         {
             return;
         }
-        StartCoroutine(popup.Hide(false));
+        StartCoroutine(popup.Hide());
         HOTween.Kill(canvasGroup);
         BackInfo back = new BackInfo(gameObject.name);
         EventCenter.Invoke("CloseWindow", back);

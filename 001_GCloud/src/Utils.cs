@@ -114,6 +114,11 @@ public static class Utils
         Application.OpenURL("market://details?id=" + Application.identifier);
     }
 
+    public static void ToAppStore(string appId)
+    {
+        Application.OpenURL("market://details?id=" + appId);
+    }
+
     public static void ToFansPage()
     {
         FeedBackController.OpenQQInterestTribeURL();

@@ -60,6 +60,12 @@ public class WebSocketClient
         }
     }
 
+    // GameController calls this right after creating the client; the constructor has already
+    // started the connect, so nothing is left to do here.
+    public void ConnectDone()
+    {
+    }
+
     public void Disconnect()
     {
         if (mSocket != null)
@@ -622,8 +628,8 @@ public class WebSocketClient
         }
 
         // 传增益鸟的信息
-        JsonData arrayAtk=JsonUtils.GetArray(json, "pet");
-        for (int i=0;i< arrayAtk .Count;i++)
+        JsonData[] arrayAtk=JsonUtils.GetArray(json, "pet");
+        for (int i=0;i< arrayAtk .Length;i++)
         {
             data = Pet.GetData(JsonUtils.GetInt(arrayAtk[i], "id", 0));
             if (data != null)

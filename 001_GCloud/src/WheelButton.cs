@@ -108,7 +108,7 @@ public class WheelButton : MonoBehaviour
                         }
                         else
                         {
-                            ShortCutManager.Show(ShopType.Energy, "play");
+                            ShortCutManager.Show(ShopType.Energy, "play", string.Empty);
                         }
                     }
                 #endregion

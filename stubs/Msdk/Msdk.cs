@@ -127,6 +127,12 @@ namespace Msdk
         {
         }
 
+        // No platform app is on this device.
+        public bool WGIsPlatformInstalled(ePlatform platform)
+        {
+            return false;
+        }
+
         // No install channel: the game was not installed from a store package.
         public string WGGetChannelId()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's core (UnityEngine): Animator, its state info and controller, the legacy Animation, AnimationClip and AnimationCurve.
+// Stand-in for the Unity engine's core (UnityEngine): Animator, its state info and controller, the legacy Animation, AnimationClip with its AnimationEvents, and AnimationCurve.
 using System;
 using System.Collections.Generic;
 

@@ -201,6 +201,12 @@ namespace UnityEngine
             s_coroutines.RemoveAll(c => c.m_done);
         }
 
+        // The routines each running coroutine of a behaviour is in, innermost first (for the console start's last line)
+        public static List<IEnumerator[]> RunningRoutines(MonoBehaviour b)
+        {
+            return s_coroutines.FindAll(c => c.m_owner == b && !c.m_done).ConvertAll(c => c.m_stack.ToArray());
+        }
+
         internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator routine, string name)
         {
             if (routine == null) { Debug.LogError("routine is null"); return null; }

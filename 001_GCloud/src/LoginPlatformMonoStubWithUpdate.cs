@@ -1,7 +1,0 @@
-/// <summary>
-/// The LoginPlatformMonoWithUpdate of a platform without an SDK; named by the hotfix configuration
-/// only.
-/// </summary>
-public class LoginPlatformMonoStubWithUpdate : LoginPlatformMonoWithUpdate
-{
-}
