@@ -32,6 +32,7 @@ static class Program
         free.Start();
         PlayerPrefs.SetString("Debug.Cgi", "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port);
         free.Stop();
+        Console.WriteLine("[start] Loading StartScene; the game's server host (Debug.Cgi) is " + PlayerPrefs.GetString("Debug.Cgi"));
 
         StartScene start = LoadFirstScene();
         // Frames run until StartScene is gone or its Start has ended (an exception ends it), at most a minute

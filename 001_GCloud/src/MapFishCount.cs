@@ -56,12 +56,12 @@ public class MapFishCount : MonoBehaviour {
 		{
 			// Finishes once the remaining gap is no bigger than one step, snapping to the exact
 			// total so the remainder lost to integer division still shows up.
-			if (Mathf.Abs(fishCount - Global.userData.fish) <= Mathf.Abs(delta))
+			if (Mathf.Abs(fishCount - Global.userData.Fish.Value) <= Mathf.Abs(delta))
 			{
 				delta = 0;
 
 				animator.enabled = false;
-				fishCount = Global.userData.fish;
+				fishCount = Global.userData.Fish.Value;
 			}
 			else
 			{
@@ -74,7 +74,7 @@ public class MapFishCount : MonoBehaviour {
 	{
 		delta = 0;
 		animator.enabled = false;
-		fishCount = Global.userData.fish;
+		fishCount = Global.userData.Fish.Value;
 	}
 
 	void OnDestroy()
@@ -87,7 +87,7 @@ public class MapFishCount : MonoBehaviour {
 	{
 		UpdateFishNumPerDay();
 		animator.enabled = false;
-		fishCount = Global.userData.fish;
+		fishCount = Global.userData.Fish.Value;
 	}
 
 	void OnFishCountChanged(object args)
@@ -99,10 +99,10 @@ public class MapFishCount : MonoBehaviour {
 		// Integer division spreads the change over about 25 steps, one every third frame. For
 		// example, a gap of 1010 gives 40 per step, with 10 left for the final snap. A gap under
 		// 25 gives 0 and is set at once.
-		delta = (Global.userData.fish - fishCount) / maxFrameCount;
+		delta = (Global.userData.Fish.Value - fishCount) / maxFrameCount;
 
 		if(delta==0)
-			fishCount = Global.userData.fish;
+			fishCount = Global.userData.Fish.Value;
 		else
 			animator.enabled = true;
 	}

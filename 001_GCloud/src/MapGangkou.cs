@@ -163,7 +163,7 @@ public class MapGangkou : MonoBehaviour
 	private void StarsNeedrotate(object obj = null)
 	{
 		//满级或者钱不够
-		if (index != 3 && Global.userData.money >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(GetIslandNO()))
+		if (index != 3 && Global.userData.Money.Value >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(GetIslandNO()))
 		{
 			startRotate = true;
 		}

@@ -381,8 +381,8 @@ public class MapModel
 		JsonData js_result = op.GetJsonData();
 		if (JsonUtils.GetInt(js_result, "ret", int.MinValue) == 0)
 		{
-			Global.userData.fish = JsonUtils.GetInt(js_result, "fish", 0);
-			collectFishController.fishCount = Global.userData.fish;
+			Global.userData.Fish.Value = JsonUtils.GetInt(js_result, "fish", 0);
+			collectFishController.fishCount = Global.userData.Fish.ValueInt;
 			collectFishController.fishCollect = JsonUtils.GetInt(js_result, "collectFish", 0);
 			collectFishController.indicatorTime = JsonUtils.GetFloat(js_result, "indicatorTime", 0);
 			collectFishController.recoverTime = JsonUtils.GetFloat(js_result, "recoverTime", 0);
@@ -440,7 +440,7 @@ public class MapModel
 			// The fly animation finishes before the fish counter starts tweening toward the server
 			// total.
 			yield return CollectFishAnimation.Play (MapManager.Instance.uiMap.CollectFishEndPositin);
-			HOTween.To(Global.userData, 0.9f, new TweenParms().Prop("fish", totalfish).Ease(EaseType.Linear));
+			HOTween.To(Global.userData.Fish, 0.9f, new TweenParms().Prop("Value", totalfish).Ease(EaseType.Linear));
 
             MapManager.Instance.uiMap.FishCollectClickAnimation();
             MapManager.Instance.uiMap.UIMapToPetShow();
@@ -485,7 +485,7 @@ public class MapModel
 		{
 			return CanLevelFistNum;
 		}
-		long tempMoney = Global.userData.money;
+		long tempMoney = Global.userData.Money.Value;
 		// Only islands below the current island id are checked. Levels 0..2 index the three ship
 		// prices, and each island is tested against the full money on its own.
 		for (int i = 0; i < Global.islandData.islandId; i++)
@@ -512,8 +512,8 @@ public class MapModel
     //运来新岛屿后，刷新引导
     void OnNewIsland(object obj)
     {
-        // On reaching the unlock island, the fish count is refreshed before the guide starts.
-        if (Global.userData.mapUnlockIslandId == Global.islandData.islandId)
+        // Once the map is unlocked, the fish count is refreshed before the guide starts.
+        if (Global.userData.MapIsOpen)
         {
             CoroutineProxy.Start(GetFishCount(MapGuideInit));
         }
@@ -527,7 +527,7 @@ public class MapModel
     void MapGuideInit()
     {
         //注：确认推图中额外加岛数据（如：17岛）这些额外岛屿无法解锁，所以无论如何去检查这些岛屿的解锁状态时都将得不到有效值
-        if (this.IslandId < Global.userData.mapUnlockIslandId)
+        if (!Global.userData.MapIsOpen)
         {
             //什么也不做，认为当前引导还没完成
             return;
@@ -553,7 +553,7 @@ public class MapModel
         {
             GuideIsInit = false;
             //推图引导完成，移除主船引导
-            if (this.IslandId >= Global.userData.mapUnlockIslandId && MapManager.Instance.mapshipguide != null)
+            if (Global.userData.MapIsOpen && MapManager.Instance.mapshipguide != null)
             {
                 MapManager.Instance.mapshipguide.CurrentMapShipGuideStatus = MapShipGuideStatus.Destroy;
             }

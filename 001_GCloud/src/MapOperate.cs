@@ -529,7 +529,7 @@ public class MapOperate : MonoBehaviour
                 int island4MapView = 1;
                 for (; island4MapView < Global.islandData.islandId; island4MapView++)
                 {
-                    if (Global.userData.money >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(island4MapView))
+                    if (Global.userData.Money.Value >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(island4MapView))
                     {
                         break;
                     }

@@ -160,8 +160,8 @@ enum ClickTarget
 		MapManager.Instance.uiMap.CloseFriendsInfo ();
 		yield return mMap.mapOperate.MoveToIsLandSlowly (islandNO , 0f);
 
-		if (MapManager.Instance.mapModel.IslandId < Global.userData.mapUnlockIslandId && clicktarget == ClickTarget.Chuan ) {
-			TopTip.Show(string.Format(Language.GetText("UI.Map.unlock") , Global.userData.mapUnlockIslandId));
+		// A ship tapped while the map is locked opens the unlock window instead.
+		if (clicktarget == ClickTarget.Chuan && !MonoSingleton<FucUnlockMgr>.Instance.IsActOpen(ActivityName.Fish, true)) {
 
 			MapManager.Instance.mapModel.canMove = true;
 			ClickUIFinish = true;

@@ -104,7 +104,7 @@ public class ShipLevelUp : MonoBehaviour
             case Level.Zero:
                 if (MapManager.Instance.mapModel.CurrentIslandNum != 1)
                 {
-                    if (Global.userData.money >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(MapManager.Instance.mapModel.CurrentIslandNum))
+                    if (Global.userData.Money.Value >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(MapManager.Instance.mapModel.CurrentIslandNum))
                     {
                         uiShipelements[0].GetComponent<UIShipElement>().SetStatus(ChooseStatus.canBuy);
                     }
@@ -124,7 +124,7 @@ public class ShipLevelUp : MonoBehaviour
             case Level.One:
                 uiShipelements[0].GetComponent<UIShipElement>().SetStatus(ChooseStatus.gou);
 
-                if (Global.userData.money >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(MapManager.Instance.mapModel.CurrentIslandNum))
+                if (Global.userData.Money.Value >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(MapManager.Instance.mapModel.CurrentIslandNum))
                 {
                     uiShipelements[1].GetComponent<UIShipElement>().SetStatus(ChooseStatus.canBuy);
                 }
@@ -138,7 +138,7 @@ public class ShipLevelUp : MonoBehaviour
             case Level.Two:
                 uiShipelements[0].GetComponent<UIShipElement>().SetStatus(ChooseStatus.gou);
                 uiShipelements[1].GetComponent<UIShipElement>().SetStatus(ChooseStatus.gou);
-                if (Global.userData.money >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(MapManager.Instance.mapModel.CurrentIslandNum))
+                if (Global.userData.Money.Value >= MapManager.Instance.mapModel.GetMoneyForUpgradeShip(MapManager.Instance.mapModel.CurrentIslandNum))
                 {
                     uiShipelements[2].GetComponent<UIShipElement>().SetStatus(ChooseStatus.canBuy);
                 }
@@ -245,7 +245,7 @@ public class ShipLevelUp : MonoBehaviour
         Coroutine c = StartCoroutine(UIShipShopingAnimation(buyLevel));
         // Affordability is checked locally against the tier price before any request is sent; a
         // shortfall opens the coin shop with the negative difference and never reaches the server.
-        long temp = Global.userData.money - MapManager.Instance.mapModel.IslandInfos[currentPlanet - 1]
+        long temp = Global.userData.Money.Value - MapManager.Instance.mapModel.IslandInfos[currentPlanet - 1]
                 .Ships[buyLevel - 1].Money;
         if (temp < 0)
         {
@@ -277,7 +277,7 @@ public class ShipLevelUp : MonoBehaviour
                 // The spent amount is the client-side ship price, while the new balance comes from
                 // the server's money field.
                 Global.userData.MoneyHaveCost += MapManager.Instance.mapModel.IslandInfos [currentPlanet - 1].Ships [buyLevel - 1].Money;
-                Global.userData.money = money;
+                Global.userData.Money.Value = money;
                 MapManager.Instance.collectFishController.fishCollect = AddCollectFish;
                 MapManager.Instance.collectFishController.recoverTime = RecoverTime;
                 MapManager.Instance.collectFishController.indicatorTime = IndicatorTime;

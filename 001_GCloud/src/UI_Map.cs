@@ -379,9 +379,9 @@ public class UI_Map : UnityEngine.MonoBehaviour {
         
         UnityEngine.Vector2 position = center.anchoredPosition;
         if (visible) {
-            // The panels are shown only once the current island id reaches the unlocked id; below
-            // it they stay inactive while their positions still tween.
-            if(MapManager.Instance.mapModel.IslandId >= Global.userData.mapUnlockIslandId){
+            // The panels are shown only once the map is unlocked; before that they stay inactive
+            // while their positions still tween.
+            if(Global.userData.MapIsOpen){
                 // Switching each panel off and on again runs its OnEnable again, so its contents
                 // restart.
                 left.gameObject.SetActive(false);
