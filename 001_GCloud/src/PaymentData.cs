@@ -462,7 +462,7 @@ public class PaymentData
         if (needItem == null) {
             needItem = item;
         }
-        long needItemNum = Mathf.RoundToInt(needItem.buyNum * (item.quickDis > 1 ? item.quickDis : (item.dis > 1 ? item.dis : 1f)));
+        long needItemNum = Mathf.RoundToInt(needItem.buyNum * (needItem.quickDis > 1 ? needItem.quickDis : (needItem.dis > 1 ? needItem.dis : 1f)));
         if (needItemNum < need && needItemNum < itemNum) {
             needItem = item;
         }
