@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using LitJson;
+using NetworkTestKit;
+using UnityEngine;
+using Xunit;
+using YIMEngine;
+
+public class ChatTests
+{
+    private const string FriendList = "{\"_d\":{\"ret\":0,\"friends\":[{\"uid\":2002,\"name\":\"Bob\",\"cur_pic\":3}]}}";
+
+    // Logs the game in with friend 2002 (Bob) loaded through the game's HTTP, then joins chat as GameController's OnGameStart does.
+    private static SymCgiServer StartChat()
+    {
+        SymCgiServer server = new SymCgiServer(req => req.Path == "userdata/login/" ? FriendList : "{\"_d\":{\"ret\":0}}");
+        IMAPI.Instance().Logout();
+        TestGameSession.Start(server);
+        File.Delete(RecordsPath);
+        EventCenter.Invoke("GameStart");
+        MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\",\"region\":\"us\",\"sex\":\"f\"}"));
+        Assert.True(EngineLoop.RunUntil(() => MonoSingleton<FriendMgr>.Instance.IsFriendDataBack
+            && MyChatMgr.instance.IsJoinRoomSucc(MyChatMgr.RoomType.global), 300));
+        return server;
+    }
+
+    private static string RecordsPath
+    {
+        get { return Path.Combine(Application.persistentDataPath, "1001.data"); }
+    }
+
+    // Another player's client: a chat user of the same service, sending what the game's ProcessMsg produces.
+    private static IMAPI Bob()
+    {
+        IMAPI bob = new IMAPI();
+        bob.Init("key", "secret");
+        bob.Login("2002", "password", string.Empty);
+        return bob;
+    }
+
+    private static void Send(IMAPI from, string to, ChatType type, string text)
+    {
+        string ext = Utils.EncodeChatData("{\"nick\":\"Bob\",\"sex\":\"m\",\"recordTime\":1700000000}");
+        ulong requestId = 0;
+        Assert.Equal(ErrorCode.Success, from.SendTextMessage(to, type, "{\"msg\":\"" + text + "\",\"ext\":\"" + ext + "\"}", ref requestId));
+    }
+
+    [Fact]
+    public void RoomAndPrivateMessagesFromAnotherPlayerLandInTheChatLists()
+    {
+        using (StartChat())
+        {
+            IMAPI bob = Bob();
+            bob.JoinChatRoom("world-7");
+            Send(bob, "world-7", ChatType.ChatType_ChatRoom, "hello room");
+            Send(bob, "1001", ChatType.ChatType_PersonalChat, "hi Ann");
+            MyChatMgr chat = MyChatMgr.instance;
+            Assert.True(EngineLoop.RunUntil(() => chat.GetRoomChatCount(MyChatMgr.RoomType.global) == 1
+                && chat.GetPersonalChatList(2002).Count == 1, 30));
+            bob.Logout();
+
+            GlobalChatMsg room = chat.GetRoomMsg(MyChatMgr.RoomType.global, 0);
+            Assert.Equal(2002, room.senderID);
+            Assert.Equal("hello room", room.msg);
+            Assert.Equal("Bob", room.nick);
+            ChatMsg personal = chat.GetPersonalChatList(2002)[0];
+            Assert.Equal(2002, personal.senderID);
+            Assert.Equal("hi Ann", personal.msg);
+            Assert.True(chat.PersonalChatHasNewMsg(2002));
+        }
+    }
+
+    [Fact]
+    public void PrivateChatRecordsWrittenOnQuitAreReadBackAtTheNextLogin()
+    {
+        using (SymCgiServer server = StartChat())
+        {
+            IMAPI bob = Bob();
+            Send(bob, "1001", ChatType.ChatType_PersonalChat, "see you");
+            Assert.True(EngineLoop.RunUntil(() => MyChatMgr.instance.personalChatCount == 1, 30));
+            bob.Logout();
+            Application.Quit();
+            Assert.True(EngineLoop.RunUntil(() => File.Exists(RecordsPath), 10));
+
+            TestGameSession.Start(server);
+            MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\"}"));
+            Assert.True(EngineLoop.RunUntil(() => MyChatMgr.isChatLoginSucc, 10));
+            PersonalChatRecord record = MyChatMgr.instance.GetPersonalChatByUID(2002);
+            Assert.Equal("Bob", record.nick);
+            Assert.Equal("see you", record.msgs[0].msg);
+            Assert.Equal(2002, record.msgs[0].senderID);
+        }
+    }
+
+    [Serializable]
+    public sealed class Gadget
+    {
+        public static bool made;
+
+        [OnDeserialized]
+        private void Made(StreamingContext context)
+        {
+            made = true;
+        }
+    }
+
+    [Fact]
+    public void RecordFilesWithForeignTypesOrBrokenBytesAreRefusedAndLeaveNoRecords()
+    {
+        TestGameSession.Start(null);
+        IMAPI.Instance().Logout();
+        MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\"}"));
+        Assert.True(EngineLoop.RunUntil(() => MyChatMgr.isChatLoginSucc, 10));
+        MyChatMgr chat = MyChatMgr.instance;
+
+        object valid = new List<PersonalChatRecord> { new PersonalChatRecord(new FriendData(2002)) };
+        foreach (object content in new[] { valid, new Gadget(), valid, new List<Gadget> { new Gadget() }, valid, "broken" })
+        {
+            using (FileStream fs = new FileStream(RecordsPath, FileMode.Create))
+            {
+                if (content is string)
+                {
+                    fs.Write(new byte[] { 0, 1, 0, 0, 0, 255, 255, 255 }, 0, 8);
+                }
+                else
+                {
+                    new BinaryFormatter().Serialize(fs, content);
+                }
+            }
+            chat.OnLogin(ErrorCode.Success, "1001");
+            Assert.Equal(content == valid ? 1 : 0, chat.personalChatCount);
+        }
+        Assert.False(Gadget.made);
+    }
+}
