@@ -41,7 +41,15 @@ static class Program
 
         string where;
         if (start == null) where = "StartScene finished (its object destroyed)";
-        else if (!finished) where = "StartScene.Start is still waiting in " + Where(EngineLoop.RunningRoutines(start)[0]);
+        else if (!finished)
+        {
+            IEnumerator[] waiting = EngineLoop.RunningRoutines(start)[0];
+            where = "StartScene.Start is still waiting in " + Where(waiting);
+            GameAssetRequest request = waiting[0] as GameAssetRequest;
+            // No art ships: the game waits, with no time limit, for an asset whose bundle isn't there
+            if (request != null && !request.isDone)
+                where += " for the asset \"" + request.path + "\", whose bundle does not ship (none is under " + Application.streamingAssetsPath + ")";
+        }
         else where = "StartScene.Start ended without finishing";
         Console.WriteLine("[start] Stopped at frame {0} ({1:0.#} s of game time): {2}; last exception: {3}; last error: {4}",
             Time.frameCount, Time.time, where, s_lastException ?? "none", s_lastError ?? "none");

@@ -67,7 +67,13 @@ namespace UnityEngine
     // The engine's bundle format can't be read here: a bundle that exists opens, and holds no asset
     public class AssetBundle : Object
     {
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
+        // As the engine does, a missing file is logged as an error and gives null
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (File.Exists(path)) return new AssetBundle { name = Path.GetFileName(path) };
+            Debug.LogError("Unable to open archive file: " + path);
+            return null;
+        }
         public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
         public static AssetBundle LoadFromMemory(byte[] binary) { return binary != null && binary.Length > 0 ? new AssetBundle() : null; }
