@@ -12,7 +12,7 @@ static class TestHost
     internal static void PointTheEngineAtTheGame()
     {
         string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "001_GCloud"))) dir = Path.GetDirectoryName(dir);
-        Environment.SetEnvironmentVariable("UNITY_STANDIN_DATAPATH", Path.Combine(dir, "001_GCloud"));
+        while (dir != null && !Directory.Exists(Path.Combine(dir, "001_GCloud"))) dir = Path.GetDirectoryName(dir);
+        if (dir != null) Environment.SetEnvironmentVariable("UNITY_STANDIN_DATAPATH", Path.Combine(dir, "001_GCloud"));
     }
 }
