@@ -39,6 +39,14 @@ public class FunPropData
     }
 
     /// <summary>
+    /// A pushed notice about the card (it took effect, or caught a raider) carries its new state.
+    /// </summary>
+    public void RefreshData(JsonData json)
+    {
+        SetupData(json);
+    }
+
+    /// <summary>
     /// Missing fields keep their current values; "expire" counts the seconds left.
     /// </summary>
     public virtual void SetupData(JsonData json)

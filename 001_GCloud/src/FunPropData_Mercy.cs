@@ -14,12 +14,4 @@ public class FunPropData_Mercy : FunPropData
     {
         get { return Global.userData.FunProp_Mercy; }
     }
-
-    /// <summary>
-    /// A pushed notice that the card took effect once.
-    /// </summary>
-    public void RefreshData(JsonData json)
-    {
-        SetupData(json);
-    }
 }

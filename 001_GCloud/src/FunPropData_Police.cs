@@ -14,12 +14,4 @@ public class FunPropData_Police : FunPropData
     {
         get { return Global.userData.FunProp_Police; }
     }
-
-    /// <summary>
-    /// A pushed notice that the card caught a raider.
-    /// </summary>
-    public void RefreshData(JsonData json)
-    {
-        SetupData(json);
-    }
 }
