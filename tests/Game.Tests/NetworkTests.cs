@@ -122,6 +122,9 @@ namespace NetworkTestKit
 
         public static void Start(SymCgiServer server, string socketUrl = "")
         {
+            // The game ends a session with "Logout" before clearing its listeners, so managers such as
+            // DailyTaskModule drop their state and register again in the next session.
+            EventCenter.Invoke("Logout", null);
             EngineLoop.Reset();
             EventCenter.RemoveAll();
             Global.Reset();
