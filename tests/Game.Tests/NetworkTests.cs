@@ -97,7 +97,7 @@ public class NetworkTests
                 Assert.True(server.Pushed.Wait(5000));
                 Thread.Sleep(100);
                 Assert.Equal(1, Global.userData.buyNum);
-                Assert.True(EngineLoop.RunUntil(() => Global.userData.buyNum == 7, 5));
+                Assert.True(SpinWait.SpinUntil(() => { EngineLoop.RunFrame(); return Global.userData.buyNum == 7; }, 5000));
                 JsonData login = JsonMapper.ToObject(server.FirstMessage);
                 Assert.Equal("login", (string)login["msgType"]);
                 Assert.Equal(1001, (int)login["uid"]);
