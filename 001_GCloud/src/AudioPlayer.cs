@@ -8,7 +8,7 @@ using UnityEngine;
 /// gets an id to pause, resume or stop it by; sound and music follow their Settings volumes, and
 /// music can be turned down while a voice plays.
 /// </summary>
-public class AudioPlayer : MonoBehaviour
+public class AudioPlayer : MonoSingleton<AudioPlayer>
 {
     private const string AudioFolder = "Audio/";
     private const float DownMusicScale = 0.3f;
@@ -22,8 +22,6 @@ public class AudioPlayer : MonoBehaviour
         public float endTime;
     }
 
-    private static AudioPlayer s_instance;
-
     private Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
     private Dictionary<int, Playing> _playing = new Dictionary<int, Playing>();
     private int _nextId = 1;
@@ -32,20 +30,10 @@ public class AudioPlayer : MonoBehaviour
     private float _musicScale = 1f;
     private Coroutine _musicFade;
 
-    public static AudioPlayer Instance
+    protected override void OnAwake()
     {
-        get
-        {
-            if (s_instance == null)
-            {
-                GameObject go = new GameObject(typeof(AudioPlayer).Name);
-                DontDestroyOnLoad(go);
-                s_instance = go.AddComponent<AudioPlayer>();
-                s_instance._soundVolume = Settings.soundOff ? 0f : Settings.sound;
-                s_instance._musicVolume = Settings.musicOff ? 0f : Settings.music;
-            }
-            return s_instance;
-        }
+        _soundVolume = Settings.soundOff ? 0f : Settings.sound;
+        _musicVolume = Settings.musicOff ? 0f : Settings.music;
     }
 
     /// <summary>

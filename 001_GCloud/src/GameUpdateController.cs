@@ -6,20 +6,8 @@ using UnityEngine;
 /// Owns the game's program update service: starts it at launch, runs the version check (again on
 /// demand when it failed), and before login offers UIUpgrade and waits for the download.
 /// </summary>
-public class GameUpdateController
+public class GameUpdateController : CSharpSingleton<GameUpdateController>
 {
-    private static GameUpdateController s_instance;
-
-    public static GameUpdateController Instance
-    {
-        get
-        {
-            if (s_instance == null)
-                s_instance = new GameUpdateController();
-            return s_instance;
-        }
-    }
-
     private UpdateServiceInterface _service;
     private VersionInfoOfUpdate _versionInfo;
     private bool _isChecking;

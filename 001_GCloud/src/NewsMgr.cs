@@ -1,20 +1,8 @@
 using LitJson;
 
 // Keeps the news parts that other replies carry; the friend list reply brings the arena news.
-public class NewsMgr
+public class NewsMgr : CSharpSingleton<NewsMgr>
 {
-    private static NewsMgr _instance;
-
-    public static NewsMgr Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = new NewsMgr();
-            return _instance;
-        }
-    }
-
     public JsonData ArenaInfo { get; private set; }
 
     public void FormatArenaInfo(JsonData json)

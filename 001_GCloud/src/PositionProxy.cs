@@ -1,22 +1,8 @@
 /// <summary>
 /// Makes the position object for a member type; unknown types get a plain member's rights.
 /// </summary>
-public class PositionProxy
+public class PositionProxy : CSharpSingleton<PositionProxy>
 {
-    private static PositionProxy _instance;
-
-    public static PositionProxy Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = new PositionProxy();
-            }
-            return _instance;
-        }
-    }
-
     public PositionBase SetPosition(UnionMemberType type)
     {
         switch (type)

@@ -5,22 +5,8 @@ using System.Collections.Generic;
 /// Lets a quiet platform message of one type reach a friend at most once a day; the day of the
 /// last send is kept per type and friend in UserPrefs.
 /// </summary>
-public class TencentQuietMessage
+public class TencentQuietMessage : CSharpSingleton<TencentQuietMessage>
 {
-    private static TencentQuietMessage _instance;
-
-    public static TencentQuietMessage Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = new TencentQuietMessage();
-            }
-            return _instance;
-        }
-    }
-
     private static string Today
     {
         get { return DateTime.Now.ToString("yyyy-MM-dd"); }

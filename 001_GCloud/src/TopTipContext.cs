@@ -5,22 +5,8 @@ using LitJson;
 /// Holds friend-request pushes and shows them one tip at a time, each once the game is not busy
 /// and the previous tip has had its two seconds.
 /// </summary>
-public class TopTipContext
+public class TopTipContext : CSharpSingleton<TopTipContext>
 {
-    private static TopTipContext _instance;
-
-    public static TopTipContext Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = new TopTipContext();
-            }
-            return _instance;
-        }
-    }
-
     private Queue<string> _newFriendNicks = new Queue<string>();
     private float _nextTipTime;
 

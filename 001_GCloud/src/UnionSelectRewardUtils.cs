@@ -2,17 +2,11 @@
 /// Whether meal rewards are left to claim, from the meal level reached and the rewards already
 /// claimed (UnionManager.RewardLevel).
 /// </summary>
-public class UnionSelectRewardUtils
+public class UnionSelectRewardUtils : CSharpSingleton<UnionSelectRewardUtils>
 {
-    private static UnionSelectRewardUtils _instance;
-
     public static UnionSelectRewardUtils GetInstance()
     {
-        if (_instance == null)
-        {
-            _instance = new UnionSelectRewardUtils();
-        }
-        return _instance;
+        return Instance;
     }
 
     /// <summary>
