@@ -68,7 +68,7 @@ public class FunPropData
 
     public string GetMaxEffectiveTime()
     {
-        return FormatSeconds(maxEffectiveTime);
+        return Utils.SecondToHMS(maxEffectiveTime);
     }
 
     public string GetMaxEffectiveCount()
@@ -83,13 +83,6 @@ public class FunPropData
 
     public string GetCountdownString()
     {
-        long left = timeoutTimestamp - NewDays.LocalTimeStamp;
-        return FormatSeconds(left > 0 ? left : 0);
-    }
-
-    // For example 5400 gives "01:30:00"; hours are not wrapped at a day.
-    private static string FormatSeconds(long seconds)
-    {
-        return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
+        return Utils.SecondToHMS(timeoutTimestamp - NewDays.LocalTimeStamp);
     }
 }

@@ -7,26 +7,16 @@ using UnityEngine;
 /// Downloads players' head pictures by url, one download per url at a time, and keeps them for
 /// the session. Everyone waiting for a url is called back when it arrives (null on failure).
 /// </summary>
-public class HeadImageDownload : MonoBehaviour
+public class HeadImageDownload : MonoSingleton<HeadImageDownload>
 {
     public delegate void OnIconLoaded(Texture2D texture);
 
-    private static HeadImageDownload s_instance;
     private static Dictionary<string, OnIconLoaded> s_callbacks = new Dictionary<string, OnIconLoaded>();
     private Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
 
     public static HeadImageDownload instance
     {
-        get
-        {
-            if (s_instance == null)
-            {
-                GameObject go = new GameObject(typeof(HeadImageDownload).Name);
-                DontDestroyOnLoad(go);
-                s_instance = go.AddComponent<HeadImageDownload>();
-            }
-            return s_instance;
-        }
+        get { return Instance; }
     }
 
     /// <summary>
