@@ -905,7 +905,7 @@ public class AttackTargetPanel : MonoBehaviour
 
     public static bool IshaveFriends()
     {
-        return AttackController.Instance.attackInfoData.friendList.Count > 0;
+        return AttackController.Instance.HasFriendToAttack();
     }
 
     /// <summary>

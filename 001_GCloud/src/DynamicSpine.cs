@@ -19,9 +19,7 @@ public class DynamicSpine : MonoBehaviour
     /// </summary>
     public static IEnumerator PlayCommonRewardSpine(GameObject go, string spineName)
     {
-        DynamicSpine spine = go.GetComponent<DynamicSpine>();
-        if (spine == null)
-            spine = go.AddComponent<DynamicSpine>();
+        DynamicSpine spine = go.EnsureComponent<DynamicSpine>();
         yield return spine.Play(DynamicSpineConfig.CreateByName(spineName), false);
     }
 
@@ -37,9 +35,7 @@ public class DynamicSpine : MonoBehaviour
         yield return _materialRequest;
         yield return _skelDataRequest;
 
-        SkeletonGraphic graphic = GetComponent<SkeletonGraphic>();
-        if (graphic == null)
-            graphic = gameObject.AddComponent<SkeletonGraphic>();
+        SkeletonGraphic graphic = gameObject.EnsureComponent<SkeletonGraphic>();
         graphic.material = _materialRequest.asset as Material;
         graphic.skeletonDataAsset = _skelDataRequest.asset as SkeletonDataAsset;
         graphic.Initialize(true);

@@ -12,12 +12,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler
 
     public static EventTriggerListener Get(GameObject go)
     {
-        var listener = go.GetComponent<EventTriggerListener>();
-        if (listener == null)
-        {
-            listener = go.AddComponent<EventTriggerListener>();
-        }
-        return listener;
+        return go.EnsureComponent<EventTriggerListener>();
     }
 
     public void OnPointerClick(PointerEventData eventData)

@@ -23,6 +23,11 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
         }
     }
 
+    public static bool HasInstance
+    {
+        get { return s_instance != null; }
+    }
+
     private void Awake()
     {
         s_instance = (T)this;

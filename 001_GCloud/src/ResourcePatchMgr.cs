@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using UnityEngine;
 
 /// <summary>
@@ -13,7 +12,6 @@ using UnityEngine;
 public class ResourcePatchMgr : MonoSingleton<ResourcePatchMgr>
 {
     private List<AssetBundle> _bundles = new List<AssetBundle>();
-    private int _doneCount;
 
     /// <summary>
     /// Files of the running download; 0 while nothing is downloading.
@@ -57,21 +55,22 @@ public class ResourcePatchMgr : MonoSingleton<ResourcePatchMgr>
     {
         Directory.CreateDirectory(PatchFolder);
         TotalDownloadCount = list.Count;
-        _doneCount = 0;
+        int doneCount = 0;
         foreach (ResourcePatchNode node in list)
         {
             WWW www = new WWW(node.url);
             while (!www.isDone)
             {
-                PatchDownloadProgress = (_doneCount + www.progress) / TotalDownloadCount;
+                PatchDownloadProgress = (doneCount + www.progress) / TotalDownloadCount;
                 yield return null;
             }
 
             // A file that failed or does not match its md5 is left out and fetched again next time.
-            if (string.IsNullOrEmpty(www.error) && GetMD5(www.bytes) == node.md5.ToLower())
+            byte[] bytes = string.IsNullOrEmpty(www.error) ? www.bytes : null;
+            if (bytes != null && Utils.BytesToMD5(bytes) == node.md5.ToLower())
             {
                 string path = Path.Combine(PatchFolder, node.md5);
-                File.WriteAllBytes(path, www.bytes);
+                File.WriteAllBytes(path, bytes);
                 OpenPatch(path);
             }
             else
@@ -79,17 +78,11 @@ public class ResourcePatchMgr : MonoSingleton<ResourcePatchMgr>
                 Debug.LogError("Resource patch download failed: ", node.url, " ", www.error);
             }
             www.Dispose();
-            PatchDownloadProgress = (float)++_doneCount / TotalDownloadCount;
+            PatchDownloadProgress = (float)++doneCount / TotalDownloadCount;
         }
         TotalDownloadCount = 0;
         if (onFinish != null)
             onFinish();
-    }
-
-    private static string GetMD5(byte[] bytes)
-    {
-        using (MD5 md5 = MD5.Create())
-            return BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
     }
 
     /// <summary>

@@ -63,10 +63,7 @@ public class RoomChatMgr : MonoSingleton<RoomChatMgr>
 
     public void SendSystemMessage(GlobalChatMsg.MatchMsgType type)
     {
-        if (MyChatMgr.instance.IsJoinRoomSucc(MyChatMgr.RoomType.match))
-        {
-            MyChatMgr.instance.SendMessageRoom(MyChatMgr.RoomType.match, RoomChatSystemMsgHelper.GetContent(type));
-        }
+        MyChatMgr.instance.SendMessageRoom(MyChatMgr.RoomType.match, RoomChatSystemMsgHelper.GetContent(type));
     }
 
     /// <summary>

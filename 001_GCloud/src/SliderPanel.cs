@@ -48,10 +48,7 @@ public class SliderPanel : MonoBehaviour
     {
         if (_tween != null)
             _tween.Kill(false);
-        Vector2 from = _rect.anchoredPosition;
-        float n = 0f;
-        _tween = DOTween.To(() => n, x => n = x, 1f, duration).SetEase(Ease.OutQuad)
-            .OnUpdate(() => _rect.anchoredPosition = from + (target - from) * n);
+        _tween = _rect.DOAnchorPos(target, duration).SetEase(Ease.OutQuad);
         yield return new WaitForSeconds(duration);
     }
 }

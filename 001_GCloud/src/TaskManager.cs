@@ -6,24 +6,8 @@ using UnityEngine;
 /// whose predicate passes starts, and it runs until it calls Complete. Guides hold back while one
 /// runs.
 /// </summary>
-public class TaskManager : MonoBehaviour
+public class TaskManager : MonoSingleton<TaskManager>
 {
-    private static TaskManager s_instance;
-
-    public static TaskManager Instance
-    {
-        get
-        {
-            if (s_instance == null)
-            {
-                var go = new GameObject("TaskManager");
-                DontDestroyOnLoad(go);
-                s_instance = go.AddComponent<TaskManager>();
-            }
-            return s_instance;
-        }
-    }
-
     private List<GameTask> _waiting = new List<GameTask>();
     private GameTask _running;
 
@@ -32,10 +16,10 @@ public class TaskManager : MonoBehaviour
     /// </summary>
     public static void Reset()
     {
-        if (s_instance != null)
+        if (HasInstance)
         {
-            s_instance._waiting.Clear();
-            s_instance._running = null;
+            Instance._waiting.Clear();
+            Instance._running = null;
         }
     }
 

@@ -65,28 +65,23 @@ public class UIIslandUpgrade : MonoBehaviour
     /// </summary>
     public static Transform miniShieldGuideBuilging
     {
-        get
-        {
-            for (int i = 0; i < IslandData.buildingCount; i++)
-            {
-                if (Global.islandData.buildings[i] > 0)
-                    return instance.buildButtons[i].transform;
-            }
-            return instance.buildButtons[0].transform;
-        }
+        get { return instance.buildButtons[Mathf.Max(0, FirstBuiltIndex())].transform; }
     }
 
     public static bool haveBuildings
     {
-        get
+        get { return FirstBuiltIndex() >= 0; }
+    }
+
+    // The index of the first building built, or -1 when none is.
+    static int FirstBuiltIndex()
+    {
+        for (int i = 0; i < IslandData.buildingCount; i++)
         {
-            for (int i = 0; i < IslandData.buildingCount; i++)
-            {
-                if (Global.islandData.buildings[i] > 0)
-                    return true;
-            }
-            return false;
+            if (Global.islandData.buildings[i] > 0)
+                return i;
         }
+        return -1;
     }
 
     public static IEnumerator Initialize()

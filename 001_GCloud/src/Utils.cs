@@ -254,11 +254,13 @@ public static class Utils
 
     public static string StringToMD5(string text)
     {
+        return BytesToMD5(Encoding.UTF8.GetBytes(text));
+    }
+
+    public static string BytesToMD5(byte[] bytes)
+    {
         using (MD5 md5 = MD5.Create())
-        {
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(text));
-            return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
-        }
+            return BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
     }
 
     /// <summary>
