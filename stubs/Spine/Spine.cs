@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete and keyed events; nothing is posed or drawn.
+// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete (no animation data is loaded, so no keyed event); nothing is posed or drawn.
 using System;
 using System.Collections.Generic;
 
@@ -7,25 +7,14 @@ namespace Spine
     public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
     public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
 
+    // Timeline events: no animation data is loaded, so none is ever raised
     public class EventData
     {
-        public EventData(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; private set; }
     }
 
     public class Event
     {
-        public Event(float time, EventData data)
-        {
-            Time = time;
-            Data = data;
-        }
-
-        public float Time { get; private set; }
         public EventData Data { get; private set; }
     }
 
@@ -39,9 +28,6 @@ namespace Spine
 
         public string Name { get; private set; }
         public float Duration { get; set; }
-
-        // Events keyed on the timeline, each at its own time
-        public readonly List<Event> Events = new List<Event>();
     }
 
     public class SlotData
@@ -161,8 +147,6 @@ namespace Spine
 
     public class AnimationStateData
     {
-        readonly Dictionary<KeyValuePair<string, string>, float> mixes = new Dictionary<KeyValuePair<string, string>, float>();
-
         public AnimationStateData(SkeletonData skeletonData)
         {
             SkeletonData = skeletonData;
@@ -170,10 +154,9 @@ namespace Spine
 
         public SkeletonData SkeletonData { get; private set; }
 
-        // Kept only: without a pose there is nothing to blend
+        // Without a pose there is nothing to blend
         public void SetMix(string fromName, string toName, float duration)
         {
-            mixes[new KeyValuePair<string, string>(fromName, toName)] = duration;
         }
     }
 
@@ -235,9 +218,8 @@ namespace Spine
                 {
                     continue;
                 }
-                float from = entry.Time, d = entry.Animation.Duration;
+                float d = entry.Animation.Duration;
                 entry.Time += delta;
-                RaiseEvents(i, entry, from, entry.Time);
                 int passes = d > 0 ? (int)(entry.Time / d) : 1;
                 if (!entry.Loop)
                 {
@@ -247,25 +229,6 @@ namespace Spine
                 {
                     entry.completions = passes;
                     if (Complete != null) Complete(this, i, passes);
-                }
-            }
-        }
-
-        // Raises each keyed event whose time (per loop) falls in [from, to)
-        void RaiseEvents(int trackIndex, TrackEntry entry, float from, float to)
-        {
-            float d = entry.Animation.Duration;
-            bool looping = entry.Loop && d > 0;
-            for (int k = looping ? (int)(from / d) : 0; k * d < to; k++)
-            {
-                foreach (Spine.Event e in entry.Animation.Events.ToArray())
-                {
-                    float t = k * d + e.Time;
-                    if (t >= from && t < to && Event != null) Event(this, trackIndex, e);
-                }
-                if (!looping)
-                {
-                    break;
                 }
             }
         }
