@@ -67,17 +67,11 @@ public class AudioPlayer : MonoSingleton<AudioPlayer>
     }
 
     /// <summary>
-    /// A guide voice: music is turned down until it ends.
+    /// A guide voice; its callers turn the music down before it and, through onFinish, back up.
     /// </summary>
     public int PlayGuide(string name, Action<bool> onFinish, float delay = 0f)
     {
-        DownMusic(1f);
-        return Play(new AudioParms(name).Delay(delay), ok =>
-        {
-            UpMusic();
-            if (onFinish != null)
-                onFinish(ok);
-        });
+        return Play(new AudioParms(name).Delay(delay), onFinish);
     }
 
     private IEnumerator PlayCoroutine(int id, AudioParms parms, Action<bool> onFinish)
