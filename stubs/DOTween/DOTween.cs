@@ -1,6 +1,5 @@
 // Stand-in for DOTween's entry points (DG.Tweening.DOTween, DG.Tweening.Core getters/setters and update component).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening.Core;
@@ -60,11 +59,6 @@ namespace DG.Tweening.Core
                 }
             }
         }
-
-        internal IEnumerator WaitFor(Tween t)
-        {
-            while (t.isActive && !t.isComplete) yield return null;
-        }
     }
 }
 
@@ -108,7 +102,7 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+            return Make(getter, setter, endValue, duration, Mathf.LerpUnclamped);
         }
 
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
@@ -123,23 +117,23 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
-            return Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+            return Make(getter, setter, endValue, duration, Vector3.LerpUnclamped);
         }
 
         internal static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
         {
-            return Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+            return Make(getter, setter, endValue, duration, Vector2.LerpUnclamped);
         }
 
         internal static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
         {
-            return Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+            return Make(getter, setter, endValue, duration, Color.LerpUnclamped);
         }
 
         // A "virtual" tween: calls the setter with values from startValue to endValue.
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
         {
-            return Add(new ValueTweener<float>(null, setter, endValue, duration, (a, b, t) => a + (b - a) * t, true, startValue));
+            return Add(new ValueTweener<float>(null, setter, endValue, duration, Mathf.LerpUnclamped, true, startValue));
         }
 
         public static Sequence Sequence()

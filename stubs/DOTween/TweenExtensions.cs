@@ -31,7 +31,7 @@ namespace DG.Tweening
         // Yieldable in a coroutine until the tween completes or is killed.
         public static YieldInstruction WaitForCompletion(this Tween t)
         {
-            return DOTween.Component.StartCoroutine(DOTween.Component.WaitFor(t));
+            return DOTween.Component.StartCoroutine(new WaitWhile(() => t.isActive && !t.isComplete));
         }
     }
 }

@@ -134,7 +134,7 @@ namespace Holoville.HOTween
         // Yieldable in a coroutine until the tween completes or is killed.
         public IEnumerator WaitForCompletion()
         {
-            while (!isComplete && !isKilled) yield return null;
+            return new WaitWhile(() => !isComplete && !isKilled);
         }
     }
 

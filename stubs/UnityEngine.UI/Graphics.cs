@@ -69,15 +69,6 @@ namespace UnityEngine.UI
             Filled = 3
         }
 
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
         private float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
@@ -86,8 +77,6 @@ namespace UnityEngine.UI
 
         public Type type { get; set; }
 
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-
         public float fillAmount
         {
             get { return m_FillAmount; }
@@ -95,8 +84,6 @@ namespace UnityEngine.UI
         }
 
         public bool fillCenter { get; set; } = true;
-
-        public bool preserveAspect { get; set; }
 
         private Sprite activeSprite
         {

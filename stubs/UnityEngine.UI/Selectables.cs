@@ -1,12 +1,11 @@
-// Stand-in for the Unity engine's UI controls (UnityEngine.UI): Selectable, Button, Toggle, ToggleGroup, Slider, InputField and ScrollRect keep their state and raise their events as a player's input would.
+// Stand-in for the Unity engine's UI controls (UnityEngine.UI): Selectable, Button, Toggle, Slider, InputField and ScrollRect keep their state and raise their events when it changes; no pointer input reaches them.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler
+    public class Selectable : UIBehaviour
     {
         public enum Transition
         {
@@ -41,23 +40,9 @@ namespace UnityEngine.UI
             get { return targetGraphic as Image; }
             set { targetGraphic = value; }
         }
-
-        public virtual bool IsInteractable()
-        {
-            return interactable;
-        }
-
-        // A press selects the control, as the engine's input module does.
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (IsInteractable() && EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject);
-            }
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -65,18 +50,9 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            onClick.Invoke();
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -84,30 +60,8 @@ namespace UnityEngine.UI
         }
 
         private bool m_IsOn;
-        private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null)
-                {
-                    m_Group.UnregisterToggle(this);
-                }
-                m_Group = value;
-                if (m_Group != null)
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn)
-                    {
-                        m_Group.NotifyToggleOn(this);
-                    }
-                }
-            }
-        }
 
         public bool isOn
         {
@@ -119,76 +73,8 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_IsOn = value;
-                // In a group that must keep one toggle on, the last one on stays on.
-                if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this);
-                }
                 onValueChanged.Invoke(m_IsOn);
             }
-        }
-
-        // An enabled toggle is a member of its group, as in the engine.
-        protected virtual void OnEnable()
-        {
-            if (m_Group != null)
-            {
-                m_Group.RegisterToggle(this);
-            }
-        }
-
-        protected virtual void OnDisable()
-        {
-            if (m_Group != null)
-            {
-                m_Group.UnregisterToggle(this);
-            }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            isOn = !isOn;
-        }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        private readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
-
-        public void RegisterToggle(Toggle toggle)
-        {
-            if (!m_Toggles.Contains(toggle))
-            {
-                m_Toggles.Add(toggle);
-            }
-        }
-
-        public void UnregisterToggle(Toggle toggle)
-        {
-            m_Toggles.Remove(toggle);
-        }
-
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (Toggle other in m_Toggles.ToArray())
-            {
-                if (other != toggle)
-                {
-                    other.isOn = false;
-                }
-            }
-        }
-
-        public bool AnyTogglesOn()
-        {
-            return m_Toggles.Exists(t => t.isOn);
         }
     }
 
@@ -203,16 +89,12 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        public float minValue { get; set; }
-
-        public float maxValue { get; set; } = 1f;
-
         public float value
         {
             get { return m_Value; }
             set
             {
-                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                float clamped = Mathf.Clamp01(value);
                 if (m_Value == clamped)
                 {
                     return;
@@ -230,18 +112,15 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         private string m_Text = string.Empty;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-
-        public bool isFocused { get; private set; }
+        // Nothing focuses a field: no pointer press or keyboard reaches it.
+        public bool isFocused
+        {
+            get { return false; }
+        }
 
         public string text
         {
@@ -258,30 +137,9 @@ namespace UnityEngine.UI
             }
         }
 
-        // Focusing opens editing; the field is also focused by a press on it, as on a device.
-        public void ActivateInputField()
-        {
-            isFocused = true;
-        }
-
-        public override void OnPointerDown(PointerEventData eventData)
-        {
-            base.OnPointerDown(eventData);
-            if (IsInteractable())
-            {
-                ActivateInputField();
-            }
-        }
-
-        // Ending the edit of a focused field raises onEndEdit with its text.
+        // No field is ever focused, so there is no edit to end.
         public void DeactivateInputField()
         {
-            if (!isFocused)
-            {
-                return;
-            }
-            isFocused = false;
-            onEndEdit.Invoke(m_Text);
         }
     }
 

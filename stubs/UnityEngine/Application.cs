@@ -31,7 +31,6 @@ namespace UnityEngine
             return d;
         }
         public static string persistentDataPath { get { return Dir("persistent"); } }
-        public static string temporaryCachePath { get { return Dir("cache"); } }
         public static string dataPath { get { string d = Environment.GetEnvironmentVariable("UNITY_STANDIN_DATAPATH"); return string.IsNullOrEmpty(d) ? Dir("data") : d; } }
         public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
 

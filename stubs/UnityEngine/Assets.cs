@@ -25,11 +25,6 @@ namespace UnityEngine
         internal Object m_asset;
         public Object asset { get { return m_asset; } }
     }
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_bundle;
-        public AssetBundle assetBundle { get { return m_bundle; } }
-    }
 
     internal static class Later
     {

@@ -73,14 +73,27 @@ namespace UnityEngine
             return engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
-        static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth = 0)
+        // The serialized fields of each class, with whether the engine declares them, most derived class first
+        static readonly Dictionary<Type, KeyValuePair<FieldInfo, bool>[]> s_fields = new Dictionary<Type, KeyValuePair<FieldInfo, bool>[]>();
+
+        static KeyValuePair<FieldInfo, bool>[] FieldsOf(Type type)
         {
-            for (Type t = src.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            KeyValuePair<FieldInfo, bool>[] r;
+            if (s_fields.TryGetValue(type, out r)) return r;
+            List<KeyValuePair<FieldInfo, bool>> l = new List<KeyValuePair<FieldInfo, bool>>();
+            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 bool engine = Engine(t);
                 foreach (FieldInfo f in t.GetFields(All))
-                    if (Serialized(f, engine)) f.SetValue(dst, Value(f.GetValue(src), map, depth, engine));
+                    if (Serialized(f, engine)) l.Add(new KeyValuePair<FieldInfo, bool>(f, engine));
             }
+            return s_fields[type] = l.ToArray();
+        }
+
+        static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth = 0)
+        {
+            foreach (KeyValuePair<FieldInfo, bool> f in FieldsOf(src.GetType()))
+                f.Key.SetValue(dst, Value(f.Key.GetValue(src), map, depth, f.Value));
         }
 
         static object Value(object v, Dictionary<object, object> map, int depth, bool engine)

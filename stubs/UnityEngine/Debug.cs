@@ -27,7 +27,6 @@ namespace UnityEngine
             Application.CallLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
         }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void LogAssertion(object message) { Write(LogType.Assert, S(message)); }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, S(message)); }
     }
@@ -35,9 +34,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Assertions
 {
-    // The engine's asserts log a failure rather than throw
-    public static class Assert
-    {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Debug.LogAssertion("Value was False " + message); }
-    }
+    // Game files only name this namespace in using lines
+    public static class Assert { }
 }

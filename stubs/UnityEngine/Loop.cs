@@ -9,25 +9,18 @@ namespace UnityEngine
     public static class Time
     {
         internal const float Step = 1f / 60f;
-        static float s_scale = 1;
-        static double s_time, s_unscaled;
+        static double s_time;
         public static float time { get { return (float)s_time; } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get { return (float)s_unscaled; } }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time - LevelLoadTime; } }
         internal static float LevelLoadTime;
         public static int frameCount { get; internal set; }
-        public static float timeScale { get { return s_scale; } set { s_scale = Math.Max(0, value); } }
-        internal static void Reset() { s_time = s_unscaled = LevelLoadTime = 0; deltaTime = unscaledDeltaTime = 0; frameCount = 0; s_scale = 1; }
+        internal static void Reset() { s_time = LevelLoadTime = 0; deltaTime = 0; frameCount = 0; }
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = Step;
-            s_unscaled += 1.0 / 60;
-            deltaTime = Step * s_scale;
-            s_time += s_scale / 60.0;
+            deltaTime = Step;
+            s_time += 1 / 60.0;
         }
         static Time() { Reset(); }
     }
@@ -48,12 +41,6 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_end;
-        public WaitForSecondsRealtime(float time) { m_end = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_end; } }
-    }
     public sealed class WaitUntil : CustomYieldInstruction
     {
         Func<bool> m_p;
@@ -71,14 +58,9 @@ namespace UnityEngine
     {
         internal Func<bool> m_done;
         internal float m_progress;
-        internal bool m_fired;
         public bool isDone { get { return m_done == null || m_done(); } }
         public float progress { get { return isDone ? 1 : m_progress; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; }
-        public event Action<AsyncOperation> completed;
-        public AsyncOperation() { allowSceneActivation = true; EngineLoop.Track(this); }
-        internal void Fire() { m_fired = true; if (completed != null) completed(this); }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -136,13 +118,14 @@ namespace UnityEngine
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static readonly List<AsyncOperation> s_ops = new List<AsyncOperation>();
         static readonly List<KeyValuePair<Object, float>> s_destroy = new List<KeyValuePair<Object, float>>();
-        class Inv { public MonoBehaviour b; public string name; public float at, rate; }
+        class Inv { public MonoBehaviour b; public string name; public float at; }
         static readonly List<Inv> s_invokes = new List<Inv>();
         internal static event Action FrameStart;
 
         internal static void Register(GameObject g) { s_objects.Add(g); }
         internal static void Register(MonoBehaviour b) { s_behaviours.Add(b); }
         internal static List<GameObject> AllObjects() { return s_objects.FindAll(g => !g.m_destroyed); }
+        // A scene load happens when its operation is polled, so those are polled once a frame even with no waiter
         internal static void Track(AsyncOperation op) { s_ops.Add(op); }
 
         public static void RunFrame()
@@ -161,7 +144,7 @@ namespace UnityEngine
                 if (b.m_on && b.m_started && !b.m_destroyed) Messages.Send(b, "LateUpdate");
             RunCoroutines(true);
             foreach (AsyncOperation op in s_ops.ToArray())
-                if (op.isDone) { s_ops.Remove(op); if (!op.m_fired) op.Fire(); }
+                if (op.isDone) s_ops.Remove(op);
             foreach (KeyValuePair<Object, float> d in s_destroy.ToArray())
                 if (d.Value <= Time.time) { s_destroy.Remove(d); DestroyNow(d.Key); }
             s_behaviours.RemoveAll(b => b.m_destroyed);
@@ -229,19 +212,17 @@ namespace UnityEngine
                     c.m_done = true;
         }
 
-        internal static void AddInvoke(MonoBehaviour b, string name, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour b, string name, float time)
         {
-            s_invokes.Add(new Inv { b = b, name = name, at = Time.time + time, rate = rate });
+            s_invokes.Add(new Inv { b = b, name = name, at = Time.time + time });
         }
-        internal static void CancelInvoke(MonoBehaviour b, string name) { s_invokes.RemoveAll(i => i.b == (object)b && (name == null || i.name == name)); }
-        internal static bool IsInvoking(MonoBehaviour b, string name) { return s_invokes.Exists(i => i.b == (object)b && (name == null || i.name == name)); }
         static void RunInvokes()
         {
             foreach (Inv i in s_invokes.ToArray())
             {
                 if (i.b.m_destroyed) { s_invokes.Remove(i); continue; }
-                if (i.at > Time.time || !i.b.gameObject.activeInHierarchy || !s_invokes.Contains(i)) continue;
-                if (i.rate < 0) s_invokes.Remove(i); else i.at += Math.Max(i.rate, 0.0001f);
+                if (i.at > Time.time || !i.b.gameObject.activeInHierarchy) continue;
+                s_invokes.Remove(i);
                 Messages.Send(i.b, i.name);
             }
         }

@@ -80,13 +80,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            return System.Text.Json.JsonSerializer.Serialize(obj, obj.GetType(), new System.Text.Json.JsonSerializerOptions { IncludeFields = true, WriteIndented = prettyPrint });
-        }
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type) { return System.Text.Json.JsonSerializer.Deserialize(json, type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }); }
+        static readonly System.Text.Json.JsonSerializerOptions s_options = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
         // Sets the serialized fields (public or [SerializeField]) that the json names
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
@@ -94,7 +88,7 @@ namespace UnityEngine
             {
                 System.Reflection.FieldInfo f = objectToOverwrite.GetType().GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                 if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
-                    f.SetValue(objectToOverwrite, FromJson(p.Value.GetRawText(), f.FieldType));
+                    f.SetValue(objectToOverwrite, System.Text.Json.JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType, s_options));
             }
         }
     }

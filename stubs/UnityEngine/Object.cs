@@ -148,11 +148,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, routine); }
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
-        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1); }
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
     }
 
     public class ScriptableObject : Object
@@ -333,11 +329,11 @@ namespace UnityEngine
     // Engine messages are found by name on the script's class (any visibility), as the engine does
     internal static class Messages
     {
-        static readonly Dictionary<string, MethodInfo> s_cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_cache = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name, int args)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + ":" + args;
+            (Type, string, int) key = (type, name, args);
             MethodInfo m;
             if (s_cache.TryGetValue(key, out m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)

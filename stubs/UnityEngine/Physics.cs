@@ -66,19 +66,11 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
     }
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-    }
-    public sealed class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
     }
-    public sealed class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
-    public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
     public sealed class PolygonCollider2D : Collider2D
     {
         Vector2[][] m_paths = { new Vector2[0] };
@@ -92,9 +84,5 @@ namespace UnityEngine
         public float drag { get; set; }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { }
         public void Sleep() { }
-    }
-    public sealed class Rigidbody2D : Component
-    {
-        public Vector2 velocity { get; set; }
     }
 }

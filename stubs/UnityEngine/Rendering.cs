@@ -20,14 +20,21 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        Color32[] m_px;
+        int m_pixels;
         public TextureFormat format { get; private set; }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { m_w = width; m_h = height; this.format = format; m_px = new Color32[Math.Max(0, width * height)]; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { m_w = width; m_h = height; this.format = format; m_pixels = Math.Max(0, width * height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public bool Resize(int width, int height) { m_w = width; m_h = height; m_px = new Color32[width * height]; return true; }
+        public bool Resize(int width, int height)
+        {
+            m_w = width; m_h = height;
+            // A size past int's range fails as allocating its pixels would
+            if (width * height < 0) throw new OverflowException();
+            m_pixels = width * height;
+            return true;
+        }
         // No pixel decoder here: a PNG or JPEG gives its size and blank pixels; other data is refused
         public bool LoadImage(byte[] data)
         {
@@ -43,9 +50,9 @@ namespace UnityEngine
         }
         static int BE(byte[] d, int at, int n) { int v = 0; for (int i = 0; i < n; i++) v = (v << 8) | d[at + i]; return v; }
         public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
-        public byte[] GetRawTextureData() { byte[] b = new byte[m_px.Length * 4]; for (int i = 0; i < m_px.Length; i++) { b[i * 4] = m_px[i].r; b[i * 4 + 1] = m_px[i].g; b[i * 4 + 2] = m_px[i].b; b[i * 4 + 3] = m_px[i].a; } return b; }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
-        public byte[] EncodeToPNG() { return GetRawTextureData(); }
+        // No encoder here: the texture's blank pixels, four zero bytes each
+        public byte[] EncodeToPNG() { return new byte[m_pixels * 4]; }
     }
 
     public sealed class RenderTexture : Texture

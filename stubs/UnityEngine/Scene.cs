@@ -57,9 +57,10 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             op.m_done = () =>
             {
-                if (!loaded && Time.frameCount > frame && op.allowSceneActivation) { loaded = true; LoadScene(sceneName, mode); }
+                if (!loaded && Time.frameCount > frame) { loaded = true; LoadScene(sceneName, mode); }
                 return loaded;
             };
+            EngineLoop.Track(op);
             return op;
         }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync("Scene" + sceneBuildIndex, mode); }
