@@ -31,10 +31,17 @@ public class UnionTaskData
     }
 
     /// <summary>
-    /// Leaves TaskList and IsDinner unchanged, so GetTaskData keeps returning the same list
-    /// instance.
+    /// Refills the same list, in server order, and the dinner flag from the reply.
     /// </summary>
     public void SetTaskData(JsonData json)
     {
+        TaskList.Clear();
+        foreach (JsonData taskJson in JsonUtils.GetArray(json, "list"))
+        {
+            UnionTaskInfoData task = new UnionTaskInfoData();
+            task.InitData(taskJson);
+            TaskList.Add(task);
+        }
+        IsDinner = JsonUtils.GetBool(json, "isDinner", false);
     }
 }
