@@ -61,6 +61,7 @@ public class GameStartTask
 
             // Notices come before the message center, and the unlock guide runs only after both
             // have finished.
+            yield return UINoticeBoard.RequestData();
             yield return UINoticeBoard.ShowNotice();
             yield return MonoSingleton<MessageCenterMgr>.Instance.ShowAuto();
 
