@@ -87,11 +87,13 @@ public class RewardObject
     }
 
     /// <summary>
-    /// Adds a choice of rewards shown after the common ones; onRequest claims the picked ones.
+    /// Adds a choice of rewards shown after the common ones; onRequest claims the picked ones, as
+    /// yesterday's when isHistoryReward is set.
     /// </summary>
-    public RewardObject SetOptionalReward(JsonData props, Action<OptionalRewardData, HashSet<string>, Action<JsonData>> onRequest)
+    public RewardObject SetOptionalReward(JsonData props, Action<OptionalRewardData, HashSet<string>, Action<JsonData>> onRequest, bool isHistoryReward)
     {
         optionalRewardData = new OptionalRewardData(props, onRequest);
+        optionalRewardData.isHistoryReward = isHistoryReward;
         return this;
     }
 

@@ -693,7 +693,7 @@ public class UnionManager
         {
             // The optional-choice screen appears only when "props" is present, and the "must"
             // payload comes with it. Without props, "must" alone is not displayed.
-            yield return MonoSingleton<RewardMgr>.Instance.GetDisplayParamsForIncrement(must).SetOptionalReward(props, UnionRequest.UnionSelectRewardRequest)
+            yield return MonoSingleton<RewardMgr>.Instance.GetDisplayParamsForIncrement(must).SetOptionalReward(props, UnionRequest.UnionSelectRewardRequest, true)
             .Display().WaitForComplete();
         }
         else
