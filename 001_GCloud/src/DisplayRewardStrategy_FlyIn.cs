@@ -32,7 +32,8 @@ public class DisplayRewardStrategy_FlyIn : DisplayRewardStrategy
     public override IEnumerator ShowItemAppear(RewardItem item)
     {
         Transform trans = item.transform;
-        yield return Fly(trans, _boxTrans.position, trans.position, Vector3.zero, Vector3.one);
+        // The item's slot is its anchor.
+        yield return Fly(trans, _boxTrans.position, trans.parent.position, Vector3.zero, Vector3.one);
     }
 
     public override IEnumerator HideItem(RewardItem item, int index, bool isLast, Transform boxTrans, Action onHideDone)

@@ -26,9 +26,26 @@ public class DisplayRewardStrategy_PopIn : DisplayRewardStrategy
         target.localScale = to;
     }
 
+    /// <summary>
+    /// Grows the item from nothing while it moves from where it was born to its slot, the zero of
+    /// its anchor.
+    /// </summary>
+    public static IEnumerator Appear(RewardItem item, float duration)
+    {
+        RectTransform target = item.GetComponent<RectTransform>();
+        for (float time = 0f; time < duration; time += Time.deltaTime)
+        {
+            target.anchoredPosition3D = Vector3.Lerp(item.BornPosition, Vector3.zero, time / duration);
+            target.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, time / duration);
+            yield return null;
+        }
+        target.anchoredPosition3D = Vector3.zero;
+        target.localScale = Vector3.one;
+    }
+
     public override IEnumerator ShowItemAppear(RewardItem item)
     {
-        yield return Scale(item.transform, Vector3.zero, Vector3.one, Duration);
+        yield return Appear(item, Duration);
     }
 
     public override IEnumerator HideItem(RewardItem item, int index, bool isLast, Transform boxTrans, Action onHideDone)

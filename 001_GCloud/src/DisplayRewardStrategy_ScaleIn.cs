@@ -15,7 +15,7 @@ public class DisplayRewardStrategy_ScaleIn : DisplayRewardStrategy
 
     public override IEnumerator ShowItemAppear(RewardItem item)
     {
-        yield return DisplayRewardStrategy_PopIn.Scale(item.transform, Vector3.zero, Vector3.one, Duration);
+        yield return DisplayRewardStrategy_PopIn.Appear(item, Duration);
     }
 
     public override IEnumerator HideItem(RewardItem item, int index, bool isLast, Transform boxTrans, Action onHideDone)
