@@ -50,7 +50,6 @@ public class Shield : MonoBehaviour
         mScale = Vector3.one;
         transform.localPosition = Vector3.zero;
         transform.localScale = building != null ? mScale : Vector3.zero;
-        breakPosition = position;
     }
 
     /// <summary>
@@ -61,7 +60,6 @@ public class Shield : MonoBehaviour
         mScale = Vector3.one * miniShieldScale;
         transform.localPosition = position;
         transform.localScale = mScale;
-        breakPosition = position;
     }
 
     /// <summary>
@@ -91,11 +89,11 @@ public class Shield : MonoBehaviour
     }
 
     /// <summary>
-    /// The shield bursts at breakPosition and is gone a second later.
+    /// The shield bursts at breakPosition, at its own size, and is gone a second later.
     /// </summary>
     public void PlayBomb()
     {
-        SpawnBomb(1f);
+        SpawnBomb(mScale.x);
         animator.SetTrigger("bomb");
         Invoke("HideAfterBreak", 1f);
     }
