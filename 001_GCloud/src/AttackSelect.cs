@@ -61,7 +61,7 @@ public class AttackSelect : MonoBehaviour
             obj.name = "AttackSelect";
             mInstance = obj.GetComponent<AttackSelect>();
         }
-        yield return mInstance.ShowInternal(lastData);
+        mInstance.StartCoroutine(mInstance.ShowInternal(lastData));
     }
 
     IEnumerator ShowInternal(IslandData data)
