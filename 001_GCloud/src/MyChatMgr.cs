@@ -593,6 +593,7 @@ public class MyChatMgr : MonoBehaviour, YIMEngine.LoginListen, YIMEngine.Message
         ReadChatRecords();
         YIMJoinRoom(chatRoomDic[RoomType.global].RoomId);
         UnionManager.Instance.JoinUnionChatRoom();
+        MonoSingleton<RoomChatMgr>.Instance.RequestRoom();
     }
     public void OnLogout()
     {

@@ -61,6 +61,24 @@ public class RoomChatMgr : MonoSingleton<RoomChatMgr>
             || type == GlobalChatMsg.MatchMsgType.exit;
     }
 
+    /// <summary>
+    /// Asks the server for a match room and joins it; the seats show loading until it answers.
+    /// </summary>
+    public void RequestRoom()
+    {
+        IsRequestingRoom = true;
+        HTTP.Submit(URLs.RequestRoomChat, null, json =>
+        {
+            IsRequestingRoom = false;
+            if (JsonUtils.GetRequestRet(json) == 0)
+            {
+                chaterList.Clear();
+                MyChatMgr.instance.JoinRoom(MyChatMgr.RoomType.match, JsonUtils.GetString(json, "roomId"));
+            }
+            EventCenter.Invoke("RoomChaterListChange");
+        });
+    }
+
     public void SendSystemMessage(GlobalChatMsg.MatchMsgType type)
     {
         MyChatMgr.instance.SendMessageRoom(MyChatMgr.RoomType.match, RoomChatSystemMsgHelper.GetContent(type));

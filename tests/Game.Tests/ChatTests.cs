@@ -6,17 +6,21 @@ using System.Runtime.Serialization.Formatters.Binary;
 using LitJson;
 using NetworkTestKit;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 using YIMEngine;
 
 public class ChatTests
 {
+    private const string MatchRoom = "{\"_d\":{\"ret\":0,\"roomId\":\"match-3\"}}";
     private const string FriendList = "{\"_d\":{\"ret\":0,\"friends\":[{\"uid\":2002,\"name\":\"Bob\",\"cur_pic\":3}]}}";
 
-    // Logs the game in with friend 2002 (Bob) loaded through the game's HTTP, then joins chat as GameController's OnGameStart does.
+    // Logs the game in with friend 2002 (Bob) loaded through the game's HTTP, then joins chat as GameController's OnGameStart does;
+    // the server hands out match room match-3.
     private static SymCgiServer StartChat()
     {
-        SymCgiServer server = new SymCgiServer(req => req.Path == "userdata/login/" ? FriendList : "{\"_d\":{\"ret\":0}}");
+        SymCgiServer server = new SymCgiServer(req => req.Path == "userdata/login/" ? FriendList
+            : req.Path == URLs.RequestRoomChat ? MatchRoom : "{\"_d\":{\"ret\":0}}");
         IMAPI.Instance().Logout();
         TestGameSession.Start(server);
         File.Delete(RecordsPath);
@@ -70,6 +74,41 @@ public class ChatTests
             Assert.Equal(2002, personal.senderID);
             Assert.Equal("hi Ann", personal.msg);
             Assert.True(chat.PersonalChatHasNewMsg(2002));
+        }
+    }
+
+    [Fact]
+    public void AfterChatLoginTheGameJoinsTheMatchRoomTheServerGivesAndEventsTravelThroughIt()
+    {
+        using (StartChat())
+        {
+            RoomChatMgr room = MonoSingleton<RoomChatMgr>.Instance;
+            Assert.True(EngineLoop.RunUntil(() => !room.IsRequestingRoom && MyChatMgr.instance.IsJoinRoomSucc(MyChatMgr.RoomType.match), 300));
+            Assert.Equal("match-3", MyChatMgr.instance.GetRoomId(MyChatMgr.RoomType.match));
+            Assert.Equal(GlobalChatMsg.MatchMsgType.join, room.GetMessage(0).matchMsgType);      // the player's own join
+
+            // The seats and the panel hear of each event in the room: another player's wheel rolling
+            // a steal, which brings his seat, and this player's own, as the steal controller sends it.
+            List<GlobalChatMsg> events = new List<GlobalChatMsg>();
+            UnityAction<object> heard = msg => events.Add((GlobalChatMsg)msg);
+            EventCenter.AddListener("RoomChatNewMsg", heard);
+            try
+            {
+                IMAPI bob = Bob();
+                bob.JoinChatRoom("match-3");
+                Send(bob, "match-3", ChatType.ChatType_ChatRoom, RoomChatSystemMsgHelper.GetContent(GlobalChatMsg.MatchMsgType.rollSteal));
+                Assert.True(EngineLoop.RunUntil(() => room.chaterList.Count == 1, 30));
+                bob.Logout();
+                room.SendSystemMessage(GlobalChatMsg.MatchMsgType.cashKing);
+            }
+            finally
+            {
+                EventCenter.RemoveListener("RoomChatNewMsg", heard);
+            }
+            Assert.Equal(2002, room.chaterList[0].uid);
+            events.RemoveAll(msg => msg.matchMsgType == GlobalChatMsg.MatchMsgType.join);
+            Assert.Equal(new[] { 2002, 1001 }, events.ConvertAll(msg => msg.senderID));
+            Assert.Equal(new[] { GlobalChatMsg.MatchMsgType.rollSteal, GlobalChatMsg.MatchMsgType.cashKing }, events.ConvertAll(msg => msg.matchMsgType));
         }
     }
 
