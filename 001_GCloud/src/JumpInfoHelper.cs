@@ -12,6 +12,8 @@ public static class JumpInfoHelper
             case JumpType.InviteReward:
                 FriendsController.GetInstance().Route(null);
                 break;
+            // The player's own islands are viewed from the map (UIMapMain opens UICheckIsland for them).
+            case JumpType.CheckSelfIsland:
             case JumpType.Map:
             case JumpType.CatchFish:
                 yield return CSharpSingleton<MapModule>.Instance.EnterMapInCoroutine(ToMapType.Normal);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -97,5 +98,21 @@ public class ShopTests
         Assert.Equal("attack", DailyTaskModule.datas[0].id);
         Assert.Equal("steal", DailyTaskModule.datas[2].id);
         Assert.Equal(1, DailyTaskModule.GetFinishTaskCount());
+    }
+
+    [Fact]
+    public void AMissionWhoseGoIsCheckSelfIslandTakesThePlayerToTheMap()
+    {
+        using (SymCgiServer server = StartWithServerAnswering("bigMap/getData", "{\"_d\":{\"ret\":0}}"))
+        {
+            // The scene's camera rig, whose status the map entry waits on.
+            GameObject rig = new GameObject("Main Camera", typeof(Camera), typeof(Animator));
+            new GameObject("Depth", typeof(Camera), typeof(DepthCameraSettings)).transform.SetParent(rig.transform);
+            rig.AddComponent<GameCamera>();
+            MainMissionData mission = new MainMissionData(JsonMapper.ToObject("{\"id\":\"9\",\"type\":\"goNext\",\"go\":2}"));
+            CoroutineProxy.Start(JumpInfoHelper.Jump(mission.jumpType, JumpFormType.DailyTask, mission.key));
+            // Entering the map begins by asking the server for the map's data.
+            Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.Path == "bigMap/getData"), 300));
+        }
     }
 }
