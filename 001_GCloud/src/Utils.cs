@@ -88,13 +88,14 @@ public static class Utils
     }
 
     /// <summary>
-    /// "a.b.c" as a*10000 + b*100 + c, e.g. "1.2.3" is 10203; further parts are left out.
+    /// "a.b.c.d" as a*1000000 + b*10000 + c*100 + d, e.g. "1.2.3.4" is 1020304; a missing part
+    /// counts 0, so "1.2.3" is 1020300.
     /// </summary>
     public static int GetVersionCode(string version)
     {
         int code = 0;
         string[] parts = (version ?? string.Empty).Split('.');
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < 4; ++i)
         {
             int part = 0;
             if (i < parts.Length)
