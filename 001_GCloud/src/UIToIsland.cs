@@ -4,11 +4,15 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Prompt that sends the player to the island to build when enough money is saved; GuideToIsland
-/// counts how often the wheel has found a build possible.
+/// counts how often the wheel has found a build possible, kept per player across launches.
 /// </summary>
 public class UIToIsland : MonoBehaviour
 {
-    public static int GuideToIsland;
+    public static int GuideToIsland
+    {
+        get { return UserPrefs.GetInt(PrefsKeys.GuideToIsland); }
+        set { UserPrefs.SetInt(PrefsKeys.GuideToIsland, value); }
+    }
 
     private static UIToIsland mInstance;
     private static GameAssetRequest request;

@@ -123,6 +123,23 @@ public class PlayTests
     }
 
     [Fact]
+    public void TheCountBeforeTheBuildPromptIsSavedForEachPlayer()
+    {
+        LogIn();
+        UIToIsland.GuideToIsland = 0;
+        UIToIsland.GuideToIsland++;                       // as the wheel button counts a possible build
+        UIToIsland.GuideToIsland++;
+
+        // The next launch: the game's state starts over and the player logs in again.
+        EngineLoop.Reset();
+        Global.Reset();
+        Global.userData.uid = 7;
+        Assert.Equal(2, UIToIsland.GuideToIsland);
+        Global.userData.uid = 8;                          // another player on the device starts afresh
+        Assert.Equal(0, UIToIsland.GuideToIsland);
+    }
+
+    [Fact]
     public void WheelReplyGivesItemsEnergyAndBets()
     {
         LogIn();
