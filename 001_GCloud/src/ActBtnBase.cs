@@ -344,7 +344,7 @@ public class ActBtnBase : MonoBehaviour,ActBtnRedPointUpdate {
 				//vip大礼包面板选择
 				if(Global.loginType == (int)LoginType.QQ)
 				{
-					UIBenefitQQSelector.Show();
+					UIBenefitQQ.Show();
 				}
 				else if(Global.loginType == (int)LoginType.WX)
 				{

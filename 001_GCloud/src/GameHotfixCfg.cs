@@ -606,7 +606,6 @@ public static class GameHotfixCfg
 		typeof(UIBanner),
 		// 257	     Banner入口——avc私聊和充值送福袋
 		typeof(UIBenefitQQ),
-		typeof(UIBenefitQQSelector),
 		typeof(UIBenefitWC),
 		// 258	     战胜好友模块
 		typeof(BeyondFriendButton),

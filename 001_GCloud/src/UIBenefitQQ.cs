@@ -10,29 +10,29 @@ public class UIBenefitQQ : MonoBehaviour
 
     public static void Show()
     {
-        CoroutineProxy.Start(ShowPanel());
+        CoroutineProxy.Start(ShowPanel("Benefit/UI_BenefitQQ"));
     }
 
     /// <summary>
     /// Every Show registers the window and replays the popup, even when the panel is already open.
     /// </summary>
-    static IEnumerator ShowPanel()
+    protected static IEnumerator ShowPanel(string prefabPath)
     {
-        yield return Instantiate();
+        yield return Instantiate(prefabPath);
         BackInfo bf = new BackInfo(_benefit.name);
         bf.close = _benefit.Hide;
         EventCenter.Invoke("WindowChange", bf);
         yield return _benefit.popUp.Show();
     }
 
-    static IEnumerator Instantiate()
+    static IEnumerator Instantiate(string prefabPath)
     {
         if (_benefit == null)
         {
             // Input is locked only while the prefab loads on first use. Later calls skip both the
             // lock and the load.
             global::Global.locked = true;
-            _request = GameAssets.LoadAsync<GameObject>("Benefit/UI_BenefitQQ");
+            _request = GameAssets.LoadAsync<GameObject>(prefabPath);
             yield return _request;
             _benefit = Instantiate(_request.asset as GameObject).GetComponent<UIBenefitQQ>();
             global::Global.locked = false;

@@ -1,9 +1,10 @@
 /// <summary>
-/// WeChat privilege gift screen.
+/// WeChat privilege gift screen: the QQ gift screen on its own prefab. A player signs in with one
+/// of the two, so the two screens never stand side by side.
 /// </summary>
-public class UIBenefitWC : UIBenefitPanel<UIBenefitWC>
+public class UIBenefitWC : UIBenefitQQ
 {
-    public static void Show()
+    public new static void Show()
     {
         CoroutineProxy.Start(ShowPanel("Benefit/UI_BenefitWC"));
     }
