@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,27 +7,9 @@ using UnityEngine.UI;
 /// </summary>
 public class BeyondFriendButton : MonoBehaviour
 {
-    static GameAssetRequest request;
-    static BeyondFriendButton mInstance;
-
-    public static IEnumerator Initialize()
-    {
-        if (mInstance == null)
-        {
-            request = GameAssets.LoadAsync<GameObject>("Common/ActCenter/BeyondFriendButton");
-            yield return request;
-            mInstance = Instantiate(request.asset as GameObject).GetComponent<BeyondFriendButton>();
-        }
-    }
-
     void Awake()
     {
         UILeftPanel.SetActParent(transform);
         GetComponent<Button>().onClick.AddListener(BeyondFriendController.Instance.ShowBeyondRewardPanel);
-    }
-
-    void OnDestroy()
-    {
-        request.Unload();
     }
 }
