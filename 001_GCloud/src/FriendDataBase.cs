@@ -53,6 +53,16 @@ public class FriendDataBase
 			this._inviteMaxNum = maxNum;
 		}
 	}
+
+	public int GetInviteNum()
+	{
+		return this._inviteNum;
+	}
+
+	public int GetInviteMaxNum()
+	{
+		return this._inviteMaxNum;
+	}
 	#endregion
 
 	#region 逻辑方法

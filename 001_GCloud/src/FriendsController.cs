@@ -23,8 +23,6 @@ public class FriendsController
 
     private readonly FriendsDefine _define = new FriendsDefine();
     private readonly FriendsUIRoute _route = new FriendsUIRoute();
-    private int _inviteFriendsNum;
-    private int _inviteFriendsMaxNum;
 
     public TencentFriendHelper TencentFriend { get; private set; }
     public WheelShare WheelShareController { get; private set; }
@@ -52,24 +50,19 @@ public class FriendsController
         FriendsData = new FriendsData();
     }
 
+    /// <summary>
+    /// Invites rewarded today and the daily cap, as TencentFriend keeps them from the server's replies.
+    /// </summary>
     public int InviteFriendsNum
     {
-        get { return _inviteFriendsNum; }
-        set
-        {
-            _inviteFriendsNum = value;
-            TencentFriend.SetInviteNum(value);
-        }
+        get { return TencentFriend.GetInviteNum(); }
+        set { TencentFriend.SetInviteNum(value); }
     }
 
     public int InviteFriendsMaxNum
     {
-        get { return _inviteFriendsMaxNum; }
-        set
-        {
-            _inviteFriendsMaxNum = value;
-            TencentFriend.SetInviteMaxNum(value);
-        }
+        get { return TencentFriend.GetInviteMaxNum(); }
+        set { TencentFriend.SetInviteMaxNum(value); }
     }
 
     public bool FinishInvite { get { return TencentFriend.IsInviteFinish(); } }
@@ -92,8 +85,7 @@ public class FriendsController
     /// </summary>
     public void ParseInviteData(JsonData json)
     {
-        InviteFriendsNum = JsonUtils.GetInt(json, "limit");
-        InviteFriendsMaxNum = JsonUtils.GetInt(json, "max");
+        TencentFriend.ParseInviteData(json);
         InviteRewardType = JsonUtils.GetString(json, "type", "diamond");
         InviteRewardNum = JsonUtils.GetInt(json, "num");
     }
@@ -195,7 +187,7 @@ public class FriendsController
             TencentFriend.GetReward(action);
             return;
         }
-        InviteFriendsNum++;
+        TencentFriend.AddOneInviteNum();
         ShowRewarMaxTopTip();
     }
 

@@ -69,6 +69,21 @@ public class SocialTests
     }
 
     [Fact]
+    public void InviteCountsFollowTheServersRepliesAndAnExtraInviteAddsToThem()
+    {
+        FriendsController friends = FriendsController.GetInstance();
+        friends.ParseInviteData(JsonMapper.ToObject("{\"limit\":1,\"max\":3,\"type\":\"tili\",\"num\":5}"));   // login data
+        // A claimed reward's reply carries the day's count, as FriendDataBase's reward answer reads it.
+        friends.TencentFriend.ParseInviteData(JsonMapper.ToObject("{\"ret\":0,\"limit\":3,\"max\":3}"));
+        Assert.Equal(3, friends.InviteFriendsNum);
+        Assert.True(friends.FinishInvite && !friends.CanGetReward);
+        // An invite past the cap earns nothing and is only counted, as InviteActivities does it.
+        friends.InviteFriendsNum = friends.InviteFriendsNum + 1;
+        Assert.Equal(4, friends.InviteFriendsNum);
+        Assert.False(friends.CanHidePanel);
+    }
+
+    [Fact]
     public void FriendAndLeaderboardEntriesReadTheServerFields()
     {
         EngineLoop.Reset();
