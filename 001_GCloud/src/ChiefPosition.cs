@@ -1,11 +1,9 @@
-using UnityEngine;
-
 /// <summary>
 /// Guild leader: manages everyone, and must hand the guild over before leaving it.
 /// </summary>
 public class ChiefPosition : PositionBase
 {
-    public ChiefPosition() : base(UnionMemberType.Chief, new Color(1f, 0.6f, 0f)) { }
+    public ChiefPosition() : base(UnionMemberType.Chief) { }
 
     public override bool IsCanApprove { get { return true; } }
     public override bool IsCanModify { get { return true; } }

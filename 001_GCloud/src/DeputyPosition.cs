@@ -1,11 +1,9 @@
-using UnityEngine;
-
 /// <summary>
 /// Deputy leader: approves joins and manages elders and members.
 /// </summary>
 public class DeputyPosition : PositionBase
 {
-    public DeputyPosition() : base(UnionMemberType.Deputy, new Color(0.8f, 0.3f, 1f)) { }
+    public DeputyPosition() : base(UnionMemberType.Deputy) { }
 
     public override bool IsCanApprove { get { return true; } }
     public override bool IsShowHandleTips { get { return true; } }

@@ -1,9 +1,7 @@
-using UnityEngine;
-
 /// <summary>
 /// Plain member: may only leave.
 /// </summary>
 public class MemberPosition : PositionBase
 {
-    public MemberPosition() : base(UnionMemberType.Member, Color.white) { }
+    public MemberPosition() : base(UnionMemberType.Member) { }
 }

@@ -6,15 +6,17 @@ using UnityEngine;
 /// </summary>
 public abstract class PositionBase
 {
-    protected PositionBase(UnionMemberType type, Color color)
+    protected PositionBase(UnionMemberType type)
     {
         Type = type;
-        Color = color;
     }
 
     public UnionMemberType Type { get; private set; }
 
-    public Color Color { get; private set; }
+    public Color Color
+    {
+        get { return UnionManager.Instance.Utils.GetMemberNameColor(Type); }
+    }
 
     public string Name
     {
