@@ -57,7 +57,7 @@ public class SuperWheelDataBase
 	/// </summary>
 	public IEnumerator RequestTrigger(Action onTriggered)
 	{
-		HTTPOperation op = HTTP.Submit("magicWheel/trigger");
+		HTTPOperation op = HTTP.Submit(URLs.SuperWheelTrigger);
 		yield return op;
 		JsonData json = op.GetJsonData();
 		if (JsonUtils.GetRequestRet(json) != 0)

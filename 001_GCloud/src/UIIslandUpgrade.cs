@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The build panel of the player's island: one entry per building slot with its level and the
-/// price of the next level. Buying sends "userplanet/buy/" and the island builds the new level;
+/// price of the next level. Buying sends URLs.BuyBuilding and the island builds the new level;
 /// the mini shield button lets the player pick a building to shield.
 /// </summary>
 public class UIIslandUpgrade : MonoBehaviour
@@ -233,13 +233,13 @@ public class UIIslandUpgrade : MonoBehaviour
             TopTip.Show(Language.GetText("UI.upgrade.moneynotenough"));
             return;
         }
-        StartCoroutine(RequestBuilding("userplanet/buy/", index, true));
+        StartCoroutine(RequestBuilding(URLs.BuyBuilding, index, true));
     }
 
     void OnRequestRepair(object index)
     {
         if (!IsRequesting)
-            StartCoroutine(RequestBuilding("userplanet/repair/", (int)index, false));
+            StartCoroutine(RequestBuilding(URLs.RepairBuilding, (int)index, false));
     }
 
     /// <summary>

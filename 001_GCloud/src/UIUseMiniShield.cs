@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Confirmation for putting a mini shield on one building; OK sends "userplanet/protect/" and the
+/// Confirmation for putting a mini shield on one building; OK sends URLs.MiniShieldInset and the
 /// shielded buildings come back with the reply.
 /// </summary>
 public class UIUseMiniShield : MonoBehaviour
@@ -78,7 +78,7 @@ public class UIUseMiniShield : MonoBehaviour
         okBtn.interactable = false;
         WWWForm form = new WWWForm();
         form.AddField("id", buildingIndex + 1);
-        HTTPOperation op = HTTP.Submit("userplanet/protect/", form);
+        HTTPOperation op = HTTP.Submit(URLs.MiniShieldInset, form);
         yield return op;
         okBtn.interactable = true;
         LitJson.JsonData json = op.GetJsonData();
