@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Makes a scene object clickable: a tap whose ray from the main camera first hits this object's
+/// Makes a scene object clickable: a tap whose ray from the game camera first hits this object's
 /// collider runs the added events, unless the game is busy.
 /// </summary>
 public class RaycastHelper : MonoBehaviour
@@ -16,11 +16,11 @@ public class RaycastHelper : MonoBehaviour
 
     private void Update()
     {
-        if (_onClick == null || !Input.GetMouseButtonDown(0) || Global.busy || Camera.main == null)
+        if (_onClick == null || !Input.GetMouseButtonDown(0) || Global.busy)
             return;
 
         RaycastHit hit;
-        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray ray = Global.camera.cameraComponent.ScreenPointToRay(Input.mousePosition);
         if (Physics.Raycast(ray, out hit) && hit.collider.gameObject == gameObject)
             _onClick();
     }
