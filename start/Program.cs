@@ -30,8 +30,12 @@ static class Program
         // a free loopback port, so no run calls a host that the code names
         TcpListener free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
-        PlayerPrefs.SetString("Debug.Cgi", "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port);
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        PlayerPrefs.SetString("Debug.Cgi", "127.0.0.1:" + port);
         free.Stop();
+        // The game's server stand-in serves that port, logging a line per request
+        GameServer.Server server = new GameServer.Server(port);
+        server.Log = line => Console.WriteLine("[server] " + line);
         Console.WriteLine("[start] Loading StartScene; the game's server host (Debug.Cgi) is " + PlayerPrefs.GetString("Debug.Cgi"));
 
         StartScene start = LoadFirstScene();
@@ -53,6 +57,7 @@ static class Program
         else where = "StartScene.Start ended without finishing";
         Console.WriteLine("[start] Stopped at frame {0} ({1:0.#} s of game time): {2}; last exception: {3}; last error: {4}",
             Time.frameCount, Time.time, where, s_lastException ?? "none", s_lastError ?? "none");
+        server.Dispose();
         Directory.Delete(data, true);
         return 0;
     }

@@ -1,4 +1,4 @@
-// Stand-in for the sign-in SDK's per-platform helper (MSDKHelper): with no account signed in, profile fetches and shares answer failed through the SDK's events.
+// Stand-in for the sign-in SDK's per-platform helper (MSDKHelper): a profile fetch answers the signed-in local account through the SDK's events; shares, which need the platform, answer failed.
 using Msdk;
 
 public class MSDKHelper
@@ -13,7 +13,12 @@ public class MSDKHelper
     public void GetUserInfo()
     {
         RelationRet ret = new RelationRet();
-        ret.flag = NotLoggedIn;
+        PersonInfo profile = WGPlatform.Instance.Profile;
+        ret.flag = profile != null ? LoginRet.Success : NotLoggedIn;
+        if (profile != null)
+        {
+            ret.persons.Add(profile);
+        }
         MsdkEvent.Instance.RaiseRelation(ret);
     }
 

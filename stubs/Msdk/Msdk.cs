@@ -1,5 +1,8 @@
-// Stand-in for the Tencent sign-in and social SDK (Msdk): there is no platform to sign in to, so a login answers "not logged in" through the SDK's events.
+// Stand-in for the Tencent sign-in and social SDK (Msdk): a QQ or WeChat login signs in one local account (an openid made from the device's id, tokens made here) and answers through the SDK's events; the record lasts until logout, within the process.
+using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 
 namespace Msdk
@@ -14,7 +17,7 @@ namespace Msdk
     public class LoginRet
     {
         // 0 is success; NotLoggedIn when no account is signed in.
-        public const int NotLoggedIn = 1;
+        public const int Success = 0, NotLoggedIn = 1;
 
         public int flag;
         public int platform;
@@ -110,14 +113,26 @@ namespace Msdk
         {
         }
 
-        // Whatever the platform, no account signs in.
+        // The signed-in account and its profile; null before a login and after logout.
+        private LoginRet m_record;
+        private PersonInfo m_profile;
+
+        // ePlatform_None asks for the stored record; a platform signs in its local account.
         public void WGLogin(ePlatform platform)
         {
+            if (platform != ePlatform.ePlatform_None)
+            {
+                SignIn(platform);
+            }
             MsdkEvent.Instance.RaiseLogin(WGGetLoginRecord());
         }
 
         public LoginRet WGGetLoginRecord()
         {
+            if (m_record != null)
+            {
+                return m_record;
+            }
             LoginRet ret = new LoginRet();
             ret.flag = LoginRet.NotLoggedIn;
             return ret;
@@ -125,6 +140,39 @@ namespace Msdk
 
         public void WGLogout()
         {
+            m_record = null;
+            m_profile = null;
+        }
+
+        internal PersonInfo Profile
+        {
+            get { return m_profile; }
+        }
+
+        // One account per platform and device: its openid is a digest of both; the tokens are new at each sign-in.
+        private void SignIn(ePlatform platform)
+        {
+            LoginRet ret = new LoginRet();
+            ret.flag = LoginRet.Success;
+            ret.platform = (int)platform;
+            ret.openId = Digest(platform + ":" + SystemInfo.deviceUniqueIdentifier);
+            ret.accessToken = Digest(Guid.NewGuid().ToString());
+            ret.payToken = Digest(Guid.NewGuid().ToString());
+            ret.pf = platform == ePlatform.ePlatform_QQ ? "qq" : "wechat";
+            ret.pfKey = Digest(Guid.NewGuid().ToString());
+            m_record = ret;
+            m_profile = new PersonInfo();
+            m_profile.gender = string.Empty;
+            m_profile.nickName = ret.pf + "-" + ret.openId.Substring(0, 6);
+            m_profile.pictureLarge = string.Empty;
+        }
+
+        private static string Digest(string text)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty);
+            }
         }
 
         // No platform app is on this device.

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.Json.Nodes;
+using GameServer;
 using LitJson;
 using NetworkTestKit;
 using UnityEngine;
@@ -11,14 +13,14 @@ using YIMEngine;
 
 public class ChatTests
 {
-    private const string FriendList = "{\"_d\":{\"ret\":0,\"friends\":[{\"uid\":2002,\"name\":\"Bob\",\"cur_pic\":3}]}}";
+    private const string FriendList = "{\"ret\":0,\"friends\":[{\"uid\":2002,\"name\":\"Bob\",\"cur_pic\":3}]}";
 
     // Logs the game in with friend 2002 (Bob) loaded through the game's HTTP, then joins chat as GameController's OnGameStart does.
-    private static SymCgiServer StartChat()
+    private static Server StartChat()
     {
-        SymCgiServer server = new SymCgiServer(req => req.Path == "userdata/login/" ? FriendList : "{\"_d\":{\"ret\":0}}");
         IMAPI.Instance().Logout();
-        TestGameSession.Start(server);
+        Server server = TestGameSession.Start();
+        server.Answer("userdata/login/", (request, player) => JsonNode.Parse(FriendList).AsObject());
         File.Delete(RecordsPath);
         EventCenter.Invoke("GameStart");
         MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\",\"region\":\"us\",\"sex\":\"f\"}"));
@@ -29,7 +31,7 @@ public class ChatTests
 
     private static string RecordsPath
     {
-        get { return Path.Combine(Application.persistentDataPath, "1001.data"); }
+        get { return Path.Combine(Application.persistentDataPath, Global.userData.uid + ".data"); }
     }
 
     // Another player's client: a chat user of the same service, sending what the game's ProcessMsg produces.
@@ -56,7 +58,7 @@ public class ChatTests
             IMAPI bob = Bob();
             bob.JoinChatRoom("world-7");
             Send(bob, "world-7", ChatType.ChatType_ChatRoom, "hello room");
-            Send(bob, "1001", ChatType.ChatType_PersonalChat, "hi Ann");
+            Send(bob, Global.userData.uid.ToString(), ChatType.ChatType_PersonalChat, "hi Ann");
             MyChatMgr chat = MyChatMgr.instance;
             Assert.True(EngineLoop.RunUntil(() => chat.GetRoomChatCount(MyChatMgr.RoomType.global) == 1
                 && chat.GetPersonalChatList(2002).Count == 1, 30));
@@ -76,10 +78,10 @@ public class ChatTests
     [Fact]
     public void PrivateChatRecordsWrittenOnQuitAreReadBackAtTheNextLogin()
     {
-        using (SymCgiServer server = StartChat())
+        using (Server server = StartChat())
         {
             IMAPI bob = Bob();
-            Send(bob, "1001", ChatType.ChatType_PersonalChat, "see you");
+            Send(bob, Global.userData.uid.ToString(), ChatType.ChatType_PersonalChat, "see you");
             Assert.True(EngineLoop.RunUntil(() => MyChatMgr.instance.personalChatCount == 1, 30));
             bob.Logout();
             Application.Quit();
@@ -110,29 +112,31 @@ public class ChatTests
     [Fact]
     public void RecordFilesWithForeignTypesOrBrokenBytesAreRefusedAndLeaveNoRecords()
     {
-        TestGameSession.Start(null);
-        IMAPI.Instance().Logout();
-        MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\"}"));
-        Assert.True(EngineLoop.RunUntil(() => MyChatMgr.isChatLoginSucc, 10));
-        MyChatMgr chat = MyChatMgr.instance;
-
-        object valid = new List<PersonalChatRecord> { new PersonalChatRecord(new FriendData(2002)) };
-        foreach (object content in new[] { valid, new Gadget(), valid, new List<Gadget> { new Gadget() }, valid, "broken" })
+        using (TestGameSession.Start())
         {
-            using (FileStream fs = new FileStream(RecordsPath, FileMode.Create))
+            IMAPI.Instance().Logout();
+            MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\"}"));
+            Assert.True(EngineLoop.RunUntil(() => MyChatMgr.isChatLoginSucc, 10));
+            MyChatMgr chat = MyChatMgr.instance;
+
+            object valid = new List<PersonalChatRecord> { new PersonalChatRecord(new FriendData(2002)) };
+            foreach (object content in new[] { valid, new Gadget(), valid, new List<Gadget> { new Gadget() }, valid, "broken" })
             {
-                if (content is string)
+                using (FileStream fs = new FileStream(RecordsPath, FileMode.Create))
                 {
-                    fs.Write(new byte[] { 0, 1, 0, 0, 0, 255, 255, 255 }, 0, 8);
+                    if (content is string)
+                    {
+                        fs.Write(new byte[] { 0, 1, 0, 0, 0, 255, 255, 255 }, 0, 8);
+                    }
+                    else
+                    {
+                        new BinaryFormatter().Serialize(fs, content);
+                    }
                 }
-                else
-                {
-                    new BinaryFormatter().Serialize(fs, content);
-                }
+                chat.OnLogin(ErrorCode.Success, Global.userData.uid.ToString());
+                Assert.Equal(content == valid ? 1 : 0, chat.personalChatCount);
             }
-            chat.OnLogin(ErrorCode.Success, "1001");
-            Assert.Equal(content == valid ? 1 : 0, chat.personalChatCount);
+            Assert.False(Gadget.made);
         }
-        Assert.False(Gadget.made);
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using GameServer;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -39,21 +41,21 @@ public class ShopTests
         }
     }
 
-    // A logged-in session whose game server answers one path and refuses the others.
-    private static SymCgiServer StartWithServerAnswering(string path, string json)
+    // A logged-in session whose game server answers one path with the given data.
+    private static Server StartWithServerAnswering(string path, string json)
     {
-        SymCgiServer server = new SymCgiServer(req => req.Path == path ? json : "{\"_d\":{\"ret\":-1}}");
-        TestGameSession.Start(server);
+        Server server = TestGameSession.Start();
+        server.Answer(path, (request, player) => JsonNode.Parse(json).AsObject());
         return server;
     }
 
     [Fact]
     public void QuickPayPicksTheShopItemThatCoversWhatIsMissing()
     {
-        const string list = "{\"_d\":{\"ret\":0,\"list\":{" +
+        const string list = "{\"ret\":0,\"list\":{" +
             "\"money\":[{\"pid\":\"m1\",\"buyType\":1,\"buyNum\":1000,\"quickDis\":2},{\"pid\":\"m2\",\"buyType\":1,\"buyNum\":1200}]," +
             "\"tili\":[{\"pid\":\"t1\",\"buyType\":2,\"buyNum\":10},{\"pid\":\"t2\",\"buyType\":2,\"buyNum\":30},{\"pid\":\"t3\",\"buyType\":2,\"buyNum\":100}]," +
-            "\"diamond\":[{\"pid\":\"d1\",\"buyType\":100,\"buyNum\":60},{\"pid\":\"d2\",\"buyType\":100,\"buyNum\":300,\"quickDis\":1.2}]}}}";
+            "\"diamond\":[{\"pid\":\"d1\",\"buyType\":100,\"buyNum\":60},{\"pid\":\"d2\",\"buyType\":100,\"buyNum\":300,\"quickDis\":1.2}]}}";
         using (StartWithServerAnswering("paycenter/list/", list))
         {
             Global.userData.Money.Value = 500;
@@ -72,10 +74,10 @@ public class ShopTests
     [Fact]
     public void DailyTasksLoadAndCountProgressUpToTheirTarget()
     {
-        const string tasks = "{\"_d\":{\"ret\":0,\"finish\":0,\"data\":[" +
+        const string tasks = "{\"ret\":0,\"finish\":0,\"data\":[" +
             "{\"id\":\"steal\",\"target\":1,\"real\":1,\"isReward\":1,\"reward\":{\"money\":50}}," +
             "{\"id\":\"attack\",\"target\":3,\"real\":1,\"reward\":{\"money\":100,\"tili\":2}}," +
-            "{\"id\":\"building\",\"target\":2,\"real\":0}]}}";
+            "{\"id\":\"building\",\"target\":2,\"real\":0}]}";
         using (StartWithServerAnswering("task/list/", tasks))
         {
             DailyTaskModule.LoadDatas();

@@ -1,0 +1,78 @@
+// Stand-in for the game's server, the config files the client fetches after login: from CDN_ROOT the function unlocks
+// (FucUnlockMgr) and the super wheel's prize tables (Wheel.Download_SuperWheelConfig), from APP_ROOT the asset bundle config
+// (AssetBundleManager.ParseIslandAssets) naming each island's and scene's bundles. The login reply names each by its signed name.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Player
+    {
+        // The ids of the functions the player has opened
+        public readonly HashSet<string> OpenFunctions = new HashSet<string>();
+
+        // "bit2": bit index-1 set for each open function
+        public int FunctionBits()
+        {
+            int bits = 0;
+            foreach (JsonNode function in Configs.FunctionUnlock()["ary"].AsArray())
+                if (OpenFunctions.Contains((string)function["id"])) bits |= 1 << ((int)function["index"] - 1);
+            return bits;
+        }
+    }
+
+    public static class Configs
+    {
+        // The functions the client opens by id, in the order they open; each needs ten stars more than the one before
+        private static readonly string[] s_functions = { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" };
+
+        [ConfigFile("functionUnlock")]
+        public static JsonObject FunctionUnlock()
+        {
+            JsonArray functions = new JsonArray();
+            for (int i = 0; i < s_functions.Length; i++) functions.Add(new JsonObject { ["id"] = s_functions[i], ["index"] = i + 1, ["star"] = 10 * (i + 1) });
+            return new JsonObject { ["ary"] = functions };
+        }
+
+        [ConfigFile("magicTili")]
+        public static JsonObject MagicTili()
+        {
+            return Wheel.SuperWheelConfig("tili", 10);
+        }
+
+        [ConfigFile("magicMoney")]
+        public static JsonObject MagicMoney()
+        {
+            return Wheel.SuperWheelConfig("money", 5000);
+        }
+
+        [ConfigFile("magicAttack")]
+        public static JsonObject MagicAttack()
+        {
+            return Wheel.SuperWheelConfig("fire", 1);
+        }
+
+        // Each island's bundles (the island, its interface, its map) and its scene; each scene's bundles; the handbook's pages.
+        // The bundle files carry a version after their last '-', as the client expects.
+        [ConfigFile("AssetBundlesConfig")]
+        public static JsonObject AssetBundles()
+        {
+            JsonArray islands = new JsonArray(), scenes = new JsonArray(), handbook = new JsonArray();
+            for (int id = 1; id <= Islands.Count; id++)
+            {
+                islands.Add(new JsonObject { ["island"] = Bundle("island_" + id), ["ui_island"] = Bundle("ui_island_" + id), ["map"] = Bundle("map_" + id), ["scene"] = (id - 1) / Islands.PerScene + 1 });
+            }
+            for (int scene = 1; scene <= Islands.Count / Islands.PerScene; scene++)
+            {
+                scenes.Add(new JsonObject { ["map_scene"] = Bundle("map_scene_" + scene), ["main_scene"] = Bundle("main_scene_" + scene) });
+                handbook.Add(new JsonObject { ["id"] = scene - 1, ["page"] = Bundle("handbook_page_" + (scene - 1)) });
+            }
+            return new JsonObject { ["island"] = islands, ["scene"] = scenes, ["handbook"] = handbook, ["update"] = new JsonObject() };
+        }
+
+        private static string Bundle(string name)
+        {
+            return name + "-" + Server.Digest(name).Substring(0, 8);
+        }
+    }
+}
