@@ -1,6 +1,7 @@
 // Stand-in for the game's server, the config files the client fetches after login: from CDN_ROOT the function unlocks
 // (FucUnlockMgr) and the super wheel's prize tables (Wheel.Download_SuperWheelConfig), from APP_ROOT the asset bundle config
-// (AssetBundleManager.ParseIslandAssets) naming each island's and scene's bundles. The login reply names each by its signed name.
+// (AssetBundleManager.ParseIslandAssets) naming each island's and scene's bundles, and those bundles. The login reply names each
+// config by its signed name.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -73,6 +74,12 @@ namespace GameServer
         private static string Bundle(string name)
         {
             return name + "-" + Server.Digest(name).Substring(0, 8);
+        }
+
+        // A bundle file the config names: the client downloads those its package lacks; no art ships, so each holds only its name
+        public static bool IsBundle(string file)
+        {
+            return AssetBundles().ToJsonString().Contains("\"" + file + "\"");
         }
     }
 }

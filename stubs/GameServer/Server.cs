@@ -219,7 +219,7 @@ namespace GameServer
             return BodyCrypt.Decrypt(text, request.Key);
         }
 
-        // A config file under APP_ROOT or CDN_ROOT, by its signed name
+        // A config file under APP_ROOT or CDN_ROOT, by its signed name, or a bundle under APP_ROOT
         private static string ConfigFile(string path, ref int status, out string note)
         {
             string file = path.Substring(path.LastIndexOf('/') + 1);
@@ -229,6 +229,11 @@ namespace GameServer
             {
                 note = "file";
                 return FileText(name);
+            }
+            if (path.StartsWith(AppRoot) && Configs.IsBundle(file))
+            {
+                note = "bundle";
+                return file;
             }
             status = 404;
             note = "no such file (404)";
