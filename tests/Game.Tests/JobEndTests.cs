@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
+using GameServer;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,10 +47,10 @@ public class JobEndTests
     [Fact]
     public void ThePickOfYesterdaysUnionRewardIsClaimedAsYesterdays()
     {
-        const string reward = "{\"_d\":{\"ret\":0,\"dnLevel\":1,\"level\":1,\"must\":{\"money\":10},\"props\":{\"fish\":1,\"heart\":1}}}";
-        using (SymCgiServer server = new SymCgiServer(req => req.Path == "family/dinnerReward" ? reward : "{\"_d\":{\"ret\":0}}"))
+        const string reward = "{\"ret\":0,\"dnLevel\":1,\"level\":1,\"must\":{\"money\":10},\"props\":{\"fish\":1,\"heart\":1}}";
+        using (Server server = TestGameSession.Start())
         {
-            TestGameSession.Start(server);
+            server.Answer("family/dinnerReward", (request, player) => JsonNode.Parse(reward).AsObject());
             // A reward window is on screen, so the union's reward waits its turn in the queue
             GameObject window = new GameObject("UIDisplayReward");
             window.AddComponent<UIWin>();
@@ -61,7 +63,7 @@ public class JobEndTests
             // As the window's close button does once the player has picked
             next.optionalRewardData.onRequestOptionalReward(next.optionalRewardData, new HashSet<string> { "fish" }, json => { });
             Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.Path == "family/reward"), 300));
-            SymCgiServer.Request claim = server.Requests.First(r => r.Path == "family/reward");
+            GameServer.Request claim = server.Requests.First(r => r.Path == "family/reward");
             Assert.Equal("1", claim.Form["yestoday"]);
             Assert.Equal("fish", claim.Form["props"]);
         }
@@ -70,9 +72,8 @@ public class JobEndTests
     [Fact]
     public void TheGameStartAsksForTheNoticeBoardBeforeShowingIt()
     {
-        using (SymCgiServer server = new SymCgiServer(req => "{\"_d\":{\"ret\":-1}}"))
+        using (Server server = TestGameSession.Start())
         {
-            TestGameSession.Start(server);
             CoroutineProxy.Start(new GameStartTask().Start(JsonMapper.ToObject("{}")));   // as GameController does after login
             Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.Path == URLs.NoticeBoard), 60));
         }
