@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine's core (UnityEngine): Resources, TextAsset and AssetBundle; no assets ship, so what no file provides loads as null.
+// Stand-in for the Unity engine's core (UnityEngine): Resources, TextAsset and AssetBundle; no assets ship, so what no file provides loads as null
+// from Resources, and a bundle's assets are blank placeholders (Placeholder.cs).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -59,26 +61,29 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return Later.Op(new AsyncOperation()); }
     }
 
-    // The engine's bundle format can't be read here: a bundle that exists opens, and holds no asset
+    // The engine's bundle format can't be read here and no bundle ships: any bundle opens as a blank placeholder bundle,
+    // giving each asset once per name and type
     public class AssetBundle : Object
     {
-        // As the engine does, a missing file is logged as an error and gives null
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (File.Exists(path)) return new AssetBundle { name = Path.GetFileName(path) };
-            Debug.LogError("Unable to open archive file: " + path);
-            return null;
-        }
+        readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
+        internal static AssetBundle Open(string name) { return new AssetBundle { name = name }; }
+        public static AssetBundle LoadFromFile(string path) { return Open(Path.GetFileName(path)); }
         public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return binary != null && binary.Length > 0 ? new AssetBundle() : null; }
+        public static AssetBundle LoadFromMemory(byte[] binary) { return Open(""); }
         public bool Contains(string name) { return false; }
-        public Object LoadAsset(string name) { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
-        public T LoadAsset<T>(string name) where T : Object { return null; }
-        public AssetBundleRequest LoadAssetAsync(string name) { return Later.Op(new AssetBundleRequest()); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return Later.Op(new AssetBundleRequest()); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return Later.Op(new AssetBundleRequest()); }
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(GameObject)); }
+        public Object LoadAsset(string name, Type type)
+        {
+            Object o;
+            string key = type.FullName + ":" + name;
+            if (!m_assets.TryGetValue(key, out o)) m_assets[key] = o = Placeholder.Asset(this.name, name, type);
+            return o;
+        }
+        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(GameObject)); }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return Later.Op(new AssetBundleRequest { m_asset = LoadAsset(name, type) }); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
         public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
     }
 

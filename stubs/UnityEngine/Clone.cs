@@ -45,7 +45,7 @@ namespace UnityEngine
         {
             GameObject g = new GameObject(true);
             map[src] = g;
-            g.name = src.name; g.tag = src.tag; g.layer = src.layer; g.m_active = src.m_active;
+            g.name = src.name; g.tag = src.tag; g.layer = src.layer; g.m_active = src.m_active; g.m_placeholder = src.m_placeholder;
             g.m_scene = SceneManagement.SceneManager.ActiveHandle;
             foreach (Component c in src.m_components)
             {
@@ -76,7 +76,7 @@ namespace UnityEngine
         // The serialized fields of each class, with whether the engine declares them, most derived class first
         static readonly Dictionary<Type, KeyValuePair<FieldInfo, bool>[]> s_fields = new Dictionary<Type, KeyValuePair<FieldInfo, bool>[]>();
 
-        static KeyValuePair<FieldInfo, bool>[] FieldsOf(Type type)
+        internal static KeyValuePair<FieldInfo, bool>[] FieldsOf(Type type)
         {
             KeyValuePair<FieldInfo, bool>[] r;
             if (s_fields.TryGetValue(type, out r)) return r;

@@ -124,6 +124,7 @@ namespace UnityEngine
             if (active && !m_awoken && this is MonoBehaviour)
             {
                 m_awoken = true;
+                Placeholder.Fill((MonoBehaviour)this);
                 Messages.Send(this, "Awake");
                 active = !m_destroyed && m_gameObject.activeInHierarchy;
             }
@@ -168,6 +169,7 @@ namespace UnityEngine
         [NonSerialized] internal List<Component> m_components = new List<Component>();
         [NonSerialized] internal bool m_active = true, m_dying;
         [NonSerialized] internal int m_scene;
+        [NonSerialized] internal Placeholder m_placeholder;
         [NonSerialized] Transform m_transform;
         string m_tag = "Untagged";
 
@@ -192,9 +194,10 @@ namespace UnityEngine
         public string tag { get { return m_tag; } set { m_tag = value; } }
         public bool activeSelf { get { return m_active; } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        // A root in no scene (a loaded prefab asset) is not active: its scripts never wake
         public bool activeInHierarchy
         {
-            get { return m_active && !m_dying && !m_destroyed && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); }
+            get { return m_active && !m_dying && !m_destroyed && (m_transform.m_parent == null ? m_scene != 0 : m_transform.m_parent.m_gameObject.activeInHierarchy); }
         }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(m_transform.root.gameObject.m_scene); } }
         public bool CompareTag(string t) { return m_tag == t; }
@@ -245,7 +248,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (Component c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
+            return Placeholder.Add(this, type);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)
@@ -274,7 +277,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
             Component[] a = GetComponentsInChildren(type, includeInactive);
-            return a.Length > 0 ? a[0] : null;
+            return a.Length > 0 ? a[0] : Placeholder.Add(this, type);
         }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)

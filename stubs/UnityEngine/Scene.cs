@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine's core (UnityEngine.SceneManagement): no scene ships, so a loaded scene is empty; loading one clears the old scene's objects.
+// Stand-in for the Unity engine's core (UnityEngine.SceneManagement): no scene ships, so a loaded scene is empty (sceneLoaded lets the
+// start make what it would hold); loading one clears the old scene's objects.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -29,11 +31,14 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyScene = -1;
         static readonly List<string> s_names = new List<string> { "StartScene" };
         internal static int ActiveHandle = 1;
+        // The build's scenes by index
+        static readonly string[] s_build = { "StartScene", "Login", "Main" };
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         internal static string NameOf(int h) { return h == DontDestroyScene ? "DontDestroyOnLoad" : h > 0 && h <= s_names.Count ? s_names[h - 1] : ""; }
         public static Scene GetActiveScene() { return new Scene(ActiveHandle); }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene("Scene" + sceneBuildIndex, mode); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(s_build[sceneBuildIndex], mode); }
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             Scene old = GetActiveScene();
@@ -48,6 +53,7 @@ namespace UnityEngine.SceneManagement
                 ActiveHandle = s.handle;
                 Time.LevelLoadTime = Time.time;
             }
+            if (sceneLoaded != null) sceneLoaded(s, mode);
         }
         // Loads on the next frame
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
@@ -63,6 +69,6 @@ namespace UnityEngine.SceneManagement
             EngineLoop.Track(op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync("Scene" + sceneBuildIndex, mode); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(s_build[sceneBuildIndex], mode); }
     }
 }

@@ -77,7 +77,7 @@ namespace UnityEngine
                 if (n == "" || n == ".") continue;
                 Transform hit = null;
                 foreach (Transform c in t.m_children) if (c.name == n) { hit = c; break; }
-                if (hit == null) return null;
+                if (hit == null && (hit = Placeholder.Child(t, n)) == null) return null;
                 t = hit;
             }
             return t;

@@ -1,0 +1,183 @@
+// Stand-in for the Unity engine's loading of assets (UnityEngine) where none ships: blank placeholders. Nothing is drawn.
+// - A bundle opens blank; each asset asked of it is a blank placeholder of the asked type named after the asset (a
+//   GameObject for no type); a text, font or bundle manifest stays absent, as no file holds one.
+// - A placeholder prefab, and every clone of it, answers as the prefab would for the code that asks of it:
+//   Transform.Find(path) gives a placeholder child of that name; GetComponent<T> and GetComponentInChildren<T> give a T
+//   added on first ask; a game script on it gets, before its Awake, what loading a prefab gives its null serialized
+//   fields (public or [SerializeField]): a placeholder for an engine object (a child named after the field for a
+//   GameObject or component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an
+//   empty array or list. Field placeholders nest at most four deep.
+// - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
+//   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
+//   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
+//   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
+// Objects made by code keep the engine's plain behaviour.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+    internal sealed class Placeholder
+    {
+        const int MaxDepth = 4;
+        static readonly Regex s_word = new Regex("[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+");
+        static readonly Dictionary<Type, List<Type>> s_classes = new Dictionary<Type, List<Type>>();
+        static List<Type> s_components;
+
+        readonly string m_path;
+        readonly HashSet<string> m_words;
+        readonly int m_depth;
+
+        Placeholder(string path, int depth)
+        {
+            m_path = path;
+            m_depth = depth;
+            m_words = new HashSet<string>(Words(path));
+        }
+
+        static List<string> Words(string s)
+        {
+            List<string> r = new List<string>();
+            foreach (Match m in s_word.Matches(s)) r.Add(m.Value.ToLowerInvariant());
+            return r;
+        }
+
+        // A file the app packs under streaming assets that isn't there: a bundle that doesn't ship
+        internal static bool Unshipped(string url)
+        {
+            string path = url.StartsWith("file://") ? url.Substring(7) : url;
+            return path.StartsWith(Application.streamingAssetsPath) && !File.Exists(path);
+        }
+
+        internal static Object Asset(string bundle, string name, Type type)
+        {
+            if (type == typeof(Object)) type = typeof(GameObject);
+            if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
+            GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
+            return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
+        }
+
+        // A prefab asset is in no scene (it never wakes); a child of a scene object is in its scene
+        static GameObject Make(string name, Placeholder p, Transform parent = null)
+        {
+            GameObject g = new GameObject(true) { name = name, m_placeholder = p };
+            g.Attach(new RectTransform());
+            if (parent == null) return g;
+            g.m_scene = parent.root.m_gameObject.m_scene;
+            if (g.m_scene != 0) EngineLoop.Register(g);
+            g.transform.SetParent(parent, false);
+            return g;
+        }
+
+        // The child of that name under a placeholder (made on first ask), or null under an object made by code
+        internal static Transform Child(Transform parent, string name, int depth = -1)
+        {
+            Placeholder p = parent.m_gameObject.m_placeholder;
+            if (p == null) return null;
+            foreach (Transform c in parent.m_children) if (c.name == name) return c;
+            return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
+        }
+
+        // GetComponent's answer on a placeholder: the asked component, added on first ask
+        internal static Component Add(GameObject g, Type type)
+        {
+            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
+            return t == null ? null : g.AddComponent(t);
+        }
+
+        Type Resolve(Type type)
+        {
+            List<Type> classes = ClassesOf(type);
+            Type best = null;
+            int bestShared = 0, bestExtra = 0;
+            foreach (Type c in classes)
+            {
+                List<string> words = Words(c.Name);
+                int shared = words.FindAll(m_words.Contains).Count, extra = words.Count - shared;
+                if (shared > bestShared || (shared > 0 && shared == bestShared && extra < bestExtra)) { best = c; bestShared = shared; bestExtra = extra; }
+            }
+            if (best != null) return best;
+            return classes.Count > 0 && (classes[0] == type || classes.Count == 1) ? classes[0] : null;
+        }
+
+        // T first if concrete, then the concrete components deriving from it by name
+        static List<Type> ClassesOf(Type type)
+        {
+            List<Type> l;
+            if (s_classes.TryGetValue(type, out l)) return l;
+            if (s_components == null)
+            {
+                s_components = new List<Type>();
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try { types = a.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { types = e.Types; }
+                    foreach (Type t in types)
+                        if (t != null && !t.IsAbstract && !t.ContainsGenericParameters && typeof(Component).IsAssignableFrom(t)) s_components.Add(t);
+                }
+            }
+            l = s_components.FindAll(type.IsAssignableFrom);
+            l.Sort((a, b) => a == type ? -1 : b == type ? 1 : string.CompareOrdinal(a.Name, b.Name));
+            return s_classes[type] = l;
+        }
+
+        // Before a game script's Awake on a placeholder
+        internal static void Fill(MonoBehaviour b)
+        {
+            Placeholder p = b.m_gameObject.m_placeholder;
+            if (p != null && p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
+        }
+
+        static void Fill(object target, GameObject host, int depth, int nesting)
+        {
+            foreach (KeyValuePair<FieldInfo, bool> f in Cloner.FieldsOf(target.GetType()))
+            {
+                object v = f.Key.GetValue(target);
+                if (f.Value || (v is Object ? (Object)v != null : v != null)) continue;
+                v = Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
+                if (v != null) f.Key.SetValue(target, v);
+            }
+        }
+
+        static object Value(Type t, string name, GameObject host, int depth, int nesting)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                Transform c = Child(host.transform, name, depth + 1);
+                return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
+            }
+            if (typeof(Object).IsAssignableFrom(t)) return Blank(t, name);
+            if (!t.IsClass || t.IsAbstract || t.IsGenericType || nesting > 7 || !t.IsDefined(typeof(SerializableAttribute), false)
+                || (t.Namespace ?? "").StartsWith("System") || t.GetConstructor(Type.EmptyTypes) == null) return null;
+            object o = Activator.CreateInstance(t);
+            Fill(o, host, depth, nesting + 1);
+            return o;
+        }
+
+        // A blank engine object: made by its first constructor of fewest parameters, each given its default
+        static Object Blank(Type t, string name)
+        {
+            if (t.IsAbstract) return null;
+            Object o;
+            if (typeof(ScriptableObject).IsAssignableFrom(t)) o = ScriptableObject.CreateInstance(t);
+            else
+            {
+                ConstructorInfo ctor = null;
+                foreach (ConstructorInfo c in t.GetConstructors())
+                    if (ctor == null || c.GetParameters().Length < ctor.GetParameters().Length) ctor = c;
+                if (ctor == null) return null;
+                o = (Object)ctor.Invoke(Array.ConvertAll(ctor.GetParameters(), p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null));
+            }
+            o.name = name;
+            return o;
+        }
+    }
+}
