@@ -45,6 +45,14 @@ public class UIManager : MonoSingleton<UIManager>
 
     public IEnumerator LoadWinResources(WinID id)
     {
+        _isWinCreatingDict[id] = true;
+        Global.locked = true;
+        GameAssetRequest request = GameAssets.LoadAsync<GameObject>(WinConfig.WinPrefabPathDict[id]);
+        _winAssetRequestDict[id] = request;
+        yield return request;
+        // Under the shared canvas, as the other windows are
+        _openedWinGameObjectDict[id] = Instantiate(request.asset as GameObject, CanvasSingleton.GetCanvas(), false);
+
         // Clears the creating flag and global lock whether or not the window exists, so a waiting
         // OpenWin never spins forever.
         _isWinCreatingDict[id] = false;
@@ -53,7 +61,6 @@ public class UIManager : MonoSingleton<UIManager>
         {
             Debug.LogError("Load win resource fail with id = " + id);
         }
-        yield break;
     }
     
     public IEnumerator OpenWin(WinID id, System.Action<object> onWinClose = null, object openParams = null)
