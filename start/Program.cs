@@ -1,5 +1,6 @@
-// The engine's part of starting the game: makes the first scene's objects (StartScene on its canvas, the two
-// splash images), wakes them as a scene load does, then runs frames; the engine stand-in prints the logs.
+// The engine's part of starting the game: makes the first scene's objects (Scenes.cs), runs frames until StartScene is
+// gone and the login window waits for a sign-in, then takes a player's input lines (Player.cs) and says where it stands;
+// the engine stand-in prints the logs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,14 +8,15 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
-using UnityEngine.UI;
 
 static class Program
 {
-    // One minute of game time for StartScene, then five seconds for the login screen
-    const int MaxFrames = 60 * 60, AfterFrames = 5 * 60;
+    // One minute of game time to reach the login window
+    const int MaxFrames = 60 * 60;
 
     static string s_lastException, s_lastError;
+    static StartScene s_start;
+    static int s_startEndedAt;
 
     static int Main()
     {
@@ -34,25 +36,16 @@ static class Program
         free.Stop();
         Console.WriteLine("[start] Loading StartScene; the game's server host (Debug.Cgi) is " + PlayerPrefs.GetString("Debug.Cgi"));
 
-        StartScene start = LoadFirstScene();
-        // Frames run until StartScene is gone or its Start has ended (an exception ends it), at most a minute
-        bool finished = EngineLoop.RunUntil(() => start == null || (Time.frameCount > 0 && EngineLoop.RunningRoutines(start).Count == 0), MaxFrames);
-        if (start == null) EngineLoop.RunFrames(AfterFrames);
+        Scenes.Watch();
+        s_start = Scenes.MakeStartScene();
+        // Frames run until the login window waits for a sign-in, or StartScene is still there a second after its Start
+        // ended (an exception ends it), at most a minute
+        EngineLoop.RunUntil(() => SignInWaits() || StartEnded() > 60, MaxFrames);
+        if (Console.IsInputRedirected)
+            for (string line; (line = Console.In.ReadLine()) != null;) Player.Step(line);
 
-        string where;
-        if (start == null) where = "StartScene finished (its object destroyed)";
-        else if (!finished)
-        {
-            IEnumerator[] waiting = EngineLoop.RunningRoutines(start)[0];
-            where = "StartScene.Start is still waiting in " + Where(waiting);
-            GameAssetRequest request = waiting[0] as GameAssetRequest;
-            // No art ships: the game waits, with no time limit, for an asset whose bundle isn't there
-            if (request != null && !request.isDone)
-                where += " for the asset \"" + request.path + "\", whose bundle does not ship (none is under " + Application.streamingAssetsPath + ")";
-        }
-        else where = "StartScene.Start ended without finishing";
         Console.WriteLine("[start] Stopped at frame {0} ({1:0.#} s of game time): {2}; last exception: {3}; last error: {4}",
-            Time.frameCount, Time.time, where, s_lastException ?? "none", s_lastError ?? "none");
+            Time.frameCount, Time.time, Where(), s_lastException ?? "none", s_lastError ?? "none");
         Directory.Delete(data, true);
         return 0;
     }
@@ -64,27 +57,32 @@ static class Program
         return dir;
     }
 
-    // The scene holds a canvas with StartScene on it and the two splash images under it; fields are set
-    // before the objects wake, as a scene load deserializes them before Awake.
-    static StartScene LoadFirstScene()
+    // Frames since StartScene.Start ended with StartScene still there (0 while it runs or once StartScene is gone)
+    static int StartEnded()
     {
-        GameObject canvas = new GameObject("StartScene", typeof(RectTransform));
-        canvas.SetActive(false);
-        canvas.AddComponent<Canvas>();
-        CanvasScaler scaler = canvas.AddComponent<CanvasScaler>();
-        StartScene start = canvas.AddComponent<StartScene>();
-        start.splash = AddImage(canvas, "Splash");
-        start.secondSplash = AddImage(canvas, "SecondSplash");
-        start.canvasScaler = scaler;
-        canvas.SetActive(true);
-        return start;
+        if (s_start == null || EngineLoop.RunningRoutines(s_start).Count > 0) return s_startEndedAt = 0;
+        if (s_startEndedAt <= 0) s_startEndedAt = Time.frameCount;
+        return Time.frameCount - s_startEndedAt;
     }
 
-    static Image AddImage(GameObject parent, string name)
+    // StartScene is gone, and the login window shows its sign-in buttons
+    static bool SignInWaits()
     {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<Image>();
+        LoginButtonProxy buttons = UnityEngine.Object.FindObjectOfType<LoginButtonProxy>();
+        return s_start == null && buttons != null && buttons.IsButtonCreated;
+    }
+
+    static string Where()
+    {
+        if (SignInWaits()) return "the login window waits for a sign-in";
+        if (s_start == null) return "StartScene is gone; the game's status is " + Global.gameStatus;
+        if (StartEnded() > 0) return "StartScene.Start ended without finishing";
+        IEnumerator[] waiting = EngineLoop.RunningRoutines(s_start)[0];
+        string where = "StartScene.Start is still waiting in " + Where(waiting);
+        GameAssetRequest request = waiting[0] as GameAssetRequest;
+        // The game waits, with no time limit, for each asset it asks
+        if (request != null && !request.isDone) where += " for the asset \"" + request.path + "\"";
+        return where;
     }
 
     // "GameAssetRequest < GlobalAssets.PreLoadAssets < StartScene.Start" from the routines' enumerator classes

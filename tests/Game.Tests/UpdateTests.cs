@@ -6,7 +6,7 @@ public class UpdateTests
     [Fact]
     public void OnAPhoneTheCheckRunsThroughTheUpdateServiceAndFindsNothingToInstall()
     {
-        EngineLoop.Reset();
+        Launch.New();
         new GameObject("GameManager").AddComponent<GameManager>();
         GameUpdateController.Instance.StartUpdateService();
         VersionInfoOfUpdate found = null;

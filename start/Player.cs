@@ -1,0 +1,108 @@
+// The engine's part of a player's input: lines on standard input, one a step, the first word naming it.
+//   tap PATH      clicks the active object at PATH (from its root, as screen prints it) as the event system would: the
+//                 nearest object from it up that takes a click gets it (its Button or Toggle, or its pointer-click
+//                 handlers); a missing, inactive or not interactable object is said so
+//   wait SECONDS  runs frames
+//   screen        prints what a player would see: each active object under the canvases, as its path, with its text
+//                 and "[tap]" on the ones that take a tap
+// Reading the scene here never adds to it: components are looked up with GetComponents, children by walking them.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+static class Player
+{
+    static readonly Dictionary<string, Action<string>> Steps = new Dictionary<string, Action<string>>
+    {
+        { "tap", Tap },
+        { "wait", Wait },
+        { "screen", Screen },
+    };
+
+    internal static void Step(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0) return;
+        int cut = line.IndexOf(' ');
+        string word = cut < 0 ? line : line.Substring(0, cut), rest = cut < 0 ? "" : line.Substring(cut + 1).Trim();
+        Console.WriteLine("[input] " + line);
+        Action<string> step;
+        if (Steps.TryGetValue(word, out step)) step(rest);
+        else Console.WriteLine("[input] no such step; the steps are: " + string.Join(", ", Steps.Keys));
+    }
+
+    static void Wait(string seconds)
+    {
+        float s;
+        if (float.TryParse(seconds, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out s)) EngineLoop.RunFrames((int)Math.Round(s * 60));
+        else Console.WriteLine("[wait] \"" + seconds + "\" is not a number of seconds");
+    }
+
+    static void Tap(string path)
+    {
+        GameObject go = Find(path), target = null;
+        for (Transform t = go != null && go.activeInHierarchy ? go.transform : null; t != null && target == null; t = t.parent)
+            if (TakesClicks(t.gameObject)) target = t.gameObject;
+        string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive"
+            : target == null ? "nothing there takes a tap" : !Interactable(target) ? "it is not interactable" : null;
+        if (said != null) { Console.WriteLine("[tap] " + path + ": " + said); return; }
+        Console.WriteLine("[tap] " + path + (target == go ? "" : " (on " + target.name + ")"));
+        foreach (Button b in target.GetComponents<Button>()) if (b.isActiveAndEnabled && b.interactable) b.onClick.Invoke();
+        foreach (Toggle t in target.GetComponents<Toggle>()) if (t.isActiveAndEnabled && t.interactable) t.isOn = !t.isOn;
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        EngineLoop.RunFrame();
+    }
+
+    // The canvases: the active root objects with a RectTransform (a placeholder canvas has no Canvas on it)
+    static void Screen(string unused)
+    {
+        foreach (RectTransform t in UnityEngine.Object.FindObjectsOfType<RectTransform>())
+            if (t.parent == null) Print(t, t.name);
+    }
+
+    static void Print(Transform t, string path)
+    {
+        Text[] text = t.GetComponents<Text>();
+        bool tap = TakesClicks(t.gameObject) && Interactable(t.gameObject);
+        Console.WriteLine("[screen] " + path + (text.Length > 0 ? " \"" + text[0].text + "\"" : "") + (tap ? " [tap]" : ""));
+        foreach (Transform c in t)
+            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + c.name);
+    }
+
+    // An object that the event system hands a click: a Button, Toggle or pointer-click handler, enabled
+    static bool TakesClicks(GameObject go)
+    {
+        foreach (Behaviour b in go.GetComponents<Behaviour>())
+            if (b.isActiveAndEnabled && (b is Button || b is Toggle || b is IPointerClickHandler)) return true;
+        return false;
+    }
+
+    // No canvas group above it turns taps off, and it has an interactable Button or Toggle or a pointer-click handler
+    static bool Interactable(GameObject go)
+    {
+        foreach (CanvasGroup g in go.GetComponentsInParent<CanvasGroup>()) if (!g.interactable || !g.blocksRaycasts) return false;
+        foreach (Selectable s in go.GetComponents<Selectable>()) if ((s is Button || s is Toggle) && s.interactable) return true;
+        return go.GetComponents<IPointerClickHandler>().Length > 0;
+    }
+
+    // The object at PATH, from an active root object's name, active or not
+    static GameObject Find(string path)
+    {
+        string[] names = path.Split('/');
+        foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>())
+        {
+            Transform t = root.transform.parent == null && root.name == names[0] ? root.transform : null;
+            for (int i = 1; t != null && i < names.Length; i++)
+            {
+                Transform next = null;
+                foreach (Transform c in t) if (c.name == names[i]) { next = c; break; }
+                t = next;
+            }
+            if (t != null) return t.gameObject;
+        }
+        return null;
+    }
+}

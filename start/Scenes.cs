@@ -1,0 +1,73 @@
+// The engine's part of loading a scene: no scene ships, so the start makes the objects that the game's code finds in a
+// scene and that no code creates, as the scene would hold them, and wakes them as a load does (fields set before Awake).
+// The engine's SceneManager.sceneLoaded tells it of each load; a scene's objects are one entry in Objects.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+static class Scenes
+{
+    static readonly Dictionary<string, Action> Objects = new Dictionary<string, Action>
+    {
+        { "Login", MakeLogin },
+    };
+
+    internal static void Watch()
+    {
+        SceneManager.sceneLoaded -= OnLoaded;
+        SceneManager.sceneLoaded += OnLoaded;
+    }
+
+    static void OnLoaded(Scene scene, LoadSceneMode mode)
+    {
+        Action make;
+        if (Objects.TryGetValue(scene.name, out make)) make();
+    }
+
+    // StartScene, the first scene: a canvas with StartScene on it, its CanvasScaler and the two splash images
+    internal static StartScene MakeStartScene()
+    {
+        GameObject canvas = Make("StartScene", null, typeof(Canvas), typeof(CanvasScaler));
+        canvas.SetActive(false);
+        StartScene start = canvas.AddComponent<StartScene>();
+        start.splash = Make("Splash", canvas.transform, typeof(Image)).GetComponent<Image>();
+        start.secondSplash = Make("SecondSplash", canvas.transform, typeof(Image)).GetComponent<Image>();
+        start.canvasScaler = canvas.GetComponent<CanvasScaler>();
+        canvas.SetActive(true);
+        return start;
+    }
+
+    // Login: the GameController, and the "Canvas" that Global.canvas looks up, its GameCanvas holding the content and
+    // popup layers (each with its three match containers), the world canvas and the modal
+    static void MakeLogin()
+    {
+        new GameObject("GameController", typeof(GameController));
+        GameObject canvas = Make("Canvas", null, typeof(Canvas), typeof(CanvasScaler), typeof(CanvasGroup));
+        canvas.SetActive(false);
+        GameCanvas game = canvas.AddComponent<GameCanvas>();
+        game.content = MakeLayer("Content", canvas.transform);
+        game.popup = MakeLayer("Popup", canvas.transform);
+        game.world = Make("World", canvas.transform, typeof(Canvas)).GetComponent<Canvas>();
+        game.modal = Make("Modal", canvas.transform, typeof(Image));
+        canvas.SetActive(true);
+    }
+
+    static CanvasLayer MakeLayer(string name, Transform canvas)
+    {
+        CanvasLayer layer = Make(name, canvas, typeof(CanvasLayer)).GetComponent<CanvasLayer>();
+        layer.matchHeight = (RectTransform)Make("MatchHeight", layer.transform).transform;
+        layer.matchWidth = (RectTransform)Make("MatchWidth", layer.transform).transform;
+        layer.adaptive = (RectTransform)Make("Adaptive", layer.transform).transform;
+        return layer;
+    }
+
+    static GameObject Make(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+}
