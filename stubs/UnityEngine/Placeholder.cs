@@ -10,9 +10,7 @@
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
-//   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent. A game script that
-//   shares no word with the path is not on the prefab (a prefab holds the scripts its names tell of: the login window
-//   has no Popup), unless a serialized field names it.
+//   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
 // Objects made by code keep the engine's plain behaviour.
 using System;
 using System.Collections.Generic;
@@ -60,7 +58,7 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
-            return type == typeof(GameObject) ? g : (Object)(g.GetComponent(type) ?? Add(g, type, true));
+            return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
 
         // A prefab asset is in no scene (it never wakes); a child of a scene object is in its scene
@@ -84,15 +82,14 @@ namespace UnityEngine
             return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
         }
 
-        // GetComponent's answer on a placeholder: the asked component, added on first ask; any: even a game script
-        // that shares no word with the path, as a serialized field names it
-        internal static Component Add(GameObject g, Type type, bool any = false)
+        // GetComponent's answer on a placeholder: the asked component, added on first ask
+        internal static Component Add(GameObject g, Type type)
         {
-            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type, any || Cloner.Engine(type));
+            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
             return t == null ? null : g.AddComponent(t);
         }
 
-        Type Resolve(Type type, bool any)
+        Type Resolve(Type type)
         {
             List<Type> classes = ClassesOf(type);
             Type best = null;
@@ -103,7 +100,7 @@ namespace UnityEngine
                 int shared = words.FindAll(m_words.Contains).Count, extra = words.Count - shared;
                 if (shared > bestShared || (shared > 0 && shared == bestShared && extra < bestExtra)) { best = c; bestShared = shared; bestExtra = extra; }
             }
-            if (best != null || !any) return best;
+            if (best != null) return best;
             return classes.Count > 0 && (classes[0] == type || classes.Count == 1) ? classes[0] : null;
         }
 
@@ -155,7 +152,7 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 Transform c = Child(host.transform, name, depth + 1);
-                return t == typeof(GameObject) ? c.gameObject : (object)(c.gameObject.GetComponent(t) ?? Add(c.gameObject, t, true));
+                return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }
             if (typeof(Object).IsAssignableFrom(t)) return Blank(t, name);
             if (!t.IsClass || t.IsAbstract || t.IsGenericType || nesting > 7 || !t.IsDefined(typeof(SerializableAttribute), false)

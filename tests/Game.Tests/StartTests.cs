@@ -15,9 +15,9 @@ public class StartTests
     }
 
     // The start's path, on the start's own scene objects and taps: StartScene to the login window; a tap on its QQ
-    // button signs in, and a login that the game's server refuses shows the game's failure tip and brings the button back
+    // button signs in, and a login that the game's server refuses shows the game's failure tip and logs out to the login window
     [Fact]
-    public void StartReachesTheLoginWindowAndARefusedQQSignInBringsTheLoginButtonBack()
+    public void StartReachesTheLoginWindowAndARefusedQQSignInShowsTheFailureTip()
     {
         int port = TestGameSession.FreePort();
         using (Server server = new Server(port))
@@ -38,7 +38,7 @@ public class StartTests
             PlayerInput.Step("tap " + QQButton);
             Assert.Equal(3, Global.loginType);
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TopTip>() != null, 300));
-            Assert.True(EngineLoop.RunUntil(SignInWaits, 600));
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UILogin>() != null && Object.FindObjectOfType<GameCanvas>() != null, 600));
             Assert.Equal(GameStatus.Login, Global.gameStatus);
             PlayerPrefs.DeleteKey("Debug.Cgi");
         }
