@@ -80,6 +80,8 @@ static class Program
     static string Where()
     {
         if (SignInWaits()) return "the login window waits for a sign-in";
+        if (s_start == null && Global.gameStatus == GameStatus.Playing && UIMain.uimain != null)
+            return "the main game plays (UI_Main, UI_Menu, the wheel and the player's island)";
         if (s_start == null) return "StartScene is gone; the game's status is " + Global.gameStatus;
         if (StartEnded() > 0) return "StartScene.Start ended without finishing";
         IEnumerator[] waiting = EngineLoop.RunningRoutines(s_start)[0];

@@ -12,6 +12,7 @@ static class SceneObjects
     static readonly Dictionary<string, Action> Objects = new Dictionary<string, Action>
     {
         { "Login", MakeLogin },
+        { "Main", MakeMain },
     };
 
     internal static void Watch()
@@ -52,6 +53,15 @@ static class SceneObjects
         game.world = Make("World", canvas.transform, typeof(Canvas)).GetComponent<Canvas>();
         game.modal = Make("Modal", canvas.transform, typeof(Image));
         canvas.SetActive(true);
+    }
+
+    // Main: the cameras that Global looks up by name ("Main Camera" with the GameCamera and its touch input, "UI Camera"),
+    // and the player's island, whose IslandController makes it Global.selfIsland; blank, as the scene's objects would be
+    static void MakeMain()
+    {
+        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera));
+        BlankScene.Make("UI Camera", typeof(Camera));
+        BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
     }
 
     static CanvasLayer MakeLayer(string name, Transform canvas)

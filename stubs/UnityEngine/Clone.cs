@@ -65,7 +65,7 @@ namespace UnityEngine
             return g;
         }
 
-        static bool Engine(Type t) { return t.Assembly.GetName().Name != "Assembly-CSharp"; }
+        internal static bool Engine(Type t) { return t.Assembly.GetName().Name != "Assembly-CSharp"; }
 
         static bool Serialized(FieldInfo f, bool engine)
         {

@@ -289,7 +289,7 @@ namespace UnityEngine
             return r.ToArray();
         }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Array.ConvertAll(GetComponentsInParent(typeof(T), includeInactive), c => (T)(object)c); }
-        public Component GetComponentInParent(Type type) { Component[] a = GetComponentsInParent(type); return a.Length > 0 ? a[0] : null; }
+        public Component GetComponentInParent(Type type) { Component[] a = GetComponentsInParent(type); return a.Length > 0 ? a[0] : Placeholder.AddAtRoot(this, type); }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

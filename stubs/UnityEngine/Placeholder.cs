@@ -3,14 +3,21 @@
 //   GameObject for no type); a text, font or bundle manifest stays absent, as no file holds one.
 // - A placeholder prefab, and every clone of it, answers as the prefab would for the code that asks of it:
 //   Transform.Find(path) gives a placeholder child of that name; GetComponent<T> and GetComponentInChildren<T> give a T
-//   added on first ask; a game script on it gets, before its Awake, what loading a prefab gives its null serialized
-//   fields (public or [SerializeField]): a placeholder for an engine object (a child named after the field for a
-//   GameObject or component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an
-//   empty array or list. Field placeholders nest at most four deep.
+//   added on first ask, GetComponentInParent<T> one added on the topmost placeholder above where no parent has one; a
+//   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
+//   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
+//   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
+//   array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty array;
+//   an array of scene parts that the code sized gets a placeholder child (field name and index) for each element it
+//   lacks. Field placeholders nest at most four deep. A placeholder's renderer has a blank material.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
+// - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
+//   so its clones wake it as the prefab's would.
+// - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
+//   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
 using System;
 using System.Collections.Generic;
@@ -20,6 +27,20 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
+    public static class BlankScene
+    {
+        public static GameObject Make(string name, params Type[] components)
+        {
+            GameObject g = Placeholder.Make(name, new Placeholder("scene/" + name, 0));
+            g.m_active = false;
+            g.m_scene = SceneManagement.SceneManager.ActiveHandle;
+            EngineLoop.Register(g);
+            foreach (Type t in components) g.AddComponent(t);
+            g.SetActive(true);
+            return g;
+        }
+    }
+
     internal sealed class Placeholder
     {
         const int MaxDepth = 4;
@@ -31,12 +52,14 @@ namespace UnityEngine
         readonly HashSet<string> m_words;
         readonly int m_depth;
 
-        Placeholder(string path, int depth)
+        internal Placeholder(string path, int depth)
         {
             m_path = path;
             m_depth = depth;
             m_words = new HashSet<string>(Words(path));
         }
+
+        static string Plain(string s) { return Regex.Replace(s, "[^A-Za-z0-9]", "").ToLowerInvariant(); }
 
         static List<string> Words(string s)
         {
@@ -58,11 +81,13 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
+            Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
+            if (named != null) g.AddComponent(named);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
 
         // A prefab asset is in no scene (it never wakes); a child of a scene object is in its scene
-        static GameObject Make(string name, Placeholder p, Transform parent = null)
+        internal static GameObject Make(string name, Placeholder p, Transform parent = null)
         {
             GameObject g = new GameObject(true) { name = name, m_placeholder = p };
             g.Attach(new RectTransform());
@@ -87,6 +112,14 @@ namespace UnityEngine
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
             return t == null ? null : g.AddComponent(t);
+        }
+
+        // GetComponentInParent's answer where no parent has one: added on the topmost placeholder above (the prefab's root)
+        internal static Component AddAtRoot(GameObject g, Type type)
+        {
+            GameObject top = null;
+            for (Transform t = g.transform; t != null && t.m_gameObject.m_placeholder != null; t = t.m_parent) top = t.m_gameObject;
+            return top == null ? null : Add(top, type);
         }
 
         Type Resolve(Type type)
@@ -138,7 +171,13 @@ namespace UnityEngine
             foreach (KeyValuePair<FieldInfo, bool> f in Cloner.FieldsOf(target.GetType()))
             {
                 object v = f.Key.GetValue(target);
-                if (f.Value || (v is Object ? (Object)v != null : v != null)) continue;
+                if (f.Value) continue;
+                Array a = v as Array;
+                // An array the code sized holds, where it has no element yet, the part that the prefab would put there
+                if (a != null && !Asset(a.GetType().GetElementType()) && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+                    for (int i = 0; i < a.Length; i++)
+                        if ((Object)a.GetValue(i) == null) a.SetValue(Value(a.GetType().GetElementType(), f.Key.Name + i, host, depth, nesting), i);
+                if (v is Object ? (Object)v != null : v != null) continue;
                 v = Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
                 if (v != null) f.Key.SetValue(target, v);
             }
@@ -147,6 +186,12 @@ namespace UnityEngine
         static object Value(Type t, string name, GameObject host, int depth, int nesting)
         {
             if (t == typeof(string)) return "";
+            if (t.IsArray && Asset(t.GetElementType()))
+            {
+                Array one = Array.CreateInstance(t.GetElementType(), 1);
+                one.SetValue(Blank(t.GetElementType(), name + "0"), 0);
+                return one;
+            }
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
@@ -154,13 +199,16 @@ namespace UnityEngine
                 Transform c = Child(host.transform, name, depth + 1);
                 return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }
-            if (typeof(Object).IsAssignableFrom(t)) return Blank(t, name);
+            if (Asset(t)) return Blank(t, name);
             if (!t.IsClass || t.IsAbstract || t.IsGenericType || nesting > 7 || !t.IsDefined(typeof(SerializableAttribute), false)
                 || (t.Namespace ?? "").StartsWith("System") || t.GetConstructor(Type.EmptyTypes) == null) return null;
             object o = Activator.CreateInstance(t);
             Fill(o, host, depth, nesting + 1);
             return o;
         }
+
+        // An engine object that is no part of a scene's tree: a sprite, texture, material, clip...
+        static bool Asset(Type t) { return typeof(Object).IsAssignableFrom(t) && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t); }
 
         // A blank engine object: made by its first constructor of fewest parameters, each given its default
         static Object Blank(Type t, string name)

@@ -159,9 +159,11 @@ namespace UnityEngine
         bool m_enabled = true;
         Material[] m_mats = new Material[0];
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public Material material { get { return m_mats.Length > 0 ? m_mats[0] : null; } set { m_mats = new[] { value }; } }
+        // A placeholder's renderer has a blank material, as the prefab's would have its own
+        Material[] Mats { get { if (m_mats.Length == 0 && m_gameObject.m_placeholder != null) m_mats = new[] { new Material((Shader)null) { name = name } }; return m_mats; } }
+        public Material material { get { return Mats.Length > 0 ? m_mats[0] : null; } set { m_mats = new[] { value }; } }
         public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return m_mats; } set { m_mats = value ?? new Material[0]; } }
+        public Material[] materials { get { return Mats; } set { m_mats = value ?? new Material[0]; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; }
         public int sortingLayerID { get; set; }

@@ -8,7 +8,7 @@ public class StartTests
 {
     const string QQButton = "GlobalCanvas(Clone)/Login(Clone)/LoginButtons/LoginButton(Clone)/QQButton/QQButton";
 
-    static bool SignInWaits()
+    internal static bool SignInWaits()
     {
         LoginButtonProxy buttons = Object.FindObjectOfType<LoginButtonProxy>();
         return buttons != null && buttons.IsButtonCreated;

@@ -1,0 +1,45 @@
+using System;
+using GameServer;
+using NetworkTestKit;
+using UnityEngine;
+using Xunit;
+
+// The main game, reached once for the job tests as a player reaches it: the start's scene objects, StartScene to the login
+// window, a tap on its QQ button, the sign-in stand-in's account logged in on the game's server stand-in.
+[CollectionDefinition("Main game")]
+public class MainGameCollection : ICollectionFixture<MainGame>
+{
+}
+
+public sealed class MainGame : IDisposable
+{
+    public const string QQButton = "GlobalCanvas(Clone)/Login(Clone)/LoginButtons/LoginButton(Clone)/QQButton/QQButton";
+
+    public readonly Server Server;
+
+    public MainGame()
+    {
+        int port = TestGameSession.FreePort();
+        Server = new Server(port);
+        Launch.New();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetString("Debug.Cgi", "127.0.0.1:" + port);
+        SceneObjects.Watch();
+        StartScene start = SceneObjects.MakeStartScene();
+        Assert.True(EngineLoop.RunUntil(() => start == null && StartTests.SignInWaits(), 60 * 60));
+        PlayerInput.Step("tap " + QQButton);
+        Assert.True(EngineLoop.RunUntil(() => Global.gameStatus == GameStatus.Playing && UIMain.uimain != null, 60 * 60));
+    }
+
+    // The player as the server keeps it
+    public Player Player
+    {
+        get { return Server.Players.Find(Global.userData.uid); }
+    }
+
+    public void Dispose()
+    {
+        PlayerPrefs.DeleteKey("Debug.Cgi");
+        Server.Dispose();
+    }
+}
