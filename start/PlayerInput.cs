@@ -2,6 +2,11 @@
 //   tap PATH      clicks the active object at PATH (from its root, as screen prints it) as the event system would: the
 //                 nearest object from it up that takes a click gets it (its Button or Toggle, or its pointer-click
 //                 handlers); a missing, inactive or not interactable object is said so
+//   tap PATH Class.Method [ARGUMENT]
+//                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
+//                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
+//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable
+//   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path, with its text
 //                 and "[tap]" on the ones that take a tap
@@ -17,6 +22,7 @@ static class PlayerInput
     static readonly Dictionary<string, Action<string>> Steps = new Dictionary<string, Action<string>>
     {
         { "tap", Tap },
+        { "type", TypeText },
         { "wait", Wait },
         { "screen", Screen },
     };
@@ -40,8 +46,11 @@ static class PlayerInput
         else Console.WriteLine("[wait] \"" + seconds + "\" is not a number of seconds");
     }
 
-    static void Tap(string path)
+    static void Tap(string line)
     {
+        string[] words = line.Split(' ');
+        if (words.Length > 1 && words[1].Contains(".")) { TapHandler(words[0], words[1], words.Length > 2 ? string.Join(" ", words, 2, words.Length - 2) : null); return; }
+        string path = line;
         GameObject go = Find(path), target = null;
         for (Transform t = go != null && go.activeInHierarchy ? go.transform : null; t != null && target == null; t = t.parent)
             if (TakesClicks(t.gameObject)) target = t.gameObject;
@@ -53,6 +62,44 @@ static class PlayerInput
         foreach (Toggle t in target.GetComponents<Toggle>()) if (t.isActiveAndEnabled && t.interactable) t.isOn = !t.isOn;
         PointerEventData data = new PointerEventData(EventSystem.current);
         foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        EngineLoop.RunFrame();
+    }
+
+    // The prefab's wiring of a click to a game handler: Class.Method on the object or the nearest above it
+    static void TapHandler(string path, string handler, string argument)
+    {
+        GameObject go = Find(path);
+        string[] names = handler.Split('.');
+        Type type = typeof(UIWin).Assembly.GetType(names[0]);
+        Component script = null;
+        for (Transform t = go != null ? go.transform : null; t != null && script == null && type != null; t = t.parent)
+            foreach (Component c in t.GetComponents<Component>()) if (type.IsInstanceOfType(c)) { script = c; break; }
+        System.Reflection.MethodInfo method = null;
+        for (Type t = type; t != null && method == null && script != null; t = t.BaseType)
+            foreach (System.Reflection.MethodInfo m in t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                if (m.Name == names[names.Length - 1] && m.GetParameters().Length == (argument == null ? 0 : 1)) { method = m; break; }
+        string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive" : script == null ? "no " + names[0] + " is on it or above it"
+            : method == null ? names[0] + " has no " + names[names.Length - 1] + " taking " + (argument == null ? "nothing" : "one argument")
+            : !Interactable(go) && TakesClicks(go) ? "it is not interactable" : null;
+        if (said != null) { Console.WriteLine("[tap] " + path + " " + handler + ": " + said); return; }
+        Console.WriteLine("[tap] " + path + " " + handler + (argument == null ? "" : " " + argument));
+        object[] args = argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+        object r = method.Invoke(script, args);
+        if (r is System.Collections.IEnumerator) ((MonoBehaviour)script).StartCoroutine((System.Collections.IEnumerator)r);
+        EngineLoop.RunFrame();
+    }
+
+    static void TypeText(string line)
+    {
+        int cut = line.IndexOf(' ');
+        string path = cut < 0 ? line : line.Substring(0, cut), text = cut < 0 ? "" : line.Substring(cut + 1);
+        GameObject go = Find(path);
+        InputField[] fields = go != null ? go.GetComponents<InputField>() : new InputField[0];
+        string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive" : fields.Length == 0 ? "it is no input field"
+            : !fields[0].interactable ? "it is not interactable" : null;
+        if (said != null) { Console.WriteLine("[type] " + path + ": " + said); return; }
+        Console.WriteLine("[type] " + path + " \"" + text + "\"");
+        fields[0].text = text;
         EngineLoop.RunFrame();
     }
 

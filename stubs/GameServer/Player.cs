@@ -50,6 +50,18 @@ namespace GameServer
         private readonly Dictionary<string, Player> m_byAccount = new Dictionary<string, Player>();
         private readonly List<Player> m_byUid = new List<Player>();
 
+        // A second player the server keeps from its start, there to be a friend, a union member, a rank, a chat partner and
+        // a target for the player who signs in
+        public readonly Player Second;
+
+        public Accounts()
+        {
+            bool isNew;
+            Second = SignIn("second-player", out isNew);
+            Second.Name = "Second";
+            Second.NewSession();
+        }
+
         public Player Find(int uid)
         {
             int index = uid - FirstUid;
