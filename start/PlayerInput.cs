@@ -1,7 +1,9 @@
 // The engine's part of a player's input: lines on standard input, one a step, the first word naming it.
 //   tap PATH      clicks the active object at PATH (from its root, as screen prints it) as the event system would: the
 //                 nearest object from it up that takes a click gets it (its Button or Toggle, or its pointer-click
-//                 handlers); a missing, inactive or not interactable object is said so
+//                 handlers); a missing, inactive or not interactable object is said so; where nothing takes a click and
+//                 the object has a collider (a placeholder has the one its prefab would), the mouse goes down at its
+//                 point on the main camera's screen and up a frame later, for the game's own raycast
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
@@ -54,6 +56,7 @@ static class PlayerInput
         GameObject go = Find(path), target = null;
         for (Transform t = go != null && go.activeInHierarchy ? go.transform : null; t != null && target == null; t = t.parent)
             if (TakesClicks(t.gameObject)) target = t.gameObject;
+        if (go != null && go.activeInHierarchy && target == null && TapInScene(path, go)) return;
         string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive"
             : target == null ? "nothing there takes a tap" : !Interactable(target) ? "it is not interactable" : null;
         if (said != null) { Console.WriteLine("[tap] " + path + ": " + said); return; }
@@ -63,6 +66,20 @@ static class PlayerInput
         PointerEventData data = new PointerEventData(EventSystem.current);
         foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         EngineLoop.RunFrame();
+    }
+
+    // A scene object that the game hits with its camera: the mouse goes down at the object's point on the main camera's
+    // screen and up a frame later, and the game's ray meets its collider (a placeholder's collider, as its prefab has one)
+    static bool TapInScene(string path, GameObject go)
+    {
+        Collider collider = go.GetComponent<Collider>();
+        Camera camera = Camera.main;
+        if (collider == null || camera == null || !collider.enabled) return false;
+        Vector3 point = camera.WorldToScreenPoint(collider.bounds.center);
+        Console.WriteLine("[tap] " + path + " (in the scene, at " + point.x.ToString("0") + "," + point.y.ToString("0") + " on " + camera.name + ")");
+        Input.Press(point);
+        EngineLoop.RunFrames(3);
+        return true;
     }
 
     // The prefab's wiring of a click to a game handler: Class.Method on the object or the nearest above it

@@ -55,11 +55,12 @@ static class SceneObjects
         canvas.SetActive(true);
     }
 
-    // Main: the cameras that Global looks up by name ("Main Camera" with the GameCamera and its touch input, "UI Camera"),
+    // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera and its touch
+    // input, "UI Camera"),
     // and the player's island, whose IslandController makes it Global.selfIsland; blank, as the scene's objects would be
     static void MakeMain()
     {
-        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera));
+        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera)).tag = "MainCamera";
         BlankScene.Make("UI Camera", typeof(Camera));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
     }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's core (UnityEngine): Input with no touch and no mouse press unless a test puts touches in (SetTouches, stand-in only).
+// Stand-in for the Unity engine's core (UnityEngine): Input with no touch and no mouse press unless a test puts touches in
+// (SetTouches, stand-in only) or the start presses the mouse (Press, stand-in only).
 using System;
 
 namespace UnityEngine
@@ -25,10 +26,16 @@ namespace UnityEngine
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        static Vector3 s_mouse;
+        static int s_pressFrame = -1;
+
+        // Stand-in only: the left button goes down at that screen point on the next frame and up on the one after
+        public static void Press(Vector3 screenPosition) { s_mouse = screenPosition; s_pressFrame = Time.frameCount + 1; }
+
+        public static Vector3 mousePosition { get { return s_mouse; } }
+        public static bool GetMouseButton(int button) { return button == 0 && Time.frameCount == s_pressFrame; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_pressFrame; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_pressFrame + 1; }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine's core (UnityEngine): rays, colliders and physics queries; the scene has no physics world, so nothing is hit.
+// Stand-in for the Unity engine's core (UnityEngine): rays, colliders and physics queries. A ray hits the active colliders by
+// their boxes (a box collider's own, a unit box around any other; nearest first); the project's own layers take user layers
+// 8 and on as they are named; a placeholder's collider, whose prefab's layer doesn't ship, is on each layer a ray asks for.
 using System;
 
 namespace UnityEngine
@@ -28,8 +30,13 @@ namespace UnityEngine
         public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask m) { return m.m_Mask; }
         public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
-        static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string layerName) { return Array.IndexOf(s_names, layerName); }
+        static readonly System.Collections.Generic.List<string> s_names = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            if (!s_names.Contains(layerName)) s_names.Add(layerName);
+            return s_names.IndexOf(layerName);
+        }
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -44,13 +51,30 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
         public static bool queriesHitTriggers { get; set; }
         public static Vector3 gravity { get; set; }
-        public static bool Raycast(Ray ray) { return false; }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask = DefaultRaycastLayers) { return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
+        public static bool Raycast(Ray ray, float maxDistance, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask);
+            hitInfo = all.Length > 0 ? all[0] : new RaycastHit();
+            return all.Length > 0;
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
+        // Nearest first
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            System.Collections.Generic.List<RaycastHit> hits = new System.Collections.Generic.List<RaycastHit>();
+            foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+            {
+                Collider c = (Collider)o;
+                RaycastHit h;
+                if (c.enabled && (c.gameObject.m_placeholder != null || (layerMask & (1 << c.gameObject.layer)) != 0) && c.Raycast(ray, out h, maxDistance)) hits.Add(h);
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
     }
 
 
@@ -58,13 +82,31 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+        // Where the ray enters the box (or starts, inside it), within maxDistance
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            Bounds b = bounds;
+            float near = 0, far = maxDistance;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+                if (Mathf.Abs(d) < 1e-6f) { if (o < lo || o > hi) return false; continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+                if (near > far) return false;
+            }
+            hitInfo = new RaycastHit { point = ray.GetPoint(near), distance = near, collider = this };
+            return true;
+        }
     }
     public sealed class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
     }
 
     public class Collider2D : Behaviour
