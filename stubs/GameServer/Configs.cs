@@ -38,19 +38,19 @@ namespace GameServer
         [ConfigFile("magicTili")]
         public static JsonObject MagicTili()
         {
-            return Wheel.SuperWheelConfig("tili", 10);
+            return Wheel.SuperWheelConfig("tili");
         }
 
         [ConfigFile("magicMoney")]
         public static JsonObject MagicMoney()
         {
-            return Wheel.SuperWheelConfig("money", 5000);
+            return Wheel.SuperWheelConfig("money");
         }
 
         [ConfigFile("magicAttack")]
         public static JsonObject MagicAttack()
         {
-            return Wheel.SuperWheelConfig("fire", 1);
+            return Wheel.SuperWheelConfig("fire");
         }
 
         // Each island's bundles (the island, its interface, its map) and its scene; each scene's bundles; the handbook's pages.

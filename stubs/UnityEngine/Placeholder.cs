@@ -107,10 +107,12 @@ namespace UnityEngine
             return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
         }
 
-        // GetComponent's answer on a placeholder: the asked component, added on first ask
+        // GetComponent's answer on a placeholder: the asked component, added on first ask; but the two windows that never hide
+        // hold no Popup (the game counts a shown Popup as up until it hides): the login window, which the game destroys once
+        // signed in, and the island's interface, which it opens for good with the main screen
         internal static Component Add(GameObject g, Type type)
         {
-            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
+            Type t = g.m_placeholder == null || (type.Name == "Popup" && Regex.IsMatch(g.m_placeholder.m_path, "/(Login|UI_Island)$")) ? null : g.m_placeholder.Resolve(type);
             return t == null ? null : g.AddComponent(t);
         }
 
@@ -163,7 +165,22 @@ namespace UnityEngine
         internal static void Fill(MonoBehaviour b)
         {
             Placeholder p = b.m_gameObject.m_placeholder;
+            if (p != null) Preset(b, p);
             if (p != null && p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
+        }
+
+        // What a prefab sets on three scripts where the code's defaults would stall the game: a Popup shows and hides with the
+        // animation the prefab gives it (with none, the game counts it as shown while it is active), a placeholder's fades;
+        // a WheelRotate turns a super wheel on a super wheel's prefab only (the count of slots it turns past depends on it);
+        // the wheel's prize effect holds its three coin effects, small to large (Coins), which it plays by index
+        static void Preset(MonoBehaviour b, Placeholder p)
+        {
+            FieldInfo coins = b.GetType().GetField("Coins");
+            if (coins != null && coins.FieldType == typeof(GameObject[]) && coins.GetValue(b) == null) coins.SetValue(b, new GameObject[3]);
+            FieldInfo animation = b.GetType().Name == "Popup" ? b.GetType().GetField("type") : null;
+            if (animation != null) animation.SetValue(b, Enum.Parse(animation.FieldType, "Fade"));
+            FieldInfo super = b.GetType().Name == "WheelRotate" ? b.GetType().GetField("isSuperWheel") : null;
+            if (super != null) super.SetValue(b, p.m_words.Contains("super"));
         }
 
         static void Fill(object target, GameObject host, int depth, int nesting)

@@ -144,6 +144,8 @@ namespace NetworkTestKit
             EventCenter.Invoke("Logout", null);
             EngineLoop.Reset();
             EventCenter.RemoveAll();
+            // A module that a Logout listener after its own asked for again has lost its listeners with the rest: made anew
+            typeof(DailyTaskModule).GetField("taskModule", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Global.Reset();
             new GameObject("GameController").AddComponent<GameController>();
             server = server ?? new Server(FreePort());
