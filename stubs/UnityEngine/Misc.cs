@@ -24,9 +24,11 @@ namespace UnityEngine
         public void Clear(bool withChildren = true) { }
     }
 
-    // No Java VM here: calls answer defaults, object results a blank Java object, strings ""
+    // No Java VM here: calls answer defaults, object results a blank Java object, strings ""; a class's "currentActivity" is
+    // the app's activity, whose payments the billing stand-in answers
     public class AndroidJavaObject : IDisposable
     {
+        const string Activity = "android.app.Activity";
         readonly string m_class;
         public AndroidJavaObject(string className, params object[] args) { m_class = className; }
         static T Default<T>()
@@ -35,13 +37,13 @@ namespace UnityEngine
             if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T))) return (T)(object)new AndroidJavaObject("java.lang.Object");
             return default(T);
         }
-        public void Call(string methodName, params object[] args) { }
+        public void Call(string methodName, params object[] args) { if (m_class == Activity) Billing.Call(methodName); }
         public T Call<T>(string methodName, params object[] args) { return Default<T>(); }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(); }
         public T Get<T>(string fieldName) { return Default<T>(); }
         public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) { return Default<T>(); }
+        public T GetStatic<T>(string fieldName) { return fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(Activity) : Default<T>(); }
         public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }

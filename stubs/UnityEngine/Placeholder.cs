@@ -99,7 +99,7 @@ namespace UnityEngine
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
             Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
-            if (named != null) g.AddComponent(named);
+            if (named != null && !BlankScene.Lacking.Contains(name + "/" + named.FullName)) g.AddComponent(named);
             Action<GameObject> holds;
             if (BlankScene.Holding.TryGetValue(name, out holds)) holds(g);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
