@@ -11,8 +11,8 @@
 //                 Button or Toggle interactable
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
-//   screen        prints what a player would see: each active object under the canvases, as its path, with its text
-//                 and "[tap]" on the ones that take a tap
+//   screen        prints what a player would see: each active object under the canvases, as its path ("#N" after the
+//                 name of the Nth of siblings so named), with its text and "[tap]" on the ones that take a tap
 // Reading the scene here never adds to it: components are looked up with GetComponents, children by walking them.
 using System;
 using System.Collections.Generic;
@@ -144,7 +144,7 @@ static class PlayerInput
         bool tap = TakesClicks(t.gameObject) && Interactable(t.gameObject);
         Console.WriteLine("[screen] " + path + (text.Length > 0 ? " \"" + text[0].text + "\"" : "") + (tap ? " [tap]" : ""));
         foreach (Transform c in t)
-            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + c.name);
+            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + Named(c));
     }
 
     // An object that the event system hands a click: a Button, Toggle or pointer-click handler, enabled
@@ -163,8 +163,16 @@ static class PlayerInput
         return go.GetComponents<IPointerClickHandler>().Length > 0;
     }
 
+    // A child's name in a path: "#N" after it for the Nth of its siblings of that name (the second and on)
+    static string Named(Transform c)
+    {
+        int n = 1;
+        for (int i = 0; i < c.GetSiblingIndex(); i++) if (c.parent.GetChild(i).name == c.name) n++;
+        return n == 1 ? c.name : c.name + "#" + n;
+    }
+
     // The object at PATH, from an active root object's name, active or not
-    static GameObject Find(string path)
+    internal static GameObject Find(string path)
     {
         string[] names = path.Split('/');
         foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>())
@@ -173,7 +181,7 @@ static class PlayerInput
             for (int i = 1; t != null && i < names.Length; i++)
             {
                 Transform next = null;
-                foreach (Transform c in t) if (c.name == names[i]) { next = c; break; }
+                foreach (Transform c in t) if (Named(c) == names[i]) { next = c; break; }
                 t = next;
             }
             if (t != null) return t.gameObject;

@@ -3,6 +3,7 @@
 // The engine's SceneManager.sceneLoaded tells it of each load; a scene's objects are one entry in Objects.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -21,10 +22,92 @@ static class SceneObjects
         // whole main game (a popup counted as up for good would keep the main UI hidden)
         BlankScene.Lacks("Login", typeof(Popup));
         BlankScene.Lacks("UI_Island", typeof(Popup));
-        // The main menu slides in and out (a popup of no type counts as up while it is active)
-        BlankScene.Holds("UI_Menu", menu => menu.transform.Find("menuContainer").GetComponent<Popup>().type = PopupType.Slider);
+        // The main menu slides in and out (a popup of no type counts as up while it is active), and stays when hidden (it is
+        // the menu's for the whole main game)
+        BlankScene.Holds("UI_Menu", menu =>
+        {
+            Popup popup = menu.transform.Find("menuContainer").GetComponent<Popup>();
+            popup.type = PopupType.Slider;
+            popup.autoDestory = false;
+        });
+        // The main screen's money counter steps its money display to each new balance; its three shields
+        BlankScene.Holds("UI_Main", main =>
+        {
+            UIMain screen = main.GetComponent<UIMain>();
+            MainUIMoney counter = main.transform.Find("Left/Money").gameObject.AddComponent<MainUIMoney>();
+            counter.text = screen.moneyDisplay = main.transform.Find("moneyDisplay").gameObject.AddComponent<Text>();
+            screen.shieldDisplay = new Image[3];
+        });
+        // The activity button's prefab holds no button script: the activity centre adds the one each button needs
+        BlankScene.Lacks("ActButton", typeof(ActButton));
+        // The reward window finds its parts by name among its children (two rows of three places for the rewards); its reward
+        // items (one that lights up, one that flies in as a star, a bubble) are prefabs apart from it
+        BlankScene.Holds("UIDisplayReward", HoldsRewardWindow);
+        // A reward box shows its rewards as it opens
+        Spine.Unity.SkeletonDataAsset.Keys("box", "open", "show_reward");
+        BlankScene.Holds("UITaskCenter", HoldTaskCenter);
+        // The online lottery's eight slots; the seven days' three star boxes (parts of their panel, which resets them as it
+        // wakes) and their tips, and the three rewards that a box's tip shows
+        BlankScene.Holds("UI_Online", online => online.transform.Find("Container/box").GetChild(7));
+        BlankScene.Holds("SevenDaysStarPanel", stars =>
+        {
+            SevenDaysStarPanel panel = stars.GetComponent<SevenDaysStarPanel>();
+            panel.BoxList = new StarUpBox[3];
+            for (int i = 0; i < panel.BoxList.Length; i++)
+            {
+                StarUpBox box = panel.BoxList[i] = stars.transform.Find("BoxList" + i).gameObject.AddComponent<StarUpBox>();
+                box.Mparent = panel;
+                box.boxImage = box.transform.Find("boxImage").gameObject.AddComponent<Image>();
+                box.shadowImage = box.transform.Find("shadowImage").gameObject.AddComponent<Image>();
+            }
+            panel.tipObjs = new GameObject[3];
+            panel.rewardShowPanel = stars.transform.Find("rewardShowPanel").gameObject.AddComponent<StarUpRewardShowPanel>();
+            panel.rewardShowPanel.rewardList = new GameObject[3];
+        });
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
+    }
+
+    static void HoldsRewardWindow(GameObject window)
+    {
+        foreach (string part in new[] { "Mask", "VipTitle", "ShadowTitle", "Buttons", "RewardRoot/TopTips", "BottomTips", "ShareToggle" }) window.transform.Find(part);
+        for (int i = 1; i <= 3; i++)
+        {
+            window.transform.Find("RewardRoot/RewardBottom/" + i + "/Anchor");
+            window.transform.Find("RewardRoot/RewardTop/" + i + "/Anchor");
+        }
+        // The new island's bubble is a part of the buttons' row (hiding it leaves the row)
+        window.transform.Find("Buttons/NewIslandBubble").gameObject.AddComponent<MultipleNewIslandDisplay>();
+        window.transform.Find("prefabs").gameObject.SetActive(false);
+        List<GameObject> items = new List<GameObject>();
+        foreach (string item in new[] { "LightItem", "StarItem", "BubbleItem" }) items.Add(window.transform.Find("prefabs/" + item).gameObject);
+        typeof(UIDisplayReward).GetField("_itemPrefabList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window.GetComponent<UIDisplayReward>(), items);
+    }
+
+    // The task centre: its close button, its tabs (each a TabButton with its red point) over their contents (hidden until their
+    // tab opens: the daily tasks with the day's award box, the task list and the main mission's parts, the seven sign-in days,
+    // the invites, the recall) and the loading anchor, found by name
+    static void HoldTaskCenter(GameObject center)
+    {
+        Transform container = center.transform.Find("Container");
+        container.Find("Close");
+        container.Find("LoadingAnchor");
+        Type[] contents = { typeof(TaskCenterContentTask), typeof(TaskCenterContentSign), typeof(TaskCenterContentInvite), typeof(TaskCenterContentRecall) };
+        string[] tabs = { "Task", "Sign", "Invite", "Recall" };
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            container.Find("TabGroup/" + tabs[i] + "/RedPoint").parent.gameObject.AddComponent<TabButton>();
+            GameObject content = container.Find("Content/" + tabs[i]).gameObject;
+            content.SetActive(false);
+            content.AddComponent(contents[i]);
+        }
+        container.Find("Content/Task/DailyTask/DayAward/Get");
+        container.Find("Content/Task/DailyTask/Scroll");
+        foreach (string part in new[] { "NoMissionTips", "Content/Title/NameMask/Name", "Content/Title/Shuaxin_effect", "Content/Description",
+            "Content/Target/Tips", "Content/Target/Progress/Foreground", "Content/Target/Progress/Value", "Content/Rewards/Group", "Content/Button" })
+            container.Find("Content/Task/MainMission/" + part);
+        typeof(TaskCenterContentSign).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(container.Find("Content/Sign").GetComponent<TaskCenterContentSign>(), new TaskSignItem[7]);
     }
 
     static void OnLoaded(Scene scene, LoadSceneMode mode)
@@ -33,9 +116,11 @@ static class SceneObjects
         if (Objects.TryGetValue(scene.name, out make)) make();
     }
 
-    // StartScene, the first scene: a canvas with StartScene on it, its CanvasScaler and the two splash images
+    // StartScene, the first scene: a canvas with StartScene on it, its CanvasScaler and the two splash images; and the game's
+    // native bridge, AndroidNative, which the Java side's messages find by its name
     internal static StartScene MakeStartScene()
     {
+        new GameObject("AndroidNative", typeof(AndroidNative));
         GameObject canvas = Make("StartScene", null, typeof(Canvas), typeof(CanvasScaler));
         canvas.SetActive(false);
         StartScene start = canvas.AddComponent<StartScene>();
