@@ -1,5 +1,7 @@
-// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds as PaymentData reads them.
-// Money packs grow with the player's island; diamonds are bought with real money, which the billing stand-in never takes.
+// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds and the VIP card as
+// PaymentData reads them, and paycenter/midasPay/, a money or energy pack bought with diamonds. Money packs grow with the
+// player's island; diamonds and the VIP card are bought with real money, which the billing stand-in never takes.
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -7,7 +9,9 @@ namespace GameServer
     public static class Shop
     {
         // The client's ShopType codes
-        private const int Money = 1, Energy = 2, Diamond = 100;
+        private const int Money = 1, Energy = 2, Diamond = 100, Vip = 101;
+        // The client's code for a product that is not on sale
+        private const int NotOnSale = -15102;
 
         [Cgi("paycenter/list/")]
         public static JsonObject List(Request request, Player player)
@@ -16,14 +20,42 @@ namespace GameServer
             int[] diamondPacks = { 60, 300, 680 }, diamondPrices = { 6, 30, 68 };
             for (int i = 0; i < 3; i++)
             {
-                int cost = 10 * (i + 1) * (i + 1);
+                int cost = 5 * (i + 1) * (i + 1);
                 money.Add(Item("money_" + (i + 1), Money, 20000L * player.IslandId * (i + 1) * (i + 1), cost));
                 energy.Add(Item("tili_" + (i + 1), Energy, 10 * (i + 1) * (i + 1), cost));
                 diamonds.Add(Item("diamond_" + diamondPacks[i], Diamond, diamondPacks[i], diamondPrices[i]));
             }
+            // The VIP card: 30 days
+            diamonds.Add(new JsonObject { ["pid"] = "vip_30", ["buyType"] = Vip, ["buyItem"] = new JsonObject { ["vip"] = 30 }, ["price"] = "30" });
             JsonObject reply = Reply.Ok();
             reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray() };
             return reply;
+        }
+
+        // An order of a product that billing sells by a goods token (the VIP card): the token's URL for the product
+        [Cgi("paycenter/order/")]
+        public static JsonObject Order(Request request, Player player)
+        {
+            if (request["pid"].Length == 0) return Reply.Refused(NotOnSale);
+            JsonObject reply = Reply.Ok();
+            reply["tokenUrl"] = "goods?pid=" + request["pid"] + "&token=" + Server.Digest(request["pid"] + player.Uid + player.Secret);
+            return reply;
+        }
+
+        // "count" packs for their price in diamonds; the reply's fields are the player's new totals
+        [Cgi("paycenter/midasPay/")]
+        public static JsonObject Trade(Request request, Player player)
+        {
+            JsonObject list = (JsonObject)List(request, player)["list"];
+            JsonObject item = list["money"].AsArray().Concat(list["tili"].AsArray()).Cast<JsonObject>().FirstOrDefault(i => (string)i["pid"] == request["pid"]);
+            int count = request.Int("count", 1), price = item == null ? 0 : int.Parse((string)item["price"]) * count;
+            if (item == null || count < 1) return Reply.Refused(NotOnSale);
+            if (price > player.Diamond) return Reply.Refused(-1);
+            player.Diamond -= price;
+            JsonObject reply = Reply.Ok();
+            reply["diamond"] = player.Diamond;
+            string kind = (int)item["buyType"] == Money ? "money" : "tili";
+            return player.Grant(new JsonObject { [kind] = (long)item["buyNum"] * count }, reply);
         }
 
         private static JsonObject Item(string pid, int buyType, long buyNum, int price)
