@@ -1,16 +1,21 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 // A new launch of the game in the test process: the last session ended with "Logout", as the game ends one, so managers
 // that outlive the engine reset (DailyTaskModule, PaymentData) drop their state before the new GameController clears all
-// listeners; the engine reset, and the update controller (a plain singleton, which outlives the reset) made anew, as its
-// service was on the last launch's GameManager
+// listeners; the engine reset, and what outlives it made anew: the update controller (a plain singleton), as its service
+// was on the last launch's GameManager, and the asset requests (a load the reset cut off would hold the next launch's)
 static class Launch
 {
+    const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+
     internal static void New()
     {
         EventCenter.Invoke("Logout", null);
         EngineLoop.Reset();
-        typeof(CSharpSingleton<GameUpdateController>).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(CSharpSingleton<GameUpdateController>).GetField("s_instance", Static).SetValue(null, null);
+        typeof(GameAssets).GetField("s_requests", Static).SetValue(null, new Dictionary<string, GameAssetRequest>());
+        typeof(GameAssetRequest).GetField("mLoadingCount", Static).SetValue(null, 0);
     }
 }

@@ -37,8 +37,11 @@ public sealed class MainGame : IDisposable
         get { return Server.Players.Find(Global.userData.uid); }
     }
 
+    // The main game ends as the game ends a session, while its sign-in platform is still there to sign out: with "Logout",
+    // so its managers drop their state before later tests reset the engine
     public void Dispose()
     {
+        EventCenter.Invoke("Logout", null);
         PlayerPrefs.DeleteKey("Debug.Cgi");
         Server.Dispose();
     }

@@ -1,0 +1,198 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The shop, VIP and activity jobs from the main game, by the README's lines: the shop's packs and a purchase on the billing
+// stand-in, the VIP card, the task centre's sign-in and tasks, the online lottery and the seven days' star boxes.
+[Collection("Main game")]
+public class ShopAndActivityJobTests
+{
+    const string Shop = "UI_Shop(Clone)", Row = Shop + "/_listContent/UI_ShopListItem(Clone)", Center = "GlobalCanvas(Clone)/UITaskCenter(Clone)/Container",
+        RewardClose = "GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close", Activities = "ActivityCenter(Clone)/actList/ActButton(Clone)";
+
+    readonly MainGame game;
+
+    public ShopAndActivityJobTests(MainGame game)
+    {
+        this.game = game;
+    }
+
+    // The active object at a path as screen prints it (found as a tap finds it, making no part of a placeholder)
+    static GameObject At(string path)
+    {
+        GameObject found = PlayerInput.Find(path);
+        return found != null && found.activeInHierarchy ? found : null;
+    }
+
+    static void Steps(params string[] lines)
+    {
+        foreach (string line in lines) PlayerInput.Step(line);
+    }
+
+    // The step shows a tip that wasn't there before it
+    static bool ShowsATip(string step)
+    {
+        TopTip before = UnityEngine.Object.FindObjectOfType<TopTip>();
+        PlayerInput.Step(step);
+        return EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TopTip>() != null && UnityEngine.Object.FindObjectOfType<TopTip>() != before, 300);
+    }
+
+    // The game refuses the step: its tip shows, and nothing is asked of the server at the path
+    void Refuses(string step, string path)
+    {
+        int asked = Requests(path);
+        Assert.True(ShowsATip(step));
+        Assert.Equal(asked, Requests(path));
+    }
+
+    // A reward the server gave shows in the reward window, which the player closes
+    static void TheRewardShowsAndCloses()
+    {
+        Assert.True(EngineLoop.RunUntil(() => At(RewardClose) != null, 60 * 20));
+        Steps("tap " + RewardClose);
+        Assert.True(EngineLoop.RunUntil(() => At("GlobalCanvas(Clone)/UIDisplayReward(Clone)") == null, 300));
+    }
+
+    // The activity centre's button, once the centre shows (it comes up a while after the main game)
+    static void TapActivity(string button)
+    {
+        Assert.True(EngineLoop.RunUntil(() => ActivityCenter.mInstance.Visible && !ActivityCenter.mInstance.isPlayingInit && At(button) != null, 60 * 30));
+        Steps("tap " + button);
+    }
+
+    static void OpenTheShop()
+    {
+        Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop");
+        Assert.True(EngineLoop.RunUntil(() => UIShop.active && !Global.locked && At(Row + "#4") != null, 600));
+    }
+
+    static void CloseTheShop()
+    {
+        Steps("tap " + Shop + " UIShop.OnClose", "wait 2");
+        Assert.False(UIShop.active);
+    }
+
+    int Requests(string path)
+    {
+        return game.Server.Requests.Count(r => r.Path == path);
+    }
+
+    [Fact]
+    public void TheShopListsItsPacksAndAPurchaseOnTheBillingStandInIsNeverDelivered()
+    {
+        int diamonds = game.Player.Diamond;
+        OpenTheShop();
+        // The diamond tab: the stand-in's packs of diamonds and the VIP card
+        Assert.Equal(new[] { "diamond_60", "diamond_300", "diamond_680", "vip_30" }, UnityEngine.Object.FindObjectsOfType<UIShopListItem>().Select(r => r.Prop.pid));
+
+        // The billing stand-in answers unpaid: the game says so and nothing is delivered
+        Assert.True(ShowsATip("tap " + Row + " UIShopListItem.OnBtnCLick"));
+        Assert.False(PayController.LoadingActive);
+        Assert.Equal(diamonds, Global.userData.Diamond.ValueInt);
+        Assert.Equal(diamonds, game.Player.Diamond);
+
+        // A money pack that costs more diamonds than the player holds is refused before any trade, and the diamond tab shows
+        Steps("tap " + Shop + "/_assets/_left UIShop.OnBtnAssetClick 1", "wait 2");
+        UIShopListItem dearest = UnityEngine.Object.FindObjectsOfType<UIShopListItem>().Last();
+        Assert.True(int.Parse(dearest.Prop.price) > diamonds);
+        Refuses("tap " + Row + "#3 UIShopListItem.OnBtnCLick", "paycenter/midasPay/");
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIShopListItem>().Any(r => r.Prop.pid == "vip_30"), 300));
+        CloseTheShop();
+    }
+
+    [Fact]
+    public void TheVipCardShowsThePlayersStatusAndItsPurchaseIsNeverDelivered()
+    {
+        OpenTheShop();
+        Steps("tap " + Row + "#4 UIShopListItem.OnBtnCheckClick");
+        Assert.True(EngineLoop.RunUntil(() => UIVIP.visible && At("UI_VIP(Clone)/loading") == null, 300));
+        // No VIP days are left to show: the player is no VIP
+        Assert.Equal(VIPStatus.notVIP, Global.userData.Vip.Status);
+        Assert.False(At("UI_VIP(Clone)").transform.Find("vipLeft").gameObject.activeSelf);
+
+        // The card is ordered from the server, then paid on the billing stand-in, which answers unpaid
+        int orders = Requests("paycenter/order/");
+        Assert.True(ShowsATip("tap UI_VIP(Clone)/buy"));
+        Assert.Equal(orders + 1, Requests("paycenter/order/"));
+        Assert.Equal(VIPStatus.notVIP, Global.userData.Vip.Status);
+        Assert.False(game.Player.Props.ContainsKey("vip"));
+
+        // Closing the card goes back to the shop it came from
+        Steps("tap UI_VIP(Clone) UIVIP.HidePanel");
+        Assert.True(EngineLoop.RunUntil(() => UIShop.active && !Global.locked, 300));
+        CloseTheShop();
+    }
+
+    [Fact]
+    public void TheTaskCentreSignsInForTheDaysRewardThenClaimsTheTaskItDid()
+    {
+        long money = game.Player.Money;
+        TapActivity("ActivityCenter(Clone)/extList/ActButton(Clone)/content/Button");
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIDailyTaskItem>().Length == 2, 300));
+
+        // The sign-in tab: today's reward, once
+        Steps("tap " + Center + "/TabGroup/Sign/button");
+        Assert.True(EngineLoop.RunUntil(() => DailySignModel.Instance.IsDataBack && At(Center + "/Content/Sign/_btnClaim") != null, 300));
+        Steps("tap " + Center + "/Content/Sign/_btnClaim TaskCenterContentSign.OnCollectClick");
+        TheRewardShowsAndCloses();
+        Assert.True(game.Player.SignedToday && game.Player.Money > money);
+        Assert.Equal(game.Player.Money, Global.userData.Money.Value);
+        Assert.False(At(Center + "/Content/Sign/_btnClaim").GetComponent<Button>().interactable);
+
+        // The tasks tab: the sign-in task is done now, and its reward is claimed
+        Steps("tap " + Center + "/TabGroup/Task/button", "wait 1");
+        Assert.Equal("1/1", At(Center + "/Content/Task/DailyTask/Scroll/content/InnerList/_itemPrefab(Clone)/proportion").GetComponent<Text>().text);
+        int claimed = game.Player.TasksClaimedToday.Count;
+        Steps("tap " + Center + "/Content/Task/DailyTask/Scroll/content/InnerList/_itemPrefab(Clone) UIDailyTaskItem.OnBtnClick");
+        TheRewardShowsAndCloses();
+        Assert.Equal(claimed + 1, game.Player.TasksClaimedToday.Count);
+
+        // The day's award box waits for every task
+        Assert.True(ShowsATip("tap " + Center + "/Content/Task/DailyTask/DayAward/Get"));
+        Assert.False(game.Player.DayAwardClaimed);
+        Steps("tap " + Center + "/Close", "wait 2");
+        Assert.Null(At("GlobalCanvas(Clone)/UITaskCenter(Clone)"));
+    }
+
+    [Fact]
+    public void TheOnlineLotteryDrawsWhileDrawsAreLeft()
+    {
+        long money = game.Player.Money;
+        TapActivity(Activities + "/content/Button");
+        Assert.True(EngineLoop.RunUntil(() => OnlineData.isDataBack && At("UI_Online(Clone)/_lotteryBtn") != null, 300));
+        while (OnlineData.leftCount > 0)
+        {
+            Steps("tap UI_Online(Clone)/_lotteryBtn");
+            TheRewardShowsAndCloses();
+        }
+        Assert.Equal(OnlineData.MaxPlayCount, game.Player.DrawsToday);
+        Assert.True(game.Player.Money > money);
+
+        // None left: the game says so
+        Refuses("tap UI_Online(Clone)/_lotteryBtn", "action/reward/");
+        Steps("tap UI_Online(Clone)/_closeBtn", "wait 2");
+        Assert.Null(At("UI_Online(Clone)/_lotteryBtn"));
+    }
+
+    [Fact]
+    public void TheSevenDaysFirstStarBoxOpensOnce()
+    {
+        long money = game.Player.Money;
+        TapActivity(Activities + "#2/content/Button");
+        Assert.True(EngineLoop.RunUntil(() => At("SevenDaysStarPanel/BoxList0") != null, 300));
+        Assert.Equal(Global.userData.stars + "/25", At("SevenDaysStarPanel/StarNum").GetComponent<Text>().text);
+
+        Steps("tap SevenDaysStarPanel/BoxList0 StarUpBox.OnClickButton");
+        TheRewardShowsAndCloses();
+        Assert.Contains(0, game.Player.StarBoxesClaimed);
+        Assert.True(game.Player.Money > money);
+
+        // Opened already: the game says so
+        Refuses("tap SevenDaysStarPanel/BoxList0 StarUpBox.OnClickButton", "action/reward/");
+        Steps("tap SevenDaysStarPanel/CloseObj SevenDaysStarPanel.OnBtnBackHide", "wait 2");
+        Assert.Null(At("SevenDaysStarPanel/BoxList0"));
+    }
+}
