@@ -23,6 +23,22 @@ static class SceneObjects
         BlankScene.Lacks("UI_Island", typeof(Popup));
         // The main menu slides in and out (a popup of no type counts as up while it is active)
         BlankScene.Holds("UI_Menu", menu => menu.transform.Find("menuContainer").GetComponent<Popup>().type = PopupType.Slider);
+        // The leaderboard's tabs (stars, unions), its star rankings (global, local, friends) and union rankings (by stars, by
+        // contribution), each ranking with its list, and
+        // The feedback window's two kinds of list item: the player's message and the answer
+        BlankScene.Holds("FeedbackPanel", feedback => feedback.GetComponent<FeedbackPanel>().itemPrefabs = new GameObject[2]);
+        BlankScene.Holds("LeaderboardPanel", board =>
+        {
+            LeaderboardPanel panel = board.GetComponent<LeaderboardPanel>();
+            panel.starLists = new VirtualList[3];
+            panel.unionLists = new VirtualList[2];
+            Tabs(board, "tabGroup", 2);
+            Tabs(board, "starTabGroup", 3);
+            Tabs(board, "unionTabGroup", 2);
+            // each row's medals for the first three
+            board.transform.Find("startItemPrefab").GetComponent<LeaderboardListItem>().rankSprites = new Sprite[3];
+            board.transform.Find("unionItemPrefab").GetComponent<LeaderboardUnionItem>().rankSprites = new Sprite[3];
+        });
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
     }
@@ -69,6 +85,13 @@ static class SceneObjects
         BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera)).tag = "MainCamera";
         BlankScene.Make("UI Camera", typeof(Camera));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
+    }
+
+    // A tab group's buttons in a prefab
+    static void Tabs(GameObject prefab, string group, int count)
+    {
+        Transform tabs = prefab.transform.Find(group);
+        for (int i = 0; i < count; i++) tabs.Find("tab" + i).gameObject.AddComponent<TabButton>();
     }
 
     static CanvasLayer MakeLayer(string name, Transform canvas)

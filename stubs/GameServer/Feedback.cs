@@ -1,5 +1,5 @@
-// Stand-in for the game's server, the player's feedback: feedback/get/, the latest answers to the player's feedback (at most
-// the form's "limit") as FeedbackPanel reads them.
+// Stand-in for the game's server, the player's feedback: feedback/get/, the latest of the player's messages and the answers to
+// them (at most the form's "limit") as FeedbackPanel reads them, and feedback/submit/, a message of the player's.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -8,7 +8,7 @@ namespace GameServer
 {
     public sealed partial class Player
     {
-        // Each answer as the list sends it ("id", "type", ...), the newest first
+        // Each message (type 0) and answer (type 1) as the list sends it ("id", "type", "content"), the newest first
         public readonly List<JsonObject> Feedback = new List<JsonObject>();
     }
 
@@ -22,6 +22,14 @@ namespace GameServer
             JsonObject reply = Reply.Ok();
             reply["data"] = answers;
             return reply;
+        }
+
+        [Cgi("feedback/submit/")]
+        public static JsonObject Submit(Request request, Player player)
+        {
+            if (request["content"].Length == 0) return Reply.Refused(-1);
+            player.Feedback.Insert(0, new JsonObject { ["id"] = player.Feedback.Count + 1, ["type"] = 0, ["content"] = request["content"] });
+            return Reply.Ok();
         }
     }
 }

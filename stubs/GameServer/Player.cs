@@ -62,6 +62,11 @@ namespace GameServer
             Second.NewSession();
         }
 
+        public IEnumerable<Player> All
+        {
+            get { return m_byUid; }
+        }
+
         public Player Find(int uid)
         {
             int index = uid - FirstUid;
