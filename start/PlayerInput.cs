@@ -6,8 +6,11 @@
 //                 point on the main camera's screen and up a frame later, for the game's own raycast
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
-//                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
-//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable
+//                 listener): calls that method of the Class script on the object at PATH or the nearest above it (on a
+//                 placeholder that has none, the one its prefab holds, added as GetComponent adds it), with
+//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable;
+//                 a handler taking a table gets the one ClickDelegate sends (target, targetName, param) with the
+//                 argument's "key=value" pairs (the prefab's ClickDelegate values)
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path, with its text
@@ -91,6 +94,8 @@ static class PlayerInput
         Component script = null;
         for (Transform t = go != null ? go.transform : null; t != null && script == null && type != null; t = t.parent)
             foreach (Component c in t.GetComponents<Component>()) if (type.IsInstanceOfType(c)) { script = c; break; }
+        // A placeholder holds the script its prefab would, added as GetComponent adds it
+        if (script == null && go != null && type != null && typeof(Component).IsAssignableFrom(type)) script = go.GetComponent(type);
         System.Reflection.MethodInfo method = null;
         for (Type t = type; t != null && method == null && script != null; t = t.BaseType)
             foreach (System.Reflection.MethodInfo m in t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
@@ -100,10 +105,21 @@ static class PlayerInput
             : !Interactable(go) && TakesClicks(go) ? "it is not interactable" : null;
         if (said != null) { Console.WriteLine("[tap] " + path + " " + handler + ": " + said); return; }
         Console.WriteLine("[tap] " + path + " " + handler + (argument == null ? "" : " " + argument));
-        object[] args = argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+        Type parameter = argument == null ? null : method.GetParameters()[0].ParameterType;
+        object[] args = argument == null ? null : new[] { parameter == typeof(System.Collections.Hashtable) ? Pairs(argument, go)
+            : Convert.ChangeType(argument, parameter, System.Globalization.CultureInfo.InvariantCulture) };
         object r = method.Invoke(script, args);
         if (r is System.Collections.IEnumerator) ((MonoBehaviour)script).StartCoroutine((System.Collections.IEnumerator)r);
         EngineLoop.RunFrame();
+    }
+
+    // A click's table as ClickDelegate sends it up to a handler (UIMenu.clickDelegate): the object, and the prefab's
+    // "key=value" pairs
+    static System.Collections.Hashtable Pairs(string argument, GameObject go)
+    {
+        System.Collections.Hashtable table = new System.Collections.Hashtable { { "target", go }, { "targetName", go.name }, { "param", "" } };
+        foreach (string pair in argument.Split(' ')) table[pair.Substring(0, Math.Max(pair.IndexOf('='), 0))] = pair.Substring(pair.IndexOf('=') + 1);
+        return table;
     }
 
     static void TypeText(string line)

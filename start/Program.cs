@@ -38,6 +38,7 @@ static class Program
         // The game's server stand-in serves that port, logging a line per request
         GameServer.Server server = new GameServer.Server(port);
         server.Log = line => Console.WriteLine("[server] " + line);
+        YIMEngine.IMAPI.Log = line => Console.WriteLine("[chat] " + line);
         Console.WriteLine("[start] Loading StartScene; the game's server host (Debug.Cgi) is " + PlayerPrefs.GetString("Debug.Cgi"));
 
         SceneObjects.Watch();

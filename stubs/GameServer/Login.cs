@@ -20,6 +20,7 @@ namespace GameServer
                 player.Name = request["name"];
                 player.Sex = request["gender"];
                 player.Picture = request["pictureLarge"];
+                Friends.MakeFriends(player, request.Players.Second);
             }
             if (request["deviceToken"].Length > 0) player.DeviceToken = request["deviceToken"];
             player.NewSession();
@@ -46,6 +47,7 @@ namespace GameServer
             reply["zhuanpan"] = player.WheelJson();
             reply["MagicWheel"] = player.SuperWheelJson();
             reply["bit2"] = player.FunctionBits();
+            reply["inviteNum"] = player.InviteJson();
             reply["chat"] = new JsonObject { ["id"] = "world", ["sex"] = player.Sex };
             reply["timezone"] = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalHours;
             reply["APP_ROOT"] = root + Server.AppRoot;

@@ -2,8 +2,9 @@
 // - A bundle opens blank; each asset asked of it is a blank placeholder of the asked type named after the asset (a
 //   GameObject for no type); a text, font or bundle manifest stays absent, as no file holds one.
 // - A placeholder prefab, and every clone of it, answers as the prefab would for the code that asks of it:
-//   Transform.Find(path) gives a placeholder child of that name; GetComponent<T> and GetComponentInChildren<T> give a T
-//   added on first ask, GetComponentInParent<T> one added on the topmost placeholder above where no parent has one; a
+//   Transform.Find(path) gives a placeholder child of that name, GetChild(i) past its children placeholder children;
+//   GetComponent<T> and GetComponentInChildren<T> give a T added on first ask (but what the code shows the prefab lacks,
+//   s_lacking), GetComponentInParent<T> one added on the topmost placeholder above where no parent has one; a
 //   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
 //   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
@@ -14,7 +15,8 @@
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
-// - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
+// - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain, or
+//   the one s_holds names),
 //   so its clones wake it as the prefab's would.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
@@ -81,7 +83,9 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
-            Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
+            string held;
+            if (!s_holds.TryGetValue(name, out held)) held = name;
+            Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(held));
             if (named != null) g.AddComponent(named);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
@@ -107,10 +111,21 @@ namespace UnityEngine
             return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
         }
 
+        // The script a prefab holds where the code shows it under another name than the prefab's: UIMyFriendMoreOption
+        // instantiates HeadMoreOption for its own Awake
+        static readonly Dictionary<string, string> s_holds = new Dictionary<string, string> { { "HeadMoreOption", "UIMyFriendMoreOption" } };
+
+        // What the code shows a prefab lacks ("prefab/component"), where the main game's UI shows only while no Popup counts
+        // as shown: UIIsland hides its window while any popup shows, and the login window is destroyed after its fade
+        // (UILogin.FadeOutOnLoginSuccess), never hidden, so neither prefab holds a Popup
+        static readonly string[] s_lacking = { "UI_Island/Popup", "Login/Popup" };
+
         // GetComponent's answer on a placeholder: the asked component, added on first ask
         internal static Component Add(GameObject g, Type type)
         {
-            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
+            Placeholder p = g.m_placeholder;
+            if (p != null && Array.IndexOf(s_lacking, p.m_path.Substring(p.m_path.LastIndexOf('/') + 1) + "/" + type.Name) >= 0) return null;
+            Type t = p == null ? null : p.Resolve(type);
             return t == null ? null : g.AddComponent(t);
         }
 
@@ -159,11 +174,33 @@ namespace UnityEngine
             return s_classes[type] = l;
         }
 
+        // Values that the code shows a prefab's script holds where the blank default can't be ("Class.field", or
+        // "object/Class.field" on the object of that name; for an array of scene parts, its length; for an engine script's
+        // scene part, the child's name): the game shows and hides a Popup with Show and Hide, which count it as shown for an
+        // animated type (Fade), not for None, which counts it while it is active, shown or not; UIMyFriendsTab has a notice
+        // for each of its three tabs; a scroll view scrolls its content in its viewport; the private chat window's input bar sends to the
+        // partner (FootChatType.Private, as UIMyFriendsFootChat sets it while a private chat is open)
+        static readonly Dictionary<string, object> s_values = new Dictionary<string, object>
+        {
+            { "Popup.type", 2 }, { "UIMyFriendsTab._notices", 3 }, { "ScrollRect.content", "content" }, { "ScrollRect.viewport", "viewport" },
+            { "UI_MyPrivateChat/UIChatFoot.chatType", 2 },
+        };
+
         // Before a game script's Awake on a placeholder
         internal static void Fill(MonoBehaviour b)
         {
             Placeholder p = b.m_gameObject.m_placeholder;
-            if (p != null && p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
+            if (p == null) return;
+            object value;
+            foreach (KeyValuePair<FieldInfo, bool> f in Cloner.FieldsOf(b.GetType()))
+            {
+                Type t = f.Key.FieldType;
+                string key = f.Key.DeclaringType.Name + "." + f.Key.Name.Replace("k__BackingField", "").Trim('<', '>');
+                if (s_values.TryGetValue(p.m_path.Substring(p.m_path.LastIndexOf('/') + 1) + "/" + key, out value) || s_values.TryGetValue(key, out value))
+                    f.Key.SetValue(b, t.IsEnum ? Enum.ToObject(t, value) : t.IsArray ? Array.CreateInstance(t.GetElementType(), (int)value)
+                        : value is string && typeof(Component).IsAssignableFrom(t) ? Value(t, (string)value, b.m_gameObject, p.m_depth, 0) : value);
+            }
+            if (p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
         }
 
         static void Fill(object target, GameObject host, int depth, int nesting)
@@ -196,6 +233,9 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
+                // A game script that the prefab holds on the object or above it is the one a reference of its type names
+                Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
+                if (above.Length > 0) return above[0];
                 Transform c = Child(host.transform, name, depth + 1);
                 return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }

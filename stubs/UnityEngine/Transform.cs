@@ -47,7 +47,12 @@ namespace UnityEngine
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
+        // A placeholder has the children its prefab would: past its own, placeholder children are made up to the index
+        public Transform GetChild(int index)
+        {
+            while (index >= m_children.Count && Placeholder.Child(this, "child" + m_children.Count) != null) { }
+            return m_children[index];
+        }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -163,12 +168,14 @@ namespace UnityEngine
         public Vector2 anchorMin { get { return m_anchorMin; } set { Vector2 a = anchoredPosition; m_anchorMin = value; anchoredPosition = a; } }
         public Vector2 anchorMax { get { return m_anchorMax; } set { Vector2 a = anchoredPosition; m_anchorMax = value; anchoredPosition = a; } }
         public Vector2 pivot { get { return m_pivot; } set { Vector2 a = anchoredPosition; m_pivot = value; anchoredPosition = a; } }
-        public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; } }
+        // A root canvas on the screen spans it, as the engine drives its size
+        public Vector2 sizeDelta { get { return ScreenCanvas == null ? m_sizeDelta : new Vector2(Screen.width, Screen.height) / ScreenCanvas.scaleFactor; } set { m_sizeDelta = value; } }
+        Canvas ScreenCanvas { get { Canvas[] c = m_parent == null ? m_gameObject.GetComponents<Canvas>() : new Canvas[0]; return c.Length > 0 && c[0].renderMode != RenderMode.WorldSpace ? c[0] : null; } }
         public Rect rect
         {
             get
             {
-                Vector2 s = m_sizeDelta + Vector2.Scale(ParentSize, m_anchorMax - m_anchorMin);
+                Vector2 s = sizeDelta + Vector2.Scale(ParentSize, m_anchorMax - m_anchorMin);
                 return new Rect(-Vector2.Scale(s, m_pivot), s);
             }
         }

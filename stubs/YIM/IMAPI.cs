@@ -1,4 +1,4 @@
-// Stand-in for the YIM chat SDK's engine (YIMEngine.IMAPI): a small chat service inside the process. It keeps who is logged in, the rooms with their members and history, and hands each message to the listeners of its room or user, one frame later, as the SDK answers from the engine's frame.
+// Stand-in for the YIM chat SDK's engine (YIMEngine.IMAPI): a small chat service inside the process. It keeps who is logged in, the rooms with their members and history, and hands each message to the listeners of its room or user, one frame later, as the SDK answers from the engine's frame; a private message to a user who is not logged in is held until their login. Log, where set, hears of each message it takes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +16,8 @@ namespace YIMEngine
         // The service, shared by every engine of the process.
         private static readonly Dictionary<string, IMAPI> users = new Dictionary<string, IMAPI>();
         private static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
+        private static readonly Dictionary<string, List<HistoryMsg>> held = new Dictionary<string, List<HistoryMsg>>();
+        public static Action<string> Log;
         private static ulong lastRequestId;
 
         private static readonly IMAPI instance = new IMAPI();
@@ -72,11 +74,23 @@ namespace YIMEngine
             }
             userId = strYouMeID;
             users[userId] = this;
+            List<HistoryMsg> waiting;
+            if (held.TryGetValue(userId, out waiting))
+            {
+                held.Remove(userId);
+            }
             Post(() =>
             {
                 if (loginListen != null)
                 {
                     loginListen.OnLogin(ErrorCode.Success, strYouMeID);
+                }
+                foreach (HistoryMsg msg in waiting ?? new List<HistoryMsg>())
+                {
+                    if (messageListen != null)
+                    {
+                        messageListen.OnRecvMessage(msg);
+                    }
                 }
             });
             return ErrorCode.Success;
@@ -177,6 +191,18 @@ namespace YIMEngine
                 {
                     receivers.Add(receiver);
                 }
+                else
+                {
+                    if (!held.ContainsKey(strRecvID))
+                    {
+                        held[strRecvID] = new List<HistoryMsg>();
+                    }
+                    held[strRecvID].Add(msg);
+                }
+            }
+            if (Log != null)
+            {
+                Log(userId + (chatType == ChatType.RoomChat ? " to room " : " to ") + strRecvID + (receivers.Count == 0 && chatType != ChatType.RoomChat ? ", held until they log in: " : ": ") + strContent);
             }
             Post(() =>
             {

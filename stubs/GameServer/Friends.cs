@@ -1,0 +1,215 @@
+// Stand-in for the game's server, friends: the friend list the client loads at game start (userdata/login/), friend requests
+// (relation/*), the energy friends send each other (userfriend/*), the rewards of platform invites (userinvite/*) and the
+// recall of friends (callBackAction/*). Each player is the second player's friend from the first login.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Player
+    {
+        public readonly HashSet<int> FriendUids = new HashSet<int>();
+        // Who asked to be this player's friend; whom this player sent energy to; who sent this player energy (true once claimed)
+        public readonly List<int> Requests = new List<int>();
+        public readonly HashSet<int> EnergySent = new HashSet<int>();
+        public readonly Dictionary<int, bool> EnergyGot = new Dictionary<int, bool>();
+        public int EnergyClaimed, InvitesRewarded;
+        // Friends recalled and whether the recall's reward was given
+        public readonly HashSet<int> Recalled = new HashSet<int>();
+        public bool RecallRewarded;
+
+        // A friend or request entry as FriendData and RelationData read it
+        public JsonObject Card()
+        {
+            return new JsonObject { ["uid"] = Uid, ["name"] = Name, ["cur_pic"] = Head, ["fbpic"] = Picture, ["sex"] = Sex, ["star"] = Stars };
+        }
+
+        // "inviteNum" of the login: invites rewarded today, the daily cap, the reward of one invite
+        public JsonObject InviteJson()
+        {
+            return new JsonObject { ["limit"] = InvitesRewarded, ["max"] = Friends.InviteMax, ["type"] = Friends.InviteRewardType, ["num"] = Friends.InviteRewardNum };
+        }
+    }
+
+    public static class Friends
+    {
+        public const int EnergyClaimMax = 50, FriendLimit = 20, InviteMax = 3, InviteRewardNum = 5, RecallReward = 5;
+        public const string InviteRewardType = "diamond";
+
+        public static void MakeFriends(Player one, Player other)
+        {
+            one.FriendUids.Add(other.Uid);
+            other.FriendUids.Add(one.Uid);
+            one.Requests.Remove(other.Uid);
+            other.Requests.Remove(one.Uid);
+        }
+
+        [Cgi("userdata/login/")]
+        public static JsonObject List(Request request, Player player)
+        {
+            JsonObject reply = Reply.Ok();
+            reply["friends"] = new JsonArray(player.FriendUids.Select(uid => (JsonNode)request.Players.Find(uid).Card()).ToArray());
+            return reply;
+        }
+
+        [Cgi("relation/get/")]
+        public static JsonObject RequestList(Request request, Player player)
+        {
+            JsonArray requests = new JsonArray();
+            foreach (int uid in player.Requests)
+            {
+                JsonObject card = request.Players.Find(uid).Card();
+                card["status"] = 1;
+                requests.Add(card);
+            }
+            JsonObject reply = Reply.Ok();
+            reply["friendLimit"] = FriendLimit;
+            reply["data"] = requests;
+            return reply;
+        }
+
+        // The codes UIMyFriends.ShowAddFriendToptip tells: 1 already friends, -5 already asked, -1 no such player
+        [Cgi("relation/add/")]
+        public static JsonObject Add(Request request, Player player)
+        {
+            Player other = request.Players.Find(request.Int("fuid"));
+            if (other == null || other == player) return Reply.Refused(-1);
+            if (player.FriendUids.Contains(other.Uid)) return Reply.Refused(1);
+            if (other.Requests.Contains(player.Uid)) return Reply.Refused(-5);
+            other.Requests.Add(player.Uid);
+            return Reply.Ok();
+        }
+
+        [Cgi("relation/agree/")]
+        public static JsonObject Agree(Request request, Player player)
+        {
+            Player other = request.Players.Find(request.Int("fuid"));
+            if (other != null && player.FriendUids.Contains(other.Uid)) return Reply.Refused(1);
+            if (other == null || !player.Requests.Contains(other.Uid)) return Reply.Refused(-1);
+            MakeFriends(player, other);
+            return Reply.Ok();
+        }
+
+        [Cgi("relation/reject/")]
+        public static JsonObject Reject(Request request, Player player)
+        {
+            return player.Requests.Remove(request.Int("fuid")) ? Reply.Ok() : Reply.Refused(-1);
+        }
+
+        // A player found by uid, as FriendMgr.GetUserInfo reads it
+        [Cgi("userinfo/get")]
+        public static JsonObject Info(Request request, Player player)
+        {
+            Player other = request.Players.Find(request.Int("fuid"));
+            if (other == null) return Reply.Refused(-1);
+            JsonObject reply = other.Card();
+            reply["ret"] = 0;
+            return reply;
+        }
+
+        // Each friend's energy status as FriendSendEnergyData reads it: 1 sent to them, 2 got from them, 4 claimed
+        [Cgi("userfriend/list/")]
+        public static JsonObject EnergyList(Request request, Player player)
+        {
+            JsonArray list = new JsonArray();
+            foreach (int uid in player.FriendUids)
+            {
+                bool claimed;
+                int status = (player.EnergySent.Contains(uid) ? 1 : 0) | (player.EnergyGot.TryGetValue(uid, out claimed) ? 2 : 0) | (claimed ? 4 : 0);
+                list.Add(new JsonObject { ["uid"] = uid, ["status"] = status, ["star"] = request.Players.Find(uid).Stars });
+            }
+            JsonObject reply = Reply.Ok();
+            reply["max"] = EnergyClaimMax;
+            reply["cur"] = player.EnergyClaimed;
+            reply["list"] = list;
+            return reply;
+        }
+
+        // One energy to each friend in "puid" (uids joined by commas) not sent to yet
+        [Cgi("userfriend/send/")]
+        public static JsonObject SendEnergy(Request request, Player player)
+        {
+            List<Player> friends = Uids(request, player).Where(f => !player.EnergySent.Contains(f.Uid)).ToList();
+            if (friends.Count == 0) return Reply.Refused(-1);
+            foreach (Player friend in friends)
+            {
+                player.EnergySent.Add(friend.Uid);
+                friend.EnergyGot[player.Uid] = false;
+            }
+            return Reply.Ok();
+        }
+
+        // Claims the energy the friends in "puid" sent, one each, up to the day's cap: "succ" the uids claimed, "tili" the energy
+        [Cgi("userfriend/get/")]
+        public static JsonObject ClaimEnergy(Request request, Player player)
+        {
+            List<int> claimed = new List<int>();
+            foreach (Player friend in Uids(request, player))
+            {
+                bool done;
+                if (player.EnergyClaimed >= EnergyClaimMax || !player.EnergyGot.TryGetValue(friend.Uid, out done) || done) continue;
+                player.EnergyGot[friend.Uid] = true;
+                player.EnergyClaimed++;
+                player.Energy++;
+                claimed.Add(friend.Uid);
+            }
+            if (claimed.Count == 0) return Reply.Refused(-1);
+            JsonObject reply = Reply.Ok();
+            reply["succ"] = string.Join(",", claimed);
+            reply["tili"] = player.Energy;
+            return reply;
+        }
+
+        // The player's friends among the uids in "puid"
+        private static IEnumerable<Player> Uids(Request request, Player player)
+        {
+            foreach (string uid in request["puid"].Split(','))
+            {
+                int value;
+                if (int.TryParse(uid, out value) && player.FriendUids.Contains(value)) yield return request.Players.Find(value);
+            }
+        }
+
+        // A successful platform invite's reward, while the day's invites last: the reward's new total and the day's count
+        [Cgi("userinvite/sendReward")]
+        public static JsonObject InviteReward(Request request, Player player)
+        {
+            if (player.InvitesRewarded >= InviteMax) return Reply.Refused(1);
+            player.InvitesRewarded++;
+            JsonObject reply = player.Give(new JsonObject { [InviteRewardType] = InviteRewardNum });
+            reply["ret"] = 0;
+            reply["limit"] = player.InvitesRewarded;
+            reply["max"] = InviteMax;
+            return reply;
+        }
+
+        // The friends the player may recall and the rewards of a recall; the stand-in keeps no stages of returned friends
+        [Cgi("callBackAction/getcallBackList")]
+        public static JsonObject RecallList(Request request, Player player)
+        {
+            JsonObject reply = Reply.Ok();
+            reply["isCall"] = player.RecallRewarded ? 1 : 0;
+            reply["friend"] = new JsonArray(player.FriendUids.Where(uid => !player.Recalled.Contains(uid)).Select(uid => (JsonNode)request.Players.Find(uid).Card()).ToArray());
+            reply["reward"] = new JsonObject { ["callR"] = new JsonObject { ["tili"] = RecallReward } };
+            return reply;
+        }
+
+        // Recalls the friends in "fuid"; recalling all ("isSendAll" 1) gives the recall's reward once: "data" the new energy
+        [Cgi("callBackAction/callBack")]
+        public static JsonObject Recall(Request request, Player player)
+        {
+            List<int> uids = request["fuid"].Split(',').Select(uid => { int value; return int.TryParse(uid, out value) ? value : 0; }).Where(player.FriendUids.Contains).ToList();
+            if (uids.Count == 0) return Reply.Refused(-1);
+            if (request.Int("isSendAll") == 1 && player.RecallRewarded) return Reply.Refused(-2);
+            player.Recalled.UnionWith(uids);
+            JsonObject reply = Reply.Ok();
+            if (request.Int("isSendAll") == 1)
+            {
+                player.RecallRewarded = true;
+                reply["data"] = player.Give(new JsonObject { ["tili"] = RecallReward });
+            }
+            return reply;
+        }
+    }
+}
