@@ -168,7 +168,7 @@ static class PlayerInput
         return go.GetComponents<IPointerClickHandler>().Length > 0;
     }
 
-    // The object at PATH, from an active root object's name, active or not
+    // The object at PATH, from an active root object's name, active or not (of children of one name, the first active one)
     static GameObject Find(string path)
     {
         string[] names = path.Split('/');
@@ -178,7 +178,7 @@ static class PlayerInput
             for (int i = 1; t != null && i < names.Length; i++)
             {
                 Transform next = null;
-                foreach (Transform c in t) if (c.name == names[i]) { next = c; break; }
+                foreach (Transform c in t) if (c.name == names[i] && (next == null || !next.gameObject.activeSelf)) next = c;
                 t = next;
             }
             if (t != null) return t.gameObject;

@@ -22,7 +22,7 @@ namespace GameServer
             JsonObject totals = new JsonObject();
             foreach (KeyValuePair<string, JsonNode> amount in reward)
             {
-                long value = (long)amount.Value;
+                long value = long.Parse(amount.Value.ToJsonString());
                 switch (amount.Key)
                 {
                     case "money": totals["money"] = Money += value; break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Text.Json.Nodes;
 using GameServer;
 using LitJson;
 using NetworkTestKit;
@@ -14,16 +13,12 @@ using YIMEngine;
 
 public class ChatTests
 {
-    private const string FriendList = "{\"ret\":0,\"friends\":[{\"uid\":2002,\"name\":\"Bob\",\"cur_pic\":3}]}";
-
-    // Logs the game in with friend 2002 (Bob) loaded through the game's HTTP, then joins chat as GameController's OnGameStart does;
-    // the server hands out match room match-3.
+    // Logs the game in with its friend, the server's second player, loaded through the game's HTTP, then joins chat as
+    // GameController's OnGameStart does; the server hands out the match room of the player's island.
     private static Server StartChat()
     {
         IMAPI.Instance().Logout();
         Server server = TestGameSession.Start();
-        server.Answer("userdata/login/", (request, player) => JsonNode.Parse(FriendList).AsObject());
-        server.Answer(URLs.RequestRoomChat, (request, player) => new JsonObject { ["ret"] = 0, ["roomId"] = "match-3" });
         File.Delete(RecordsPath);
         EventCenter.Invoke("GameStart");
         MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\",\"region\":\"us\",\"sex\":\"f\"}"));
@@ -37,18 +32,18 @@ public class ChatTests
         get { return Path.Combine(Application.persistentDataPath, Global.userData.uid + ".data"); }
     }
 
-    // Another player's client: a chat user of the same service, sending what the game's ProcessMsg produces.
-    private static IMAPI Bob()
+    // The second player's client: a chat user of the same service, sending what the game's ProcessMsg produces.
+    private static IMAPI Second(Server server)
     {
-        IMAPI bob = new IMAPI();
-        bob.Init("key", "secret");
-        bob.Login("2002", "password", string.Empty);
-        return bob;
+        IMAPI second = new IMAPI();
+        second.Init("key", "secret");
+        second.Login(server.Players.Second.Uid.ToString(), "password", string.Empty);
+        return second;
     }
 
     private static void Send(IMAPI from, string to, ChatType type, string text)
     {
-        string ext = Utils.EncodeChatData("{\"nick\":\"Bob\",\"sex\":\"m\",\"recordTime\":1700000000}");
+        string ext = Utils.EncodeChatData("{\"nick\":\"Second\",\"sex\":\"m\",\"recordTime\":1700000000}");
         ulong requestId = 0;
         Assert.Equal(ErrorCode.Success, from.SendTextMessage(to, type, "{\"msg\":\"" + text + "\",\"ext\":\"" + ext + "\"}", ref requestId));
     }
@@ -56,36 +51,39 @@ public class ChatTests
     [Fact]
     public void RoomAndPrivateMessagesFromAnotherPlayerLandInTheChatLists()
     {
-        using (StartChat())
+        using (Server server = StartChat())
         {
-            IMAPI bob = Bob();
-            bob.JoinChatRoom("world-7");
-            Send(bob, "world-7", ChatType.ChatType_ChatRoom, "hello room");
-            Send(bob, Global.userData.uid.ToString(), ChatType.ChatType_PersonalChat, "hi Ann");
+            IMAPI second = Second(server);
+            int uid = server.Players.Second.Uid;
+            second.JoinChatRoom("world-7");
+            Send(second, "world-7", ChatType.ChatType_ChatRoom, "hello room");
+            Send(second, Global.userData.uid.ToString(), ChatType.ChatType_PersonalChat, "hi there");
             MyChatMgr chat = MyChatMgr.instance;
             Assert.True(EngineLoop.RunUntil(() => chat.GetRoomChatCount(MyChatMgr.RoomType.global) == 1
-                && chat.GetPersonalChatList(2002).Count == 1, 30));
-            bob.Logout();
+                && chat.GetPersonalChatList(uid).Count == 1, 30));
+            second.Logout();
 
             GlobalChatMsg room = chat.GetRoomMsg(MyChatMgr.RoomType.global, 0);
-            Assert.Equal(2002, room.senderID);
+            Assert.Equal(uid, room.senderID);
             Assert.Equal("hello room", room.msg);
-            Assert.Equal("Bob", room.nick);
-            ChatMsg personal = chat.GetPersonalChatList(2002)[0];
-            Assert.Equal(2002, personal.senderID);
-            Assert.Equal("hi Ann", personal.msg);
-            Assert.True(chat.PersonalChatHasNewMsg(2002));
+            Assert.Equal("Second", room.nick);
+            ChatMsg personal = chat.GetPersonalChatList(uid)[0];
+            Assert.Equal(uid, personal.senderID);
+            Assert.Equal("hi there", personal.msg);
+            Assert.True(chat.PersonalChatHasNewMsg(uid));
         }
     }
 
     [Fact]
     public void AfterChatLoginTheGameJoinsTheMatchRoomTheServerGivesAndEventsTravelThroughIt()
     {
-        using (StartChat())
+        using (Server server = StartChat())
         {
             RoomChatMgr room = MonoSingleton<RoomChatMgr>.Instance;
             Assert.True(EngineLoop.RunUntil(() => !room.IsRequestingRoom && MyChatMgr.instance.IsJoinRoomSucc(MyChatMgr.RoomType.match), 300));
-            Assert.Equal("match-3", MyChatMgr.instance.GetRoomId(MyChatMgr.RoomType.match));
+            string roomId = "match-" + server.Players.Find(Global.userData.uid).IslandId;
+            int uid = server.Players.Second.Uid;
+            Assert.Equal(roomId, MyChatMgr.instance.GetRoomId(MyChatMgr.RoomType.match));
             Assert.Equal(GlobalChatMsg.MatchMsgType.join, room.GetMessage(0).matchMsgType);      // the player's own join
 
             // The seats and the panel hear of each event in the room: another player's wheel rolling
@@ -95,20 +93,20 @@ public class ChatTests
             EventCenter.AddListener("RoomChatNewMsg", heard);
             try
             {
-                IMAPI bob = Bob();
-                bob.JoinChatRoom("match-3");
-                Send(bob, "match-3", ChatType.ChatType_ChatRoom, RoomChatSystemMsgHelper.GetContent(GlobalChatMsg.MatchMsgType.rollSteal));
+                IMAPI second = Second(server);
+                second.JoinChatRoom(roomId);
+                Send(second, roomId, ChatType.ChatType_ChatRoom, RoomChatSystemMsgHelper.GetContent(GlobalChatMsg.MatchMsgType.rollSteal));
                 Assert.True(EngineLoop.RunUntil(() => room.chaterList.Count == 1, 30));
-                bob.Logout();
+                second.Logout();
                 room.SendSystemMessage(GlobalChatMsg.MatchMsgType.cashKing);
             }
             finally
             {
                 EventCenter.RemoveListener("RoomChatNewMsg", heard);
             }
-            Assert.Equal(2002, room.chaterList[0].uid);
+            Assert.Equal(uid, room.chaterList[0].uid);
             events.RemoveAll(msg => msg.matchMsgType == GlobalChatMsg.MatchMsgType.join);
-            Assert.Equal(new[] { 2002, Global.userData.uid }, events.ConvertAll(msg => msg.senderID));
+            Assert.Equal(new[] { uid, Global.userData.uid }, events.ConvertAll(msg => msg.senderID));
             Assert.Equal(new[] { GlobalChatMsg.MatchMsgType.rollSteal, GlobalChatMsg.MatchMsgType.cashKing }, events.ConvertAll(msg => msg.matchMsgType));
         }
     }
@@ -118,20 +116,21 @@ public class ChatTests
     {
         using (Server server = StartChat())
         {
-            IMAPI bob = Bob();
-            Send(bob, Global.userData.uid.ToString(), ChatType.ChatType_PersonalChat, "see you");
+            IMAPI second = Second(server);
+            int uid = server.Players.Second.Uid;
+            Send(second, Global.userData.uid.ToString(), ChatType.ChatType_PersonalChat, "see you");
             Assert.True(EngineLoop.RunUntil(() => MyChatMgr.instance.personalChatCount == 1, 30));
-            bob.Logout();
+            second.Logout();
             Application.Quit();
             Assert.True(EngineLoop.RunUntil(() => File.Exists(RecordsPath), 10));
 
             TestGameSession.Start(server);
             MyChatMgr.instance.Init(JsonMapper.ToObject("{\"id\":\"world-7\"}"));
             Assert.True(EngineLoop.RunUntil(() => MyChatMgr.isChatLoginSucc, 10));
-            PersonalChatRecord record = MyChatMgr.instance.GetPersonalChatByUID(2002);
-            Assert.Equal("Bob", record.nick);
+            PersonalChatRecord record = MyChatMgr.instance.GetPersonalChatByUID(uid);
+            Assert.Equal("Second", record.nick);
             Assert.Equal("see you", record.msgs[0].msg);
-            Assert.Equal(2002, record.msgs[0].senderID);
+            Assert.Equal(uid, record.msgs[0].senderID);
         }
     }
 

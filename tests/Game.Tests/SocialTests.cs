@@ -1,4 +1,6 @@
+using GameServer;
 using LitJson;
+using NetworkTestKit;
 using UnityEngine;
 using Xunit;
 
@@ -71,16 +73,27 @@ public class SocialTests
     [Fact]
     public void InviteCountsFollowTheServersRepliesAndAnExtraInviteAddsToThem()
     {
-        FriendsController friends = FriendsController.GetInstance();
-        friends.ParseInviteData(JsonMapper.ToObject("{\"limit\":1,\"max\":3,\"type\":\"tili\",\"num\":5}"));   // login data
-        // A claimed reward's reply carries the day's count, as FriendDataBase's reward answer reads it.
-        friends.TencentFriend.ParseInviteData(JsonMapper.ToObject("{\"ret\":0,\"limit\":3,\"max\":3}"));
-        Assert.Equal(3, friends.InviteFriendsNum);
-        Assert.True(friends.FinishInvite && !friends.CanGetReward);
-        // An invite past the cap earns nothing and is only counted, as InviteActivities does it.
-        friends.InviteFriendsNum = friends.InviteFriendsNum + 1;
-        Assert.Equal(4, friends.InviteFriendsNum);
-        Assert.False(friends.CanHidePanel);
+        using (Server server = TestGameSession.Start())
+        {
+            Player player = server.Players.Find(Global.userData.uid);
+            FriendsController friends = FriendsController.GetInstance();
+            friends.ParseInviteData(JsonMapper.ToObject(player.InviteJson().ToJsonString()));   // login data
+            int diamonds = player.Diamond;
+            // Each successful invite claims its reward; the reply carries the day's count, as FriendDataBase reads it
+            while (friends.CanGetReward)
+            {
+                int before = friends.InviteFriendsNum;
+                friends.TencentFriend.GetReward();
+                Assert.True(EngineLoop.RunUntil(() => friends.InviteFriendsNum == before + 1, 300));
+            }
+            Assert.Equal(GameServer.Friends.InviteMax, friends.InviteFriendsNum);
+            Assert.Equal(diamonds + GameServer.Friends.InviteMax * GameServer.Friends.InviteRewardNum, player.Diamond);
+            Assert.True(friends.FinishInvite);
+            // An invite past the cap earns nothing and is only counted, as TencentInviteCallback does it.
+            friends.TencentFriend.AddOneInviteNum();
+            Assert.Equal(GameServer.Friends.InviteMax + 1, friends.InviteFriendsNum);
+            Assert.False(friends.CanHidePanel);
+        }
     }
 
     [Fact]
