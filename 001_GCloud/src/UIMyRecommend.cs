@@ -238,12 +238,12 @@ public class UIMyRecommend : MonoBehaviour
 
     public void OnInputValueChanged()
     {
-        // Acts only when the button's enabled state differs from whether the input has text, so
+        // Acts only when the button's interactable state differs from whether the input has text, so
         // locking and the clear button update once per change.
-        if (_btnSearch.enabled ^ !string.IsNullOrEmpty(_input.text))
+        if (_btnSearch.interactable ^ !string.IsNullOrEmpty(_input.text))
         {
-            Utils.SetButtonLocked(_btnSearch, _btnSearch.enabled);
-            _btnSearchClear.SetActive(_btnSearch.enabled);
+            Utils.SetButtonLocked(_btnSearch, _btnSearch.interactable);
+            _btnSearchClear.SetActive(_btnSearch.interactable);
 
             if (string.IsNullOrEmpty(_input.text))
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
@@ -38,8 +39,10 @@ public class FriendTests
         Player third = game.Server.Players.SignIn("third-player", out isNew);
 
         // A friend already is refused before anything is asked of the server
+        Func<int> asked = () => game.Server.Requests.Count(r => r.Path == "relation/add/");
+        int before = asked();
         Assert.False(Answer(done => friends.ApplyAddFriend(game.Server.Players.Second.Uid, FriendType.Search, false, done)));
-        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "relation/add/");
+        Assert.Equal(before, asked());
         // Asking again counts as asked (-5), and the server keeps one request
         Assert.True(Answer(done => friends.ApplyAddFriend(third.Uid, FriendType.Search, false, done)));
         Assert.True(Answer(done => friends.ApplyAddFriend(third.Uid, FriendType.Search, false, done)));

@@ -80,6 +80,27 @@ public class SocialJobTests
         Assert.True(EngineLoop.RunUntil(() => !UIMyFriends.Active, 120));
     }
 
+    [Fact]
+    public void TheStrangersTabFindsAPlayerByUidAndAsksHimToBeAFriend()
+    {
+        const string strangers = Friends + "/content/strangersPref(Clone)";
+        bool isNew;
+        Player stranger = game.Server.Players.SignIn("stranger-player", out isNew);
+        OpenFriends();
+        PlayerInput.Step("tap " + Friends + "/tab UIMyFriendsTab.OnTabClick 3");
+        PlayerInput.Step("type " + strangers + "/_input " + stranger.Uid);
+        PlayerInput.Step("tap " + strangers + "/_input UIMyRecommend.OnInputValueChanged");
+        PlayerInput.Step("tap " + strangers + "/_btnSearch UIMyRecommend.OnBtnSearchClick");
+        Assert.True(EngineLoop.RunUntil(() => Shown(strangers + "/_vList/content/InnerList/_listItem(Clone)/_lv") != null, 300));
+
+        PlayerInput.Step("tap " + strangers + "/_vList/content/InnerList/_listItem(Clone)/_btnAdd UIMyNewFriend.OnBtnAddClick");
+        Assert.True(EngineLoop.RunUntil(() => stranger.Requests.Contains(game.Player.Uid), 300));
+        Assert.False(Object.FindObjectsOfType<Button>().Single(b => b.name == "_btnAdd").interactable);
+
+        PlayerInput.Step("tap " + Friends + " UIMyFriends.OnBtnCloseClick");
+        Assert.True(EngineLoop.RunUntil(() => !UIMyFriends.Active, 120));
+    }
+
     sealed class Heard : MessageListen
     {
         public readonly List<TextMessage> Messages = new List<TextMessage>();
