@@ -7,17 +7,18 @@
 //   s_lacking), GetComponentInParent<T> one added on the topmost placeholder above where no parent has one; a
 //   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
-//   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
-//   array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty array;
+//   component, or the game script of its type that the object or one above holds, a blank asset otherwise), the values
+//   the code shows the prefab holds (s_values), "" for a string, a new instance for a [Serializable] class, an empty
+//   list, an array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty
+//   array;
 //   an array of scene parts that the code sized gets a placeholder child (field name and index) for each element it
 //   lacks. Field placeholders nest at most four deep. A placeholder's renderer has a blank material.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
-// - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain, or
-//   the one s_holds names),
-//   so its clones wake it as the prefab's would.
+// - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
+//   or the one s_holds names, so its clones wake it as the prefab's would.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.

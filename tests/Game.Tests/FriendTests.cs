@@ -79,6 +79,32 @@ public class FriendTests
     }
 
     [Fact]
+    public void RecallingAllFriendsGivesItsRewardOnce()
+    {
+        Player me = game.Player, second = game.Server.Players.Second;
+        RecallFriendsData recall = new RecallFriendsData();
+        RecallData data = null;
+        recall.GetFriendsData(loaded => data = loaded);
+        Assert.True(EngineLoop.RunUntil(() => data != null, 300));
+        Assert.Contains(data.friendList, friend => friend != null && friend.uid == second.Uid);
+        Assert.False(data.isCall);
+
+        int wheel = me.Energy;
+        bool? all = null;
+        CoroutineProxy.Start(recall.ReCall(second.Uid.ToString(), 1, (isAll, uids) => all = isAll));
+        Assert.True(EngineLoop.RunUntil(() => all != null, 300));
+        Assert.True(all.Value && data.isCall);
+        Assert.Equal(wheel + data.callReward, me.Energy);
+        // A second recall of all is refused: no reward, no answer to the caller
+        all = null;
+        CoroutineProxy.Start(recall.ReCall(second.Uid.ToString(), 1, (isAll, uids) => all = isAll));
+        EngineLoop.RunFrames(60);
+        Assert.Null(all);
+        Assert.Equal(wheel + data.callReward, me.Energy);
+        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+    }
+
+    [Fact]
     public void AMailsRewardIsGivenOnceAndItsReadingIsReportedWhenTheCentreCloses()
     {
         Player me = game.Player;
