@@ -7,8 +7,10 @@
 //   topmost placeholder above where no parent has one; a
 //   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
-//   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
-//   array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty array;
+//   component, or the game script of its type that the object or one above holds, a blank asset otherwise), the values
+//   the code shows the prefab holds (s_values), "" for a string, a new instance for a [Serializable] class, an empty
+//   list, an array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty
+//   array;
 //   an array of scene parts that the code sized gets a placeholder child (field name and index) for each element it
 //   lacks. Field placeholders nest at most four deep. A placeholder's renderer has a blank material.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
@@ -16,7 +18,7 @@
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
 // - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
-//   so its clones wake it as the prefab's would.
+//   or the one s_holds names, so its clones wake it as the prefab's would.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
@@ -188,6 +190,18 @@ namespace UnityEngine
             return s_classes[type] = l;
         }
 
+        // Values that the code shows a prefab's script holds where the blank default can't be ("Class.field", or
+        // "object/Class.field" on the object of that name; for an array of scene parts, its length; for an engine script's
+        // scene part, the child's name): the game shows and hides a Popup with Show and Hide, which count it as shown for an
+        // animated type (Fade), not for None, which counts it while it is active, shown or not; UIMyFriendsTab has a notice
+        // for each of its three tabs; a scroll view scrolls its content in its viewport; the private chat window's input bar sends to the
+        // partner (FootChatType.Private, as UIMyFriendsFootChat sets it while a private chat is open)
+        static readonly Dictionary<string, object> s_values = new Dictionary<string, object>
+        {
+            { "Popup.type", 2 }, { "UIMyFriendsTab._notices", 3 }, { "ScrollRect.content", "content" }, { "ScrollRect.viewport", "viewport" },
+            { "UI_MyPrivateChat/UIChatFoot.chatType", 2 },
+        };
+
         // Before a game script's Awake on a placeholder
         internal static void Fill(MonoBehaviour b)
         {
@@ -240,6 +254,9 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
+                // A game script that the prefab holds on the object or above it is the one a reference of its type names
+                Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
+                if (above.Length > 0) return above[0];
                 Transform c = Child(host.transform, name, depth + 1);
                 return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }

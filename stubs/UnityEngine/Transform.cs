@@ -168,12 +168,14 @@ namespace UnityEngine
         public Vector2 anchorMin { get { return m_anchorMin; } set { Vector2 a = anchoredPosition; m_anchorMin = value; anchoredPosition = a; } }
         public Vector2 anchorMax { get { return m_anchorMax; } set { Vector2 a = anchoredPosition; m_anchorMax = value; anchoredPosition = a; } }
         public Vector2 pivot { get { return m_pivot; } set { Vector2 a = anchoredPosition; m_pivot = value; anchoredPosition = a; } }
-        public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; } }
+        // A root canvas on the screen spans it, as the engine drives its size
+        public Vector2 sizeDelta { get { return ScreenCanvas == null ? m_sizeDelta : new Vector2(Screen.width, Screen.height) / ScreenCanvas.scaleFactor; } set { m_sizeDelta = value; } }
+        Canvas ScreenCanvas { get { Canvas[] c = m_parent == null ? m_gameObject.GetComponents<Canvas>() : new Canvas[0]; return c.Length > 0 && c[0].renderMode != RenderMode.WorldSpace ? c[0] : null; } }
         public Rect rect
         {
             get
             {
-                Vector2 s = m_sizeDelta + Vector2.Scale(ParentSize, m_anchorMax - m_anchorMin);
+                Vector2 s = sizeDelta + Vector2.Scale(ParentSize, m_anchorMax - m_anchorMin);
                 return new Rect(-Vector2.Scale(s, m_pivot), s);
             }
         }
