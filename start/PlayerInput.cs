@@ -7,11 +7,12 @@
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
-//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable
+//                 the argument the prefab would give (a table as "key=value" words), if the object is active and its
+//                 Button or Toggle interactable
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
-//   screen        prints what a player would see: each active object under the canvases, as its path, with its text
-//                 and "[tap]" on the ones that take a tap
+//   screen        prints what a player would see: each active object under the canvases, as its path ("#N" after the
+//                 name of the Nth of siblings so named), with its text and "[tap]" on the ones that take a tap
 // Reading the scene here never adds to it: components are looked up with GetComponents, children by walking them.
 using System;
 using System.Collections.Generic;
@@ -100,10 +101,20 @@ static class PlayerInput
             : !Interactable(go) && TakesClicks(go) ? "it is not interactable" : null;
         if (said != null) { Console.WriteLine("[tap] " + path + " " + handler + ": " + said); return; }
         Console.WriteLine("[tap] " + path + " " + handler + (argument == null ? "" : " " + argument));
-        object[] args = argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+        Type parameter = argument == null ? null : method.GetParameters()[0].ParameterType;
+        object[] args = argument == null ? null : new[] { parameter == typeof(System.Collections.Hashtable) ? Pairs(argument) : Convert.ChangeType(argument, parameter, System.Globalization.CultureInfo.InvariantCulture) };
         object r = method.Invoke(script, args);
         if (r is System.Collections.IEnumerator) ((MonoBehaviour)script).StartCoroutine((System.Collections.IEnumerator)r);
         EngineLoop.RunFrame();
+    }
+
+    // A message's table (the one a ClickDelegate sends up with its type and its object's name) from "key=value" words
+    static System.Collections.Hashtable Pairs(string argument)
+    {
+        System.Collections.Hashtable table = new System.Collections.Hashtable();
+        foreach (string pair in argument.Split(' '))
+            table[pair.Substring(0, Math.Max(0, pair.IndexOf('=')))] = pair.Substring(pair.IndexOf('=') + 1);
+        return table;
     }
 
     static void TypeText(string line)
@@ -133,7 +144,7 @@ static class PlayerInput
         bool tap = TakesClicks(t.gameObject) && Interactable(t.gameObject);
         Console.WriteLine("[screen] " + path + (text.Length > 0 ? " \"" + text[0].text + "\"" : "") + (tap ? " [tap]" : ""));
         foreach (Transform c in t)
-            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + c.name);
+            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + Named(c));
     }
 
     // An object that the event system hands a click: a Button, Toggle or pointer-click handler, enabled
@@ -152,6 +163,14 @@ static class PlayerInput
         return go.GetComponents<IPointerClickHandler>().Length > 0;
     }
 
+    // A child's name in a path: "#N" after it for the Nth of its siblings of that name (the second and on)
+    static string Named(Transform c)
+    {
+        int n = 1;
+        for (int i = 0; i < c.GetSiblingIndex(); i++) if (c.parent.GetChild(i).name == c.name) n++;
+        return n == 1 ? c.name : c.name + "#" + n;
+    }
+
     // The object at PATH, from an active root object's name, active or not
     static GameObject Find(string path)
     {
@@ -162,7 +181,7 @@ static class PlayerInput
             for (int i = 1; t != null && i < names.Length; i++)
             {
                 Transform next = null;
-                foreach (Transform c in t) if (c.name == names[i]) { next = c; break; }
+                foreach (Transform c in t) if (Named(c) == names[i]) { next = c; break; }
                 t = next;
             }
             if (t != null) return t.gameObject;

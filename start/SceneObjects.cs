@@ -3,6 +3,7 @@
 // The engine's SceneManager.sceneLoaded tells it of each load; a scene's objects are one entry in Objects.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -17,8 +18,61 @@ static class SceneObjects
 
     internal static void Watch()
     {
+        // Windows that are no popups: the login window, destroyed at login success, and the island view's, open for the
+        // whole main game (a popup counted as up for good would keep the main UI hidden)
+        BlankScene.Lacks("Login", typeof(Popup));
+        BlankScene.Lacks("UI_Island", typeof(Popup));
+        // The main menu slides in and out (a popup of no type counts as up while it is active)
+        BlankScene.Holds("UI_Menu", menu => menu.transform.Find("menuContainer").GetComponent<Popup>().type = PopupType.Slider);
+        // The activity button's prefab holds no button script: the activity centre adds the one each button needs
+        BlankScene.Lacks("ActButton", typeof(ActButton));
+        // The puzzle window pops up as a whole; its flying piece is an image in its own container, which the window shows and
+        // hides; its pieces are the content of a scroll view; its finish effect is a prefab apart from the window, whose copies
+        // end when they have played
+        BlankScene.Holds("UI_Puzzle", HoldsPuzzle);
+        // The reward window finds its parts by name among its children (two rows of three places for the rewards, the new
+        // island's bubble among the buttons); its reward items (one that lights up, one that flies in as a star, a bubble) are
+        // prefabs apart from it
+        BlankScene.Holds("UIDisplayReward", HoldsRewardWindow);
+        // A reward box shows its rewards as it opens
+        Spine.Unity.SkeletonDataAsset.Keys("box", "open", "show_reward");
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
+    }
+
+    static void HoldsPuzzle(GameObject puzzle)
+    {
+        UIPuzzle window = puzzle.GetComponent<UIPuzzle>();
+        window.popUp = puzzle.GetComponent<Popup>();
+        window.useAniImg = puzzle.transform.Find("useAni/useAniImg").GetComponent<Image>();
+        window.bottomList = puzzle.transform.Find("list/Viewport/bottomList").gameObject;
+        puzzle.transform.Find("prefabs").gameObject.SetActive(false);
+        window.PuzzleFinishEffect = puzzle.transform.Find("prefabs/PuzzleFinishEffect").gameObject;
+        window.PuzzleFinishEffect.AddComponent<EffectEnd>();
+    }
+
+    static void HoldsRewardWindow(GameObject window)
+    {
+        foreach (string part in new[] { "Mask", "VipTitle", "ShadowTitle", "Buttons", "RewardRoot/TopTips", "BottomTips", "ShareToggle" }) window.transform.Find(part);
+        window.transform.Find("Buttons/NewIsland").gameObject.AddComponent<MultipleNewIslandDisplay>();
+        for (int i = 1; i <= 3; i++)
+        {
+            window.transform.Find("RewardRoot/RewardBottom/" + i + "/Anchor");
+            window.transform.Find("RewardRoot/RewardTop/" + i + "/Anchor");
+        }
+        window.transform.Find("prefabs").gameObject.SetActive(false);
+        List<GameObject> items = new List<GameObject>();
+        foreach (string item in new[] { "LightItem", "StarItem", "BubbleItem" }) items.Add(window.transform.Find("prefabs/" + item).gameObject);
+        typeof(UIDisplayReward).GetField("_itemPrefabList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window.GetComponent<UIDisplayReward>(), items);
+    }
+
+    // An effect's end, as its particles' stop action gives it: it goes when it has played
+    sealed class EffectEnd : MonoBehaviour
+    {
+        void Start()
+        {
+            Destroy(gameObject, 2.5f);
+        }
     }
 
     static void OnLoaded(Scene scene, LoadSceneMode mode)

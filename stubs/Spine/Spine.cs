@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete (no animation data is loaded, so no keyed event); nothing is posed or drawn.
+// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete, and the events an animation keys as it ends (no animation data is loaded: only the events the engine's part names); nothing is posed or drawn.
 using System;
 using System.Collections.Generic;
 
@@ -7,14 +7,24 @@ namespace Spine
     public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
     public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
 
-    // Timeline events: no animation data is loaded, so none is ever raised
+    // Timeline events, raised as their animation ends
     public class EventData
     {
+        public EventData(string name)
+        {
+            Name = name;
+        }
+
         public string Name { get; private set; }
     }
 
     public class Event
     {
+        public Event(EventData data)
+        {
+            Data = data;
+        }
+
         public EventData Data { get; private set; }
     }
 
@@ -28,6 +38,7 @@ namespace Spine
 
         public string Name { get; private set; }
         public float Duration { get; set; }
+        public readonly List<EventData> Events = new List<EventData>();
     }
 
     public class SlotData
@@ -134,9 +145,18 @@ namespace Spine
         public float Time { get; private set; }
         public readonly List<Slot> Slots = new List<Slot>();
 
+        // An unknown name is taken as a slot the skeleton file would define (no file is read)
         public Slot FindSlot(string slotName)
         {
-            return Slots.Find(s => s.Data.Name == slotName);
+            Slot slot = Slots.Find(s => s.Data.Name == slotName);
+            if (slot == null && !string.IsNullOrEmpty(slotName))
+            {
+                SlotData data = new SlotData(slotName);
+                Data.Slots.Add(data);
+                slot = new Slot(data);
+                Slots.Add(slot);
+            }
+            return slot;
         }
 
         public void Update(float delta)
@@ -228,6 +248,8 @@ namespace Spine
                 if (passes > entry.completions)
                 {
                     entry.completions = passes;
+                    foreach (EventData e in entry.Animation.Events)
+                        if (Event != null) Event(this, i, new Event(e));
                     if (Complete != null) Complete(this, i, passes);
                 }
             }

@@ -147,10 +147,21 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         private Vector2 m_Velocity;
+        private RectTransform m_Content, m_Viewport;
 
-        public RectTransform content { get; set; }
+        // Unset, they are the view's "Viewport" and its "Content" where it has them, as a scroll view made in the editor has
+        // (a placeholder for a prefab that doesn't ship has every child asked of it)
+        public RectTransform content
+        {
+            get { return m_Content != null || viewport == null ? m_Content : viewport.Find("Content") as RectTransform; }
+            set { m_Content = value; }
+        }
 
-        public RectTransform viewport { get; set; }
+        public RectTransform viewport
+        {
+            get { return m_Viewport != null ? m_Viewport : transform.Find("Viewport") as RectTransform; }
+            set { m_Viewport = value; }
+        }
 
         public bool horizontal { get; set; } = true;
 

@@ -29,6 +29,21 @@ namespace UnityEngine
 {
     public static class BlankScene
     {
+        // What the start knows of a prefab, by its name: what it lacks (its placeholder, and each clone, answers GetComponent
+        // for that type with none), and what it holds that a blank can't tell (set on the placeholder prefab when it is made)
+        internal static readonly HashSet<string> Lacking = new HashSet<string>();
+        internal static readonly Dictionary<string, Action<GameObject>> Holding = new Dictionary<string, Action<GameObject>>();
+
+        public static void Lacks(string prefab, Type component)
+        {
+            Lacking.Add(prefab + "/" + component.FullName);
+        }
+
+        public static void Holds(string prefab, Action<GameObject> set)
+        {
+            Holding[prefab] = set;
+        }
+
         public static GameObject Make(string name, params Type[] components)
         {
             GameObject g = Placeholder.Make(name, new Placeholder("scene/" + name, 0));
@@ -82,7 +97,9 @@ namespace UnityEngine
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
             Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
-            if (named != null) g.AddComponent(named);
+            if (named != null && !BlankScene.Lacking.Contains(name + "/" + named.FullName)) g.AddComponent(named);
+            Action<GameObject> holds;
+            if (BlankScene.Holding.TryGetValue(name, out holds)) holds(g);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
 
@@ -111,7 +128,7 @@ namespace UnityEngine
         internal static Component Add(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
-            return t == null ? null : g.AddComponent(t);
+            return t == null || BlankScene.Lacking.Contains(g.m_placeholder.m_path.Substring(g.m_placeholder.m_path.LastIndexOf('/') + 1) + "/" + type.FullName) ? null : g.AddComponent(t);
         }
 
         // GetComponentInParent's answer where no parent has one: added on the topmost placeholder above (the prefab's root)
@@ -214,6 +231,8 @@ namespace UnityEngine
         static Object Blank(Type t, string name)
         {
             if (t.IsAbstract) return null;
+            // A sprite is over a texture, as every sprite is
+            if (t == typeof(Sprite)) return Sprite.Create((Texture2D)Blank(typeof(Texture2D), name), new Rect(), Vector2.zero);
             Object o;
             if (typeof(ScriptableObject).IsAssignableFrom(t)) o = ScriptableObject.CreateInstance(t);
             else
