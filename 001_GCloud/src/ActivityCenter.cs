@@ -458,6 +458,7 @@ public class ActivityCenter : MonoBehaviour
     IEnumerator InitExtList()
     {
         CreateTaskBtn();
+        CreateUnlockBtn();
 
         List<ActivityData> datas = ActivityModule.instance.GetExtDataList();
         foreach (var item in datas)

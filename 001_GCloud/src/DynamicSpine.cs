@@ -24,11 +24,12 @@ public class DynamicSpine : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the config's assets and starts it; with waitForStart this returns only once the start
-    /// animation has played through.
+    /// Shows the spine, loads the config's assets and starts it; with waitForStart this returns
+    /// only once the start animation has played through.
     /// </summary>
     public IEnumerator Play(DynamicSpineConfig config, bool waitForStart)
     {
+        gameObject.SetActive(true);
         ReleaseAssets();
         _materialRequest = GameAssets.LoadAsync<Material>(config.materialPath);
         _skelDataRequest = GameAssets.LoadAsync<SkeletonDataAsset>(config.skelDataPath);

@@ -1,7 +1,8 @@
 // Stand-in for the game's server, the config files the client fetches after login: from CDN_ROOT the function unlocks
-// (FucUnlockMgr) and the super wheel's prize tables (Wheel.Download_SuperWheelConfig), from APP_ROOT the asset bundle config
-// (AssetBundleManager.ParseIslandAssets) naming each island's and scene's bundles, and those bundles. The login reply names each
-// config by its signed name.
+// (FucUnlockMgr, with funcUnlock/set, which opens the next one) and the super wheel's prize tables
+// (Wheel.Download_SuperWheelConfig), from APP_ROOT the asset bundle config (AssetBundleManager.ParseIslandAssets) naming each
+// island's and scene's bundles, and those bundles. The login reply names each config by its signed name.
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -26,13 +27,38 @@ namespace GameServer
     {
         // The functions the client opens by id, in the order they open; each needs ten stars more than the one before
         private static readonly string[] s_functions = { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" };
+        // The functions that open on an activity button (ActBtnBase); the others open in their own places
+        private static readonly string[] s_buttons = { "pet", "slingshot", "family", "dungeon" };
 
         [ConfigFile("functionUnlock")]
         public static JsonObject FunctionUnlock()
         {
             JsonArray functions = new JsonArray();
-            for (int i = 0; i < s_functions.Length; i++) functions.Add(new JsonObject { ["id"] = s_functions[i], ["index"] = i + 1, ["star"] = 10 * (i + 1) });
+            for (int i = 0; i < s_functions.Length; i++) functions.Add(new JsonObject { ["id"] = s_functions[i], ["index"] = i + 1, ["star"] = Stars(i) });
             return new JsonObject { ["ary"] = functions };
+        }
+
+        // The stars the function at that place opens at
+        private static int Stars(int index)
+        {
+            return 10 * (index + 1);
+        }
+
+        // funcUnlock/set: the player opens the next function ("id") once the stars reach it, as FucUnlockMgr does; the reply
+        // places its activity button (ActivityType: 0 none, 2 the special entrances) and rewards nothing. The pet function's
+        // opening gives the octopus, the pet that the pet guide shows as new.
+        [Cgi("funcUnlock/set")]
+        public static JsonObject Unlock(Request request, Player player)
+        {
+            int next = Array.FindIndex(s_functions, id => !player.OpenFunctions.Contains(id));
+            if (next < 0 || s_functions[next] != request["id"] || player.Stars < Stars(next)) return Reply.Refused(1);
+            player.OpenFunctions.Add(request["id"]);
+            if (request["id"] == "pet") Pets.Gain(player, 4);
+            JsonObject reply = Reply.Ok();
+            reply["position"] = Array.IndexOf(s_buttons, request["id"]) < 0 ? 0 : 2;
+            reply["order"] = next + 1;
+            reply["unlockMsg"] = new JsonObject();
+            return reply;
         }
 
         [ConfigFile("magicTili")]
@@ -76,10 +102,11 @@ namespace GameServer
             return name + "-" + Server.Digest(name).Substring(0, 8);
         }
 
-        // A bundle file the config names: the client downloads those its package lacks; no art ships, so each holds only its name
+        // A bundle file the config names, or the puzzle's picture: the client downloads those its package lacks; no art ships, so
+        // each holds only its name
         public static bool IsBundle(string file)
         {
-            return AssetBundles().ToJsonString().Contains("\"" + file + "\"");
+            return AssetBundles().ToJsonString().Contains("\"" + file + "\"") || file == Puzzle.Picture;
         }
     }
 }

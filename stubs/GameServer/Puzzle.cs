@@ -1,0 +1,114 @@
+// Stand-in for the game's server, the puzzle activity ("pic"): pic/List/ (the player's pieces of the nine, the picture's
+// bundle, the round's reward and the time left, as PuzzleData reads them), pic/take (the nine on the frame make the picture:
+// one of each piece is spent, a wild piece ("powPic") for each slot it fills) and pic/reward/ (a made picture's reward, and the
+// next round's). A player joins the activity at its first list with one of each piece.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Player
+    {
+        // The count held of each piece; null until the player joins
+        public int[] PuzzlePieces;
+        public bool PuzzleMade;
+        public DateTime PuzzleJoined;
+    }
+
+    public static class Puzzle
+    {
+        public const int Pieces = 9, Days = 7;
+        // The picture's bundle (a file the server serves, holding only its name) and the reward's ranges and prop
+        public const string Picture = "puzzle_1-0a1b2c3d", RewardProp = "fish";
+        public const int RewardPropCount = 20;
+
+        public static long MinMoney(Player player) { return 5000L * player.IslandId; }
+
+        public const int MinEnergy = 5;
+
+        // The activity's entry as action/get/ lists it: in the activity list from the first island
+        public static JsonObject Activity()
+        {
+            return new JsonObject { ["id"] = "pic", ["position"] = 3, ["order"] = 1, ["open"] = 1, ["show"] = 1 };
+        }
+
+        [Cgi("pic/List/")]
+        public static JsonObject List(Request request, Player player)
+        {
+            if (player.PuzzlePieces == null)
+            {
+                player.PuzzlePieces = new int[Pieces];
+                for (int i = 0; i < Pieces; i++) player.PuzzlePieces[i] = 1;
+                player.PuzzleJoined = DateTime.UtcNow;
+            }
+            JsonArray pieces = new JsonArray(), sent = new JsonArray();
+            foreach (int count in player.PuzzlePieces)
+            {
+                pieces.Add(count);
+                sent.Add(0);
+            }
+            JsonObject data = new JsonObject
+            {
+                ["reward"] = Reward(player),
+                ["pic"] = pieces,
+                ["friendSend"] = sent,
+                ["picSource"] = Picture,
+                ["picDownTime"] = (long)Math.Max(0, (player.PuzzleJoined.AddDays(Days) - DateTime.UtcNow).TotalSeconds),
+                ["isComplete"] = player.PuzzleMade ? 1 : 0,
+                ["loginDay"] = (int)(DateTime.UtcNow - player.PuzzleJoined).TotalDays + 1,
+            };
+            JsonObject reply = Reply.Ok();
+            reply["data"] = data;
+            return reply;
+        }
+
+        // "picMulti": the slots (1-based, joined by '_') a wild piece fills
+        [Cgi("pic/take")]
+        public static JsonObject Take(Request request, Player player)
+        {
+            HashSet<int> wild = new HashSet<int>();
+            foreach (string slot in request["picMulti"].Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries)) wild.Add(int.Parse(slot) - 1);
+            long wildHeld;
+            player.Props.TryGetValue("powPic", out wildHeld);
+            if (player.PuzzlePieces == null || player.PuzzleMade || wild.Count > wildHeld) return Reply.Refused(1);
+            for (int i = 0; i < Pieces; i++)
+                if (!wild.Contains(i) && player.PuzzlePieces[i] < 1) return Reply.Refused(1);
+            for (int i = 0; i < Pieces; i++)
+                if (!wild.Contains(i)) player.PuzzlePieces[i]--;
+            if (wild.Count > 0) player.Props["powPic"] = wildHeld - wild.Count;
+            player.PuzzleMade = true;
+            JsonObject reply = Reply.Ok();
+            reply["data"] = new JsonObject { ["isComplete"] = true };
+            return reply;
+        }
+
+        // The least of each of the reward's ranges, and its prop; the reply holds the player's totals and the next round's
+        // reward
+        [Cgi("pic/reward/")]
+        public static JsonObject Claim(Request request, Player player)
+        {
+            if (!player.PuzzleMade) return Reply.Refused(1);
+            player.PuzzleMade = false;
+            player.Money += MinMoney(player);
+            player.Energy += MinEnergy;
+            long held;
+            player.Props.TryGetValue(RewardProp, out held);
+            player.Props[RewardProp] = held + RewardPropCount;
+            JsonObject data = new JsonObject { ["money"] = player.Money, ["tili"] = player.Energy, [RewardProp] = player.Props[RewardProp], ["randReward"] = Reward(player) };
+            JsonObject reply = Reply.Ok();
+            reply["data"] = data;
+            return reply;
+        }
+
+        private static JsonObject Reward(Player player)
+        {
+            return new JsonObject
+            {
+                ["tili"] = new JsonArray(MinEnergy, 2 * MinEnergy),
+                ["money"] = new JsonArray(MinMoney(player), 2 * MinMoney(player)),
+                [RewardProp] = RewardPropCount,
+            };
+        }
+    }
+}
