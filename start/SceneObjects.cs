@@ -34,6 +34,9 @@ static class SceneObjects
         // island's bubble among the buttons); its reward items (one that lights up, one that flies in as a star, a bubble) are
         // prefabs apart from it
         BlankScene.Holds("UIDisplayReward", HoldsRewardWindow);
+        // The function unlock windows' role art holds a picture for each function that the unlocks name
+        BlankScene.Holds("UI_FucUnlock", HoldsRoleArt);
+        BlankScene.Holds("UIFucUnlockAni", HoldsRoleArt);
         // A reward box shows its rewards as it opens
         Spine.Unity.SkeletonDataAsset.Keys("box", "open", "show_reward");
         SceneManager.sceneLoaded -= OnLoaded;
@@ -64,6 +67,14 @@ static class SceneObjects
         List<GameObject> items = new List<GameObject>();
         foreach (string item in new[] { "LightItem", "StarItem", "BubbleItem" }) items.Add(window.transform.Find("prefabs/" + item).gameObject);
         typeof(UIDisplayReward).GetField("_itemPrefabList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window.GetComponent<UIDisplayReward>(), items);
+    }
+
+    static void HoldsRoleArt(GameObject window)
+    {
+        List<ObjectCache.CacheSprite> sprites = new List<ObjectCache.CacheSprite>();
+        foreach (FucUnlockData function in FucUnlockMgr.Instance.unlockDataList)
+            sprites.Add(new ObjectCache.CacheSprite { name = function.id, sp = Sprite.Create(new Texture2D(0, 0) { name = function.id }, new Rect(), Vector2.zero) });
+        window.transform.Find("RoleAssets").GetComponent<ObjectCache>().sprites = sprites.ToArray();
     }
 
     // An effect's end, as its particles' stop action gives it: it goes when it has played

@@ -52,10 +52,10 @@ namespace GameServer
             return 10 * level;
         }
 
-        // The player gets a pet (the pet function's opening gives the octopus, which the pet guide shows as new)
+        // The player gets a pet, its magic empty (the pet function's opening gives the octopus, which the pet guide shows as new)
         public static void Gain(Player player, int id)
         {
-            if (!player.Pets.ContainsKey(id)) player.Pets[id] = new OwnedPet { Magic = MaxMagic(1) };
+            if (!player.Pets.ContainsKey(id)) player.Pets[id] = new OwnedPet();
         }
 
         [Cgi("pet/list/")]

@@ -18,14 +18,15 @@ namespace GameServer
 
     public static class Puzzle
     {
-        public const int Pieces = 9, Days = 7;
-        // The picture's bundle (a file the server serves, holding only its name) and the reward's ranges and prop
+        public const int Pieces = 9, Days = 7, MinEnergy = 5, RewardPropCount = 20;
+        // The picture's bundle (a file the server serves, holding only its name) and the reward's prop
         public const string Picture = "puzzle_1-0a1b2c3d", RewardProp = "fish";
-        public const int RewardPropCount = 20;
 
-        public static long MinMoney(Player player) { return 5000L * player.IslandId; }
-
-        public const int MinEnergy = 5;
+        // The least money of the reward (its range goes to twice that), growing with the island
+        public static long MinMoney(Player player)
+        {
+            return 5000L * player.IslandId;
+        }
 
         // The activity's entry as action/get/ lists it: in the activity list from the first island
         public static JsonObject Activity()

@@ -2,9 +2,11 @@
 // - A bundle opens blank; each asset asked of it is a blank placeholder of the asked type named after the asset (a
 //   GameObject for no type); a text, font or bundle manifest stays absent, as no file holds one.
 // - A placeholder prefab, and every clone of it, answers as the prefab would for the code that asks of it:
-//   Transform.Find(path) gives a placeholder child of that name; GetComponent<T> and GetComponentInChildren<T> give a T
-//   added on first ask, GetComponentInParent<T> one added on the topmost placeholder above where no parent has one; a
-//   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
+//   Transform.Find(path) gives a placeholder child of that name, GetChild(index) one at each index it lacks;
+//   GetComponent<T> and GetComponentInChildren<T> give a T added on first ask, GetComponentInParent<T> one added on the
+//   topmost placeholder above where no parent has one; a
+//   game script on it gets, before its Awake (on a prefab asset, which never wakes, as it is added), what loading a
+//   prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
 //   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
 //   array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty array;
@@ -15,7 +17,8 @@
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
 // - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
-//   so its clones wake it as the prefab's would.
+//   so its clones wake it as the prefab's would. What the start knows of a prefab by its name overrides a blank's guess:
+//   a component it lacks (BlankScene.Lacks) and what it holds (BlankScene.Holds, set when the prefab is made).
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
@@ -62,6 +65,7 @@ namespace UnityEngine
         static readonly Regex s_word = new Regex("[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+");
         static readonly Dictionary<Type, List<Type>> s_classes = new Dictionary<Type, List<Type>>();
         static List<Type> s_components;
+        static int s_assemblies;
 
         readonly string m_path;
         readonly HashSet<string> m_words;
@@ -128,7 +132,11 @@ namespace UnityEngine
         internal static Component Add(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
-            return t == null || BlankScene.Lacking.Contains(g.m_placeholder.m_path.Substring(g.m_placeholder.m_path.LastIndexOf('/') + 1) + "/" + type.FullName) ? null : g.AddComponent(t);
+            if (t == null || BlankScene.Lacking.Contains(g.m_placeholder.m_path.Substring(g.m_placeholder.m_path.LastIndexOf('/') + 1) + "/" + type.FullName)) return null;
+            Component c = g.AddComponent(t);
+            // A prefab asset never wakes, but its script's fields are loaded with it for the code that reads them there
+            if (g.m_scene == 0 && c is MonoBehaviour) Fill((MonoBehaviour)c);
+            return c;
         }
 
         // GetComponentInParent's answer where no parent has one: added on the topmost placeholder above (the prefab's root)
@@ -154,15 +162,23 @@ namespace UnityEngine
             return classes.Count > 0 && (classes[0] == type || classes.Count == 1) ? classes[0] : null;
         }
 
-        // T first if concrete, then the concrete components deriving from it by name
+        // T first if concrete, then the concrete components deriving from it by name, in the assemblies loaded so far (found
+        // again when another has loaded, as one loads on first use)
         static List<Type> ClassesOf(Type type)
         {
             List<Type> l;
+            Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
+            if (loaded.Length != s_assemblies)
+            {
+                s_assemblies = loaded.Length;
+                s_components = null;
+                s_classes.Clear();
+            }
             if (s_classes.TryGetValue(type, out l)) return l;
             if (s_components == null)
             {
                 s_components = new List<Type>();
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Assembly a in loaded)
                 {
                     Type[] types;
                     try { types = a.GetTypes(); }
@@ -231,8 +247,6 @@ namespace UnityEngine
         static Object Blank(Type t, string name)
         {
             if (t.IsAbstract) return null;
-            // A sprite is over a texture, as every sprite is
-            if (t == typeof(Sprite)) return Sprite.Create((Texture2D)Blank(typeof(Texture2D), name), new Rect(), Vector2.zero);
             Object o;
             if (typeof(ScriptableObject).IsAssignableFrom(t)) o = ScriptableObject.CreateInstance(t);
             else

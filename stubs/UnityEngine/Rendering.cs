@@ -84,7 +84,8 @@ namespace UnityEngine
         {
             return new Sprite { m_tex = texture, m_rect = rect, m_pivot = Vector2.Scale(pivot, rect.size), m_ppu = pixelsPerUnit, m_border = border, name = texture != null ? texture.name : "" };
         }
-        public Texture2D texture { get { return m_tex; } }
+        // Every sprite is over a texture: a blank one where none was given
+        public Texture2D texture { get { return m_tex ?? (m_tex = new Texture2D(0, 0) { name = name }); } }
         public Rect rect { get { return m_rect; } }
         public Rect textureRect { get { return m_rect; } }
         public Vector2 pivot { get { return m_pivot; } }

@@ -47,10 +47,10 @@ namespace UnityEngine
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
-        // A placeholder (a prefab that doesn't ship) has the children its code asks for by index, as the prefab would
+        // A placeholder holds a child at each index asked (made on first ask), as its prefab would
         public Transform GetChild(int index)
         {
-            while (index >= m_children.Count && Placeholder.Child(this, "child" + m_children.Count) != null) { }
+            for (int n = m_children.Count; n <= index && Placeholder.Child(this, "child" + n) != null && m_children.Count > n; n++) { }
             return m_children[index];
         }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
