@@ -1,7 +1,7 @@
 // Stand-in for the game's server, the activities: action/get/ (the activities open to the player as ActivityModule reads
 // them: the daily tasks and the daily sign-in reward in the task centre, the online lottery and, in the player's first seven
 // days, the star boxes), action/detail/ (the sign-in's and the lottery's details) and action/reward/ (a sign-in, lottery or
-// star box reward). Each reward is added to what the player holds.
+// star box reward). Each reward is added to what the player holds. The stand-in runs the puzzle (Puzzle.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -84,7 +84,8 @@ namespace GameServer
             {
                 Entry("dailyTask", TaskList, 1, Tasks.AnyToClaim(player)),
                 Entry("CumuReward", TaskList, 2, !player.SignedToday),
-                Entry("olTime", ActList, 1, player.DrawsToday < DrawsPerDay)
+                Entry("olTime", ActList, 1, player.DrawsToday < DrawsPerDay),
+                Puzzle.Activity()
             };
             int daysLeft = SevenDays - (DateTime.Today - player.Joined.Date).Days;
             if (daysLeft > 0)

@@ -147,6 +147,7 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         private Vector2 m_Velocity;
+        private RectTransform m_Content, m_Viewport;
 
         // A placeholder's scroll view (its prefab doesn't ship) holds its content as the child named so
         private RectTransform m_content;
@@ -156,7 +157,11 @@ namespace UnityEngine.UI
             set { m_content = value; }
         }
 
-        public RectTransform viewport { get; set; }
+        public RectTransform viewport
+        {
+            get { return m_Viewport != null ? m_Viewport : transform.Find("Viewport") as RectTransform; }
+            set { m_Viewport = value; }
+        }
 
         public bool horizontal { get; set; } = true;
 

@@ -17,7 +17,7 @@ public class FriendChatJobTests
 
     readonly MainGame game;
 
-    public SocialJobTests(MainGame game)
+    public FriendChatJobTests(MainGame game)
     {
         this.game = game;
     }
