@@ -55,14 +55,19 @@ static class SceneObjects
         canvas.SetActive(true);
     }
 
-    // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera and its touch
-    // input, "UI Camera"),
-    // and the player's island, whose IslandController makes it Global.selfIsland; blank, as the scene's objects would be
+    // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera, its touch
+    // input and its clips' ends, "UI Camera"),
+    // the player's island, whose IslandController makes it Global.selfIsland, the attacked island (AttackActionMgr, which
+    // makes it Global.attackIsland), the AttackController and the StealController with its three raided islands; blank, as
+    // the scene's objects would be
     static void MakeMain()
     {
-        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera)).tag = "MainCamera";
+        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera), typeof(CameraClips)).tag = "MainCamera";
         BlankScene.Make("UI Camera", typeof(Camera));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
+        BlankScene.Make("AttackIsland", typeof(Island), typeof(AttackActionMgr));
+        BlankScene.Make("AttackController", typeof(AttackController));
+        BlankScene.Make("StealController", typeof(StealController));
     }
 
     static CanvasLayer MakeLayer(string name, Transform canvas)
@@ -80,5 +85,22 @@ static class SceneObjects
         go.transform.SetParent(parent, false);
         foreach (Type t in components) go.AddComponent(t);
         return go;
+    }
+}
+
+// The main camera's animation clips, which don't ship: a camera move that the animator runs ends a clip's length later with
+// the clip's last event, GameCamera.PauseAnimation at the move's target
+class CameraClips : MonoBehaviour
+{
+    const float ClipLength = 1;
+    float m_moving;
+
+    void Update()
+    {
+        GameCamera camera = GetComponent<GameCamera>();
+        m_moving = camera.AniMoving && camera.status != camera.destStatus ? m_moving + Time.deltaTime : 0;
+        if (m_moving < ClipLength) return;
+        m_moving = 0;
+        camera.PauseAnimation(camera.destStatus);
     }
 }

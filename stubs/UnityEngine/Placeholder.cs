@@ -18,6 +18,8 @@
 //   so its clones wake it as the prefab's would.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
+// - A game script that GetComponent adds to a placeholder that the code has switched off wakes at once, as the prefab's own
+//   woke when the object was made (a shell or loading view made and hidden before its script is asked for).
 // Objects made by code keep the engine's plain behaviour.
 using System;
 using System.Collections.Generic;
@@ -111,7 +113,15 @@ namespace UnityEngine
         internal static Component Add(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
-            return t == null ? null : g.AddComponent(t);
+            Component c = t == null ? null : g.AddComponent(t);
+            MonoBehaviour b = c as MonoBehaviour;
+            if (b != null && !b.m_awoken && !g.m_active && g.m_scene != 0)
+            {
+                b.m_awoken = true;
+                Fill(b);
+                Messages.Send(b, "Awake");
+            }
+            return c;
         }
 
         // GetComponentInParent's answer where no parent has one: added on the topmost placeholder above (the prefab's root)
