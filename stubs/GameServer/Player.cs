@@ -59,6 +59,7 @@ namespace GameServer
             bool isNew;
             Second = SignIn("second-player", out isNew);
             Second.Name = "Second";
+            for (int i = 0; i < Player.BuildingCount; i++) Second.Levels[i] = Player.BuildingMaxLevel;
             Second.NewSession();
         }
 
