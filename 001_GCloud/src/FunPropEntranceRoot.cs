@@ -9,7 +9,7 @@ public class FunPropEntranceRoot : MonoBehaviour
 {
     // Indexed by FunPropType.
     [SerializeField]
-    private Button[] entrances;
+    private Button[] entrances = new Button[System.Enum.GetValues(typeof(FunPropType)).Length];
 
     void Awake()
     {

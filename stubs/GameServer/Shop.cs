@@ -1,4 +1,5 @@
-// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds as PaymentData reads them.
+// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds and the props' cards
+// (Props.ShopItems) as PaymentData reads them.
 // Money packs grow with the player's island; diamonds are bought with real money, which the billing stand-in never takes.
 using System.Text.Json.Nodes;
 
@@ -22,7 +23,7 @@ namespace GameServer
                 diamonds.Add(Item("diamond_" + diamondPacks[i], Diamond, diamondPacks[i], diamondPrices[i]));
             }
             JsonObject reply = Reply.Ok();
-            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray() };
+            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray(), ["item"] = Props.ShopItems() };
             return reply;
         }
 

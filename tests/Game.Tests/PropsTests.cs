@@ -1,0 +1,88 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The fun prop cards from the island's entrances: a held police card run and its countdown, and a card held by none, whose
+// purchase the player's diamonds don't cover.
+[Collection("Main game")]
+public class PropsTests
+{
+    const string Entrance = "GlobalCanvas(Clone)/UI_Island(Clone)/FunPropContainer/FunPropEntrance/entrances";
+
+    readonly MainGame game;
+
+    public PropsTests(MainGame game)
+    {
+        this.game = game;
+    }
+
+    static T Window<T>() where T : Component
+    {
+        return Object.FindObjectsOfType<T>().FirstOrDefault(w => w.gameObject.activeInHierarchy);
+    }
+
+    static string Path(Component c)
+    {
+        string path = c.name;
+        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    // The card's entrance, once the game start's funWay/detail/ has opened it
+    static string OpenEntrance(FunPropType card)
+    {
+        Assert.True(EngineLoop.RunUntil(() => MonoSingleton<FunPropMgr>.Instance.IsFunPropOpen(card) && GameObject.Find(Entrance + (int)card) != null, 60 * 10));
+        return Entrance + (int)card;
+    }
+
+    [Fact]
+    public void AHeldPoliceCardRunsFromTheIslandAndShowsItsCountdown()
+    {
+        // The player holds one police card, as a reward gives it
+        game.Player.Props["police"] = 1;
+        Global.userData.FunProp_Police.Value = 1;
+
+        PlayerInput.Step("tap " + OpenEntrance(FunPropType.Police));
+        UIFunPropUse use = null;
+        Assert.True(EngineLoop.RunUntil(() => (use = Window<UIFunPropUse>()) != null, 60 * 3));
+        PlayerInput.Step("tap " + Path(use) + "/ensureBtn");
+        FunPropData police = MonoSingleton<FunPropMgr>.Instance.GetFunPropData(FunPropType.Police);
+        Assert.True(EngineLoop.RunUntil(() => police.Status == FunPropStatus.Using && Window<UIFunPropUse>() == null, 60 * 5));
+        Assert.Equal(0, game.Player.Props["police"]);
+
+        // The running card's window counts down its eight hours and tells its uses
+        PlayerInput.Step("tap " + OpenEntrance(FunPropType.Police));
+        UIFunPropUsing running = null;
+        Assert.True(EngineLoop.RunUntil(() => (running = Window<UIFunPropUsing>()) != null, 60 * 3));
+        EngineLoop.RunFrame();
+        System.TimeSpan left = System.TimeSpan.Parse(running.transform.Find("text_time").GetComponent<Text>().text);
+        Assert.InRange(left, System.TimeSpan.FromSeconds(Props.CardTime - 60), System.TimeSpan.FromSeconds(Props.CardTime));
+        Assert.Equal(Props.CardCount + "/" + Props.CardCount, running.transform.Find("text_effectiveCount").GetComponent<Text>().text);
+        PlayerInput.Step("tap " + Path(running) + "/closeBtn");
+        Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropUsing>() == null, 60 * 3));
+    }
+
+    [Fact]
+    public void ACardHeldByNoneOpensItsPurchaseAndTooFewDiamondsOpenTheirs()
+    {
+        Assert.Equal(0, Global.userData.FunProp_Mercy.ValueInt);
+        PlayerInput.Step("tap " + OpenEntrance(FunPropType.Mercy));
+        UIFunPropBuy buy = null;
+        Assert.True(EngineLoop.RunUntil(() => (buy = Window<UIFunPropBuy>()) != null, 60 * 3));
+        Assert.Equal(Props.CardPrice.ToString(), buy.transform.Find("text_greenBtn").GetComponent<Text>().text);
+
+        PlayerInput.Step("tap " + Path(buy) + "/ensureBtn");
+        UIPayVerify verify = null;
+        Assert.True(EngineLoop.RunUntil(() => (verify = Window<UIPayVerify>()) != null && verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
+        // The smallest diamond pack that covers the card's price
+        Assert.Equal("60", verify.transform.Find("_count").GetComponent<Text>().text);
+        Assert.Equal(0, game.Player.Diamond);
+        Assert.False(game.Player.Props.ContainsKey("mercy"));
+
+        PlayerInput.Step("tap " + Path(verify) + " UIPayVerify.HidePanel");
+        PlayerInput.Step("tap " + Path(buy) + "/closeBtn");
+        Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropBuy>() == null && !verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
+    }
+}
