@@ -17,6 +17,19 @@ static class SceneObjects
 
     internal static void Watch()
     {
+        // The attack's target panel finds its head's parts by walking the head's children, and its two tabs (revenge, friends)
+        // by their TabButtons, whose parts it reads before they wake
+        BlankScene.Holds("AttackTargetPanel", panel =>
+        {
+            Transform head = panel.transform.Find("Container/Head");
+            foreach (string part in new[] { "HeadBg", "Tab", "GuideTips", "NickBg" }) head.Find(part);
+            for (int i = 0; i < 2; i++)
+            {
+                TabButton tab = head.Find("Tab/TabGroup/TabButton_" + i).gameObject.AddComponent<TabButton>();
+                tab.button = tab.transform.Find("button").GetComponent<Button>();
+                tab.selectedImage = (RectTransform)tab.transform.Find("selectedImage");
+            }
+        });
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
     }

@@ -20,6 +20,8 @@
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // - A game script that GetComponent adds to a placeholder that the code has switched off wakes at once, as the prefab's own
 //   woke when the object was made (a shell or loading view made and hidden before its script is asked for).
+// - What a prefab holds that a blank can't tell (children the code walks by index, parts another script reads before they
+//   wake), the start says by the prefab's name (BlankScene.Holds); it is set on the placeholder prefab when it is made.
 // Objects made by code keep the engine's plain behaviour.
 using System;
 using System.Collections.Generic;
@@ -31,6 +33,15 @@ namespace UnityEngine
 {
     public static class BlankScene
     {
+        // What the start knows of a prefab, by its name: what it holds that a blank can't tell (set on the placeholder prefab
+        // when it is made)
+        internal static readonly Dictionary<string, Action<GameObject>> Holding = new Dictionary<string, Action<GameObject>>();
+
+        public static void Holds(string prefab, Action<GameObject> set)
+        {
+            Holding[prefab] = set;
+        }
+
         public static GameObject Make(string name, params Type[] components)
         {
             GameObject g = Placeholder.Make(name, new Placeholder("scene/" + name, 0));
@@ -85,6 +96,8 @@ namespace UnityEngine
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
             Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
             if (named != null) g.AddComponent(named);
+            Action<GameObject> holds;
+            if (BlankScene.Holding.TryGetValue(name, out holds)) holds(g);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
 

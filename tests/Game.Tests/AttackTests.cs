@@ -63,6 +63,9 @@ public class AttackTests
     public void AShotAtTheSecondPlayersBuildingDamagesItAndPaysItsPrice()
     {
         FirePrize();
+        // The target panel names the prize's target
+        Assert.True(EngineLoop.RunUntil(() => AttackTargetPanel.Instance.Visible, 60 * 3));
+        Assert.Equal(Utils.ShortenNick(Second.Name, 5), GameObject.Find("AttackTargetPanel/Container/Head/NickBg").GetComponent<Text>().text);
         int building = StandingBuilding();
         float hp = Second.Hps[building];
         long money = game.Player.Money, reward = Islands.Price(Second.IslandId, building, Second.Levels[building]);
