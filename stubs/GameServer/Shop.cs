@@ -1,6 +1,7 @@
-// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds and the VIP card as
-// PaymentData reads them, and paycenter/midasPay/, a money or energy pack bought with diamonds. Money packs grow with the
-// player's island; diamonds and the VIP card are bought with real money, which the billing stand-in never takes.
+// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds, the props' cards
+// (Props.ShopItems) and the VIP card as PaymentData reads them, and paycenter/midasPay/, a money or energy pack bought with
+// diamonds. Money packs grow with the player's island; diamonds and the VIP card are bought with real money, which the
+// billing stand-in never takes.
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -28,7 +29,7 @@ namespace GameServer
             // The VIP card: 30 days
             diamonds.Add(new JsonObject { ["pid"] = "vip_30", ["buyType"] = Vip, ["buyItem"] = new JsonObject { ["vip"] = 30 }, ["price"] = "30" });
             JsonObject reply = Reply.Ok();
-            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray() };
+            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray(), ["item"] = Props.ShopItems() };
             return reply;
         }
 

@@ -21,6 +21,10 @@
 //   or the one s_holds names, so its clones wake it as the prefab's would.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
+// - A game script that GetComponent adds to a placeholder that the code has switched off wakes at once, as the prefab's own
+//   woke when the object was made (a shell or loading view made and hidden before its script is asked for).
+// - What a prefab holds that a blank can't tell (children the code walks by index, parts another script reads before they
+//   wake), the start says by the prefab's name (BlankScene.Holds); it is set on the placeholder prefab when it is made.
 // Objects made by code keep the engine's plain behaviour.
 using System;
 using System.Collections.Generic;
