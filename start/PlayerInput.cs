@@ -7,12 +7,14 @@
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
-//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable
+//                 the argument the prefab would give (a table as "key=value" words), if the object is active and its
+//                 Button or Toggle interactable
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path, with its text
 //                 and "[tap]" on the ones that take a tap
-// Reading the scene here never adds to it: components are looked up with GetComponents, children by walking them.
+// Reading the scene here never adds to it: components are looked up with GetComponents, children by walking them; only a tap
+// on a part of a placeholder that isn't there yet makes it, as the placeholder's Transform.Find does.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,7 +55,7 @@ static class PlayerInput
         string[] words = line.Split(' ');
         if (words.Length > 1 && words[1].Contains(".")) { TapHandler(words[0], words[1], words.Length > 2 ? string.Join(" ", words, 2, words.Length - 2) : null); return; }
         string path = line;
-        GameObject go = Find(path), target = null;
+        GameObject go = Find(path) ?? Part(path), target = null;
         for (Transform t = go != null && go.activeInHierarchy ? go.transform : null; t != null && target == null; t = t.parent)
             if (TakesClicks(t.gameObject)) target = t.gameObject;
         if (go != null && go.activeInHierarchy && target == null && TapInScene(path, go)) return;
@@ -82,6 +84,16 @@ static class PlayerInput
         return true;
     }
 
+    // A part of a placeholder that nothing has asked for yet (a collider that the game's code knows by its name), made as the
+    // placeholder's Transform.Find makes it
+    static GameObject Part(string path)
+    {
+        int cut = path.LastIndexOf('/');
+        GameObject parent = cut > 0 ? Find(path.Substring(0, cut)) : null;
+        Transform part = parent != null ? parent.transform.Find(path.Substring(cut + 1)) : null;
+        return part != null ? part.gameObject : null;
+    }
+
     // The prefab's wiring of a click to a game handler: Class.Method on the object or the nearest above it
     static void TapHandler(string path, string handler, string argument)
     {
@@ -100,10 +112,20 @@ static class PlayerInput
             : !Interactable(go) && TakesClicks(go) ? "it is not interactable" : null;
         if (said != null) { Console.WriteLine("[tap] " + path + " " + handler + ": " + said); return; }
         Console.WriteLine("[tap] " + path + " " + handler + (argument == null ? "" : " " + argument));
-        object[] args = argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+        Type parameter = argument == null ? null : method.GetParameters()[0].ParameterType;
+        object[] args = argument == null ? null : new[] { parameter == typeof(System.Collections.Hashtable) ? Pairs(argument) : Convert.ChangeType(argument, parameter, System.Globalization.CultureInfo.InvariantCulture) };
         object r = method.Invoke(script, args);
         if (r is System.Collections.IEnumerator) ((MonoBehaviour)script).StartCoroutine((System.Collections.IEnumerator)r);
         EngineLoop.RunFrame();
+    }
+
+    // A message's table (the one a ClickDelegate sends up with its type and its object's name) from "key=value" words
+    static System.Collections.Hashtable Pairs(string argument)
+    {
+        System.Collections.Hashtable table = new System.Collections.Hashtable();
+        foreach (string pair in argument.Split(' '))
+            table[pair.Substring(0, Math.Max(0, pair.IndexOf('=')))] = pair.Substring(pair.IndexOf('=') + 1);
+        return table;
     }
 
     static void TypeText(string line)

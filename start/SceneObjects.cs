@@ -55,13 +55,14 @@ static class SceneObjects
         canvas.SetActive(true);
     }
 
-    // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera and its touch
-    // input, "UI Camera"),
+    // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera, its touch
+    // input and its clips' ends, "UI Camera"), the EventSystem that the map asks whether a press is over the UI,
     // and the player's island, whose IslandController makes it Global.selfIsland; blank, as the scene's objects would be
     static void MakeMain()
     {
-        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera)).tag = "MainCamera";
+        BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera), typeof(CameraClips)).tag = "MainCamera";
         BlankScene.Make("UI Camera", typeof(Camera));
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
     }
 
@@ -80,5 +81,22 @@ static class SceneObjects
         go.transform.SetParent(parent, false);
         foreach (Type t in components) go.AddComponent(t);
         return go;
+    }
+}
+
+// The main camera's animation clips, which don't ship: a camera move that the animator runs ends a clip's length later with
+// the clip's last event, GameCamera.PauseAnimation at the move's target
+class CameraClips : MonoBehaviour
+{
+    const float ClipLength = 1;
+    float m_moving;
+
+    void Update()
+    {
+        GameCamera camera = GetComponent<GameCamera>();
+        m_moving = camera.AniMoving && camera.status != camera.destStatus ? m_moving + Time.deltaTime : 0;
+        if (m_moving < ClipLength) return;
+        m_moving = 0;
+        camera.PauseAnimation(camera.destStatus);
     }
 }

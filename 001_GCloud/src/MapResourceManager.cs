@@ -177,7 +177,6 @@ public class MapResourceManager : CSharpSingleton<MapResourceManager> {
 			_loadAssetBundleProgress = 0;	//场景加载百分比
 			_isLoadingAssetsBundle = true;
 			for (int i = 1; i <= maxSceneId; i ++) {
-				yield return WaitForLoadAseetBundle();
 				string assetBundleName = AssetBundleManager.GetSceneAsset (i).mapSceneAssetBundle;
 				AssetBundle assetBundle = AssetBundleManager.GetLoaded (assetBundleName);
 				// Only starts a load here, never waits for it. Later LoadSceneById calls find the
@@ -193,9 +192,6 @@ public class MapResourceManager : CSharpSingleton<MapResourceManager> {
 				yield return null;
 			}
 			if (needLoadIsland) {					//是否包含岛屿
-				// Waits once before the island loop because the flag is still set by this same
-				// preload.
-				yield return WaitForLoadAseetBundle();
 				for (int i = minIslandId; i <= maxIslandId; i ++) {
 					string assetBundleName = AssetBundleManager.GetIslandAsset (i).mapAssetBundle;
 					AssetBundle assetBundle = AssetBundleManager.GetLoaded (assetBundleName);

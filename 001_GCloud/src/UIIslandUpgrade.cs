@@ -26,15 +26,15 @@ public class UIIslandUpgrade : MonoBehaviour
     private Material sketchMaterial;
     // One per building slot.
     [SerializeField]
-    private Button[] buildButtons;
+    private Button[] buildButtons = new Button[IslandData.buildingCount];
     [SerializeField]
-    private Image[] buildingImages;
+    private Image[] buildingImages = new Image[IslandData.buildingCount];
     [SerializeField]
-    private Text[] levelTexts;
+    private Text[] levelTexts = new Text[IslandData.buildingCount];
     [SerializeField]
-    private Text[] priceTexts;
+    private Text[] priceTexts = new Text[IslandData.buildingCount];
     [SerializeField]
-    private GameObject[] miniShieldMarks;
+    private GameObject[] miniShieldMarks = new GameObject[IslandData.buildingCount];
     [SerializeField]
     private RectTransform miniShieldButton;
     [SerializeField]
@@ -115,7 +115,7 @@ public class UIIslandUpgrade : MonoBehaviour
     public static void Show(object args = null)
     {
         if (instance != null && !instance.mVisible)
-            instance.StartCoroutine(instance.ShowInternal());
+            CoroutineProxy.Start(instance.ShowInternal());
     }
 
     public static void Hide()

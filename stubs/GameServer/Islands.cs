@@ -1,5 +1,6 @@
 // Stand-in for the game's server, the islands: the player's island (its five buildings, shield and stars) as the client's
-// IslandData reads it, and each island's building prices.
+// IslandData reads it, each island's building prices, and userplanet/*: a building bought a level up for its price, a damaged one
+// repaired, the next island once every building is at its top level and whole.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -8,7 +9,8 @@ namespace GameServer
     {
         public const int BuildingCount = 5, BuildingMaxLevel = 5;
 
-        public int IslandId = 1, MaxIslandId = 1, Stars, Shield;
+        // MaxIslandId: the islands open to the player ("planetCount"), all the game has
+        public int IslandId = 1, MaxIslandId = Islands.Count, Stars, Shield;
         public readonly int[] Levels = new int[BuildingCount];
         public readonly float[] Hps = { 1, 1, 1, 1, 1 };
 
@@ -18,6 +20,13 @@ namespace GameServer
             JsonArray buildings = new JsonArray();
             for (int i = 0; i < BuildingCount; i++) buildings.Add(new JsonObject { ["lv"] = Levels[i], ["hp"] = Hps[i] });
             return new JsonObject { ["cur_planet"] = IslandId, ["shield"] = Shield, ["star"] = Stars, ["building"] = buildings };
+        }
+
+        // Every building at its top level and whole
+        public bool IslandComplete()
+        {
+            for (int i = 0; i < BuildingCount; i++) if (Levels[i] < BuildingMaxLevel || Hps[i] < 1) return false;
+            return true;
         }
     }
 
@@ -42,7 +51,63 @@ namespace GameServer
 
         public static int Price(int islandId, int building, int level)
         {
-            return 100 * islandId * (building + 1) * level;
+            return 40 * islandId * (building + 1) * level;
+        }
+
+        // Refusals, in the client's codes for the map's purchases: not a level the player may buy (or no next island), too little
+        // money
+        public const int NoSuchLevel = Map.NotForSale, TooLittleMoney = Map.TooLittleMoney;
+
+        // The building (the form's 1-based "id") a level up for the price of that level, a star for it
+        [Cgi("userplanet/buy/")]
+        public static JsonObject Buy(Request request, Player player)
+        {
+            int building = request.Int("id") - 1;
+            if (building < 0 || building >= Player.BuildingCount || player.Levels[building] >= Player.BuildingMaxLevel) return Reply.Refused(NoSuchLevel);
+            int price = Price(player.IslandId, building, player.Levels[building] + 1);
+            if (player.Money < price) return Reply.Refused(TooLittleMoney);
+            player.Money -= price;
+            player.Levels[building]++;
+            player.Stars++;
+            return IslandReply(player);
+        }
+
+        // A damaged building whole again
+        [Cgi("userplanet/repair/")]
+        public static JsonObject Repair(Request request, Player player)
+        {
+            int building = request.Int("id") - 1;
+            if (building < 0 || building >= Player.BuildingCount || player.Levels[building] == 0) return Reply.Refused(NoSuchLevel);
+            player.Hps[building] = 1;
+            return IslandReply(player);
+        }
+
+        private static JsonObject IslandReply(Player player)
+        {
+            JsonObject reply = Reply.Ok();
+            reply["planet"] = player.PlanetJson();
+            reply["money"] = player.Money;
+            return reply;
+        }
+
+        // The next island, its buildings new, once the player's is complete; under "data", as the client's new island reads it
+        // (a refusal too, with the island as it stands)
+        [Cgi("userplanet/next/")]
+        public static JsonObject Next(Request request, Player player)
+        {
+            bool complete = player.IslandComplete() && player.IslandId < player.MaxIslandId;
+            if (complete)
+            {
+                player.IslandId++;
+                for (int i = 0; i < Player.BuildingCount; i++)
+                {
+                    player.Levels[i] = 0;
+                    player.Hps[i] = 1;
+                }
+            }
+            JsonObject reply = complete ? Reply.Ok() : Reply.Refused(NoSuchLevel);
+            reply["data"] = new JsonObject { ["planet"] = player.PlanetJson(), ["planetConfig"] = Config(player.IslandId) };
+            return reply;
         }
     }
 }

@@ -55,6 +55,7 @@ namespace GameServer
             reply["MagicTili"] = Server.SignedName("magicTili");
             reply["MagicMoney"] = Server.SignedName("magicMoney");
             reply["MagicAttack"] = Server.SignedName("magicAttack");
+            reply["mapConfig"] = Server.SignedName("mapConfig");
             return reply;
         }
 

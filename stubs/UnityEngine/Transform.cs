@@ -47,7 +47,12 @@ namespace UnityEngine
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
+        // A placeholder has the children its prefab would: one past those it has is made (named by its index), as Find makes one
+        public Transform GetChild(int index)
+        {
+            while (index >= m_children.Count && m_gameObject.m_placeholder != null) Placeholder.Child(this, "child" + m_children.Count);
+            return m_children[index];
+        }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)

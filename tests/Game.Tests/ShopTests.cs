@@ -107,6 +107,8 @@ public class ShopTests
     {
         using (Server server = StartWithServerAnswering("bigMap/getData", "{\"ret\":0}"))
         {
+            // A new session's map data, as its game start drops the last one's
+            CSharpSingleton<MapDataManager>.Instance.Destroy();
             // The scene's camera rig, whose status the map entry waits on.
             GameObject rig = new GameObject("Main Camera", typeof(Camera), typeof(Animator));
             new GameObject("Depth", typeof(Camera), typeof(DepthCameraSettings)).transform.SetParent(rig.transform);

@@ -1,0 +1,95 @@
+// Stand-in for the game's server, the big map: the fishing ships of the player's islands as the client's MapDataManager reads
+// them (bigMap/getData, the "mapConfig" file of each ship's price and daily fish, bigMap/getFish), and a ship bought for its
+// price (bigMap/buy). No time passes for the fish here: none waits to be collected.
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Player
+    {
+        // The ships bought for each island (0 to Map.ShipCount), by island id - 1
+        public readonly int[] ShipLevels = new int[Islands.Count];
+    }
+
+    public static class Map
+    {
+        public const int ShipCount = 3;
+        // The client's refusal codes for a ship: not one the player may buy, too little money
+        public const int NotForSale = -41, TooLittleMoney = -1500;
+
+        // A ship's price grows with its island and its rank; its daily fish with its rank
+        public static int ShipPrice(int islandId, int ship)
+        {
+            return 1000 * islandId * ship;
+        }
+
+        public static int ShipFish(int ship)
+        {
+            return 10 * ship;
+        }
+
+        [ConfigFile("mapConfig")]
+        public static JsonObject Config()
+        {
+            JsonObject islands = new JsonObject();
+            for (int id = 1; id <= Islands.Count; id++)
+            {
+                JsonObject ships = new JsonObject();
+                for (int ship = 1; ship <= ShipCount; ship++) ships[ship.ToString()] = new JsonObject { ["money"] = ShipPrice(id, ship), ["reward"] = ShipFish(ship) };
+                islands[id.ToString()] = ships;
+            }
+            return islands;
+        }
+
+        // Each island's ships bought; no friend stands on the player's islands
+        [Cgi("bigMap/getData")]
+        public static JsonObject Data(Request request, Player player)
+        {
+            JsonObject levels = new JsonObject();
+            for (int id = 1; id <= Islands.Count; id++) levels[id.ToString()] = player.ShipLevels[id - 1];
+            JsonObject reply = Reply.Ok();
+            reply["mapData"] = levels;
+            reply["friend"] = new JsonObject();
+            return reply;
+        }
+
+        [Cgi("bigMap/getFish")]
+        public static JsonObject Fish(Request request, Player player)
+        {
+            JsonObject reply = FishReply();
+            reply["minFish"] = 1;
+            return reply;
+        }
+
+        // The next ship ("level") of an island the player has reached ("planet"), for its price
+        [Cgi("bigMap/buy")]
+        public static JsonObject Buy(Request request, Player player)
+        {
+            int island = request.Int("planet"), level = request.Int("level");
+            if (island < 1 || island > player.IslandId || level != player.ShipLevels[island - 1] + 1 || level > ShipCount) return Reply.Refused(NotForSale);
+            int price = ShipPrice(island, level);
+            if (player.Money < price)
+            {
+                JsonObject refused = Reply.Refused(TooLittleMoney);
+                refused["money"] = player.Money;
+                return refused;
+            }
+            player.Money -= price;
+            player.ShipLevels[island - 1] = level;
+            JsonObject reply = FishReply();
+            reply["money"] = player.Money;
+            reply["level"] = level;
+            reply["star"] = player.Stars;
+            return reply;
+        }
+
+        private static JsonObject FishReply()
+        {
+            JsonObject reply = Reply.Ok();
+            reply["collectFish"] = 0;
+            reply["recoverTime"] = 3600;
+            reply["indicatorTime"] = 3600;
+            return reply;
+        }
+    }
+}
