@@ -10,6 +10,7 @@
 //                 the argument the prefab would give (a table as "key=value" words), if the object is active and its
 //                 Button or Toggle interactable
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
+//   pinch FACTOR  two fingers about the screen's centre spread apart to FACTOR times their distance (below 1: pinch together)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path, with its text
 //                 and "[tap]" on the ones that take a tap
@@ -28,6 +29,7 @@ static class PlayerInput
         { "tap", Tap },
         { "type", TypeText },
         { "wait", Wait },
+        { "pinch", Pinch },
         { "screen", Screen },
     };
 
@@ -48,6 +50,25 @@ static class PlayerInput
         float s;
         if (float.TryParse(seconds, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out s)) EngineLoop.RunFrames((int)Math.Round(s * 60));
         else Console.WriteLine("[wait] \"" + seconds + "\" is not a number of seconds");
+    }
+
+    // Two fingers about the screen's centre move apart (a FACTOR above 1) or together (below 1) over ten frames, then lift
+    static void Pinch(string factor)
+    {
+        float f;
+        if (!float.TryParse(factor, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) || f <= 0)
+        { Console.WriteLine("[pinch] \"" + factor + "\" is no factor"); return; }
+        Console.WriteLine("[pinch] " + factor);
+        Vector2 centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+        for (int i = 0; i <= 10; i++)
+        {
+            Vector2 apart = new Vector2(100 * Mathf.Pow(f, i / 10f), 0);
+            TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+            Input.SetTouches(new Touch { fingerId = 0, position = centre - apart, phase = phase }, new Touch { fingerId = 1, position = centre + apart, phase = phase });
+            EngineLoop.RunFrame();
+        }
+        Input.SetTouches();
+        EngineLoop.RunFrame();
     }
 
     static void Tap(string line)

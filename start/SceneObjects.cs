@@ -84,19 +84,20 @@ static class SceneObjects
     }
 }
 
-// The main camera's animation clips, which don't ship: a camera move that the animator runs ends a clip's length later with
-// the clip's last event, GameCamera.PauseAnimation at the move's target
+// The main camera's animation clips, which don't ship: a clip that the animator plays ends a clip's length later with its last
+// event, GameCamera.PauseAnimation at the move's target (a "To..." status moves to the camera's destination; the camera is
+// already at any other)
 class CameraClips : MonoBehaviour
 {
     const float ClipLength = 1;
-    float m_moving;
+    float m_playing;
 
     void Update()
     {
         GameCamera camera = GetComponent<GameCamera>();
-        m_moving = camera.AniMoving && camera.status != camera.destStatus ? m_moving + Time.deltaTime : 0;
-        if (m_moving < ClipLength) return;
-        m_moving = 0;
-        camera.PauseAnimation(camera.destStatus);
+        m_playing = camera.AniMoving ? m_playing + Time.deltaTime : 0;
+        if (m_playing < ClipLength) return;
+        m_playing = 0;
+        camera.PauseAnimation(camera.status.ToString().StartsWith("To") ? camera.destStatus : camera.status);
     }
 }

@@ -87,7 +87,7 @@ public class UIMapAerialView : MonoBehaviour
     [SerializeField]
     private RectTransform _rtOprRoot;
     [SerializeField]
-    private UIMapAerialViewIslandsGroup[] _islandsGroupArr;
+    private UIMapAerialViewIslandsGroup[] _islandsGroupArr = new UIMapAerialViewIslandsGroup[1];
 
     [SerializeField]
     private Button _buttonGoBack;

@@ -160,14 +160,15 @@ namespace UnityEngine
         }
 
         // Before a game script's Awake on a placeholder. The game's Popup there (a window's is added when the window asks for
-        // one, a HUD's too) neither counts as a popup nor masks the game nor hides its main UI: with its defaults a HUD
-        // window would hide the main game and block its input for good
+        // one, a HUD's too) neither counts as a popup nor masks the game nor hides its main UI, and stays when hidden: with its
+        // defaults a HUD window would hide the main game and block its input for good, and a panel shown again (the menu's)
+        // would be gone
         internal static void Fill(MonoBehaviour b)
         {
             Placeholder p = b.m_gameObject.m_placeholder;
             if (p != null && p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
             if (p != null && b.GetType().Name == "Popup")
-                foreach (string setting in new[] { "isPopup", "showMask", "hideMainUI" }) b.GetType().GetField(setting).SetValue(b, false);
+                foreach (string setting in new[] { "isPopup", "showMask", "hideMainUI", "autoDestory" }) b.GetType().GetField(setting).SetValue(b, false);
         }
 
         static void Fill(object target, GameObject host, int depth, int nesting)

@@ -36,6 +36,35 @@ public class IslandTests
         CloseBuildPanel();
     }
 
+    // The menu's Map flies the camera over the big map, where the island's ship is locked till fishing opens; the map's aerial
+    // view shows how far the player has come, and two fingers pinching together zoom it out
+    [Fact]
+    public void TheMapsAerialViewShowsTheIslandsReachedAndAPinchZoomsItOut()
+    {
+        PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");
+        PlayerInput.Step("wait 1");
+        PlayerInput.Step("tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Map");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Map && !Global.locked, 1200));
+        Assert.Contains(game.Server.Requests, request => request.Path == "bigMap/getData");
+        // The island's fishing ship, tapped in the scene, is locked until the fishing function opens: the game's tip
+        PlayerInput.Step("tap MapWorld(Clone)/_objIslandRoot/Island#1/m_ShipPosition/_shipPrefab(Clone)/[IslandShip]");
+        Assert.False(Global.userData.MapIsOpen);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<TopTip>());
+
+        PlayerInput.Step("tap UIMapMain(Clone)/_buttonGotoMapAerialView");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UIMapAerialView(Clone)/_textProgress") != null, 600));
+        Assert.Equal("<color=#FFF115>" + game.Player.IslandId + "</color>/" + game.Player.MaxIslandId, GameObject.Find("UIMapAerialView(Clone)/_textProgress").GetComponent<Text>().text);
+        Transform map = GameObject.Find("UIMapAerialView(Clone)/_rtOprRoot").transform;
+        float scale = map.localScale.x;
+        PlayerInput.Step("pinch 0.5");
+        Assert.True(map.localScale.x < scale);
+
+        PlayerInput.Step("tap UIMapAerialView(Clone)/_buttonGoBack");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Map && GameObject.Find("UIMapAerialView(Clone)") == null, 600));
+        PlayerInput.Step("tap UIMapMain(Clone)/_buttonGoBackToMain");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Play && !Global.busy, 1200));
+    }
+
     internal static void OpenBuildPanel()
     {
         PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");
