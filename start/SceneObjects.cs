@@ -56,12 +56,13 @@ static class SceneObjects
     }
 
     // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera, its touch
-    // input and its clips' ends, "UI Camera"), the EventSystem that the map asks whether a press is over the UI,
+    // input and its clips' ends, "UI Camera", "UI Effect Camera"), the EventSystem that the map asks whether a press is over the UI,
     // and the player's island, whose IslandController makes it Global.selfIsland; blank, as the scene's objects would be
     static void MakeMain()
     {
         BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera), typeof(CameraClips)).tag = "MainCamera";
         BlankScene.Make("UI Camera", typeof(Camera));
+        BlankScene.Make("UI Effect Camera", typeof(Camera));
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
     }

@@ -114,7 +114,7 @@ public class UIFindNewIsland : MonoBehaviour
 		myName.text = Global.userData.nick.ToString();
 		// Cancels the parent's scale so the card keeps its own size: with a parent scale of 0.5,
 		// the card gets a scale of 2.
-		captureImage.transform.localScale = new Vector3(1f, 1f, 1f) * (1f / base.transform.parent.localScale.x);
+		captureImage.transform.localScale = new Vector3(1f, 1f, 1f) * (1f / captureImage.transform.parent.localScale.x);
 		captureImage.gameObject.SetActive(true);
 	}
 

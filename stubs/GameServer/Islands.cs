@@ -49,6 +49,12 @@ namespace GameServer
             return new JsonObject { ["price"] = prices, ["handBook"] = Player.BuildingCount };
         }
 
+        // What sharing the finding of the island after this one gives (the client offers it with the share)
+        public static JsonObject ShareReward(int islandId)
+        {
+            return new JsonObject { ["money"] = 1000 * (islandId + 1) };
+        }
+
         public static int Price(int islandId, int building, int level)
         {
             return 40 * islandId * (building + 1) * level;
@@ -58,7 +64,7 @@ namespace GameServer
         // money
         public const int NoSuchLevel = Map.NotForSale, TooLittleMoney = Map.TooLittleMoney;
 
-        // The building (the form's 1-based "id") a level up for the price of that level, a star for it
+        // The building (the form's 1-based "id") a level up for the price of that level
         [Cgi("userplanet/buy/")]
         public static JsonObject Buy(Request request, Player player)
         {
@@ -68,7 +74,6 @@ namespace GameServer
             if (player.Money < price) return Reply.Refused(TooLittleMoney);
             player.Money -= price;
             player.Levels[building]++;
-            player.Stars++;
             return IslandReply(player);
         }
 

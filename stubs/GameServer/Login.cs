@@ -43,6 +43,7 @@ namespace GameServer
             reply["planetCount"] = player.MaxIslandId;
             reply["planet"] = player.PlanetJson();
             reply["planetConfig"] = Islands.Config(player.IslandId);
+            reply["nextShareReward"] = Islands.ShareReward(player.IslandId);
             reply["zhuanpan"] = player.WheelJson();
             reply["MagicWheel"] = player.SuperWheelJson();
             reply["bit2"] = player.FunctionBits();

@@ -62,7 +62,13 @@ namespace UnityEngine
             foreach (Animator a in s_all.ToArray()) if (a.isActiveAndEnabled) a.Update(Time.deltaTime);
         }
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        RuntimeAnimatorController m_controller;
+        // A placeholder's animator has the blank controller its prefab's would be
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { if (m_controller == null && m_gameObject.m_placeholder != null) m_controller = new RuntimeAnimatorController { name = name }; return m_controller; }
+            set { m_controller = value; }
+        }
         public float speed { get; set; } = 1;
         public bool isInitialized { get { return true; } }
 

@@ -107,6 +107,14 @@ namespace UnityEngine
             return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
         }
 
+        // One more child of a placeholder, named by its index, as its prefab has one there (GetChild)
+        internal static void Extra(Transform parent)
+        {
+            Placeholder p = parent.m_gameObject.m_placeholder;
+            string name = "child" + parent.m_children.Count;
+            Make(name, new Placeholder(p.m_path + "/" + name, p.m_depth), parent);
+        }
+
         // GetComponent's answer on a placeholder: the asked component, added on first ask
         internal static Component Add(GameObject g, Type type)
         {

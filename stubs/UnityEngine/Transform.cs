@@ -50,7 +50,7 @@ namespace UnityEngine
         // A placeholder has the children its prefab would: one past those it has is made (named by its index), as Find makes one
         public Transform GetChild(int index)
         {
-            while (index >= m_children.Count && m_gameObject.m_placeholder != null) Placeholder.Child(this, "child" + m_children.Count);
+            while (index >= m_children.Count && m_gameObject.m_placeholder != null) Placeholder.Extra(this);
             return m_children[index];
         }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
