@@ -56,6 +56,8 @@ public class IslandTests
                 PlayerInput.Step("tap " + Panel + "buildButtons" + building);
                 Assert.True(EngineLoop.RunUntil(() => Global.islandData.buildings[building] > before && !Global.busy, 600));
             }
+        // A building at its top level can't be bought again: its button is locked
+        Assert.False(GameObject.Find(Panel + "buildButtons0").GetComponent<Button>().interactable);
 
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UINewIsland(Clone)/confirmBtn") != null && !Global.locked, 1200));
         Assert.Equal(island + 1, player.IslandId);

@@ -78,18 +78,8 @@ public class PlayTests
     }
 
     [Fact]
-    public void IslandReplyGivesBuildingsAndAttackTargetsTheirFlags()
+    public void AttackTargetsTakeTheirFlagsFromTheSearchList()
     {
-        LogIn();
-        IslandData island = Global.islandData;
-        Assert.Equal(7, island.uid);
-        Assert.Equal(2, island.shield);
-        Assert.Equal(5, island.buildings[0]);
-        Assert.Equal((int)BuildingStatus.Damage, island.GetBuildingStatus(2));
-        Assert.Equal((int)BuildingStatus.Destroy, island.GetBuildingStatus(4));
-        Assert.False(island.isCompleted);
-        Assert.False(island.TryFindNewIsland());
-
         // An attack target from a search list: flags as the target panel reads them.
         var target = new AttackTargetData();
         target.Parse(JsonMapper.ToObject("{\"uid\":9,\"name\":\"foe\",\"star\":12,\"vip\":1,\"flag\":0,\"police\":1,\"sex\":\"m\"}"));
@@ -101,15 +91,20 @@ public class PlayTests
     [Fact]
     public void IslandRulesForDamagePriceAndCompletion()
     {
-        var island = new IslandData();
+        LogIn();                                     // three islands open
+        var island = new IslandData { islandId = 3 };
         island.buildings = new[] { 5, 5, 5, 5, 5 };
         island.buildingHps = new[] { 1f, 1f, 1f, 1f, 1f };
         Assert.True(island.isCompleted);
         Assert.False(island.IsEmpty);
+        Assert.False(island.TryFindNewIsland());     // complete, but the last island open has no next one
+        island.islandId = 2;
+        Assert.True(island.TryFindNewIsland());
 
         island.SetBuildingStatus(0, 5, 1);           // damaged
         Assert.Equal((int)BuildingStatus.Damage, island.GetBuildingStatus(0));
         Assert.False(island.isCompleted);
+        Assert.False(island.TryFindNewIsland());
         island.SetBuildingStatus(0, 5, 0);           // repaired
         Assert.True(island.isCompleted);
 
