@@ -12,6 +12,7 @@
 //                 a handler taking a table gets the one ClickDelegate sends (target, targetName, param) with the
 //                 argument's "key=value" pairs (the prefab's ClickDelegate values)
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
+//   pinch FACTOR  two fingers about the screen's centre spread apart to FACTOR times their distance (below 1: pinch together)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path ("#N" after the
 //                 name of the Nth of siblings so named), with its text and "[tap]" on the ones that take a tap
@@ -29,6 +30,7 @@ static class PlayerInput
         { "tap", Tap },
         { "type", TypeText },
         { "wait", Wait },
+        { "pinch", Pinch },
         { "screen", Screen },
     };
 
@@ -51,12 +53,31 @@ static class PlayerInput
         else Console.WriteLine("[wait] \"" + seconds + "\" is not a number of seconds");
     }
 
+    // Two fingers about the screen's centre move apart (a FACTOR above 1) or together (below 1) over ten frames, then lift
+    static void Pinch(string factor)
+    {
+        float f;
+        if (!float.TryParse(factor, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) || f <= 0)
+        { Console.WriteLine("[pinch] \"" + factor + "\" is no factor"); return; }
+        Console.WriteLine("[pinch] " + factor);
+        Vector2 centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+        for (int i = 0; i <= 10; i++)
+        {
+            Vector2 apart = new Vector2(100 * Mathf.Pow(f, i / 10f), 0);
+            TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+            Input.SetTouches(new Touch { fingerId = 0, position = centre - apart, phase = phase }, new Touch { fingerId = 1, position = centre + apart, phase = phase });
+            EngineLoop.RunFrame();
+        }
+        Input.SetTouches();
+        EngineLoop.RunFrame();
+    }
+
     static void Tap(string line)
     {
         string[] words = line.Split(' ');
         if (words.Length > 1 && words[1].Contains(".")) { TapHandler(words[0], words[1], words.Length > 2 ? string.Join(" ", words, 2, words.Length - 2) : null); return; }
         string path = line;
-        GameObject go = Find(path), target = null;
+        GameObject go = Find(path) ?? Part(path), target = null;
         for (Transform t = go != null && go.activeInHierarchy ? go.transform : null; t != null && target == null; t = t.parent)
             if (TakesClicks(t.gameObject)) target = t.gameObject;
         if (go != null && go.activeInHierarchy && target == null && TapInScene(path, go)) return;
@@ -83,6 +104,16 @@ static class PlayerInput
         Input.Press(point);
         EngineLoop.RunFrames(3);
         return true;
+    }
+
+    // A part of a placeholder that nothing has asked for yet (a collider that the game's code knows by its name), made as the
+    // placeholder's Transform.Find makes it
+    static GameObject Part(string path)
+    {
+        int cut = path.LastIndexOf('/');
+        GameObject parent = cut > 0 ? Find(path.Substring(0, cut)) : null;
+        Transform part = parent != null ? parent.transform.Find(path.Substring(cut + 1)) : null;
+        return part != null ? part.gameObject : null;
     }
 
     // The prefab's wiring of a click to a game handler: Class.Method on the object or the nearest above it

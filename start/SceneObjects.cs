@@ -176,14 +176,16 @@ static class SceneObjects
     }
 
     // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera, its touch
-    // input and its clips' ends, "UI Camera"),
-    // the player's island, whose IslandController makes it Global.selfIsland, the attacked island (AttackActionMgr, which
-    // makes it Global.attackIsland), the AttackController and the StealController with its three raided islands; blank, as
-    // the scene's objects would be
+    // input and its clips' ends, "UI Camera", "UI Effect Camera"), the EventSystem that the map asks whether a press is over
+    // the UI, the player's island, whose IslandController makes it Global.selfIsland, the attacked island (AttackActionMgr,
+    // which makes it Global.attackIsland), the AttackController and the StealController with its three raided islands; blank,
+    // as the scene's objects would be
     static void MakeMain()
     {
         BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera), typeof(CameraClips)).tag = "MainCamera";
         BlankScene.Make("UI Camera", typeof(Camera));
+        BlankScene.Make("UI Effect Camera", typeof(Camera));
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
         BlankScene.Make("AttackIsland", typeof(Island), typeof(AttackActionMgr));
         BlankScene.Make("AttackController", typeof(AttackController));
@@ -215,19 +217,20 @@ static class SceneObjects
     }
 }
 
-// The main camera's animation clips, which don't ship: a camera move that the animator runs ends a clip's length later with
-// the clip's last event, GameCamera.PauseAnimation at the move's target
+// The main camera's animation clips, which don't ship: a clip that the animator plays ends a clip's length later with its last
+// event, GameCamera.PauseAnimation at the move's target (a "To..." status moves to the camera's destination; the camera is
+// already at any other)
 class CameraClips : MonoBehaviour
 {
     const float ClipLength = 1;
-    float m_moving;
+    float m_playing;
 
     void Update()
     {
         GameCamera camera = GetComponent<GameCamera>();
-        m_moving = camera.AniMoving && camera.status != camera.destStatus ? m_moving + Time.deltaTime : 0;
-        if (m_moving < ClipLength) return;
-        m_moving = 0;
-        camera.PauseAnimation(camera.destStatus);
+        m_playing = camera.AniMoving ? m_playing + Time.deltaTime : 0;
+        if (m_playing < ClipLength) return;
+        m_playing = 0;
+        camera.PauseAnimation(camera.status.ToString().StartsWith("To") ? camera.destStatus : camera.status);
     }
 }

@@ -44,6 +44,7 @@ namespace GameServer
             reply["planetCount"] = player.MaxIslandId;
             reply["planet"] = player.PlanetJson();
             reply["planetConfig"] = Islands.Config(player.IslandId);
+            reply["nextShareReward"] = Islands.ShareReward(player.IslandId);
             reply["zhuanpan"] = player.WheelJson();
             reply["MagicWheel"] = player.SuperWheelJson();
             reply["bit2"] = player.FunctionBits();
@@ -57,6 +58,7 @@ namespace GameServer
             reply["MagicTili"] = Server.SignedName("magicTili");
             reply["MagicMoney"] = Server.SignedName("magicMoney");
             reply["MagicAttack"] = Server.SignedName("magicAttack");
+            reply["mapConfig"] = Server.SignedName("mapConfig");
             return reply;
         }
 

@@ -212,6 +212,8 @@ namespace UnityEngine
             Placeholder p = b.m_gameObject.m_placeholder;
             if (p != null) Preset(b, p);
             if (p != null && p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
+            if (p != null && b.GetType().Name == "Popup")
+                foreach (string setting in new[] { "isPopup", "showMask", "hideMainUI", "autoDestory" }) b.GetType().GetField(setting).SetValue(b, false);
         }
 
         // What a prefab sets on three scripts where the code's defaults would stall the game: a Popup shows and hides with the

@@ -1,0 +1,124 @@
+using System;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The player's island from the main game, as the README's lines play it: the menu's Build turns the camera to the island and
+// opens the build panel, where a tap on a building buys its next level.
+[Collection("Main game")]
+public class IslandTests
+{
+    const string Panel = "UIIslandUpgrade(Clone)/";
+    readonly MainGame game;
+
+    public IslandTests(MainGame game)
+    {
+        this.game = game;
+    }
+
+    [Fact]
+    public void ATapOnABuildingInTheBuildPanelBuysItsNextLevelForItsPrice()
+    {
+        Player player = game.Player;
+        int building = Array.FindIndex(player.Levels, level => level < Player.BuildingMaxLevel - 1);
+        int before = player.Levels[building];
+        long money = player.Money;
+        OpenBuildPanel();
+
+        PlayerInput.Step("tap " + Panel + "buildButtons" + building);
+        Assert.True(EngineLoop.RunUntil(() => !Global.busy && Text("levelTexts" + building) == (before + 1).ToString(), 600));
+        Assert.Equal(before + 1, player.Levels[building]);
+        Assert.Equal(money - Islands.Price(player.IslandId, building, before + 1), player.Money);
+        Assert.Equal(player.Money, Global.userData.Money.Value);
+        Assert.Equal(Utils.ShortenMoney(Islands.Price(player.IslandId, building, before + 2)), Text("priceTexts" + building));
+
+        CloseBuildPanel();
+    }
+
+    // With every building at its top level the game finds the next island (userplanet/next/): its window offers a share
+    // (declined here), the camera flies over the map, and the player lands on the new island, its buildings to build anew
+    [Fact]
+    public void CompletingTheIslandTakesThePlayerToTheNextOneWithNothingBuilt()
+    {
+        Player player = game.Player;
+        int island = player.IslandId;
+        long cost = 0;
+        for (int building = 0; building < Player.BuildingCount; building++)
+            for (int level = player.Levels[building] + 1; level <= Player.BuildingMaxLevel; level++) cost += Islands.Price(island, building, level);
+        // Whatever other jobs spent, the player has earned enough (the first build's reply tells the client)
+        player.Money = Math.Max(player.Money, cost);
+        OpenBuildPanel();
+        for (int building = 0; building < Player.BuildingCount; building++)
+            while (Global.islandData.buildings[building] < Player.BuildingMaxLevel)
+            {
+                int before = Global.islandData.buildings[building];
+                PlayerInput.Step("tap " + Panel + "buildButtons" + building);
+                Assert.True(EngineLoop.RunUntil(() => Global.islandData.buildings[building] > before && !Global.busy, 600));
+            }
+        // A building at its top level can't be bought again: its button is locked
+        Assert.False(GameObject.Find(Panel + "buildButtons0").GetComponent<Button>().interactable);
+
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UINewIsland(Clone)/confirmBtn") != null && !Global.locked, 1200));
+        Assert.Equal(island + 1, player.IslandId);
+        PlayerInput.Step("tap UINewIsland(Clone)/shareToggle");
+        PlayerInput.Step("tap UINewIsland(Clone)/confirmBtn UIFindNewIsland.OnConfirm");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("GlobalCanvas(Clone)/UI_ToShare(Clone)/CancelBtn") != null, 300));
+        PlayerInput.Step("tap GlobalCanvas(Clone)/UI_ToShare(Clone)/CancelBtn");
+        Assert.True(EngineLoop.RunUntil(() => Global.islandData.islandId == island + 1 && Global.camera.status == CameraStatus.Play && !Global.busy, 3600));
+        Assert.Equal(new int[Player.BuildingCount], Global.islandData.buildings);
+        Assert.Equal(Islands.Price(island + 1, 0, 1), Global.islandData.prices[0, 0]);
+
+        PlayerInput.Step("tap " + Panel + "closeBtn");
+        Assert.False(UIIslandUpgrade.Visible);
+    }
+
+    // The menu's Map flies the camera over the big map, where the island's ship is locked till fishing opens; the map's aerial
+    // view shows how far the player has come, and two fingers pinching together zoom it out
+    [Fact]
+    public void TheMapsAerialViewShowsTheIslandsReachedAndAPinchZoomsItOut()
+    {
+        PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");
+        PlayerInput.Step("wait 1");
+        PlayerInput.Step("tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Map");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Map && !Global.locked, 1200));
+        Assert.Contains(game.Server.Requests, request => request.Path == "bigMap/getData");
+        // The island's fishing ship, tapped in the scene, is locked until the fishing function opens: the game's tip
+        PlayerInput.Step("tap MapWorld(Clone)/_objIslandRoot/Island#1/m_ShipPosition/_shipPrefab(Clone)/[IslandShip]");
+        Assert.False(Global.userData.MapIsOpen);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<TopTip>());
+
+        PlayerInput.Step("tap UIMapMain(Clone)/_buttonGotoMapAerialView");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UIMapAerialView(Clone)/_textProgress") != null, 600));
+        Assert.Equal("<color=#FFF115>" + game.Player.IslandId + "</color>/" + game.Player.MaxIslandId, GameObject.Find("UIMapAerialView(Clone)/_textProgress").GetComponent<Text>().text);
+        Transform map = GameObject.Find("UIMapAerialView(Clone)/_rtOprRoot").transform;
+        float scale = map.localScale.x;
+        PlayerInput.Step("pinch 0.5");
+        Assert.True(map.localScale.x < scale);
+
+        PlayerInput.Step("tap UIMapAerialView(Clone)/_buttonGoBack");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Map && GameObject.Find("UIMapAerialView(Clone)") == null, 600));
+        PlayerInput.Step("tap UIMapMain(Clone)/_buttonGoBackToMain");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Play && !Global.busy, 1200));
+    }
+
+    internal static void OpenBuildPanel()
+    {
+        PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");
+        PlayerInput.Step("wait 1");
+        PlayerInput.Step("tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Build");
+        Assert.True(EngineLoop.RunUntil(() => UIIslandUpgrade.Visible && !Global.busy, 600));
+    }
+
+    internal static void CloseBuildPanel()
+    {
+        PlayerInput.Step("tap " + Panel + "closeBtn");
+        PlayerInput.Step("tap GlobalCanvas(Clone)/UI_Island(Clone)/_backBtn");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Play && !Global.busy, 600));
+    }
+
+    static string Text(string part)
+    {
+        return GameObject.Find(Panel + part).GetComponent<Text>().text;
+    }
+}
