@@ -7,7 +7,8 @@
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
-//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable
+//                 the argument the prefab would give (a table as "key=value" words), if the object is active and its
+//                 Button or Toggle interactable
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path, with its text
@@ -100,10 +101,20 @@ static class PlayerInput
             : !Interactable(go) && TakesClicks(go) ? "it is not interactable" : null;
         if (said != null) { Console.WriteLine("[tap] " + path + " " + handler + ": " + said); return; }
         Console.WriteLine("[tap] " + path + " " + handler + (argument == null ? "" : " " + argument));
-        object[] args = argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+        Type parameter = argument == null ? null : method.GetParameters()[0].ParameterType;
+        object[] args = argument == null ? null : new[] { parameter == typeof(System.Collections.Hashtable) ? Pairs(argument) : Convert.ChangeType(argument, parameter, System.Globalization.CultureInfo.InvariantCulture) };
         object r = method.Invoke(script, args);
         if (r is System.Collections.IEnumerator) ((MonoBehaviour)script).StartCoroutine((System.Collections.IEnumerator)r);
         EngineLoop.RunFrame();
+    }
+
+    // A message's table (the one a ClickDelegate sends up with its type and its object's name) from "key=value" words
+    static System.Collections.Hashtable Pairs(string argument)
+    {
+        System.Collections.Hashtable table = new System.Collections.Hashtable();
+        foreach (string pair in argument.Split(' '))
+            table[pair.Substring(0, Math.Max(0, pair.IndexOf('=')))] = pair.Substring(pair.IndexOf('=') + 1);
+        return table;
     }
 
     static void TypeText(string line)

@@ -17,6 +17,12 @@ static class SceneObjects
 
     internal static void Watch()
     {
+        // Windows that are no popups: the login window, destroyed at login success, and the island view's, open for the
+        // whole main game (a popup counted as up for good would keep the main UI hidden)
+        BlankScene.Lacks("Login", typeof(Popup));
+        BlankScene.Lacks("UI_Island", typeof(Popup));
+        // The main menu slides in and out (a popup of no type counts as up while it is active)
+        BlankScene.Holds("UI_Menu", menu => menu.transform.Find("menuContainer").GetComponent<Popup>().type = PopupType.Slider);
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
     }

@@ -2,8 +2,9 @@
 // - A bundle opens blank; each asset asked of it is a blank placeholder of the asked type named after the asset (a
 //   GameObject for no type); a text, font or bundle manifest stays absent, as no file holds one.
 // - A placeholder prefab, and every clone of it, answers as the prefab would for the code that asks of it:
-//   Transform.Find(path) gives a placeholder child of that name; GetComponent<T> and GetComponentInChildren<T> give a T
-//   added on first ask, GetComponentInParent<T> one added on the topmost placeholder above where no parent has one; a
+//   Transform.Find(path) gives a placeholder child of that name, GetChild(index) one at each index it lacks;
+//   GetComponent<T> and GetComponentInChildren<T> give a T added on first ask, GetComponentInParent<T> one added on the
+//   topmost placeholder above where no parent has one; a
 //   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
 //   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
@@ -29,6 +30,21 @@ namespace UnityEngine
 {
     public static class BlankScene
     {
+        // What the start knows of a prefab, by its name: what it lacks (its placeholder, and each clone, answers GetComponent
+        // for that type with none), and what it holds that a blank can't tell (set on the placeholder prefab when it is made)
+        internal static readonly HashSet<string> Lacking = new HashSet<string>();
+        internal static readonly Dictionary<string, Action<GameObject>> Holding = new Dictionary<string, Action<GameObject>>();
+
+        public static void Lacks(string prefab, Type component)
+        {
+            Lacking.Add(prefab + "/" + component.FullName);
+        }
+
+        public static void Holds(string prefab, Action<GameObject> set)
+        {
+            Holding[prefab] = set;
+        }
+
         public static GameObject Make(string name, params Type[] components)
         {
             GameObject g = Placeholder.Make(name, new Placeholder("scene/" + name, 0));
@@ -83,6 +99,8 @@ namespace UnityEngine
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
             Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
             if (named != null) g.AddComponent(named);
+            Action<GameObject> holds;
+            if (BlankScene.Holding.TryGetValue(name, out holds)) holds(g);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
 
@@ -111,7 +129,7 @@ namespace UnityEngine
         internal static Component Add(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
-            return t == null ? null : g.AddComponent(t);
+            return t == null || BlankScene.Lacking.Contains(g.m_placeholder.m_path.Substring(g.m_placeholder.m_path.LastIndexOf('/') + 1) + "/" + type.FullName) ? null : g.AddComponent(t);
         }
 
         // GetComponentInParent's answer where no parent has one: added on the topmost placeholder above (the prefab's root)
