@@ -63,6 +63,7 @@ namespace UnityEngine
         static readonly Regex s_word = new Regex("[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+");
         static readonly Dictionary<Type, List<Type>> s_classes = new Dictionary<Type, List<Type>>();
         static List<Type> s_components;
+        static int s_assemblies;
 
         readonly string m_path;
         readonly HashSet<string> m_words;
@@ -155,15 +156,23 @@ namespace UnityEngine
             return classes.Count > 0 && (classes[0] == type || classes.Count == 1) ? classes[0] : null;
         }
 
-        // T first if concrete, then the concrete components deriving from it by name
+        // T first if concrete, then the concrete components deriving from it by name, in the assemblies loaded so far (found
+        // again when another has loaded, as one loads on first use)
         static List<Type> ClassesOf(Type type)
         {
             List<Type> l;
+            Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
+            if (loaded.Length != s_assemblies)
+            {
+                s_assemblies = loaded.Length;
+                s_components = null;
+                s_classes.Clear();
+            }
             if (s_classes.TryGetValue(type, out l)) return l;
             if (s_components == null)
             {
                 s_components = new List<Type>();
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Assembly a in loaded)
                 {
                     Type[] types;
                     try { types = a.GetTypes(); }
