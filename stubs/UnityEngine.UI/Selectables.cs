@@ -148,7 +148,13 @@ namespace UnityEngine.UI
     {
         private Vector2 m_Velocity;
 
-        public RectTransform content { get; set; }
+        // A placeholder's scroll view (its prefab doesn't ship) holds its content as the child named so
+        private RectTransform m_content;
+        public RectTransform content
+        {
+            get { return m_content != null ? m_content : (m_content = transform.Find("content") as RectTransform); }
+            set { m_content = value; }
+        }
 
         public RectTransform viewport { get; set; }
 

@@ -36,6 +36,8 @@ namespace UnityEngine
             foreach (GameObject g in all) EngineLoop.Register(g);
             foreach (GameObject g in all)
                 foreach (Component c in g.m_components) if (c is MonoBehaviour) EngineLoop.Register((MonoBehaviour)c);
+            // A prefab's scripts all have their fields before any of them wakes
+            foreach (object v in map.Values) if (v is MonoBehaviour) Placeholder.Fill((MonoBehaviour)v);
             if (go.activeInHierarchy) go.RefreshTree();
             return (Object)map[original];
         }

@@ -238,7 +238,7 @@ namespace UnityEngine
             Attach(c);
             foreach (RequireComponent rq in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { rq.m_Type0, rq.m_Type1, rq.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                    if (t != null && GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
             if (c is MonoBehaviour) EngineLoop.Register((MonoBehaviour)c);
             c.Refresh();
             return c;
