@@ -3,7 +3,8 @@
 //                 nearest object from it up that takes a click gets it (its Button or Toggle, or its pointer-click
 //                 handlers); a missing, inactive or not interactable object is said so; where nothing takes a click and
 //                 the object has a collider (a placeholder has the one its prefab would), the mouse goes down at its
-//                 point on the main camera's screen and up a frame later, for the game's own raycast
+//                 point on the main camera's screen and up a frame later, for the game's own raycast; where it has none,
+//                 the mouse still goes down there (for a game that reads a touch anywhere)
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it, with
@@ -12,7 +13,7 @@
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
 //   wait SECONDS  runs frames
 //   screen        prints what a player would see: each active object under the canvases, as its path, with its text
-//                 and "[tap]" on the ones that take a tap
+//                 and "[tap]" on the ones that take a tap; in a path, "NAME#2" is the second child of that name
 // Reading the scene here never adds to it: components are looked up with GetComponents, children by walking them.
 using System;
 using System.Collections.Generic;
@@ -59,7 +60,9 @@ static class PlayerInput
             if (TakesClicks(t.gameObject)) target = t.gameObject;
         if (go != null && go.activeInHierarchy && target == null && TapInScene(path, go)) return;
         string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive"
-            : target == null ? "nothing there takes a tap" : !Interactable(target) ? "it is not interactable" : null;
+            : target == null ? "nothing there takes a tap; the mouse goes down on the screen there" : !Interactable(target) ? "it is not interactable" : null;
+        // A touch that nothing takes still lands on the screen, for the game's own reading of the mouse
+        if (go != null && go.activeInHierarchy && target == null) Input.Press(go.transform.position);
         if (said != null) { Console.WriteLine("[tap] " + path + ": " + said); return; }
         Console.WriteLine("[tap] " + path + (target == go ? "" : " (on " + target.name + ")"));
         foreach (Button b in target.GetComponents<Button>()) if (b.isActiveAndEnabled && b.interactable) b.onClick.Invoke();
@@ -144,7 +147,15 @@ static class PlayerInput
         bool tap = TakesClicks(t.gameObject) && Interactable(t.gameObject);
         Console.WriteLine("[screen] " + path + (text.Length > 0 ? " \"" + text[0].text + "\"" : "") + (tap ? " [tap]" : ""));
         foreach (Transform c in t)
-            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + c.name);
+            if (c.gameObject.activeInHierarchy) Print(c, path + "/" + Named(c));
+    }
+
+    // A child's name in a path: "NAME#2" for the second child of that name, and so on
+    internal static string Named(Transform child)
+    {
+        int n = 1;
+        foreach (Transform c in child.parent) if (c == child) break; else if (c.name == child.name) n++;
+        return n > 1 ? child.name + "#" + n : child.name;
     }
 
     // An object that the event system hands a click: a Button, Toggle or pointer-click handler, enabled
@@ -173,7 +184,7 @@ static class PlayerInput
             for (int i = 1; t != null && i < names.Length; i++)
             {
                 Transform next = null;
-                foreach (Transform c in t) if (c.name == names[i]) { next = c; break; }
+                foreach (Transform c in t) if (Named(c) == names[i]) { next = c; break; }
                 t = next;
             }
             if (t != null) return t.gameObject;

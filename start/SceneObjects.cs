@@ -25,6 +25,26 @@ static class SceneObjects
         BlankScene.Holds("UI_Menu", menu => menu.transform.Find("menuContainer").GetComponent<Popup>().type = PopupType.Slider);
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
+        // The bet's tip pops in and out (UIBet shows and hides it)
+        BlankScene.Holds("UI_Bet", bet => bet.transform.Find("textPop").GetComponent<Popup>().type = PopupType.Fade);
+        // A guide's mask lays plain panels around its hole (a mask nests only as GuideMaskNew's top mask)
+        foreach (string panel in new[] { "top", "bottom", "right", "left", "maskNormalTop" })
+        {
+            BlankScene.Lacks(panel, typeof(GuideMask));
+            BlankScene.Lacks(panel, typeof(GuideMaskNew));
+        }
+        // The unlock animation and the locked window hold a role picture for each function (the functionUnlock config's ids)
+        BlankScene.Holds("UIFucUnlockAni", RolePictures);
+        BlankScene.Holds("UI_FucUnlock", RolePictures);
+        // The dungeon's cannon is its shooting control, pressed and held (DungeonAttackController.Handle, then PointUp)
+        BlankScene.Holds("Dungeon", dungeon => dungeon.transform.Find("cannon").gameObject.AddComponent<DungeonAttackController>());
+    }
+
+    static void RolePictures(GameObject window)
+    {
+        window.transform.Find("RoleAssets").GetComponent<ObjectCache>().sprites = Array.ConvertAll(
+            new[] { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" },
+            id => new ObjectCache.CacheSprite { name = id, sp = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
     }
 
     static void OnLoaded(Scene scene, LoadSceneMode mode)

@@ -134,9 +134,17 @@ namespace Spine
         public float Time { get; private set; }
         public readonly List<Slot> Slots = new List<Slot>();
 
+        // A slot the data does not define (no skeleton file is read) is taken as one of the skeleton's, as an animation is
         public Slot FindSlot(string slotName)
         {
-            return Slots.Find(s => s.Data.Name == slotName);
+            Slot slot = Slots.Find(s => s.Data.Name == slotName);
+            if (slot == null)
+            {
+                SlotData data = new SlotData(slotName);
+                Data.Slots.Add(data);
+                Slots.Add(slot = new Slot(data));
+            }
+            return slot;
         }
 
         public void Update(float delta)

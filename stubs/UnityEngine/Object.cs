@@ -234,6 +234,7 @@ namespace UnityEngine
                 return r;
             }
             if (typeof(Transform).IsAssignableFrom(type)) return m_transform;
+            if (m_placeholder != null) foreach (Component named in m_components.ToArray()) if (m_placeholder.Unheld(named, type)) EngineLoop.DestroyNow(named);
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             foreach (RequireComponent rq in type.GetCustomAttributes(typeof(RequireComponent), true))

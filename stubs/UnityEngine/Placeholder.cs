@@ -10,13 +10,15 @@
 //   component, a blank asset otherwise), "" for a string, a new instance for a [Serializable] class, an empty list, an
 //   array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty array;
 //   an array of scene parts that the code sized gets a placeholder child (field name and index) for each element it
-//   lacks. Field placeholders nest at most four deep. A placeholder's renderer has a blank material.
+//   lacks. Field placeholders nest at most four deep (a game script there, whose fields would stay empty, is left out). A
+//   placeholder's renderer has a blank material.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
 // - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
-//   so its clones wake it as the prefab's would.
+//   so its clones wake it as the prefab's would; where the code adds a script of its kind (one sharing a base class with
+//   it) to the prefab or a clone, the prefab didn't hold it, and that named one goes ("ActButton" takes ActPermanentButton).
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
@@ -66,6 +68,7 @@ namespace UnityEngine
         static int s_assemblies;
 
         readonly string m_path;
+        Type m_named;
         readonly HashSet<string> m_words;
         readonly int m_depth;
 
@@ -98,7 +101,7 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
-            Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
+            Type named = g.m_placeholder.m_named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
             if (named != null) g.AddComponent(named);
             Action<GameObject> holds;
             if (BlankScene.Holding.TryGetValue(name, out holds)) holds(g);
@@ -124,6 +127,14 @@ namespace UnityEngine
             if (p == null) return null;
             foreach (Transform c in parent.m_children) if (c.name == name) return c;
             return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
+        }
+
+        // The named script that the code, adding a script of that type, shows the prefab didn't hold
+        internal bool Unheld(Component c, Type added)
+        {
+            if (c.GetType() != m_named) return false;
+            for (Type t = m_named; t != typeof(MonoBehaviour); t = t.BaseType) if (t.IsAssignableFrom(added)) return true;
+            return false;
         }
 
         // GetComponent's answer on a placeholder: the asked component, added on first ask
@@ -221,6 +232,8 @@ namespace UnityEngine
             }
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            // A game script at the depth limit would keep its own fields unfilled: the field stays empty instead
+            if (typeof(MonoBehaviour).IsAssignableFrom(t) && !Cloner.Engine(t) && depth + 1 >= MaxDepth) return null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 Transform c = Child(host.transform, name, depth + 1);
