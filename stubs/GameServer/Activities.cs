@@ -10,7 +10,7 @@ namespace GameServer
         public static JsonObject Get(Request request, Player player)
         {
             JsonObject reply = Reply.Ok();
-            reply["lists"] = new JsonArray();
+            reply["lists"] = Configs.FunctionActivities(player);
             return reply;
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for the game's server, the config files the client fetches after login: from CDN_ROOT the function unlocks
-// (FucUnlockMgr) and the super wheel's prize tables (Wheel.Download_SuperWheelConfig), from APP_ROOT the asset bundle config
-// (AssetBundleManager.ParseIslandAssets) naming each island's and scene's bundles, and those bundles. The login reply names each
-// config by its signed name.
+// (FucUnlockMgr; funcUnlock/set opens one) and the super wheel's prize tables (Wheel.Download_SuperWheelConfig), from APP_ROOT
+// the asset bundle config (AssetBundleManager.ParseIslandAssets) naming each island's and scene's bundles, and those bundles.
+// The login reply names each config by its signed name.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -26,6 +26,10 @@ namespace GameServer
     {
         // The functions the client opens by id, in the order they open; each needs ten stars more than the one before
         private static readonly string[] s_functions = { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" };
+        // Those the client shows as buttons of the activity list (ActivityData.isShow); the others have none
+        private static readonly string[] s_activities = { "pet", "slingshot", "family", "dungeon" };
+        // ActivityType: the hidden list, the activity list, and the special entries where the unlock button sits
+        private const int HideList = 0, ExtList = 2, ActList = 3;
 
         [ConfigFile("functionUnlock")]
         public static JsonObject FunctionUnlock()
@@ -33,6 +37,31 @@ namespace GameServer
             JsonArray functions = new JsonArray();
             for (int i = 0; i < s_functions.Length; i++) functions.Add(new JsonObject { ["id"] = s_functions[i], ["index"] = i + 1, ["star"] = 10 * (i + 1) });
             return new JsonObject { ["ary"] = functions };
+        }
+
+        // The function the client opens (its first locked one, once it has the stars); the reply places its button
+        [Cgi("funcUnlock/set")]
+        public static JsonObject Unlock(Request request, Player player)
+        {
+            int index = System.Array.IndexOf(s_functions, request["id"]);
+            if (index < 0) return Reply.Refused(-1);
+            player.OpenFunctions.Add(s_functions[index]);
+            JsonObject reply = Reply.Ok();
+            reply["position"] = System.Array.IndexOf(s_activities, s_functions[index]) < 0 ? HideList : ActList;
+            reply["order"] = index + 1;
+            return reply;
+        }
+
+        // action/get/'s entries for the functions: the open ones that have a button, and the unlock button (the client hides it
+        // once all are open)
+        public static JsonArray FunctionActivities(Player player)
+        {
+            JsonArray activities = new JsonArray();
+            for (int i = 0; i < s_functions.Length; i++)
+                if (player.OpenFunctions.Contains(s_functions[i]) && System.Array.IndexOf(s_activities, s_functions[i]) >= 0)
+                    activities.Add(new JsonObject { ["id"] = s_functions[i], ["position"] = ActList, ["order"] = i + 1 });
+            activities.Add(new JsonObject { ["id"] = "unlock", ["position"] = ExtList, ["order"] = int.MaxValue });
+            return activities;
         }
 
         [ConfigFile("magicTili")]

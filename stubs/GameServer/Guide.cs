@@ -1,13 +1,15 @@
-// Stand-in for the game's server, the tutorial's progress: guide/process/, each step the client reports (GuideServerNew); the
-// final report carries the island, purse and name the tutorial ended with, which the player keeps.
+// Stand-in for the game's server, the guides: guide/process/, each step the newbie guide reports (GuideServerNew; the final
+// report carries the island, purse and name the tutorial ended with, which the player keeps), and guideMark/set, the mark of a
+// finished guide (GuideMgr.ReportGuideFinish), which the login gives back ("guideMark", bit id-1 for each).
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
     public sealed partial class Player
     {
-        // The tutorial's step; 0 when it is over
+        // The newbie guide's step; 0 when it is over
         public int Guide;
+        public int GuideMarks;
     }
 
     public static class Guide
@@ -36,6 +38,16 @@ namespace GameServer
             player.Energy = request.Int("tili", player.Energy);
             reply["data"] = new JsonObject { ["star"] = player.Stars, ["planet"] = player.PlanetJson() };
             return reply;
+        }
+
+        // A finished guide, by its id (GuideID)
+        [Cgi("guideMark/set")]
+        public static JsonObject Mark(Request request, Player player)
+        {
+            int id = request.Int("pos");
+            if (id <= 0) return Reply.Refused(-1);
+            player.GuideMarks |= 1 << (id - 1);
+            return Reply.Ok();
         }
     }
 }

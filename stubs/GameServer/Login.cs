@@ -1,6 +1,7 @@
 // Stand-in for the game's server, sign-in: game/login/ (what UserData.Parse, IslandData.Parse, GameController.OnLoginSuccess and
-// LoginMgr read) for the account of the login's openid, and the plain appUpdate/check/. A new player starts past the tutorial
-// (guide 0): the tutorial's scripted steps are the game server's own content.
+// LoginMgr read) for the account of the login's openid, and the plain appUpdate/check/. A new player starts past the newbie
+// guide (guide 0): its steps are the client's own (NoviceGuide, with the step table it reads from Resources/GuideConfig,
+// which doesn't ship; a "guideInfo" would add the server's part of five steps), and the client can't run them without it.
 using System;
 using System.Text.Json.Nodes;
 
@@ -37,6 +38,7 @@ namespace GameServer
             reply["deviceToken"] = player.DeviceToken;
             reply["BRODACAST_URL"] = new JsonArray();
             reply["guide"] = player.Guide;
+            reply["guideMark"] = player.GuideMarks;
             reply["money"] = player.Money;
             reply["diamond"] = player.Diamond;
             reply["props"] = player.PropsJson();
