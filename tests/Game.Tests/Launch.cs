@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Reflection;
 using UnityEngine;
 
@@ -12,5 +13,9 @@ static class Launch
         EventCenter.Invoke("Logout", null);
         EngineLoop.Reset();
         typeof(CSharpSingleton<GameUpdateController>).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // The asset caches start empty, as a new process's: a request the last session left (its bundle's load went with the
+        // engine's objects) would never finish
+        foreach (string cache in new[] { "s_requests", "s_loadedAssets" })
+            ((IDictionary)typeof(GameAssets).GetField(cache, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 }

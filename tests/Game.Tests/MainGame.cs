@@ -21,6 +21,12 @@ public sealed class MainGame : IDisposable
     {
         int port = TestGameSession.FreePort();
         Server = new Server(port);
+        SignIn(port);
+    }
+
+    // A first launch, from the start to the main game by a tap on the QQ button, on the server at the port
+    internal static void SignIn(int port)
+    {
         Launch.New();
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetString("Debug.Cgi", "127.0.0.1:" + port);
