@@ -8,13 +8,14 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
+    // A summoned boss, by its id "<owner's uid>_<number>"
     public sealed class Boss
     {
         public string Id;
         public Player Owner;
         public int RemainHp = Dungeon.Hp;
         public long End;
-        // The damage of each player who shot it, in the order they first did, and those who claimed their reward
+        // The damage of each player who shot it, those who claimed their reward, and the friends invited to it
         public readonly Dictionary<Player, int> Damage = new Dictionary<Player, int>();
         public readonly HashSet<Player> Claimed = new HashSet<Player>();
         public readonly HashSet<Player> Invited = new HashSet<Player>();
