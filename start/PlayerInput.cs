@@ -3,7 +3,8 @@
 //                 nearest object from it up that takes a click gets it (its Button or Toggle, or its pointer-click
 //                 handlers); a missing, inactive or not interactable object is said so; where nothing takes a click and
 //                 the object has a collider (a placeholder has the one its prefab would), the mouse goes down at its
-//                 point on the main camera's screen and up a frame later, for the game's own raycast
+//                 point on the main camera's screen and up a frame later, for the game's own raycast; where it has none,
+//                 the mouse still goes down there (for a game that reads a touch anywhere)
 //   tap PATH Class.Method [ARGUMENT]
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it (on a
@@ -82,7 +83,9 @@ static class PlayerInput
             if (TakesClicks(t.gameObject)) target = t.gameObject;
         if (go != null && go.activeInHierarchy && target == null && TapInScene(path, go)) return;
         string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive"
-            : target == null ? "nothing there takes a tap" : !Interactable(target) ? "it is not interactable" : null;
+            : target == null ? "nothing there takes a tap; the mouse goes down on the screen there" : !Interactable(target) ? "it is not interactable" : null;
+        // A touch that nothing takes still lands on the screen, for the game's own reading of the mouse
+        if (go != null && go.activeInHierarchy && target == null) Input.Press(go.transform.position);
         if (said != null) { Console.WriteLine("[tap] " + path + ": " + said); return; }
         Console.WriteLine("[tap] " + path + (target == go ? "" : " (on " + target.name + ")"));
         foreach (Button b in target.GetComponents<Button>()) if (b.isActiveAndEnabled && b.interactable) b.onClick.Invoke();

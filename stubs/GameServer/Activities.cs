@@ -101,6 +101,7 @@ namespace GameServer
                 stars["remainTime"] = (int)(player.Joined.AddDays(SevenDays) - DateTime.Now).TotalSeconds;
                 lists.Add(stars);
             }
+            foreach (JsonNode function in Configs.FunctionActivities(player)) lists.Add(function.DeepClone());
             JsonObject reply = Reply.Ok();
             reply["lists"] = lists;
             return reply;

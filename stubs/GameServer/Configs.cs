@@ -27,8 +27,10 @@ namespace GameServer
     {
         // The functions the client opens by id, in the order they open; each needs ten stars more than the one before
         private static readonly string[] s_functions = { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" };
-        // The functions that open on an activity button (ActBtnBase); the others open in their own places
-        private static readonly string[] s_buttons = { "pet", "slingshot", "family", "dungeon" };
+        // Those the client shows as buttons of the activity list (ActivityData.isShow); the others have none
+        private static readonly string[] s_activities = { "pet", "slingshot", "family", "dungeon" };
+        // ActivityType: the hidden list, the activity list, and the special entries where the unlock button sits
+        private const int HideList = 0, ExtList = 2, ActList = 3;
 
         [ConfigFile("functionUnlock")]
         public static JsonObject FunctionUnlock()
@@ -45,8 +47,8 @@ namespace GameServer
         }
 
         // funcUnlock/set: the player opens the next function ("id") once the stars reach it, as FucUnlockMgr does; the reply
-        // places its activity button (ActivityType: 0 none, 2 the special entrances) and rewards nothing. The pet function's
-        // opening gives the octopus, the pet that the pet guide shows as new.
+        // places its button (ActivityType: the hidden list, or the activity list for those with a button) and rewards
+        // nothing. The pet function's opening gives the octopus, the pet that the pet guide shows as new.
         [Cgi("funcUnlock/set")]
         public static JsonObject Unlock(Request request, Player player)
         {
@@ -55,10 +57,22 @@ namespace GameServer
             player.OpenFunctions.Add(request["id"]);
             if (request["id"] == "pet") Pets.Gain(player, 4);
             JsonObject reply = Reply.Ok();
-            reply["position"] = Array.IndexOf(s_buttons, request["id"]) < 0 ? 0 : 2;
+            reply["position"] = Array.IndexOf(s_activities, request["id"]) < 0 ? HideList : ActList;
             reply["order"] = next + 1;
             reply["unlockMsg"] = new JsonObject();
             return reply;
+        }
+
+        // action/get/'s entries for the functions: the open ones that have a button, and the unlock button (the client hides it
+        // once all are open)
+        public static JsonArray FunctionActivities(Player player)
+        {
+            JsonArray activities = new JsonArray();
+            for (int i = 0; i < s_functions.Length; i++)
+                if (player.OpenFunctions.Contains(s_functions[i]) && Array.IndexOf(s_activities, s_functions[i]) >= 0)
+                    activities.Add(new JsonObject { ["id"] = s_functions[i], ["position"] = ActList, ["order"] = i + 1 });
+            activities.Add(new JsonObject { ["id"] = "unlock", ["position"] = ExtList, ["order"] = int.MaxValue });
+            return activities;
         }
 
         [ConfigFile("magicTili")]

@@ -12,7 +12,8 @@
 //   list, an array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty
 //   array;
 //   an array of scene parts that the code sized gets a placeholder child (field name and index) for each element it
-//   lacks. Field placeholders nest at most four deep. A placeholder's renderer has a blank material.
+//   lacks. Field placeholders nest at most four deep (a game script there, whose fields would stay empty, is left out). A
+//   placeholder's renderer has a blank material.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
@@ -72,6 +73,7 @@ namespace UnityEngine
         static int s_assemblies;
 
         readonly string m_path;
+        Type m_named;
         readonly HashSet<string> m_words;
         readonly int m_depth;
 
@@ -258,6 +260,8 @@ namespace UnityEngine
             }
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            // A game script at the depth limit would keep its own fields unfilled: the field stays empty instead
+            if (typeof(MonoBehaviour).IsAssignableFrom(t) && !Cloner.Engine(t) && depth + 1 >= MaxDepth) return null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 // A game script that the prefab holds on the object or above it is the one a reference of its type names

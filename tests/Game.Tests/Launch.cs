@@ -16,6 +16,7 @@ static class Launch
         EngineLoop.Reset();
         typeof(CSharpSingleton<GameUpdateController>).GetField("s_instance", Static).SetValue(null, null);
         typeof(GameAssets).GetField("s_requests", Static).SetValue(null, new Dictionary<string, GameAssetRequest>());
+        ((System.Collections.IDictionary)typeof(GameAssets).GetField("s_loadedAssets", Static).GetValue(null)).Clear();
         typeof(GameAssetRequest).GetField("mLoadingCount", Static).SetValue(null, 0);
     }
 }
