@@ -203,7 +203,7 @@ static class PlayerInput
     }
 
     // A child's name in a path: "#N" after it for the Nth of its siblings of that name (the second and on)
-    static string Named(Transform c)
+    internal static string Named(Transform c)
     {
         int n = 1;
         for (int i = 0; i < c.GetSiblingIndex(); i++) if (c.parent.GetChild(i).name == c.name) n++;

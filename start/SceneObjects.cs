@@ -3,7 +3,6 @@
 // The engine's SceneManager.sceneLoaded tells it of each load; a scene's objects are one entry in Objects.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -18,145 +17,13 @@ static class SceneObjects
 
     internal static void Watch()
     {
-        // Windows that are no popups: the login window, destroyed at login success, and the island view's, open for the
-        // whole main game (a popup counted as up for good would keep the main UI hidden)
-        BlankScene.Lacks("Login", typeof(Popup));
-        BlankScene.Lacks("UI_Island", typeof(Popup));
-        // The main menu slides in and out (a popup of no type counts as up while it is active), and stays when hidden (it is
-        // the menu's for the whole main game)
-        BlankScene.Holds("UI_Menu", menu =>
-        {
-            Popup popup = menu.transform.Find("menuContainer").GetComponent<Popup>();
-            popup.type = PopupType.Slider;
-            popup.autoDestory = false;
-        });
-        // The main screen's money counter steps its money display to each new balance; its three shields
-        BlankScene.Holds("UI_Main", main =>
-        {
-            UIMain screen = main.GetComponent<UIMain>();
-            MainUIMoney counter = main.transform.Find("Left/Money").gameObject.AddComponent<MainUIMoney>();
-            counter.text = screen.moneyDisplay = main.transform.Find("moneyDisplay").gameObject.AddComponent<Text>();
-            screen.shieldDisplay = new Image[3];
-        });
-        // The activity button's prefab holds no button script: the activity centre adds the one each button needs
-        BlankScene.Lacks("ActButton", typeof(ActButton));
-        // The reward window finds its parts by name among its children (two rows of three places for the rewards); its reward
-        // items (one that lights up, one that flies in as a star, a bubble) are prefabs apart from it
-        BlankScene.Holds("UIDisplayReward", HoldsRewardWindow);
-        // A reward box shows its rewards as it opens
-        Spine.Unity.SkeletonDataAsset.Keys("box", "open", "show_reward");
-        BlankScene.Holds("UITaskCenter", HoldTaskCenter);
-        // The online lottery's eight slots; the seven days' three star boxes (parts of their panel, which resets them as it
-        // wakes) and their tips, and the three rewards that a box's tip shows
-        BlankScene.Holds("UI_Online", online => online.transform.Find("Container/box").GetChild(7));
-        BlankScene.Holds("SevenDaysStarPanel", stars =>
-        {
-            SevenDaysStarPanel panel = stars.GetComponent<SevenDaysStarPanel>();
-            panel.BoxList = new StarUpBox[3];
-            for (int i = 0; i < panel.BoxList.Length; i++)
-            {
-                StarUpBox box = panel.BoxList[i] = stars.transform.Find("BoxList" + i).gameObject.AddComponent<StarUpBox>();
-                box.Mparent = panel;
-                box.boxImage = box.transform.Find("boxImage").gameObject.AddComponent<Image>();
-                box.shadowImage = box.transform.Find("shadowImage").gameObject.AddComponent<Image>();
-            }
-            panel.tipObjs = new GameObject[3];
-            panel.rewardShowPanel = stars.transform.Find("rewardShowPanel").gameObject.AddComponent<StarUpRewardShowPanel>();
-            panel.rewardShowPanel.rewardList = new GameObject[3];
-        });
-        // The leaderboard's tabs (stars, unions), its star rankings (global, local, friends) and union rankings (by stars, by
-        // contribution), each ranking with its list, and
-        // The feedback window's two kinds of list item: the player's message and the answer
-        BlankScene.Holds("FeedbackPanel", feedback => feedback.GetComponent<FeedbackPanel>().itemPrefabs = new GameObject[2]);
-        BlankScene.Holds("LeaderboardPanel", board =>
-        {
-            LeaderboardPanel panel = board.GetComponent<LeaderboardPanel>();
-            panel.starLists = new VirtualList[3];
-            panel.unionLists = new VirtualList[2];
-            Tabs(board, "tabGroup", 2);
-            Tabs(board, "starTabGroup", 3);
-            Tabs(board, "unionTabGroup", 2);
-            // each row's medals for the first three
-            board.transform.Find("startItemPrefab").GetComponent<LeaderboardListItem>().rankSprites = new Sprite[3];
-            board.transform.Find("unionItemPrefab").GetComponent<LeaderboardUnionItem>().rankSprites = new Sprite[3];
-        });
-        // The attack's target panel finds its head's parts by walking the head's children, and its two tabs (revenge, friends)
-        // by their TabButtons, whose parts it reads before they wake
-        BlankScene.Holds("AttackTargetPanel", panel =>
-        {
-            Transform head = panel.transform.Find("Container/Head");
-            foreach (string part in new[] { "HeadBg", "Tab", "GuideTips", "NickBg" }) head.Find(part);
-            for (int i = 0; i < 2; i++)
-            {
-                TabButton tab = head.Find("Tab/TabGroup/TabButton_" + i).gameObject.AddComponent<TabButton>();
-                tab.button = tab.transform.Find("button").GetComponent<Button>();
-                tab.selectedImage = (RectTransform)tab.transform.Find("selectedImage");
-            }
-        });
+        // A Popup's settings (its animation, whether it counts as a popup, masks the game, hides the main UI, goes when
+        // hidden) and a wheel rotor's (whether it turns a super wheel) are the ticks of a prefab's author: a blank one's are
+        // off, so a blank Popup shows and hides its panel and nothing else, and a blank rotor turns a plain wheel
+        BlankScene.Unticked(typeof(Popup));
+        BlankScene.Unticked(typeof(WheelRotate));
         SceneManager.sceneLoaded -= OnLoaded;
         SceneManager.sceneLoaded += OnLoaded;
-        // The bet's tip pops in and out (UIBet shows and hides it)
-        BlankScene.Holds("UI_Bet", bet => bet.transform.Find("textPop").GetComponent<Popup>().type = PopupType.Fade);
-        // A guide's mask lays plain panels around its hole (a mask nests only as GuideMaskNew's top mask)
-        foreach (string panel in new[] { "top", "bottom", "right", "left", "maskNormalTop" })
-        {
-            BlankScene.Lacks(panel, typeof(GuideMask));
-            BlankScene.Lacks(panel, typeof(GuideMaskNew));
-        }
-        // The unlock animation and the locked window hold a role picture for each function (the functionUnlock config's ids)
-        BlankScene.Holds("UIFucUnlockAni", RolePictures);
-        BlankScene.Holds("UI_FucUnlock", RolePictures);
-        // The dungeon's cannon is its shooting control, pressed and held (DungeonAttackController.Handle, then PointUp)
-        BlankScene.Holds("Dungeon", dungeon => dungeon.transform.Find("cannon").gameObject.AddComponent<DungeonAttackController>());
-    }
-
-    static void RolePictures(GameObject window)
-    {
-        window.transform.Find("RoleAssets").GetComponent<ObjectCache>().sprites = Array.ConvertAll(
-            new[] { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" },
-            id => new ObjectCache.CacheSprite { name = id, sp = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
-    }
-
-    static void HoldsRewardWindow(GameObject window)
-    {
-        foreach (string part in new[] { "Mask", "VipTitle", "ShadowTitle", "Buttons", "RewardRoot/TopTips", "BottomTips", "ShareToggle" }) window.transform.Find(part);
-        for (int i = 1; i <= 3; i++)
-        {
-            window.transform.Find("RewardRoot/RewardBottom/" + i + "/Anchor");
-            window.transform.Find("RewardRoot/RewardTop/" + i + "/Anchor");
-        }
-        // The new island's bubble is a part of the buttons' row (hiding it leaves the row)
-        window.transform.Find("Buttons/NewIslandBubble").gameObject.AddComponent<MultipleNewIslandDisplay>();
-        window.transform.Find("prefabs").gameObject.SetActive(false);
-        List<GameObject> items = new List<GameObject>();
-        foreach (string item in new[] { "LightItem", "StarItem", "BubbleItem" }) items.Add(window.transform.Find("prefabs/" + item).gameObject);
-        typeof(UIDisplayReward).GetField("_itemPrefabList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window.GetComponent<UIDisplayReward>(), items);
-    }
-
-    // The task centre: its close button, its tabs (each a TabButton with its red point) over their contents (hidden until their
-    // tab opens: the daily tasks with the day's award box, the task list and the main mission's parts, the seven sign-in days,
-    // the invites, the recall) and the loading anchor, found by name
-    static void HoldTaskCenter(GameObject center)
-    {
-        Transform container = center.transform.Find("Container");
-        container.Find("Close");
-        container.Find("LoadingAnchor");
-        Type[] contents = { typeof(TaskCenterContentTask), typeof(TaskCenterContentSign), typeof(TaskCenterContentInvite), typeof(TaskCenterContentRecall) };
-        string[] tabs = { "Task", "Sign", "Invite", "Recall" };
-        for (int i = 0; i < tabs.Length; i++)
-        {
-            container.Find("TabGroup/" + tabs[i] + "/RedPoint").parent.gameObject.AddComponent<TabButton>();
-            GameObject content = container.Find("Content/" + tabs[i]).gameObject;
-            content.SetActive(false);
-            content.AddComponent(contents[i]);
-        }
-        container.Find("Content/Task/DailyTask/DayAward/Get");
-        container.Find("Content/Task/DailyTask/Scroll");
-        foreach (string part in new[] { "NoMissionTips", "Content/Title/NameMask/Name", "Content/Title/Shuaxin_effect", "Content/Description",
-            "Content/Target/Tips", "Content/Target/Progress/Foreground", "Content/Target/Progress/Value", "Content/Rewards/Group", "Content/Button" })
-            container.Find("Content/Task/MainMission/" + part);
-        typeof(TaskCenterContentSign).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(container.Find("Content/Sign").GetComponent<TaskCenterContentSign>(), new TaskSignItem[7]);
     }
 
     static void OnLoaded(Scene scene, LoadSceneMode mode)
@@ -210,13 +77,6 @@ static class SceneObjects
         BlankScene.Make("AttackIsland", typeof(Island), typeof(AttackActionMgr));
         BlankScene.Make("AttackController", typeof(AttackController));
         BlankScene.Make("StealController", typeof(StealController));
-    }
-
-    // A tab group's buttons in a prefab
-    static void Tabs(GameObject prefab, string group, int count)
-    {
-        Transform tabs = prefab.transform.Find(group);
-        for (int i = 0; i < count; i++) tabs.Find("tab" + i).gameObject.AddComponent<TabButton>();
     }
 
     static CanvasLayer MakeLayer(string name, Transform canvas)

@@ -9,7 +9,7 @@ public class FunPropEntranceRoot : MonoBehaviour
 {
     // Indexed by FunPropType.
     [SerializeField]
-    private Button[] entrances = new Button[System.Enum.GetValues(typeof(FunPropType)).Length];
+    private Button[] entrances;
 
     void Awake()
     {

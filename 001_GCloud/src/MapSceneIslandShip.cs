@@ -7,13 +7,13 @@ public class MapSceneIslandShip : MonoBehaviour
 	public delegate void ShipClickEventCallback(int param);
 
 	[SerializeField]
-	private GameObject[] _shipIconsArr = new GameObject[4];
+	private GameObject[] _shipIconsArr;
 
 	[SerializeField]
 	private GameObject _objStarsRoot;
 
 	[SerializeField]
-	private MeshRenderer[] _starMeshRendererArr = new MeshRenderer[3];
+	private MeshRenderer[] _starMeshRendererArr;
 
 	[SerializeField]
 	private Material _matStarYellow;

@@ -35,7 +35,7 @@ public class MapWorld : MonoBehaviour
 
     // 岛屿上的线路小舟的对象预制
     [SerializeField]
-    private GameObject[] _objIslandPathNodePrefabs = new GameObject[2];
+    private GameObject[] _objIslandPathNodePrefabs;
 
     // 用来放置贴地飞行的相关资源
     [SerializeField]

@@ -188,7 +188,9 @@ public class UIChatTip : UnityEngine.MonoBehaviour {
 		string text = string.Empty;
 		bool isVip = false;
 		text = ProcessGlobalMsg (ref isVip);
-		if (string.IsNullOrEmpty (text) && this.tips.Length > 0) {
+		if (string.IsNullOrEmpty (text)) {
+			// If Language.GetArray returns an empty array, Range(0, 0) yields 0 and this index
+			// throws.
 			text = this.tips [UnityEngine.Random.Range (0, this.tips.Length)];
 		}
 		curRect.anchoredPosition = Vector2.zero;

@@ -26,15 +26,15 @@ public class UIIslandUpgrade : MonoBehaviour
     private Material sketchMaterial;
     // One per building slot.
     [SerializeField]
-    private Button[] buildButtons = new Button[IslandData.buildingCount];
+    private Button[] buildButtons;
     [SerializeField]
-    private Image[] buildingImages = new Image[IslandData.buildingCount];
+    private Image[] buildingImages;
     [SerializeField]
-    private Text[] levelTexts = new Text[IslandData.buildingCount];
+    private Text[] levelTexts;
     [SerializeField]
-    private Text[] priceTexts = new Text[IslandData.buildingCount];
+    private Text[] priceTexts;
     [SerializeField]
-    private GameObject[] miniShieldMarks = new GameObject[IslandData.buildingCount];
+    private GameObject[] miniShieldMarks;
     [SerializeField]
     private RectTransform miniShieldButton;
     [SerializeField]
@@ -115,7 +115,7 @@ public class UIIslandUpgrade : MonoBehaviour
     public static void Show(object args = null)
     {
         if (instance != null && !instance.mVisible)
-            CoroutineProxy.Start(instance.ShowInternal());
+            instance.StartCoroutine(instance.ShowInternal());
     }
 
     public static void Hide()

@@ -151,7 +151,6 @@ public class UIMain : MonoBehaviour {
 		GuideMgr.Instance.SetTarget("Money", moneyValue, new Vector2(1.2f, 4));
 
 		EventCenter.AddListener("DiamondChanged", refreshData);
-		EventCenter.AddListener("MoneyChanged", refreshData);
 		EventCenter.AddListener("GameUpdated", refreshData);
 		EventCenter.AddListener("ShieldFly", ShieldFly);
 		EventCenter.AddListener("ShieldAttacked", ShieldAttacked);
@@ -166,7 +165,6 @@ public class UIMain : MonoBehaviour {
 	void OnDestroy()
     {
         EventCenter.RemoveListener("DiamondChanged", refreshData);
-		EventCenter.RemoveListener("MoneyChanged", refreshData);
 		EventCenter.RemoveListener("GameUpdated", refreshData);
 		EventCenter.RemoveListener("ShieldFly", ShieldFly);
 		EventCenter.RemoveListener("ShieldAttacked", ShieldAttacked);

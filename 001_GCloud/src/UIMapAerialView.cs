@@ -87,7 +87,7 @@ public class UIMapAerialView : MonoBehaviour
     [SerializeField]
     private RectTransform _rtOprRoot;
     [SerializeField]
-    private UIMapAerialViewIslandsGroup[] _islandsGroupArr = new UIMapAerialViewIslandsGroup[1];
+    private UIMapAerialViewIslandsGroup[] _islandsGroupArr;
 
     [SerializeField]
     private Button _buttonGoBack;

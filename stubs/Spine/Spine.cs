@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete, and the events an animation keys as it ends (no animation data is loaded: only the events the engine's part names); nothing is posed or drawn.
+// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete (no animation data is loaded, so no keyed event); nothing is posed or drawn.
 using System;
 using System.Collections.Generic;
 
@@ -7,24 +7,14 @@ namespace Spine
     public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
     public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
 
-    // Timeline events, raised as their animation ends
+    // Timeline events: no animation data is loaded, so none is ever raised
     public class EventData
     {
-        public EventData(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; private set; }
     }
 
     public class Event
     {
-        public Event(EventData data)
-        {
-            Data = data;
-        }
-
         public EventData Data { get; private set; }
     }
 
@@ -38,7 +28,6 @@ namespace Spine
 
         public string Name { get; private set; }
         public float Duration { get; set; }
-        public readonly List<EventData> Events = new List<EventData>();
     }
 
     public class SlotData
@@ -248,8 +237,6 @@ namespace Spine
                 if (passes > entry.completions)
                 {
                     entry.completions = passes;
-                    foreach (EventData e in entry.Animation.Events)
-                        if (Event != null) Event(this, i, new Event(e));
                     if (Complete != null) Complete(this, i, passes);
                 }
             }

@@ -14,25 +14,14 @@ namespace Spine.Unity
 
     public class SkeletonDataAsset : ScriptableObject
     {
-        // The events that skeleton files key in their animations, as the engine's part names them: by the start of the
-        // asset's name, the animation and the event
-        static readonly List<string[]> s_keyed = new List<string[]>();
-
         SkeletonData skeletonData;
 
-        public static void Keys(string asset, string animation, string eventName)
-        {
-            s_keyed.Add(new[] { asset, animation, eventName });
-        }
-
-        // No skeleton file is read: the data starts with the events named for it and knows what is added to it
+        // No skeleton file is read: the data starts empty and knows what is added to it
         public SkeletonData GetSkeletonData(bool quiet)
         {
             if (skeletonData == null)
             {
                 skeletonData = new SkeletonData();
-                foreach (string[] keyed in s_keyed)
-                    if (name.StartsWith(keyed[0])) skeletonData.FindAnimation(keyed[1]).Events.Add(new EventData(keyed[2]));
             }
             return skeletonData;
         }

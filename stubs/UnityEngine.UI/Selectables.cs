@@ -147,7 +147,7 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         private Vector2 m_Velocity;
-        private RectTransform m_Content, m_Viewport;
+        private RectTransform m_Viewport;
 
         // A placeholder's scroll view (its prefab doesn't ship) holds its content as the child named so
         private RectTransform m_content;

@@ -4,28 +4,26 @@
 // - A placeholder prefab, and every clone of it, answers as the prefab would for the code that asks of it:
 //   Transform.Find(path) gives a placeholder child of that name, GetChild(index) one at each index it lacks;
 //   GetComponent<T> and GetComponentInChildren<T> give a T added on first ask, GetComponentInParent<T> one added on the
-//   topmost placeholder above where no parent has one; a
-//   game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
-//   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
-//   component, or the game script of its type that the object or one above holds, a blank asset otherwise), the values
-//   the code shows the prefab holds (s_values), "" for a string, a new instance for a [Serializable] class, an empty
-//   list, an array holding one blank asset for an array of assets (a prefab's sprite list is never empty), else an empty
-//   array;
-//   an array of scene parts that the code sized gets a placeholder child (field name and index) for each element it
-//   lacks. Field placeholders nest at most four deep (a game script there, whose fields would stay empty, is left out). A
-//   placeholder's renderer has a blank material.
+//   topmost placeholder above where no parent has one; a game script added to a placeholder that the code has switched off
+//   wakes at once, as the prefab's own woke when the object was made.
+// - A game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
+//   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or component,
+//   or the game script of its type that the object or one above holds, a blank asset otherwise), "" for a string, a new
+//   instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a prefab's sprite list
+//   is never empty); of scene parts, a placeholder part (field name and index) at each index up to the highest that the
+//   code of the script's class reads (Coins[2] gives three; a read in a loop counting to 5 gives five), else none. An
+//   array the code sized gets a part at each index it lacks. Field placeholders nest at most four deep (a game script
+//   there, whose fields would stay empty, is left out). A placeholder's renderer has a blank material, its animator a
+//   blank controller.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
 // - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
-//   or the one s_holds names, so its clones wake it as the prefab's would.
+//   so its clones wake it as the prefab's would; where the code adds a script of that kind itself, the guess goes.
+// - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
-// - A game script that GetComponent adds to a placeholder that the code has switched off wakes at once, as the prefab's own
-//   woke when the object was made (a shell or loading view made and hidden before its script is asked for).
-// - What a prefab holds that a blank can't tell (children the code walks by index, parts another script reads before they
-//   wake), the start says by the prefab's name (BlankScene.Holds); it is set on the placeholder prefab when it is made.
 // Objects made by code keep the engine's plain behaviour.
 using System;
 using System.Collections.Generic;
@@ -37,19 +35,12 @@ namespace UnityEngine
 {
     public static class BlankScene
     {
-        // What the start knows of a prefab, by its name: what it lacks (its placeholder, and each clone, answers GetComponent
-        // for that type with none), and what it holds that a blank can't tell (set on the placeholder prefab when it is made)
-        internal static readonly HashSet<string> Lacking = new HashSet<string>();
-        internal static readonly Dictionary<string, Action<GameObject>> Holding = new Dictionary<string, Action<GameObject>>();
+        internal static readonly HashSet<Type> Unticking = new HashSet<Type>();
 
-        public static void Lacks(string prefab, Type component)
+        // The class's serialized bools are what a prefab's author ticks: on a placeholder they are all off
+        public static void Unticked(Type script)
         {
-            Lacking.Add(prefab + "/" + component.FullName);
-        }
-
-        public static void Holds(string prefab, Action<GameObject> set)
-        {
-            Holding[prefab] = set;
+            Unticking.Add(script);
         }
 
         public static GameObject Make(string name, params Type[] components)
@@ -106,10 +97,8 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
-            Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
-            if (named != null && !BlankScene.Lacking.Contains(name + "/" + named.FullName)) g.AddComponent(named);
-            Action<GameObject> holds;
-            if (BlankScene.Holding.TryGetValue(name, out holds)) holds(g);
+            Type named = g.m_placeholder.m_named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
+            if (named != null) g.AddComponent(named);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
 
@@ -134,13 +123,28 @@ namespace UnityEngine
             return Make(name, new Placeholder(p.m_path + "/" + name, depth < 0 ? p.m_depth : depth), parent).transform;
         }
 
-        // GetComponent's answer on a placeholder: the asked component, added on first ask; but the two windows that never hide
-        // hold no Popup (the game counts a shown Popup as up until it hides): the login window, which the game destroys once
-        // signed in, and the island's interface, which it opens for good with the main screen
+        // The named script that the code, adding a script of that kind itself, shows the prefab didn't hold
+        internal bool Unheld(Component c, Type added)
+        {
+            if (c.GetType() != m_named) return false;
+            for (Type t = m_named; t != typeof(MonoBehaviour); t = t.BaseType) if (t.IsAssignableFrom(added)) return true;
+            return false;
+        }
+
+        // GetComponent's answer on a placeholder: the asked component, added on first ask; a game script added where the code
+        // has switched the object off wakes at once, as the prefab's own woke when the object was made
         internal static Component Add(GameObject g, Type type)
         {
-            Type t = g.m_placeholder == null || (type.Name == "Popup" && Regex.IsMatch(g.m_placeholder.m_path, "/(Login|UI_Island)$")) ? null : g.m_placeholder.Resolve(type);
-            return t == null || BlankScene.Lacking.Contains(g.m_placeholder.m_path.Substring(g.m_placeholder.m_path.LastIndexOf('/') + 1) + "/" + type.FullName) ? null : g.AddComponent(t);
+            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
+            Component c = t == null ? null : g.AddComponent(t);
+            MonoBehaviour b = c as MonoBehaviour;
+            if (b != null && !b.m_awoken && !g.m_active && g.m_scene != 0)
+            {
+                b.m_awoken = true;
+                Fill(b);
+                Messages.Send(b, "Awake");
+            }
+            return c;
         }
 
         // GetComponentInParent's answer where no parent has one: added on the topmost placeholder above (the prefab's root)
@@ -196,40 +200,13 @@ namespace UnityEngine
             return s_classes[type] = l;
         }
 
-        // Values that the code shows a prefab's script holds where the blank default can't be ("Class.field", or
-        // "object/Class.field" on the object of that name; for an array of scene parts, its length; for an engine script's
-        // scene part, the child's name): the game shows and hides a Popup with Show and Hide, which count it as shown for an
-        // animated type (Fade), not for None, which counts it while it is active, shown or not; UIMyFriendsTab has a notice
-        // for each of its three tabs; a scroll view scrolls its content in its viewport; the private chat window's input bar sends to the
-        // partner (FootChatType.Private, as UIMyFriendsFootChat sets it while a private chat is open)
-        static readonly Dictionary<string, object> s_values = new Dictionary<string, object>
-        {
-            { "Popup.type", 2 }, { "UIMyFriendsTab._notices", 3 }, { "ScrollRect.content", "content" }, { "ScrollRect.viewport", "viewport" },
-            { "UI_MyPrivateChat/UIChatFoot.chatType", 2 },
-        };
-
         // Before a game script's Awake on a placeholder
         internal static void Fill(MonoBehaviour b)
         {
             Placeholder p = b.m_gameObject.m_placeholder;
-            if (p != null) Preset(b, p);
             if (p != null && p.m_depth < MaxDepth) Fill(b, b.m_gameObject, p.m_depth, 0);
-            if (p != null && b.GetType().Name == "Popup")
-                foreach (string setting in new[] { "isPopup", "showMask", "hideMainUI", "autoDestory" }) b.GetType().GetField(setting).SetValue(b, false);
-        }
-
-        // What a prefab sets on three scripts where the code's defaults would stall the game: a Popup shows and hides with the
-        // animation the prefab gives it (with none, the game counts it as shown while it is active), a placeholder's fades;
-        // a WheelRotate turns a super wheel on a super wheel's prefab only (the count of slots it turns past depends on it);
-        // the wheel's prize effect holds its three coin effects, small to large (Coins), which it plays by index
-        static void Preset(MonoBehaviour b, Placeholder p)
-        {
-            FieldInfo coins = b.GetType().GetField("Coins");
-            if (coins != null && coins.FieldType == typeof(GameObject[]) && coins.GetValue(b) == null) coins.SetValue(b, new GameObject[3]);
-            FieldInfo animation = b.GetType().Name == "Popup" ? b.GetType().GetField("type") : null;
-            if (animation != null) animation.SetValue(b, Enum.Parse(animation.FieldType, "Fade"));
-            FieldInfo super = b.GetType().Name == "WheelRotate" ? b.GetType().GetField("isSuperWheel") : null;
-            if (super != null) super.SetValue(b, p.m_words.Contains("super"));
+            if (p != null && BlankScene.Unticking.Contains(b.GetType()))
+                foreach (KeyValuePair<FieldInfo, bool> f in Cloner.FieldsOf(b.GetType())) if (f.Key.FieldType == typeof(bool)) f.Key.SetValue(b, false);
         }
 
         static void Fill(object target, GameObject host, int depth, int nesting)
@@ -244,7 +221,8 @@ namespace UnityEngine
                     for (int i = 0; i < a.Length; i++)
                         if ((Object)a.GetValue(i) == null) a.SetValue(Value(a.GetType().GetElementType(), f.Key.Name + i, host, depth, nesting), i);
                 if (v is Object ? (Object)v != null : v != null) continue;
-                v = Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
+                v = f.Key.FieldType.IsArray && !Asset(f.Key.FieldType.GetElementType()) && typeof(Object).IsAssignableFrom(f.Key.FieldType.GetElementType())
+                    ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
                 if (v != null) f.Key.SetValue(target, v);
             }
         }
@@ -276,6 +254,67 @@ namespace UnityEngine
             object o = Activator.CreateInstance(t);
             Fill(o, host, depth, nesting + 1);
             return o;
+        }
+
+        // An array of scene parts, a part at each index up to the highest the code of the field's class reads as a constant
+        static Array Parts(FieldInfo field, GameObject host, int depth, int nesting)
+        {
+            Array a = Array.CreateInstance(field.FieldType.GetElementType(), IndexedLength(field));
+            for (int i = 0; i < a.Length; i++) a.SetValue(Value(field.FieldType.GetElementType(), field.Name + i, host, depth, nesting), i);
+            return a;
+        }
+
+        static readonly Dictionary<FieldInfo, int> s_lengths = new Dictionary<FieldInfo, int>();
+
+        // One past the highest index that a method of the field's class (or a routine nested in it) reads from the field: a
+        // constant one ("ldfld field; ldc.i4 N; ldelem" in its IL), or a variable one in a method that counts a local up to
+        // a constant ("ldloc; ldc.i4 N; blt/bge/clt": the loop's count)
+        static int IndexedLength(FieldInfo field)
+        {
+            int n;
+            if (s_lengths.TryGetValue(field, out n)) return n;
+            List<Type> types = new List<Type> { field.DeclaringType };
+            types.AddRange(field.DeclaringType.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public));
+            foreach (Type t in types)
+                foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    MethodBody body = m.GetMethodBody();
+                    byte[] il = body == null ? null : body.GetILAsByteArray();
+                    bool variable = false;
+                    int count = 0;
+                    for (int i = 0; il != null && i + 6 < il.Length; i++)
+                    {
+                        int index, k;
+                        if (Local(il, i, out k) && Constant(il, k, out index, out k) && (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)))
+                            count = Math.Max(count, index);
+                        if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
+                        if (Constant(il, i + 5, out index, out k) && (il[k] == 0x9A || il[k] == 0xA3)) n = Math.Max(n, index + 1);
+                        else if (Local(il, i + 5, out k) && (il[k] == 0x9A || il[k] == 0xA3)) variable = true;
+                    }
+                    if (variable) n = Math.Max(n, count);
+                }
+            return s_lengths[field] = n;
+        }
+
+        // ldc.i4.0-8, ldc.i4.s N at il[i]; k is past it
+        static bool Constant(byte[] il, int i, out int value, out int k)
+        {
+            value = 0;
+            k = i;
+            if (i + 1 >= il.Length) return false;
+            if (il[i] >= 0x16 && il[i] <= 0x1E) { value = il[i] - 0x16; k = i + 1; return true; }
+            if (il[i] == 0x1F) { value = (sbyte)il[i + 1]; k = i + 2; return true; }
+            return false;
+        }
+
+        // ldloc.0-3, ldloc.s N at il[i]; k is past it
+        static bool Local(byte[] il, int i, out int k)
+        {
+            k = i;
+            if (i + 1 >= il.Length) return false;
+            if (il[i] >= 0x06 && il[i] <= 0x09) { k = i + 1; return true; }
+            if (il[i] == 0x11) { k = i + 2; return true; }
+            return false;
         }
 
         // An engine object that is no part of a scene's tree: a sprite, texture, material, clip...
