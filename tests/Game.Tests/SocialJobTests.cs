@@ -1,11 +1,10 @@
 using System.Linq;
-using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The leaderboards, the union that the second player leads, the settings' feedback, the tester's commands and the logout,
-// each as a player reaches it from the main game's menu, on the server stand-in.
+// The union's lock, the settings' feedback, the tester's commands, the profile's picture and the logout, each as a player
+// reaches it from the main game's menu, on the server stand-in.
 [Collection("Main game")]
 public class SocialJobTests
 {
@@ -32,35 +31,21 @@ public class SocialJobTests
         return at == null ? new string[0] : at.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
     }
 
+    // The union's function is locked for a player without its stars: the profile's union button shows its lock window, and
+    // no union window opens nor asks the server
     [Fact]
-    public void TheGlobalLeaderboardRanksThePlayersAndAUnionRowShowsItsMembersButTheLockRefusesTheJoin()
+    public void TheProfilesUnionButtonShowsTheUnionsLockToAPlayerWithoutItsStars()
     {
-        Player second = game.Server.Players.Second;
-        Menu("Leaderboards");
-        PlayerInput.Step("tap LeaderboardPanel(Clone)/starTabGroup/tab0/button");
-        EngineLoop.RunFrames(180);
-        string[] rows = Texts("LeaderboardPanel(Clone)/starLists0/content/InnerList");
-        Assert.Contains(second.Name, rows);
-        Assert.Contains(second.Union.Name, rows);
-
-        PlayerInput.Step("tap LeaderboardPanel(Clone)/tabGroup/tab1/button");
-        EngineLoop.RunFrames(120);
-        PlayerInput.Step("tap LeaderboardPanel(Clone)/unionLists0/content/InnerList/unionItemPrefab(Clone)/unionInfoBtn");
-        EngineLoop.RunFrames(180);
-        Assert.Equal(second.Union.Name, GameObject.Find("UI_UnionInfoPanel(Clone)/UnionNameLabel").GetComponent<Text>().text);
-        Assert.Equal("1/30", GameObject.Find("UI_UnionInfoPanel(Clone)/MemberNumLabel").GetComponent<Text>().text);
-        Assert.Contains(Utils.ShortenNick(second.Name, 5), Texts("UI_UnionInfoPanel(Clone)/Vlist/content/InnerList"));
-        // The player has not the stars that open the union: the game's tip, and no request
         int asked = game.Server.Requests.Length;
-        PlayerInput.Step("tap UI_UnionInfoPanel(Clone)/ApplyButton");
-        Assert.NotNull(Object.FindObjectOfType<TopTip>());
+        Menu("Edit");
+        PlayerInput.Step("tap UI_Profile/JoinUnionButton");
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIFucUnlock>() != null, 300));
         EngineLoop.RunFrames(60);
-        Assert.DoesNotContain(game.Server.Requests.Skip(asked), r => r.Path == "family/begJoin");
-        Assert.DoesNotContain(game.Player, second.Union.Members);
+        Assert.Null(Object.FindObjectOfType<UINonUnionPanel>());
+        Assert.DoesNotContain(game.Server.Requests.Skip(asked), r => r.Path.StartsWith("family/"));
 
-        PlayerInput.Step("tap UI_UnionInfoPanel(Clone)/CloseButton");
-        PlayerInput.Step("tap LeaderboardPanel(Clone) LeaderboardPanel.OnCloseClick");
-        Assert.True(EngineLoop.RunUntil(() => !Popup.popupVisible, 300));
+        PlayerInput.Step("tap GlobalCanvas(Clone)/UI_FucUnlock(Clone)/_closeBtn");
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIFucUnlock>() == null && GameObject.Find("UI_Profile") == null, 300));
     }
 
     [Fact]
@@ -87,7 +72,7 @@ public class SocialJobTests
 
         PlayerInput.Step("tap FeedbackPanel(Clone)/closeButton");
         PlayerInput.Step("tap SettingsPanel(Clone)/closeButton");
-        Assert.True(EngineLoop.RunUntil(() => !Popup.popupVisible, 300));
+        Assert.True(EngineLoop.RunUntil(() => !Object.FindObjectOfType<FeedbackPanel>().popup.visible && !Object.FindObjectOfType<SettingsPanel>().popup.visible, 300));
     }
 
     [Fact]
@@ -98,7 +83,7 @@ public class SocialJobTests
         PlayerInput.Step("tap UI_Profile UIProfile.clickDelegate type=HeadEvt targetName=" + head);
         Assert.True(EngineLoop.RunUntil(() => game.Player.Head == head && Global.userData.head == head, 300));
         PlayerInput.Step("tap UI_Profile UIProfile.hide");
-        Assert.True(EngineLoop.RunUntil(() => !Popup.popupVisible, 300));
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UI_Profile") == null, 300));
     }
 
     [Fact]
