@@ -88,11 +88,19 @@ static class PlayerInput
         if (go != null && go.activeInHierarchy && target == null) Input.Press(go.transform.position);
         if (said != null) { Console.WriteLine("[tap] " + path + ": " + said); return; }
         Console.WriteLine("[tap] " + path + (target == go ? "" : " (on " + target.name + ")"));
-        foreach (Button b in target.GetComponents<Button>()) if (b.isActiveAndEnabled && b.interactable) b.onClick.Invoke();
-        foreach (Toggle t in target.GetComponents<Toggle>()) if (t.isActiveAndEnabled && t.interactable) t.isOn = !t.isOn;
+        foreach (Button b in target.GetComponents<Button>()) if (b.isActiveAndEnabled && b.interactable) Click(() => b.onClick.Invoke());
+        foreach (Toggle t in target.GetComponents<Toggle>()) if (t.isActiveAndEnabled && t.interactable) Click(() => t.isOn = !t.isOn);
         PointerEventData data = new PointerEventData(EventSystem.current);
-        foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) Click(() => h.OnPointerClick(data));
         EngineLoop.RunFrame();
+    }
+
+    // A click's handler, as the event system runs it: an exception it throws is logged, and the game goes on
+    static void Click(Action handler)
+    {
+        try { handler(); }
+        catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     // A scene object that the game hits with its camera: the mouse goes down at the object's point on the main camera's
@@ -142,7 +150,8 @@ static class PlayerInput
         Type parameter = argument == null ? null : method.GetParameters()[0].ParameterType;
         object[] args = argument == null ? null : new[] { parameter == typeof(System.Collections.Hashtable) ? Pairs(argument, go)
             : Convert.ChangeType(argument, parameter, System.Globalization.CultureInfo.InvariantCulture) };
-        object r = method.Invoke(script, args);
+        object r = null;
+        Click(() => r = method.Invoke(script, args));
         if (r is System.Collections.IEnumerator) ((MonoBehaviour)script).StartCoroutine((System.Collections.IEnumerator)r);
         EngineLoop.RunFrame();
     }
