@@ -115,7 +115,7 @@ public class UIIslandUpgrade : MonoBehaviour
     public static void Show(object args = null)
     {
         if (instance != null && !instance.mVisible)
-            instance.StartCoroutine(instance.ShowInternal());
+            CoroutineProxy.Start(instance.ShowInternal());
     }
 
     public static void Hide()
