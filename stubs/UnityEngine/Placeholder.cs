@@ -11,10 +11,10 @@
 //   or the game script of its type that the object or one above holds, a blank asset otherwise), "" for a string, a new
 //   instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a prefab's sprite list
 //   is never empty); of scene parts, a placeholder part (field name and index) at each index up to the highest that the
-//   code of the script's class reads (Coins[2] gives three; a read in a loop counting to 5 gives five), else none. An
-//   array the code sized gets a part at each index it lacks. Field placeholders nest at most four deep (a game script
-//   there, whose fields would stay empty, is left out). A placeholder's renderer has a blank material, its animator a
-//   blank controller.
+//   code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting to 5 gives five; [i % 2]
+//   two), else none. An array the code sized gets a part at each index it lacks. Field placeholders nest at most four
+//   deep (a game script there, whose fields would stay empty, is left out). A placeholder's renderer has a blank
+//   material, its animator a blank controller.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
@@ -267,8 +267,9 @@ namespace UnityEngine
         static readonly Dictionary<FieldInfo, int> s_lengths = new Dictionary<FieldInfo, int>();
 
         // One past the highest index that a method of the field's class (or a routine nested in it) reads from the field: a
-        // constant one ("ldfld field; ldc.i4 N; ldelem" in its IL), or a variable one in a method that counts a local up to
-        // a constant ("ldloc; ldc.i4 N; blt/bge/clt": the loop's count)
+        // constant one ("ldfld field; ldc.i4 N; ldelem" in its IL), a local modulo a constant ("ldloc; ldc.i4 N; rem; ldelem":
+        // N - 1), or a local (or one a constant off it) in a method that counts a local up to a constant ("ldloc; ldc.i4 N;
+        // blt/bge/clt": N; "ble/bgt/cgt": N + 1, the loop's count)
         static int IndexedLength(FieldInfo field)
         {
             int n;
@@ -284,17 +285,28 @@ namespace UnityEngine
                     int count = 0;
                     for (int i = 0; il != null && i + 6 < il.Length; i++)
                     {
-                        int index, k;
-                        if (Local(il, i, out k) && Constant(il, k, out index, out k) && (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)))
-                            count = Math.Max(count, index);
+                        int index, k, after;
+                        if (Local(il, i, out k) && Constant(il, k, out index, out k))
+                        {
+                            if (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)) count = Math.Max(count, index);
+                            if (il[k] == 0x31 || il[k] == 0x3E || il[k] == 0x30 || il[k] == 0x3D || (il[k] == 0xFE && il[k + 1] == 0x02)) count = Math.Max(count, index + 1);
+                        }
                         if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
-                        if (Constant(il, i + 5, out index, out k) && (il[k] == 0x9A || il[k] == 0xA3)) n = Math.Max(n, index + 1);
-                        else if (Local(il, i + 5, out k) && (il[k] == 0x9A || il[k] == 0xA3)) variable = true;
+                        if (Constant(il, i + 5, out index, out k) && Element(il[k])) n = Math.Max(n, index + 1);
+                        else if (Local(il, i + 5, out k) && Element(il[k])) variable = true;
+                        else if (Local(il, i + 5, out k) && Constant(il, k, out index, out after) && after + 1 < il.Length && Element(il[after + 1]))
+                        {
+                            if (il[after] == 0x5D) n = Math.Max(n, index);
+                            else if (il[after] == 0x58 || il[after] == 0x59) variable = true;
+                        }
                     }
                     if (variable) n = Math.Max(n, count);
                 }
             return s_lengths[field] = n;
         }
+
+        // ldelem.ref, ldelem T
+        static bool Element(byte op) { return op == 0x9A || op == 0xA3; }
 
         // ldc.i4.0-8, ldc.i4.s N at il[i]; k is past it
         static bool Constant(byte[] il, int i, out int value, out int k)
