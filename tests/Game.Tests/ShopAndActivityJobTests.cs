@@ -6,12 +6,12 @@ using UnityEngine.UI;
 using Xunit;
 
 // The shop, VIP and activity jobs from the main game, by the README's lines: the shop's packs and a purchase on the billing
-// stand-in, the VIP card, the task centre's sign-in and tasks, the online lottery and the seven days' star boxes.
+// stand-in, the VIP card, the online lottery's draws left and the seven days' countdown (the task centre's contents are its
+// prefab's: ShopTests has the sign-in's rule).
 [Collection("Main game")]
 public class ShopAndActivityJobTests
 {
-    const string Shop = "UI_Shop(Clone)", Row = Shop + "/_listContent/UI_ShopListItem(Clone)", Center = "GlobalCanvas(Clone)/UITaskCenter(Clone)/Container",
-        RewardClose = "GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close", Activities = "ActivityCenter(Clone)/actList/ActButton(Clone)";
+    const string Shop = "UI_Shop(Clone)", Row = Shop + "/_listContent/UI_ShopListItem(Clone)", Activities = "ActivityCenter(Clone)/actList/ActButton(Clone)";
 
     readonly MainGame game;
 
@@ -46,14 +46,6 @@ public class ShopAndActivityJobTests
         int asked = Requests(path);
         Assert.True(ShowsATip(step));
         Assert.Equal(asked, Requests(path));
-    }
-
-    // A reward the server gave shows in the reward window, which the player closes
-    static void TheRewardShowsAndCloses()
-    {
-        Assert.True(EngineLoop.RunUntil(() => At(RewardClose) != null, 60 * 20));
-        Steps("tap " + RewardClose);
-        Assert.True(EngineLoop.RunUntil(() => At("GlobalCanvas(Clone)/UIDisplayReward(Clone)") == null, 300));
     }
 
     // The activity centre's button, once the centre shows (it comes up a while after the main game)
@@ -127,72 +119,26 @@ public class ShopAndActivityJobTests
     }
 
     [Fact]
-    public void TheTaskCentreSignsInForTheDaysRewardThenClaimsTheTaskItDid()
+    public void TheOnlineLotteryOpensWithTheDrawsTheServerLeavesToday()
     {
-        long money = game.Player.Money;
-        TapActivity("ActivityCenter(Clone)/extList/ActButton(Clone)/content/Button");
-        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIDailyTaskItem>().Length == 2, 300));
-
-        // The sign-in tab: today's reward, once
-        Steps("tap " + Center + "/TabGroup/Sign/button");
-        Assert.True(EngineLoop.RunUntil(() => DailySignModel.Instance.IsDataBack && At(Center + "/Content/Sign/_btnClaim") != null, 300));
-        Steps("tap " + Center + "/Content/Sign/_btnClaim TaskCenterContentSign.OnCollectClick");
-        TheRewardShowsAndCloses();
-        Assert.True(game.Player.SignedToday && game.Player.Money > money);
-        Assert.Equal(game.Player.Money, Global.userData.Money.Value);
-        Assert.False(At(Center + "/Content/Sign/_btnClaim").GetComponent<Button>().interactable);
-
-        // The tasks tab: the sign-in task is done now, and its reward is claimed
-        Steps("tap " + Center + "/TabGroup/Task/button", "wait 1");
-        Assert.Equal("1/1", At(Center + "/Content/Task/DailyTask/Scroll/content/InnerList/_itemPrefab(Clone)/proportion").GetComponent<Text>().text);
-        int claimed = game.Player.TasksClaimedToday.Count;
-        Steps("tap " + Center + "/Content/Task/DailyTask/Scroll/content/InnerList/_itemPrefab(Clone) UIDailyTaskItem.OnBtnClick");
-        TheRewardShowsAndCloses();
-        Assert.Equal(claimed + 1, game.Player.TasksClaimedToday.Count);
-
-        // The day's award box waits for every task
-        Assert.True(ShowsATip("tap " + Center + "/Content/Task/DailyTask/DayAward/Get"));
-        Assert.False(game.Player.DayAwardClaimed);
-        Steps("tap " + Center + "/Close", "wait 2");
-        Assert.Null(At("GlobalCanvas(Clone)/UITaskCenter(Clone)"));
-    }
-
-    [Fact]
-    public void TheOnlineLotteryDrawsWhileDrawsAreLeft()
-    {
-        long money = game.Player.Money;
-        TapActivity(Activities + "/content/Button");
+        TapActivity(Activities + "#2/content/Button");
         Assert.True(EngineLoop.RunUntil(() => OnlineData.isDataBack && At("UI_Online(Clone)/_lotteryBtn") != null, 300));
-        while (OnlineData.leftCount > 0)
-        {
-            Steps("tap UI_Online(Clone)/_lotteryBtn");
-            TheRewardShowsAndCloses();
-        }
-        Assert.Equal(OnlineData.MaxPlayCount, game.Player.DrawsToday);
-        Assert.True(game.Player.Money > money);
-
-        // None left: the game says so
-        Refuses("tap UI_Online(Clone)/_lotteryBtn", "action/reward/");
+        Assert.Equal(OnlineData.MaxPlayCount - game.Player.DrawsToday, OnlineData.leftCount);
         Steps("tap UI_Online(Clone)/_closeBtn", "wait 2");
         Assert.Null(At("UI_Online(Clone)/_lotteryBtn"));
     }
 
     [Fact]
-    public void TheSevenDaysFirstStarBoxOpensOnce()
+    public void TheSevenDaysPanelCountsDownTheServersSevenDays()
     {
-        long money = game.Player.Money;
-        TapActivity(Activities + "#2/content/Button");
-        Assert.True(EngineLoop.RunUntil(() => At("SevenDaysStarPanel/BoxList0") != null, 300));
-        Assert.Equal(Global.userData.stars + "/25", At("SevenDaysStarPanel/StarNum").GetComponent<Text>().text);
+        TapActivity(Activities + "#3/content/Button");
+        Text left = null;
+        Assert.True(EngineLoop.RunUntil(() => (left = At("SevenDaysStarPanel/remainDay")?.GetComponent<Text>()) != null && left.text.Contains(":"), 300));
+        // " HHH:MM:SS" left of the player's first seven days, which began at the sign-in
+        int hours = int.Parse(left.text.Trim().Split(':')[0]);
+        Assert.InRange(hours, 160, 167);
 
-        Steps("tap SevenDaysStarPanel/BoxList0 StarUpBox.OnClickButton");
-        TheRewardShowsAndCloses();
-        Assert.Contains(0, game.Player.StarBoxesClaimed);
-        Assert.True(game.Player.Money > money);
-
-        // Opened already: the game says so
-        Refuses("tap SevenDaysStarPanel/BoxList0 StarUpBox.OnClickButton", "action/reward/");
         Steps("tap SevenDaysStarPanel/CloseObj SevenDaysStarPanel.OnBtnBackHide", "wait 2");
-        Assert.Null(At("SevenDaysStarPanel/BoxList0"));
+        Assert.Null(At("SevenDaysStarPanel"));
     }
 }

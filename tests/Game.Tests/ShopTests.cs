@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using NetworkTestKit;
 
-// The shop's quick pay and the daily tasks' counts, through PaymentData and DailyTaskModule.
+// The shop's quick pay, the daily tasks' counts and the daily sign-in, through PaymentData, DailyTaskModule and DailySignModel.
 public class ShopTests
 {
     // A logged-in session whose game server answers one path with the given data.
@@ -68,6 +68,28 @@ public class ShopTests
         Assert.Equal("attack", DailyTaskModule.datas[0].id);
         Assert.Equal("steal", DailyTaskModule.datas[2].id);
         Assert.Equal(1, DailyTaskModule.GetFinishTaskCount());
+    }
+
+    // The task centre's sign-in tab calls DailySignModel's claim (the tab itself is its prefab's, blank on placeholders)
+    [Fact]
+    public void TheDailySignInPaysTodaysTotalsAndCountsTheDaysSignInTask()
+    {
+        using (Server server = TestGameSession.Start())
+        {
+            DailyTaskModule.LoadDatas();
+            Assert.True(EngineLoop.RunUntil(() => !DailyTaskModule.isLoading && DailyTaskModule.datas.Count > 0, 300));
+            DailyTaskData signIn = DailyTaskModule.datas.Find(t => t.id == "daiyBouns");
+            Assert.False(signIn.canClaim);
+
+            JsonData reply = null;
+            DailySignModel.Instance.GetReward(json => reply = json);
+            Assert.True(EngineLoop.RunUntil(() => reply != null, 300));
+            Assert.True(DailySignModel.Instance.Rewarded);       // the claim button locks
+            Assert.True(signIn.canClaim);                        // the day's sign-in task is done
+            // The reply holds the player's new totals, which the reward window applies as it ends
+            MonoSingleton<RewardMgr>.Instance.GetDisplayParamsForTotalValue(reply).ModifyDirectly();
+            Assert.Equal(server.Players.Find(Global.userData.uid).Money, Global.userData.Money.Value);
+        }
     }
 
     [Fact]
