@@ -45,6 +45,8 @@ public class UIManager : MonoSingleton<UIManager>
 
     public IEnumerator LoadWinResources(WinID id)
     {
+        // A window loaded or loading already is not made twice
+        if ((_isWinCreatingDict.ContainsKey(id) && _isWinCreatingDict[id]) || (_openedWinGameObjectDict.ContainsKey(id) && null != _openedWinGameObjectDict[id])) yield break;
         _isWinCreatingDict[id] = true;
         Global.locked = true;
         GameAssetRequest request = GameAssets.LoadAsync<GameObject>(WinConfig.WinPrefabPathDict[id]);

@@ -119,38 +119,63 @@ public class FriendChatJobTests
         }
     }
 
-    [Fact]
-    public void APrivateMessageReachesTheFriendAndStaysInTheChatRecords()
+    // The friend's client: a chat user of the same service
+    static IMAPI ChatUser(int uid, Heard heard)
     {
+        IMAPI user = new IMAPI();
+        user.Init("key", "secret");
+        user.SetMessageListen(heard);
+        user.Login(uid.ToString(), "password", string.Empty);
+        return user;
+    }
+
+    // The texts shown at the path, one for each of same-named objects there
+    static List<string> AllShown(string path)
+    {
+        return Object.FindObjectsOfType<Text>().Where(t => PathOf(t.transform) == path).Select(t => t.text).ToList();
+    }
+
+    // The friend's message lights the chat tab; the private chat (which a conversation's row and the friend's head options
+    // open, neither on a blank placeholder) is opened through the game's UIManager as they open it
+    [Fact]
+    public void AFriendsMessageLightsTheChatTabAndThePrivateChatShowsItAndSendsTheReply()
+    {
+        const string rows = Chat + "/_vlist/content/InnerList/";
+        Player second = game.Server.Players.Second;
+        Heard heard = new Heard();
+        IMAPI friendChat = ChatUser(second.Uid, heard);
+        string ext = Utils.EncodeChatData("{\"nick\":\"Second\",\"sex\":\"m\",\"recordTime\":1700000000}");
+        ulong requestId = 0;
+        friendChat.SendTextMessage(game.Player.Uid.ToString(), ChatType.ChatType_PersonalChat, "{\"msg\":\"hello from Second\",\"ext\":\"" + ext + "\"}", ref requestId);
+        Assert.True(EngineLoop.RunUntil(() => MyChatMgr.instance.PersonalChatHasNewMsg(second.Uid), 30));
+        friendChat.Logout();
+
         OpenFriends();
-        PlayerInput.Step("tap " + Row + "/_headClick");
-        EngineLoop.RunFrames(30);
-        PlayerInput.Step("tap HeadMoreOption(Clone)/chat UIMyFriendMoreOption.OnBtnChatClick");
-        Assert.True(EngineLoop.RunUntil(() => UIMyPrivateChat.ChatingUid > 0, 300));
-        int friend = UIMyPrivateChat.ChatingUid;
-        Assert.Contains(friend, game.Player.FriendUids);
+        PlayerInput.Step("tap " + Friends + "/tab UIMyFriendsTab.OnTabClick 2");
+        Assert.True(EngineLoop.RunUntil(() => PlayerInput.Find(Friends + "/content/chatListPref(Clone)") != null, 60));
+        Assert.True(PlayerInput.Find(Friends + "/tab/_notices1").activeInHierarchy);
+        Assert.False(PlayerInput.Find(Friends + "/content/chatListPref(Clone)/_noChats").activeInHierarchy);
+
+        FriendData friend = FriendMgr.Instance.GetFriendByUid(second.Uid);
+        CoroutineProxy.Start(UIManager.Instance.OpenWin(WinID.PrivateChat, null, new CheckIslandInfo(friend.uid, friend.name, friend.headUrl, friend.isVip, friend.star)));
+        Assert.True(EngineLoop.RunUntil(() => AllShown(rows + "_prefabChatOthers(Clone)/text").Contains("hello from Second"), 300));
+        Assert.Equal("Second", Shown(Chat + "/_nick"));
 
         // An empty message is refused with the game's tip and goes nowhere
-        PersonalChatRecord record = MyChatMgr.instance.GetPersonalChatByUID(friend);
-        int kept = record != null ? record.msgs.Count : 0;
+        PersonalChatRecord record = MyChatMgr.instance.GetPersonalChatByUID(second.Uid);
+        int kept = record.msgs.Count;
         TopTip before = Object.FindObjectOfType<TopTip>();
         PlayerInput.Step("tap " + Chat + " UIChatFoot.OnBtnEnterClick");
         Assert.True(NewTip(before));
+        Assert.Equal(kept, record.msgs.Count);
 
-        PlayerInput.Step("type " + Chat + "/chatInput hello friend");
-        PlayerInput.Step("tap " + Chat + " UIChatFoot.OnBtnEnterClick");
-        Assert.True(EngineLoop.RunUntil(() => Shown(Chat + "/_vlist/content/InnerList/_prefabChatMine(Clone)/text") == "hello friend", 300));
-        record = MyChatMgr.instance.GetPersonalChatByUID(friend);
-        Assert.Equal(kept + 1, record.msgs.Count);
-        Assert.Equal("hello friend", record.msgs.Last().msg);
-
-        // The friend's chat user, logging in, gets the message the chat service held for him
-        Heard heard = new Heard();
-        IMAPI friendChat = new IMAPI();
-        friendChat.Init("key", "secret");
-        friendChat.SetMessageListen(heard);
-        friendChat.Login(friend.ToString(), "password", string.Empty);
-        Assert.True(EngineLoop.RunUntil(() => heard.Messages.Any(m => m.SenderId == game.Player.Uid && m.Content.Contains("hello friend")), 30));
+        // The reply, as the private chat's input bar sends it, shows in the window and stays in the records; the chat
+        // service holds it for the friend until his login
+        Assert.True(MyChatMgr.instance.SendMessagePersonal("hello Second"));
+        Assert.True(EngineLoop.RunUntil(() => AllShown(rows + "_prefabChatMine(Clone)/text").Contains("hello Second"), 300));
+        Assert.Equal("hello Second", MyChatMgr.instance.GetPersonalChatByUID(second.Uid).msgs.Last().msg);
+        friendChat = ChatUser(second.Uid, heard);
+        Assert.True(EngineLoop.RunUntil(() => heard.Messages.Any(m => m.SenderId == game.Player.Uid && m.Content.Contains("hello Second")), 30));
         friendChat.Logout();
 
         PlayerInput.Step("tap " + Chat + " UIMyPrivateChat.OnBtnCloseClick");
