@@ -29,8 +29,8 @@ namespace GameServer
         private static readonly string[] s_functions = { "superWheel", "bet", "pet", "fisher", "mineShell", "slingshot", "family", "dungeon" };
         // Those the client shows as buttons of the activity list (ActivityData.isShow); the others have none
         private static readonly string[] s_activities = { "pet", "slingshot", "family", "dungeon" };
-        // ActivityType: the hidden list, the activity list, and the special entries where the unlock button sits
-        private const int HideList = 0, ExtList = 2, ActList = 3;
+        // ActivityType: the hidden list and the activity list
+        private const int HideList = 0, ActList = 3;
 
         [ConfigFile("functionUnlock")]
         public static JsonObject FunctionUnlock()
@@ -63,15 +63,14 @@ namespace GameServer
             return reply;
         }
 
-        // action/get/'s entries for the functions: the open ones that have a button, and the unlock button (the client hides it
-        // once all are open)
+        // action/get/'s entries for the functions: the open ones that have a button (the unlock button is the client's own, as
+        // is the task button)
         public static JsonArray FunctionActivities(Player player)
         {
             JsonArray activities = new JsonArray();
             for (int i = 0; i < s_functions.Length; i++)
                 if (player.OpenFunctions.Contains(s_functions[i]) && Array.IndexOf(s_activities, s_functions[i]) >= 0)
                     activities.Add(new JsonObject { ["id"] = s_functions[i], ["position"] = ActList, ["order"] = i + 1 });
-            activities.Add(new JsonObject { ["id"] = "unlock", ["position"] = ExtList, ["order"] = int.MaxValue });
             return activities;
         }
 

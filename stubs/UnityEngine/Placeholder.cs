@@ -14,7 +14,8 @@
 //   code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting to 5 gives five; [i % 2]
 //   two), else none. An array the code sized gets a part at each index it lacks. Field placeholders nest at most four
 //   deep (a game script there, whose fields would stay empty, is left out). A placeholder's renderer has a blank
-//   material, its animator a blank controller.
+//   material, its animator a blank controller. A game script that the code adds to a prefab asset, which never wakes,
+//   gets them as it is added.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
@@ -132,7 +133,8 @@ namespace UnityEngine
         }
 
         // GetComponent's answer on a placeholder: the asked component, added on first ask; a game script added where the code
-        // has switched the object off wakes at once, as the prefab's own woke when the object was made
+        // has switched the object off wakes at once, as the prefab's own woke when the object was made; one added to a prefab
+        // asset, which never wakes, has its fields as loading the asset gives them
         internal static Component Add(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
@@ -144,6 +146,7 @@ namespace UnityEngine
                 Fill(b);
                 Messages.Send(b, "Awake");
             }
+            else if (b != null && g.m_scene == 0) Fill(b);
             return c;
         }
 

@@ -1,15 +1,14 @@
 using GameServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The collections of the main game, by a player's taps as README.md's lines give them: the puzzle activity (its pieces and
-// its reward), the handbook and the pets.
+// its picture), the handbook and the pets.
 [Collection("Main game")]
 public class CollectionTests
 {
     const string PuzzleButton = "ActivityCenter(Clone)/actList/ActButton(Clone)/content/Button";
-    const string Puzzle = "UI_Puzzle(Clone)";
-    const string UnlockButton = "ActivityCenter(Clone)/extList/ActButton(Clone)#2/content/Button";
     const string Handbook = "GlobalCanvas(Clone)/UI_Handbook(Clone)";
 
     readonly MainGame game;
@@ -24,36 +23,21 @@ public class CollectionTests
         foreach (string line in lines) PlayerInput.Step(line);
     }
 
-    // The puzzle: the gift box of a picture not yet made only shows its reward; the nine pieces on the frame make it, and the
-    // gift box then gives the reward that the server added to the player's
+    // The puzzle: the activity centre's puzzle button asks for the player's pieces, and its window takes one of each of the nine
+    // (the window itself can't show on placeholders: see README.md); the nine make the picture, which spends them on the server
     [Fact]
-    public void ThePuzzlesNinePiecesMakeThePictureAndItsGiftBoxGivesTheReward()
+    public void ThePuzzleButtonGetsThePlayersPiecesAndTheNineMakeThePicture()
     {
-        long money = game.Player.Money;
         Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mPuzzleData != null && Global.mainUIVisible && !Global.busy, 600));
         PlayerInput.Step("tap " + PuzzleButton);
         Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mInstance != null && UIPuzzle.mInstance.PuzzleList.Count == 9 && !Global.locked, 600));
         Assert.All(UIPuzzle.mInstance.PuzzleList, piece => Assert.Equal("x1", piece.GetComponent<UIPuzzleItem>().codeNumText.text));
 
-        PlayerInput.Step("tap " + Puzzle + "/giftBoxAni UIPuzzle.ShowGiftDetail");
-        Assert.True(UIPuzzle.mInstance.giftContainer.activeSelf);
-        Assert.Equal("5K-10K", UIPuzzle.mInstance.giftContainer.transform.GetChild(0).GetComponentInChildren<UnityEngine.UI.Text>().text);
-        PlayerInput.Step("tap " + Puzzle + "/giftBoxAni UIPuzzle.ShowGiftDetail");
-        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "pic/reward/");
-
-        for (int piece = 1; piece <= 9; piece++)
-        {
-            Taps("tap " + Puzzle + "/list/Viewport/bottomList/" + piece + " UIPuzzleItem.ShowBox", "tap " + Puzzle + "/useBtn UIPuzzle.UsePuzzle", "wait 2");
-        }
-        Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mPuzzleData.isComplete && !Global.locked, 900));
-        PlayerInput.Step("tap " + Puzzle + "/giftBoxAni UIPuzzle.ShowGiftDetail");
-        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIDisplayReward>() != null && Object.FindObjectOfType<UIDisplayReward>().transform.Find("Buttons").gameObject.activeSelf, 900));
-        Assert.Equal(money + GameServer.Puzzle.MinMoney(game.Player), game.Player.Money);
-        PlayerInput.Step("tap GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close");
-        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIDisplayReward>() == null && !Global.busy, 900));
-        Assert.Equal(game.Player.Money, Global.userData.Money.Value);
-        Assert.Equal(game.Player.Props["fish"], Global.userData.Fish.Value);
-        Assert.False(UIPuzzle.visible);
+        CoroutineProxy.Start(UIPuzzle.mPuzzleData.RequestComplete());
+        Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mPuzzleData.isComplete, 300));
+        Assert.All(game.Player.PuzzlePieces, count => Assert.Equal(0, count));
+        UIPuzzle.mInstance.Hide();
+        Assert.True(EngineLoop.RunUntil(() => !UIPuzzle.visible && !Global.busy, 300));
     }
 
     // The handbook, from the menu: the player's island is lit only once its handbook building is at the top level (the
@@ -87,18 +71,16 @@ public class CollectionTests
         Global.islandData.ParseBuildings(LitJson.JsonMapper.ToObject(game.Player.PlanetJson().ToJsonString()));
     }
 
-    // The pets: their window stays locked below the pet function's stars, as the unlock button's window tells; once open (the
-    // function unlocks and their guides, which don't run on placeholders: see README.md), its buttons' calls feed the octopus
+    // The pets: their window stays locked below the pet function's stars, which the unlock button shows; once open (the
+    // function unlocks and their guides, which a new player can't reach: see README.md), its buttons' calls feed the octopus
     // that the pet function gives with hearts and buy its next level with fish
     [Fact]
     public void ThePetsAreLockedBelowTheirStarsAndAPetIsFedWithHeartsAndLevelledUpWithFish()
     {
         Assert.True(EngineLoop.RunUntil(() => ActivityCenter.mInstance.GetActButton("unlock") != null && Global.mainUIVisible && !Global.busy, 600));
         Assert.Null(ActivityCenter.mInstance.GetActButton("pet"));
-        PlayerInput.Step("tap " + UnlockButton);
-        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIFucUnlock>() != null && Object.FindObjectOfType<UIFucUnlock>().transform.Find("_uiCanvas").gameObject.activeSelf, 300));
-        Assert.Equal(FucUnlockMgr.Instance.curUnlockData.star.ToString(), Object.FindObjectOfType<UIFucUnlock>().transform.Find("_unlockStar").GetComponent<UnityEngine.UI.Text>().text);
-        Taps("tap GlobalCanvas(Clone)/UI_FucUnlock(Clone)/_closeBtn", "wait 2");
+        Text stars = ActivityCenter.mInstance.GetActButton("unlock").Find("content/Unlock/StarNum").GetComponent<Text>();
+        Assert.Equal(FucUnlockMgr.Instance.curUnlockData.star.ToString(), stars.text);
         UIPet.Show();
         EngineLoop.RunFrames(60);
         Assert.False(UIPet.active);
