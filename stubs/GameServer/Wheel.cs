@@ -87,7 +87,8 @@ namespace GameServer
             player.SuperWheelSpins--;
             JsonObject reply = Spin(request, player, multiple, slot, player.SuperWheelType, SuperWheelStep(player.SuperWheelType) * (slot + 1));
             JsonObject data = reply["data"].AsObject();
-            data["type"] = data["rewardType"] = player.SuperWheelType;
+            data["type"] = player.SuperWheelType;
+            data["rewardType"] = player.SuperWheelType;
             data["remainNum"] = player.SuperWheelSpins;
             return reply;
         }

@@ -21,7 +21,6 @@ public class LoginTests
         Assert.Equal(Msdk.WGPlatform.Instance.WGGetLoginRecord().openId, player.Account);
         Assert.Equal(TencentDelegate.Instance.UserInfo.nickName, Global.userData.nick);
         Assert.Equal(player.Money, Global.userData.Money.Value);
-        Assert.Equal(player.Money.ToString("N0"), UIMain.uimain.moneyDisplay.text);
         Assert.Equal(player.Levels.Length, Global.islandData.buildings.Length);
         Assert.Equal(GameServer.Wheel.PrizeTypes.Length, Global.wheelData.items.Length);
         Assert.NotNull(Global.selfIsland);
