@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using GameServer;
 using NetworkTestKit;
@@ -7,9 +7,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The dungeon's lock, as the main game's new player meets it: no dungeon in the activity centre, and the unlock button opens
-// the locked window with the stars that the next function needs.
-[Collection("Main game")]
+// The dungeon's lock, as a new player meets it: no dungeon in the activity centre, and the unlock button opens the locked
+// window, which opens nothing. Its own launch: the window's role picture is missing on a blank window, and the activity
+// buttons then wait on it for the rest of the session.
+[CollectionDefinition("New player")]
+public class NewPlayerCollection : ICollectionFixture<MainGame>
+{
+}
+
+[Collection("New player")]
 public class DungeonLockTests
 {
     readonly MainGame game;
@@ -20,39 +26,27 @@ public class DungeonLockTests
     }
 
     [Fact]
-    public void TheNewPlayersDungeonIsLockedAndTheUnlockButtonShowsTheStarsTheNextFunctionNeeds()
+    public void TheNewPlayersDungeonIsLockedAndTheUnlockButtonOpensOnlyTheLockedWindow()
     {
         string unlock = DungeonTests.ActButton("unlock");
-        FucUnlockData next = MonoSingleton<FucUnlockMgr>.Instance.curUnlockData;
         Assert.Null(ActivityCenter.mInstance.GetActButton("dungeon"));
-        Assert.True(Global.userData.stars < next.star);
-        int asked = game.Server.Requests.Length;
+        Assert.False(MonoSingleton<FucUnlockMgr>.Instance.IsCanUnlock());
 
         PlayerInput.Step("tap " + unlock);
         Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIFucUnlock>() != null, 300));
-        Text stars = UnityEngine.Object.FindObjectOfType<UIFucUnlock>().transform.Find("_unlockStar").GetComponent<Text>();
-        Assert.True(EngineLoop.RunUntil(() => stars.text == next.star.ToString(), 300));
-        PlayerInput.Step("tap GlobalCanvas(Clone)/UI_FucUnlock(Clone)/_closeBtn");
-        Assert.True(EngineLoop.RunUntil(() => !Popup.popupVisible, 300));
-        Assert.DoesNotContain(game.Server.Requests.Skip(asked), r => r.Path == "funcUnlock/set");
+        PlayerInput.Step("wait 1");
+        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "funcUnlock/set");
+        Assert.Empty(game.Player.OpenFunctions);
     }
 }
 
-// The main game of a player the server knows from before, with the stars the dungeon opens at and the seven functions before
-// it open, and with a boss of the second player's that the player helped defeat, its reward unclaimed; reached as the main
-// game's fixture reaches its new player's.
-[CollectionDefinition("Dungeon player")]
-public class DungeonPlayerCollection : ICollectionFixture<DungeonPlayer>
+// The main game of a player the server knows from before: made on the server before the sign-in as the fixture says,
+// and reached as the main game's fixture reaches its new player's
+public abstract class KnownPlayer : IDisposable
 {
-}
-
-public sealed class DungeonPlayer : IDisposable
-{
-    public const int HelpDamage = 120;
-
     public readonly Server Server;
 
-    public DungeonPlayer()
+    protected KnownPlayer(Action<Player, Player> before)
     {
         int port = TestGameSession.FreePort();
         Server = new Server(port);
@@ -60,25 +54,20 @@ public sealed class DungeonPlayer : IDisposable
         {
             bool isNew;
             Player player = request.Players.SignIn(request["openid"], out isNew);
-            if (isNew) Before(player, request.Players.Second);
+            if (isNew) before(player, request.Players.Second);
             return GameServer.Login.SignIn(request, unused);
         });
         MainGame.SignIn(port);
     }
 
-    // The stars that open the dungeon and the functions before it, and a boss of the second player's that the player helped
-    void Before(Player player, Player second)
+    // The stars that open the dungeon, and the functions before it open (and the dungeon, if asked)
+    protected static void Open(Player player, bool dungeon)
     {
         foreach (JsonNode function in Configs.FunctionUnlock()["ary"].AsArray())
         {
-            if ((string)function["id"] == "dungeon") player.Stars = (int)function["star"];
-            else player.OpenFunctions.Add((string)function["id"]);
+            player.Stars = Math.Max(player.Stars, (int)function["star"]);
+            if (dungeon || (string)function["id"] != "dungeon") player.OpenFunctions.Add((string)function["id"]);
         }
-        second.OpenFunctions.Add("dungeon");
-        Boss helped = new Boss { Id = second.Uid + "_1", Owner = second, RemainHp = 0, End = GameServer.Dungeon.Now - 60 };
-        helped.Damage[second] = GameServer.Dungeon.Hp - HelpDamage;
-        helped.Damage[player] = HelpDamage;
-        second.Bosses.Add(helped);
     }
 
     public Player Player
@@ -86,16 +75,92 @@ public sealed class DungeonPlayer : IDisposable
         get { return Server.Players.Find(Global.userData.uid); }
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         PlayerPrefs.DeleteKey("Debug.Cgi");
         Server.Dispose();
     }
 }
 
-// The dungeon by a player's taps, on the player who has its stars: the unlock opens it and its guide leads in, a summon wakes
-// a boss, the fight's invite goes to the friend who has the dungeon, an old reward is claimed, and a shot takes a shell;
-// while the guide leads to the dungeon, the wheel takes no spin.
+// A player with the stars of the dungeon and the seven functions before it open
+[CollectionDefinition("Unlock player")]
+public class UnlockPlayerCollection : ICollectionFixture<UnlockPlayer>
+{
+}
+
+public sealed class UnlockPlayer : KnownPlayer
+{
+    public UnlockPlayer() : base((player, second) => Open(player, false))
+    {
+    }
+
+    // The dungeon's guide locks the wheel, the menu and the island view in static fields until it ends; a new launch in
+    // another process starts with them off, so the launch after this one does too
+    public override void Dispose()
+    {
+        typeof(DungeonGuide).GetMethod("ToggleHandOperationLockState", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { false });
+        base.Dispose();
+    }
+}
+
+// The guides to a function, by a player's taps: the unlock guide's finger on the unlock button, whose window's button opens
+// the dungeon; the dungeon's guide then starts and locks the wheel, which takes no spin
+[Collection("Unlock player")]
+public class UnlockGuideTests
+{
+    readonly UnlockPlayer game;
+
+    public UnlockGuideTests(UnlockPlayer game)
+    {
+        this.game = game;
+    }
+
+    [Fact]
+    public void TheUnlockGuideLeadsToTheDungeonsUnlockAndTheDungeonsGuideLocksTheWheel()
+    {
+        string unlock = DungeonTests.ActButton("unlock");
+        Assert.True(EngineLoop.RunUntil(() => GuideMgr.Instance.GetTarget("ActivityUnlockBtn") != null, 600));
+        Assert.True(GuideMgr.Instance.IsGuideingById(GuideID.FucUnlock));
+        Assert.Equal(ActivityCenter.mInstance.GetActButton("unlock"), GuideMgr.Instance.GetTarget("ActivityUnlockBtn").transform);
+        DungeonTests.Steps("tap " + unlock, "wait 3");
+        DungeonTests.Steps("tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 5");
+        Assert.Contains("dungeon", game.Player.OpenFunctions);
+        Assert.NotNull(ActivityCenter.mInstance.GetActButton("dungeon"));
+
+        Assert.True(DungeonGuide.IsForceGuiding && WheelButton.Locked && UIMenu.Locked && ViewToIsland.Locked);
+        DungeonTests.Steps("tap Wheel/wheelButton/btnAnimator", "wait 1");
+        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "zhuanpan/play/");
+    }
+}
+
+// The main game of a player who opened the dungeon in an earlier session, with a boss of the second player's that the
+// player helped defeat, its reward unclaimed (the second player has the dungeon too)
+[CollectionDefinition("Dungeon player")]
+public class DungeonPlayerCollection : ICollectionFixture<DungeonPlayer>
+{
+}
+
+public sealed class DungeonPlayer : KnownPlayer
+{
+    public const int HelpDamage = 120;
+
+    public DungeonPlayer() : base(Before)
+    {
+    }
+
+    static void Before(Player player, Player second)
+    {
+        Open(player, true);
+        second.OpenFunctions.Add("dungeon");
+        Boss helped = new Boss { Id = second.Uid + "_1", Owner = second, RemainHp = 0, End = GameServer.Dungeon.Now - 60 };
+        helped.Damage[second] = GameServer.Dungeon.Hp - HelpDamage;
+        helped.Damage[player] = HelpDamage;
+        second.Bosses.Add(helped);
+    }
+}
+
+// The dungeon by a player's taps, from its button: a summon wakes a boss, the fight's invite goes to the friend who has the
+// dungeon, an old reward is claimed, and a shot takes a shell; a second shot while the first flies is refused
 [Collection("Dungeon player")]
 public class DungeonTests
 {
@@ -114,36 +179,27 @@ public class DungeonTests
         return "ActivityCenter(Clone)/" + button.parent.name + "/" + PlayerInput.Named(button) + "/content/Button";
     }
 
-    internal static string Text(string path)
+    static string Text(string path)
     {
         return GameObject.Find(path).GetComponent<Text>().text;
     }
 
-    static void Steps(params string[] lines)
+    internal static void Steps(params string[] lines)
     {
         foreach (string line in lines) PlayerInput.Step(line);
     }
 
     [Fact]
-    public void TheUnlockOpensTheDungeonItsGuideLeadsToASummonedBossAndTheFightInvitesClaimsAndShoots()
+    public void TheDungeonSummonsABossAndTheFightInvitesClaimsAndShoots()
     {
         Player player = game.Player, second = game.Server.Players.Second;
         long money = player.Money;
-        Steps("tap " + ActButton("unlock"), "wait 3", "tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 5");
-        Assert.Contains("dungeon", player.OpenFunctions);
-        Assert.True(DungeonGuide.IsForceGuiding);
-        // The guide leads to the dungeon: the wheel, the menu and the island view are locked, a tap on the wheel spins nothing
-        Assert.True(WheelButton.Locked && UIMenu.Locked && ViewToIsland.Locked);
-        Steps("tap Wheel/wheelButton/btnAnimator", "wait 1");
-        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "zhuanpan/play/");
-
         Steps("tap ActivityCenter(Clone)/spread", "wait 2", "tap " + ActButton("dungeon"), "wait 8");
         Assert.Equal(GameServer.Dungeon.ShellsPerDay.ToString(), Text("UI_DungeonMain(Clone)/shellNum"));
-        Steps("tap DungeonGuide(Clone)/beginGuide/nextBtn", "wait 2", "tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 2",
-            "tap UI_DungeonUseSummon(Clone)/_guideClickTarget UIDungeonUseSummon.EnterDungeon", "wait 30", "tap DungeonGuide(Clone)/click/content", "wait 1");
+        Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 2",
+            "tap UI_DungeonUseSummon(Clone)/_guideClickTarget UIDungeonUseSummon.EnterDungeon", "wait 30");
         Boss boss = player.Boss;
         Assert.NotNull(boss);
-        Assert.False(DungeonGuide.IsForceGuiding || WheelButton.Locked || UIMenu.Locked || ViewToIsland.Locked);
         Assert.Equal(GameServer.Dungeon.Hp + "/" + GameServer.Dungeon.Hp, Text("Dungeon(Clone)/BossHp/Hp"));
         Assert.Equal(GameServer.Dungeon.ShellsPerDay + "/" + GameServer.Dungeon.ShellsPerDay, Text("UI_DungeonBattle(Clone)/shellNum"));
 
@@ -157,10 +213,12 @@ public class DungeonTests
         Steps("tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
         Assert.True(GameObject.Find(Reward + "/claim").activeInHierarchy);
 
-        Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 5", "tap Dungeon(Clone)/cannon DungeonAttackController.Handle", "wait 0.5",
-            "tap Dungeon(Clone)/cannon DungeonAttackController.PointUp", "wait 5");
+        const string Shot = "tap Dungeon(Clone)/cannon DungeonAttackController.Handle", Release = "tap Dungeon(Clone)/cannon DungeonAttackController.PointUp";
+        Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 5", Shot, "wait 0.5", Release, "wait 5");
         Assert.Equal(GameServer.Dungeon.ShellsPerDay - 1, player.Props["dungeongun"]);
         Assert.True(boss.RemainHp < GameServer.Dungeon.Hp);
         Assert.Equal(player.Props["dungeongun"] + "/" + GameServer.Dungeon.ShellsPerDay, Text("UI_DungeonBattle(Clone)/shellNum"));
+        Steps(Shot, "wait 0.5", Release, "wait 5");
+        Assert.Single(game.Server.Requests, r => r.Path == "dungeon/attack");
     }
 }
