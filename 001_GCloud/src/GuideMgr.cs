@@ -547,17 +547,18 @@ public class GuideMgr : MonoBehaviour
         foreach (GuideBase item in _guideList.Values)
         {
             _curGuide = item;
-            ClearUIGrid();
-            _guideCoroutine = StartCoroutine(_curGuide.StartGuide());
             break;
         }
         if (_curGuide != null)
         {
             UIGuide.CurrentGuide = _curGuide.GetGuideID().ToString();
             _guideEvents.Clear();
-            // The guide is removed from the queue once it starts. Clearing the events here means a
+            // The guide leaves the queue before it starts: its first step runs at once and may end
+            // it, and ExitGuide then starts the next queued one. Clearing the events here means a
             // new guide never sees flags left by the previous one.
             _guideList.Remove(_curGuide.GetGuideID());
+            ClearUIGrid();
+            _guideCoroutine = StartCoroutine(_curGuide.StartGuide());
         }
     }
 
