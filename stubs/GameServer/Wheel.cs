@@ -131,19 +131,12 @@ namespace GameServer
                 player.Shield = Math.Min(MaxShield, player.Shield + multiple);
                 data["shield"] = player.Shield;
             }
-            else if (type == "fire") data["fireTarget"] = Target(request.Players.Second);
-            else if (type == "steal") data["stealTarget"] = new JsonArray(Target(request.Players.Second), Target(request.Players.Second), Target(request.Players.Second));
+            else Attack.Prize(request, player, type, multiple, data);
             data["money"] = player.Money;
             data["tili"] = player.Energy;
             JsonObject reply = Reply.Ok();
             reply["data"] = data;
             return reply;
-        }
-
-        // A player's island as a target: who it is and its buildings
-        static JsonObject Target(Player target)
-        {
-            return new JsonObject { ["uid"] = target.Uid, ["name"] = target.Name, ["cur_pic"] = target.Head, ["fbpic"] = target.Picture, ["money"] = target.Money, ["star"] = target.Stars, ["planet"] = target.PlanetJson() };
         }
 
         // A refused spin tells the energy the player has, which the client shows again
