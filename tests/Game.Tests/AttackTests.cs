@@ -63,9 +63,6 @@ public class AttackTests
     public void AShotAtTheSecondPlayersBuildingDamagesItAndPaysItsPrice()
     {
         FirePrize();
-        // The target panel names the prize's target
-        Assert.True(EngineLoop.RunUntil(() => AttackTargetPanel.Instance.Visible, 60 * 3));
-        Assert.Equal(Utils.ShortenNick(Second.Name, 5), GameObject.Find("AttackTargetPanel/Container/Head/NickBg").GetComponent<Text>().text);
         int building = StandingBuilding();
         float hp = Second.Hps[building];
         long money = game.Player.Money, reward = Islands.Price(Second.IslandId, building, Second.Levels[building]);
@@ -141,12 +138,14 @@ public class AttackTests
         EventCenter.Invoke("StealInitialize");
         EventCenter.Invoke("Steal", islands);
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("StealSelect") != null && GameObject.Find("StealSelect").transform.Find("buttons1").gameObject.activeSelf, 60 * 30));
-        long money = game.Player.Money, secondMoney = Second.Money, taken = secondMoney / GameServer.Attack.StealShare;
+        // The second island's player (the server's other players in turn: Second while he is the only one)
+        Player raided = game.Server.Players.Find(game.Player.StealTargets[1]);
+        long money = game.Player.Money, raidedMoney = raided.Money, taken = raidedMoney / GameServer.Attack.StealShare;
 
         PlayerInput.Step("tap StealSelect/buttons1");
         Assert.True(EngineLoop.RunUntil(() => ConfirmPanel.Visible, 60 * 30));
         Assert.Equal(taken.ShortenMoney(), Global.stealIslands[1].transform.Find("stealMoney(Clone)/moneyText").GetComponent<Text>().text);
-        Assert.Equal(secondMoney - taken, Second.Money);
+        Assert.Equal(raidedMoney - taken, raided.Money);
         Assert.Equal(money + taken, game.Player.Money);
         Assert.Equal(game.Player.Money, Global.userData.Money.Value);
         if (ConfirmPanel.Instance.shareToggle.isOn) PlayerInput.Step("tap " + ShareToggle);

@@ -4,13 +4,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The fun prop cards from the island's entrances: a held police card run and its countdown, and a card held by none, whose
-// purchase the player's diamonds don't cover.
+// The fun prop cards: a held police card run and its countdown, and a card held by none, whose purchase the player's diamonds
+// don't cover. The island's entrances to them are buttons that only the prefab lists (FunPropEntranceRoot.entrances), so a
+// blank island has none: each test opens the card as an entrance's click does.
 [Collection("Main game")]
 public class PropsTests
 {
-    const string Entrance = "GlobalCanvas(Clone)/UI_Island(Clone)/FunPropContainer/FunPropEntrance/entrances";
-
     readonly MainGame game;
 
     public PropsTests(MainGame game)
@@ -30,21 +29,23 @@ public class PropsTests
         return path;
     }
 
-    // The card's entrance, once the game start's funWay/detail/ has opened it
-    static string OpenEntrance(FunPropType card)
+    // The card's window, as its entrance's click opens it (FunPropEntranceRoot.OnEntranceClick), once the game start's
+    // funWay/detail/ has opened the card
+    static void OpenCard(FunPropType card)
     {
-        Assert.True(EngineLoop.RunUntil(() => MonoSingleton<FunPropMgr>.Instance.IsFunPropOpen(card) && GameObject.Find(Entrance + (int)card) != null, 60 * 10));
-        return Entrance + (int)card;
+        FunPropMgr props = MonoSingleton<FunPropMgr>.Instance;
+        Assert.True(EngineLoop.RunUntil(() => props.IsFunPropOpen(card), 60 * 10));
+        UIFunPropDetail.Show(props.GetFunPropData(card));
     }
 
     [Fact]
-    public void AHeldPoliceCardRunsFromTheIslandAndShowsItsCountdown()
+    public void AHeldPoliceCardRunsAndShowsItsCountdown()
     {
         // The player holds one police card, as a reward gives it
         game.Player.Props["police"] = 1;
         Global.userData.FunProp_Police.Value = 1;
 
-        PlayerInput.Step("tap " + OpenEntrance(FunPropType.Police));
+        OpenCard(FunPropType.Police);
         UIFunPropUse use = null;
         Assert.True(EngineLoop.RunUntil(() => (use = Window<UIFunPropUse>()) != null, 60 * 3));
         PlayerInput.Step("tap " + Path(use) + "/ensureBtn");
@@ -53,7 +54,7 @@ public class PropsTests
         Assert.Equal(0, game.Player.Props["police"]);
 
         // The running card's window counts down its eight hours and tells its uses
-        PlayerInput.Step("tap " + OpenEntrance(FunPropType.Police));
+        OpenCard(FunPropType.Police);
         UIFunPropUsing running = null;
         Assert.True(EngineLoop.RunUntil(() => (running = Window<UIFunPropUsing>()) != null, 60 * 3));
         EngineLoop.RunFrame();
@@ -68,7 +69,7 @@ public class PropsTests
     public void ACardHeldByNoneOpensItsPurchaseAndTooFewDiamondsOpenTheirs()
     {
         Assert.Equal(0, Global.userData.FunProp_Mercy.ValueInt);
-        PlayerInput.Step("tap " + OpenEntrance(FunPropType.Mercy));
+        OpenCard(FunPropType.Mercy);
         UIFunPropBuy buy = null;
         Assert.True(EngineLoop.RunUntil(() => (buy = Window<UIFunPropBuy>()) != null, 60 * 3));
         Assert.Equal(Props.CardPrice.ToString(), buy.transform.Find("text_greenBtn").GetComponent<Text>().text);
