@@ -146,7 +146,8 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
         }
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, routine); }
-        public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, routine); }
+        // A null routine stops nothing, as the engine does
+        public void StopCoroutine(Coroutine routine) { if (routine != null) EngineLoop.StopCoroutines(this, routine); }
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }

@@ -36,43 +36,6 @@ public class IslandTests
         CloseBuildPanel();
     }
 
-    // With every building at its top level the game finds the next island (userplanet/next/): its window offers a share
-    // (declined here), the camera flies over the map, and the player lands on the new island, its buildings to build anew
-    [Fact]
-    public void CompletingTheIslandTakesThePlayerToTheNextOneWithNothingBuilt()
-    {
-        Player player = game.Player;
-        int island = player.IslandId;
-        long cost = 0;
-        for (int building = 0; building < Player.BuildingCount; building++)
-            for (int level = player.Levels[building] + 1; level <= Player.BuildingMaxLevel; level++) cost += Islands.Price(island, building, level);
-        // Whatever other jobs spent, the player has earned enough (the first build's reply tells the client)
-        player.Money = Math.Max(player.Money, cost);
-        OpenBuildPanel();
-        for (int building = 0; building < Player.BuildingCount; building++)
-            while (Global.islandData.buildings[building] < Player.BuildingMaxLevel)
-            {
-                int before = Global.islandData.buildings[building];
-                PlayerInput.Step("tap " + Panel + "buildButtons" + building);
-                Assert.True(EngineLoop.RunUntil(() => Global.islandData.buildings[building] > before && !Global.busy, 600));
-            }
-        // A building at its top level can't be bought again: its button is locked
-        Assert.False(GameObject.Find(Panel + "buildButtons0").GetComponent<Button>().interactable);
-
-        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UINewIsland(Clone)/confirmBtn") != null && !Global.locked, 1200));
-        Assert.Equal(island + 1, player.IslandId);
-        PlayerInput.Step("tap UINewIsland(Clone)/shareToggle");
-        PlayerInput.Step("tap UINewIsland(Clone)/confirmBtn UIFindNewIsland.OnConfirm");
-        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("GlobalCanvas(Clone)/UI_ToShare(Clone)/CancelBtn") != null, 300));
-        PlayerInput.Step("tap GlobalCanvas(Clone)/UI_ToShare(Clone)/CancelBtn");
-        Assert.True(EngineLoop.RunUntil(() => Global.islandData.islandId == island + 1 && Global.camera.status == CameraStatus.Play && !Global.busy, 3600));
-        Assert.Equal(new int[Player.BuildingCount], Global.islandData.buildings);
-        Assert.Equal(Islands.Price(island + 1, 0, 1), Global.islandData.prices[0, 0]);
-
-        PlayerInput.Step("tap " + Panel + "closeBtn");
-        Assert.False(UIIslandUpgrade.Visible);
-    }
-
     // The menu's Map flies the camera over the big map, where the island's ship is locked till fishing opens; the map's aerial
     // view shows how far the player has come, and two fingers pinching together zoom it out
     [Fact]
@@ -120,5 +83,61 @@ public class IslandTests
     static string Text(string part)
     {
         return GameObject.Find(Panel + part).GetComponent<Text>().text;
+    }
+}
+
+// The next island, in a launch of its own: on placeholders its landing leaves the big map standing (a camera clip's event,
+// which a blank clip never fires, takes it down), which jobs after it would stand on
+[CollectionDefinition("Next island player")]
+public class NextIslandPlayerCollection : ICollectionFixture<MainGame>
+{
+}
+
+[Collection("Next island player")]
+public class NextIslandTests
+{
+    const string Panel = "UIIslandUpgrade(Clone)/";
+    readonly MainGame game;
+
+    public NextIslandTests(MainGame game)
+    {
+        this.game = game;
+    }
+
+    // With every building at its top level the game finds the next island (userplanet/next/): its window offers a share
+    // (declined here), the camera flies over the map, and the player lands on the new island, its buildings to build anew
+    [Fact]
+    public void CompletingTheIslandTakesThePlayerToTheNextOneWithNothingBuilt()
+    {
+        Player player = game.Player;
+        int island = player.IslandId;
+        long cost = 0;
+        for (int building = 0; building < Player.BuildingCount; building++)
+            for (int level = player.Levels[building] + 1; level <= Player.BuildingMaxLevel; level++) cost += Islands.Price(island, building, level);
+        // Whatever other jobs spent, the player has earned enough (the first build's reply tells the client)
+        player.Money = Math.Max(player.Money, cost);
+        IslandTests.OpenBuildPanel();
+        for (int building = 0; building < Player.BuildingCount; building++)
+            while (Global.islandData.buildings[building] < Player.BuildingMaxLevel)
+            {
+                int before = Global.islandData.buildings[building];
+                PlayerInput.Step("tap " + Panel + "buildButtons" + building);
+                Assert.True(EngineLoop.RunUntil(() => Global.islandData.buildings[building] > before && !Global.busy, 600));
+            }
+        // A building at its top level can't be bought again: its button is locked
+        Assert.False(GameObject.Find(Panel + "buildButtons0").GetComponent<Button>().interactable);
+
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UINewIsland(Clone)/confirmBtn") != null && !Global.locked, 1200));
+        Assert.Equal(island + 1, player.IslandId);
+        PlayerInput.Step("tap UINewIsland(Clone)/shareToggle");
+        PlayerInput.Step("tap UINewIsland(Clone)/confirmBtn UIFindNewIsland.OnConfirm");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("GlobalCanvas(Clone)/UI_ToShare(Clone)/CancelBtn") != null, 300));
+        PlayerInput.Step("tap GlobalCanvas(Clone)/UI_ToShare(Clone)/CancelBtn");
+        Assert.True(EngineLoop.RunUntil(() => Global.islandData.islandId == island + 1 && Global.camera.status == CameraStatus.Play && !Global.busy, 3600));
+        Assert.Equal(new int[Player.BuildingCount], Global.islandData.buildings);
+        Assert.Equal(Islands.Price(island + 1, 0, 1), Global.islandData.prices[0, 0]);
+
+        PlayerInput.Step("tap " + Panel + "closeBtn");
+        Assert.False(UIIslandUpgrade.Visible);
     }
 }
