@@ -95,12 +95,13 @@ static class PlayerInput
         EngineLoop.RunFrame();
     }
 
-    // A click's handler, as the event system runs it: an exception it throws is logged, and the game goes on
+    // A click's handler, as the event system runs it: an exception it throws is logged by the engine (the game's own log may
+    // be off), and the game goes on
     static void Click(Action handler)
     {
         try { handler(); }
-        catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-        catch (Exception e) { Debug.LogException(e); }
+        catch (System.Reflection.TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
+        catch (Exception e) { UnityEngine.Debug.LogException(e); }
     }
 
     // A scene object that the game hits with its camera: the mouse goes down at the object's point on the main camera's
