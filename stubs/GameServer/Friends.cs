@@ -130,7 +130,7 @@ namespace GameServer
         [Cgi("userfriend/send/")]
         public static JsonObject SendEnergy(Request request, Player player)
         {
-            List<Player> friends = Uids(request, player).Where(f => !player.EnergySent.Contains(f.Uid)).ToList();
+            List<Player> friends = Uids(request, player, "puid").Where(f => !player.EnergySent.Contains(f.Uid)).ToList();
             if (friends.Count == 0) return Reply.Refused(-1);
             foreach (Player friend in friends)
             {
@@ -145,7 +145,7 @@ namespace GameServer
         public static JsonObject ClaimEnergy(Request request, Player player)
         {
             List<int> claimed = new List<int>();
-            foreach (Player friend in Uids(request, player))
+            foreach (Player friend in Uids(request, player, "puid"))
             {
                 bool done;
                 if (player.EnergyClaimed >= EnergyClaimMax || !player.EnergyGot.TryGetValue(friend.Uid, out done) || done) continue;
@@ -161,10 +161,10 @@ namespace GameServer
             return reply;
         }
 
-        // The player's friends among the uids in "puid"
-        private static IEnumerable<Player> Uids(Request request, Player player)
+        // The player's friends among the uids in the field (joined by commas)
+        private static IEnumerable<Player> Uids(Request request, Player player, string field)
         {
-            foreach (string uid in request["puid"].Split(','))
+            foreach (string uid in request[field].Split(','))
             {
                 int value;
                 if (int.TryParse(uid, out value) && player.FriendUids.Contains(value)) yield return request.Players.Find(value);
@@ -177,8 +177,7 @@ namespace GameServer
         {
             if (player.InvitesRewarded >= InviteMax) return Reply.Refused(1);
             player.InvitesRewarded++;
-            JsonObject reply = player.Give(new JsonObject { [InviteRewardType] = InviteRewardNum });
-            reply["ret"] = 0;
+            JsonObject reply = player.Grant(new JsonObject { [InviteRewardType] = InviteRewardNum }, Reply.Ok());
             reply["limit"] = player.InvitesRewarded;
             reply["max"] = InviteMax;
             return reply;
@@ -199,7 +198,7 @@ namespace GameServer
         [Cgi("callBackAction/callBack")]
         public static JsonObject Recall(Request request, Player player)
         {
-            List<int> uids = request["fuid"].Split(',').Select(uid => { int value; return int.TryParse(uid, out value) ? value : 0; }).Where(player.FriendUids.Contains).ToList();
+            List<int> uids = Uids(request, player, "fuid").Select(friend => friend.Uid).ToList();
             if (uids.Count == 0) return Reply.Refused(-1);
             if (request.Int("isSendAll") == 1 && player.RecallRewarded) return Reply.Refused(-2);
             player.Recalled.UnionWith(uids);
@@ -207,7 +206,7 @@ namespace GameServer
             if (request.Int("isSendAll") == 1)
             {
                 player.RecallRewarded = true;
-                reply["data"] = player.Give(new JsonObject { ["tili"] = RecallReward });
+                reply["data"] = player.Grant(new JsonObject { ["tili"] = RecallReward }, new JsonObject());
             }
             return reply;
         }

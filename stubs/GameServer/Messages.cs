@@ -15,28 +15,6 @@ namespace GameServer
         {
             new JsonObject { ["id"] = 1, ["type"] = 800, ["status"] = 0, ["isReward"] = 0, ["reward"] = new JsonObject { ["diamond"] = 10 } },
         };
-
-        // Adds each amount of a reward ("money", "diamond", "tili" or an item) and gives the new totals, as RewardData reads them
-        public JsonObject Give(JsonObject reward)
-        {
-            JsonObject totals = new JsonObject();
-            foreach (KeyValuePair<string, JsonNode> amount in reward)
-            {
-                long value = long.Parse(amount.Value.ToJsonString());
-                switch (amount.Key)
-                {
-                    case "money": totals["money"] = Money += value; break;
-                    case "diamond": totals["diamond"] = Diamond += (int)value; break;
-                    case "tili": totals["tili"] = Energy += (int)value; break;
-                    default:
-                        long held;
-                        Props.TryGetValue(amount.Key, out held);
-                        totals[amount.Key] = Props[amount.Key] = held + value;
-                        break;
-                }
-            }
-            return totals;
-        }
     }
 
     public static class Messages
@@ -59,7 +37,7 @@ namespace GameServer
             if ((int?)message["isReward"] == 1) return Reply.Refused(-2);
             message["isReward"] = 1;
             JsonObject reply = Reply.Ok();
-            reply["data"] = player.Give(message["reward"].AsObject());
+            reply["data"] = player.Grant(message["reward"].AsObject(), new JsonObject());
             return reply;
         }
 
