@@ -96,7 +96,7 @@ namespace UnityEngine
         {
             if (type == typeof(Object)) type = typeof(GameObject);
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
-            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
+            if (!ScenePart(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
             Type named = g.m_placeholder.m_named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
             if (named != null) g.AddComponent(named);
@@ -216,15 +216,15 @@ namespace UnityEngine
         {
             foreach (KeyValuePair<FieldInfo, bool> f in Cloner.FieldsOf(target.GetType()))
             {
-                object v = f.Key.GetValue(target);
                 if (f.Value) continue;
+                object v = f.Key.GetValue(target);
                 Array a = v as Array;
                 // An array the code sized holds, where it has no element yet, the part that the prefab would put there
-                if (a != null && !Asset(a.GetType().GetElementType()) && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+                if (a != null && ScenePart(a.GetType().GetElementType()))
                     for (int i = 0; i < a.Length; i++)
                         if ((Object)a.GetValue(i) == null) a.SetValue(Value(a.GetType().GetElementType(), f.Key.Name + i, host, depth, nesting), i);
                 if (v is Object ? (Object)v != null : v != null) continue;
-                v = f.Key.FieldType.IsArray && !Asset(f.Key.FieldType.GetElementType()) && typeof(Object).IsAssignableFrom(f.Key.FieldType.GetElementType())
+                v = f.Key.FieldType.IsArray && ScenePart(f.Key.FieldType.GetElementType())
                     ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
                 if (v != null) f.Key.SetValue(target, v);
             }
@@ -243,7 +243,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
             // A game script at the depth limit would keep its own fields unfilled: the field stays empty instead
             if (typeof(MonoBehaviour).IsAssignableFrom(t) && !Cloner.Engine(t) && depth + 1 >= MaxDepth) return null;
-            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            if (ScenePart(t))
             {
                 // A game script that the prefab holds on the object or above it is the one a reference of its type names
                 Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
@@ -332,8 +332,11 @@ namespace UnityEngine
             return false;
         }
 
+        // An object of a scene's tree: a GameObject or a component
+        static bool ScenePart(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
         // An engine object that is no part of a scene's tree: a sprite, texture, material, clip...
-        static bool Asset(Type t) { return typeof(Object).IsAssignableFrom(t) && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t); }
+        static bool Asset(Type t) { return typeof(Object).IsAssignableFrom(t) && !ScenePart(t); }
 
         // A blank engine object: made by its first constructor of fewest parameters, each given its default
         static Object Blank(Type t, string name)
