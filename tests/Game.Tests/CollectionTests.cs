@@ -18,11 +18,6 @@ public class CollectionTests
         this.game = game;
     }
 
-    static void Taps(params string[] lines)
-    {
-        foreach (string line in lines) PlayerInput.Step(line);
-    }
-
     // The puzzle: the activity centre's puzzle button asks for the player's pieces, and its window takes one of each of the nine
     // (the window itself can't show on placeholders: see README.md); the nine make the picture, which spends them on the server
     [Fact]
@@ -47,15 +42,15 @@ public class CollectionTests
     {
         int island = Global.islandData.islandId, building = HandbookMgr.Instance.lightBuild, level = game.Player.Levels[building];
         Assert.True(EngineLoop.RunUntil(() => UIMenu.instance.button.interactable && !Global.busy, 600));
-        Taps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu UIMenu.clickDelegate type=menuEvt targetName=Handbook");
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu UIMenu.clickDelegate type=menuEvt targetName=Handbook");
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIHandbook>() != null && !Global.locked, 600));
         UIHandbook window = Object.FindObjectOfType<UIHandbook>();
         Assert.True(window.transform.Find("_btn2Build").gameObject.activeSelf);
         Assert.False(window.transform.Find("_btnUnlock").gameObject.activeSelf);
-        Taps("tap " + Handbook + " UIHandbook.Close", "wait 3");
+        MainGame.Steps("tap " + Handbook + " UIHandbook.Close", "wait 3");
 
         Built(building, Player.BuildingMaxLevel);
-        Taps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu UIMenu.clickDelegate type=menuEvt targetName=Handbook");
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu UIMenu.clickDelegate type=menuEvt targetName=Handbook");
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIHandbook>() != null && !Global.locked, 600));
         PlayerInput.Step("tap " + Handbook + "/_btnUnlock UIHandbook.OnBtnUnlockClick");
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIHandbook>() == null && !Global.busy, 900));

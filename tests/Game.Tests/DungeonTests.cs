@@ -4,7 +4,6 @@ using System.Text.Json.Nodes;
 using GameServer;
 using NetworkTestKit;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The dungeon's lock, as a new player meets it: no dungeon in the activity centre, and the unlock button opens the locked
@@ -122,13 +121,13 @@ public class UnlockGuideTests
         Assert.True(EngineLoop.RunUntil(() => GuideMgr.Instance.GetTarget("ActivityUnlockBtn") != null, 600));
         Assert.True(GuideMgr.Instance.IsGuideingById(GuideID.FucUnlock));
         Assert.Equal(ActivityCenter.mInstance.GetActButton("unlock"), GuideMgr.Instance.GetTarget("ActivityUnlockBtn").transform);
-        DungeonTests.Steps("tap " + unlock, "wait 3");
-        DungeonTests.Steps("tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 5");
+        MainGame.Steps("tap " + unlock, "wait 3");
+        MainGame.Steps("tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 5");
         Assert.Contains("dungeon", game.Player.OpenFunctions);
         Assert.NotNull(ActivityCenter.mInstance.GetActButton("dungeon"));
 
         Assert.True(DungeonGuide.IsForceGuiding && WheelButton.Locked && UIMenu.Locked && ViewToIsland.Locked);
-        DungeonTests.Steps("tap Wheel/wheelButton/btnAnimator", "wait 1");
+        MainGame.Steps("tap Wheel/wheelButton/btnAnimator", "wait 1");
         Assert.DoesNotContain(game.Server.Requests, r => r.Path == "zhuanpan/play/");
     }
 }
@@ -179,46 +178,37 @@ public class DungeonTests
         return "ActivityCenter(Clone)/" + button.parent.name + "/" + PlayerInput.Named(button) + "/content/Button";
     }
 
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<Text>().text;
-    }
-
-    internal static void Steps(params string[] lines)
-    {
-        foreach (string line in lines) PlayerInput.Step(line);
-    }
 
     [Fact]
     public void TheDungeonSummonsABossAndTheFightInvitesClaimsAndShoots()
     {
         Player player = game.Player, second = game.Server.Players.Second;
         long money = player.Money;
-        Steps("tap ActivityCenter(Clone)/spread", "wait 2", "tap " + ActButton("dungeon"), "wait 8");
-        Assert.Equal(GameServer.Dungeon.ShellsPerDay.ToString(), Text("UI_DungeonMain(Clone)/shellNum"));
-        Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 2",
+        MainGame.Steps("tap ActivityCenter(Clone)/spread", "wait 2", "tap " + ActButton("dungeon"), "wait 8");
+        Assert.Equal(GameServer.Dungeon.ShellsPerDay.ToString(), MainGame.Text("UI_DungeonMain(Clone)/shellNum"));
+        MainGame.Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 2",
             "tap UI_DungeonUseSummon(Clone)/_guideClickTarget UIDungeonUseSummon.EnterDungeon", "wait 30");
         Boss boss = player.Boss;
         Assert.NotNull(boss);
-        Assert.Equal(GameServer.Dungeon.Hp + "/" + GameServer.Dungeon.Hp, Text("Dungeon(Clone)/BossHp/Hp"));
-        Assert.Equal(GameServer.Dungeon.ShellsPerDay + "/" + GameServer.Dungeon.ShellsPerDay, Text("UI_DungeonBattle(Clone)/shellNum"));
+        Assert.Equal(GameServer.Dungeon.Hp + "/" + GameServer.Dungeon.Hp, MainGame.Text("Dungeon(Clone)/BossHp/Hp"));
+        Assert.Equal(GameServer.Dungeon.ShellsPerDay + "/" + GameServer.Dungeon.ShellsPerDay, MainGame.Text("UI_DungeonBattle(Clone)/shellNum"));
 
-        Steps("tap UI_DungeonBattle(Clone)/inviteBtn UIDungeonBattle.InviteFriend", "wait 2", "tap UI_DungeonInvite(Clone)/inviteBtn", "wait 2");
+        MainGame.Steps("tap UI_DungeonBattle(Clone)/inviteBtn UIDungeonBattle.InviteFriend", "wait 2", "tap UI_DungeonInvite(Clone)/inviteBtn", "wait 2");
         Assert.Contains(second, boss.Invited);
 
-        Steps("tap UI_DungeonExit(Clone)/child0/child0 UIDungeonExit.Click", "wait 3", "tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
+        MainGame.Steps("tap UI_DungeonExit(Clone)/child0/child0 UIDungeonExit.Click", "wait 3", "tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
         const string Reward = "UI_DungeonRewardList(Clone)/list/content/InnerList/UI_DungeonRewardItem(Clone)";
-        Steps("tap " + Reward + "/btn UIDungeonRewardItem.Get", "wait 4");
+        MainGame.Steps("tap " + Reward + "/btn UIDungeonRewardItem.Get", "wait 4");
         Assert.Equal(money + DungeonPlayer.HelpDamage * GameServer.Dungeon.MoneyPerDamage, player.Money);
-        Steps("tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
+        MainGame.Steps("tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
         Assert.True(GameObject.Find(Reward + "/claim").activeInHierarchy);
 
         const string Shot = "tap Dungeon(Clone)/cannon DungeonAttackController.Handle", Release = "tap Dungeon(Clone)/cannon DungeonAttackController.PointUp";
-        Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 5", Shot, "wait 0.5", Release, "wait 5");
+        MainGame.Steps("tap UI_DungeonMain(Clone)/summonButton UIDungeonMain.Enter", "wait 5", Shot, "wait 0.5", Release, "wait 5");
         Assert.Equal(GameServer.Dungeon.ShellsPerDay - 1, player.Props["dungeongun"]);
         Assert.True(boss.RemainHp < GameServer.Dungeon.Hp);
-        Assert.Equal(player.Props["dungeongun"] + "/" + GameServer.Dungeon.ShellsPerDay, Text("UI_DungeonBattle(Clone)/shellNum"));
-        Steps(Shot, "wait 0.5", Release, "wait 5");
+        Assert.Equal(player.Props["dungeongun"] + "/" + GameServer.Dungeon.ShellsPerDay, MainGame.Text("UI_DungeonBattle(Clone)/shellNum"));
+        MainGame.Steps(Shot, "wait 0.5", Release, "wait 5");
         Assert.Single(game.Server.Requests, r => r.Path == "dungeon/attack");
     }
 }

@@ -41,13 +41,8 @@ public class FriendChatJobTests
     // The text shown at the path, as screen prints it (looked up without adding to the scene)
     static string Shown(string path)
     {
-        Text text = Object.FindObjectsOfType<Text>().FirstOrDefault(t => PathOf(t.transform) == path);
+        Text text = Object.FindObjectsOfType<Text>().FirstOrDefault(t => MainGame.PathOf(t.transform) == path);
         return text != null ? text.text : null;
-    }
-
-    static string PathOf(Transform t)
-    {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
     // The tip showing now, if a new one replaced the one before
@@ -132,7 +127,7 @@ public class FriendChatJobTests
     // The texts shown at the path, one for each of same-named objects there
     static List<string> AllShown(string path)
     {
-        return Object.FindObjectsOfType<Text>().Where(t => PathOf(t.transform) == path).Select(t => t.text).ToList();
+        return Object.FindObjectsOfType<Text>().Where(t => MainGame.PathOf(t.transform) == path).Select(t => t.text).ToList();
     }
 
     // The friend's message lights the chat tab; the private chat (which a conversation's row and the friend's head options

@@ -53,7 +53,7 @@ public class IslandTests
 
         PlayerInput.Step("tap UIMapMain(Clone)/_buttonGotoMapAerialView");
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UIMapAerialView(Clone)/_textProgress") != null, 600));
-        Assert.Equal("<color=#FFF115>" + game.Player.IslandId + "</color>/" + game.Player.MaxIslandId, GameObject.Find("UIMapAerialView(Clone)/_textProgress").GetComponent<Text>().text);
+        Assert.Equal("<color=#FFF115>" + game.Player.IslandId + "</color>/" + game.Player.MaxIslandId, MainGame.Text("UIMapAerialView(Clone)/_textProgress"));
         Transform map = GameObject.Find("UIMapAerialView(Clone)/_rtOprRoot").transform;
         float scale = map.localScale.x;
         PlayerInput.Step("pinch 0.5");
@@ -82,7 +82,7 @@ public class IslandTests
 
     static string Text(string part)
     {
-        return GameObject.Find(Panel + part).GetComponent<Text>().text;
+        return MainGame.Text(Panel + part);
     }
 }
 

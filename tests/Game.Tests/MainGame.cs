@@ -37,6 +37,24 @@ public sealed class MainGame : IDisposable
         Assert.True(EngineLoop.RunUntil(() => Global.gameStatus == GameStatus.Playing && UIMain.uimain != null, 60 * 60));
     }
 
+    // A player's lines, one a step
+    internal static void Steps(params string[] lines)
+    {
+        foreach (string line in lines) PlayerInput.Step(line);
+    }
+
+    // The text of the Text at the path
+    internal static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    // An object's path from its root, as screen prints it without the "#N" of same-named siblings
+    internal static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
     // The player as the server keeps it
     public Player Player
     {

@@ -22,13 +22,6 @@ public class PropsTests
         return Object.FindObjectsOfType<T>().FirstOrDefault(w => w.gameObject.activeInHierarchy);
     }
 
-    static string Path(Component c)
-    {
-        string path = c.name;
-        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-        return path;
-    }
-
     // The card's window, as its entrance's click opens it (FunPropEntranceRoot.OnEntranceClick), once the game start's
     // funWay/detail/ has opened the card
     static void OpenCard(FunPropType card)
@@ -48,7 +41,7 @@ public class PropsTests
         OpenCard(FunPropType.Police);
         UIFunPropUse use = null;
         Assert.True(EngineLoop.RunUntil(() => (use = Window<UIFunPropUse>()) != null, 60 * 3));
-        PlayerInput.Step("tap " + Path(use) + "/ensureBtn");
+        PlayerInput.Step("tap " + MainGame.PathOf(use.transform) + "/ensureBtn");
         FunPropData police = MonoSingleton<FunPropMgr>.Instance.GetFunPropData(FunPropType.Police);
         Assert.True(EngineLoop.RunUntil(() => police.Status == FunPropStatus.Using && Window<UIFunPropUse>() == null, 60 * 5));
         Assert.Equal(0, game.Player.Props["police"]);
@@ -61,7 +54,7 @@ public class PropsTests
         System.TimeSpan left = System.TimeSpan.Parse(running.transform.Find("text_time").GetComponent<Text>().text);
         Assert.InRange(left, System.TimeSpan.FromSeconds(Props.CardTime - 60), System.TimeSpan.FromSeconds(Props.CardTime));
         Assert.Equal(Props.CardCount + "/" + Props.CardCount, running.transform.Find("text_effectiveCount").GetComponent<Text>().text);
-        PlayerInput.Step("tap " + Path(running) + "/closeBtn");
+        PlayerInput.Step("tap " + MainGame.PathOf(running.transform) + "/closeBtn");
         Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropUsing>() == null, 60 * 3));
     }
 
@@ -74,7 +67,7 @@ public class PropsTests
         Assert.True(EngineLoop.RunUntil(() => (buy = Window<UIFunPropBuy>()) != null, 60 * 3));
         Assert.Equal(Props.CardPrice.ToString(), buy.transform.Find("text_greenBtn").GetComponent<Text>().text);
 
-        PlayerInput.Step("tap " + Path(buy) + "/ensureBtn");
+        PlayerInput.Step("tap " + MainGame.PathOf(buy.transform) + "/ensureBtn");
         UIPayVerify verify = null;
         Assert.True(EngineLoop.RunUntil(() => (verify = Window<UIPayVerify>()) != null && verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
         // The smallest diamond pack that covers the card's price
@@ -82,8 +75,8 @@ public class PropsTests
         Assert.Equal(0, game.Player.Diamond);
         Assert.False(game.Player.Props.ContainsKey("mercy"));
 
-        PlayerInput.Step("tap " + Path(verify) + " UIPayVerify.HidePanel");
-        PlayerInput.Step("tap " + Path(buy) + "/closeBtn");
+        PlayerInput.Step("tap " + MainGame.PathOf(verify.transform) + " UIPayVerify.HidePanel");
+        PlayerInput.Step("tap " + MainGame.PathOf(buy.transform) + "/closeBtn");
         Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropBuy>() == null && !verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
     }
 }

@@ -26,11 +26,6 @@ public class ShopAndActivityJobTests
         return found != null && found.activeInHierarchy ? found : null;
     }
 
-    static void Steps(params string[] lines)
-    {
-        foreach (string line in lines) PlayerInput.Step(line);
-    }
-
     // The step shows a tip that wasn't there before it
     static bool ShowsATip(string step)
     {
@@ -51,18 +46,18 @@ public class ShopAndActivityJobTests
     static void TapActivity(string button)
     {
         Assert.True(EngineLoop.RunUntil(() => ActivityCenter.mInstance.Visible && !ActivityCenter.mInstance.isPlayingInit && At(button) != null, 60 * 30));
-        Steps("tap " + button);
+        MainGame.Steps("tap " + button);
     }
 
     static void OpenTheShop()
     {
-        Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop");
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop");
         Assert.True(EngineLoop.RunUntil(() => UIShop.active && !Global.locked && At(Row + "#4") != null, 600));
     }
 
     static void CloseTheShop()
     {
-        Steps("tap " + Shop + " UIShop.OnClose", "wait 2");
+        MainGame.Steps("tap " + Shop + " UIShop.OnClose", "wait 2");
         Assert.False(UIShop.active);
     }
 
@@ -86,7 +81,7 @@ public class ShopAndActivityJobTests
         Assert.Equal(diamonds, game.Player.Diamond);
 
         // A money pack that costs more diamonds than the player holds is refused before any trade, and the diamond tab shows
-        Steps("tap " + Shop + "/_assets/_left UIShop.OnBtnAssetClick 1", "wait 2");
+        MainGame.Steps("tap " + Shop + "/_assets/_left UIShop.OnBtnAssetClick 1", "wait 2");
         UIShopListItem dearest = UnityEngine.Object.FindObjectsOfType<UIShopListItem>().Last();
         Assert.True(int.Parse(dearest.Prop.price) > diamonds);
         Refuses("tap " + Row + "#3 UIShopListItem.OnBtnCLick", "paycenter/midasPay/");
@@ -98,7 +93,7 @@ public class ShopAndActivityJobTests
     public void TheVipCardShowsThePlayersStatusAndItsPurchaseIsNeverDelivered()
     {
         OpenTheShop();
-        Steps("tap " + Row + "#4 UIShopListItem.OnBtnCheckClick");
+        MainGame.Steps("tap " + Row + "#4 UIShopListItem.OnBtnCheckClick");
         Assert.True(EngineLoop.RunUntil(() => UIVIP.visible && At("UI_VIP(Clone)/loading") == null, 300));
         // No VIP days are left to show: the player is no VIP
         Assert.Equal(VIPStatus.notVIP, Global.userData.Vip.Status);
@@ -112,7 +107,7 @@ public class ShopAndActivityJobTests
         Assert.False(game.Player.Props.ContainsKey("vip"));
 
         // Closing the card goes back to the shop it came from
-        Steps("tap UI_VIP(Clone) UIVIP.HidePanel");
+        MainGame.Steps("tap UI_VIP(Clone) UIVIP.HidePanel");
         Assert.True(EngineLoop.RunUntil(() => UIShop.active && !Global.locked, 300));
         CloseTheShop();
     }
@@ -123,7 +118,7 @@ public class ShopAndActivityJobTests
         TapActivity(Activities + "#2/content/Button");
         Assert.True(EngineLoop.RunUntil(() => OnlineData.isDataBack && At("UI_Online(Clone)/_lotteryBtn") != null, 300));
         Assert.Equal(OnlineData.MaxPlayCount - game.Player.DrawsToday, OnlineData.leftCount);
-        Steps("tap UI_Online(Clone)/_closeBtn", "wait 2");
+        MainGame.Steps("tap UI_Online(Clone)/_closeBtn", "wait 2");
         Assert.Null(At("UI_Online(Clone)/_lotteryBtn"));
     }
 
@@ -137,7 +132,7 @@ public class ShopAndActivityJobTests
         int hours = int.Parse(left.text.Trim().Split(':')[0]);
         Assert.InRange(hours, 160, 167);
 
-        Steps("tap SevenDaysStarPanel/CloseObj SevenDaysStarPanel.OnBtnBackHide", "wait 2");
+        MainGame.Steps("tap SevenDaysStarPanel/CloseObj SevenDaysStarPanel.OnBtnBackHide", "wait 2");
         Assert.Null(At("SevenDaysStarPanel"));
     }
 }

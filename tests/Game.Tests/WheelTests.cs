@@ -27,11 +27,6 @@ public class WheelTests
         Assert.True(EngineLoop.RunUntil(() => !Wheel.playing, 60 * 60));
     }
 
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
-    }
-
     [Fact]
     public void ASpinTakesEnergyAndAddsTheMoneyOfTheSlotItStopsAtAndNoEnergyTakesNoSpin()
     {
@@ -43,10 +38,10 @@ public class WheelTests
         Spin();
         Assert.Equal(money + GameServer.Wheel.PrizeValue(player.IslandId, 0), player.Money);
         Assert.Equal(energy - 1, player.Energy);
-        Assert.Equal(Math.Min(player.Energy, player.MaxEnergy) + "/" + player.MaxEnergy, Text("Wheel/wheelCanvas/energy"));
+        Assert.Equal(Math.Min(player.Energy, player.MaxEnergy) + "/" + player.MaxEnergy, MainGame.Text("Wheel/wheelCanvas/energy"));
         PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");
         PlayerInput.Step("wait 1");
-        Assert.Equal(player.Money.ToString("N0"), Text("UI_Menu/money"));
+        Assert.Equal(player.Money.ToString("N0"), MainGame.Text("UI_Menu/money"));
         PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");
         PlayerInput.Step("wait 1");
 
@@ -55,7 +50,7 @@ public class WheelTests
         player.Energy = 1;
         player.Spins = 0;
         Spin();
-        Assert.Equal("0/" + player.MaxEnergy, Text("Wheel/wheelCanvas/energy"));
+        Assert.Equal("0/" + player.MaxEnergy, MainGame.Text("Wheel/wheelCanvas/energy"));
         int spins = game.Server.Requests.Count(r => r.Path == "zhuanpan/play/");
         PlayerInput.Step("tap " + SpinButton);
         Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIToIsland>() != null, 300));
