@@ -1,6 +1,7 @@
 // Stand-in for the game's server, the islands: the player's island (its five buildings, shield and stars) as the client's
 // IslandData reads it, each island's building prices, and userplanet/*: a building bought a level up for its price, a damaged one
-// repaired, the next island once every building is at its top level and whole.
+// repaired, the next island once every building is at its top level and whole. The stars follow the builds.
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -10,9 +11,15 @@ namespace GameServer
         public const int BuildingCount = 5, BuildingMaxLevel = 5;
 
         // MaxIslandId: the islands open to the player ("planetCount"), all the game has
-        public int IslandId = 1, MaxIslandId = Islands.Count, Stars, Shield;
+        public int IslandId = 1, MaxIslandId = Islands.Count, Shield;
         public readonly int[] Levels = new int[BuildingCount];
         public readonly float[] Hps = { 1, 1, 1, 1, 1 };
+
+        // The stars as the client counts them (GuideLocalData): a star a building level, and each island before this one full
+        public int Stars
+        {
+            get { return (IslandId - 1) * BuildingCount * BuildingMaxLevel + Levels.Sum(); }
+        }
 
         // "planet": the current island's buildings, shield and the player's stars
         public JsonObject PlanetJson()

@@ -64,7 +64,7 @@ public abstract class KnownPlayer : IDisposable
     {
         foreach (JsonNode function in Configs.FunctionUnlock()["ary"].AsArray())
         {
-            player.Stars = Math.Max(player.Stars, (int)function["star"]);
+            MainGame.Build(player, Math.Max(player.Stars, (int)function["star"]));
             if (dungeon || (string)function["id"] != "dungeon") player.OpenFunctions.Add((string)function["id"]);
         }
     }

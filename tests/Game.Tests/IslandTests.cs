@@ -17,12 +17,13 @@ public class IslandTests
         this.game = game;
     }
 
+    // The level is a star more, as the client counts stars, and the HUD shows them
     [Fact]
-    public void ATapOnABuildingInTheBuildPanelBuysItsNextLevelForItsPrice()
+    public void ATapOnABuildingInTheBuildPanelBuysItsNextLevelForItsPriceAndAStar()
     {
         Player player = game.Player;
         int building = Array.FindIndex(player.Levels, level => level < Player.BuildingMaxLevel - 1);
-        int before = player.Levels[building];
+        int before = player.Levels[building], stars = player.Stars;
         long money = player.Money;
         OpenBuildPanel();
 
@@ -32,6 +33,8 @@ public class IslandTests
         Assert.Equal(money - Islands.Price(player.IslandId, building, before + 1), player.Money);
         Assert.Equal(player.Money, Global.userData.Money.Value);
         Assert.Equal(Utils.ShortenMoney(Islands.Price(player.IslandId, building, before + 2)), Text("priceTexts" + building));
+        Assert.Equal(stars + 1, player.Stars);
+        Assert.Equal(player.Stars, Global.userData.stars);
 
         CloseBuildPanel();
     }

@@ -55,6 +55,14 @@ public sealed class MainGame : IDisposable
         return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
+    // The island and builds that give a player the stars, as the server counts them
+    internal static void Build(Player player, int stars)
+    {
+        int perIsland = Player.BuildingCount * Player.BuildingMaxLevel;
+        player.IslandId = 1 + stars / perIsland;
+        for (int i = 0; i < Player.BuildingCount; i++) player.Levels[i] = Math.Max(0, Math.Min(Player.BuildingMaxLevel, stars % perIsland - i * Player.BuildingMaxLevel));
+    }
+
     // The player as the server keeps it
     public Player Player
     {

@@ -79,7 +79,7 @@ public sealed class SuperWheelPlayer : IDisposable
         {
             bool isNew;
             Player player = request.Players.SignIn(request["openid"], out isNew);
-            if (isNew) player.Stars = (int)Configs.FunctionUnlock()["ary"][0]["star"];
+            if (isNew) MainGame.Build(player, (int)Configs.FunctionUnlock()["ary"][0]["star"]);
             return GameServer.Login.SignIn(request, unused);
         });
         MainGame.SignIn(port);
