@@ -21,7 +21,10 @@
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
 //   on "login/Login" is UILogin, LoginButtonBase on "tencent/LoginButton" is LoginButtonTencent.
 // - A prefab holds from the start the game script named as it, if there is one ("Wheel" holds Wheel, "UI_Main" UIMain),
-//   so its clones wake it as the prefab's would; where the code adds a script of that kind itself, the guess goes.
+//   so its clones wake it as the prefab's would; not where that script's own object loads it (an instance method of the
+//   script names its path by its strings): the object is there, and the prefab is a part of it ("Common/EnterSeabedEffect",
+//   the effect that the scene's EnterSeabedEffect puts on itself; "SuperWheel/Super_" + kind + "/Wheel", the super wheel
+//   that the Wheel puts on itself). Where the code adds a script of that kind itself, the guess goes.
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
@@ -98,9 +101,44 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Font) || type == typeof(AssetBundleManifest)) return null;
             if (!ScenePart(type)) return Blank(type, name);
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
-            Type named = g.m_placeholder.m_named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
-            if (named != null) g.AddComponent(named);
+            Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
+            if (named != null && LoadsOwnPart(named, bundle, name)) named = null;
+            if ((g.m_placeholder.m_named = named) != null) g.AddComponent(named);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
+        }
+
+        // Whether the script's own object loads the asset: one of its instance methods (or a routine or closure of one) names
+        // it by its strings, one that ends in the bundle's and the asset's name ("Common/EnterSeabedEffect"), or one whose last
+        // part starts the bundle's name and one that is "/" and the asset's name ("SuperWheel/Super_" + kind + "/Wheel"; a
+        // bundle is named by its folder, in lower case)
+        static bool LoadsOwnPart(Type script, string bundle, string name)
+        {
+            const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            string folder = bundle.ToLowerInvariant(), end = "/" + name.ToLowerInvariant();
+            List<MethodInfo> methods = new List<MethodInfo>(script.GetMethods(Declared));
+            foreach (Type nested in script.GetNestedTypes(BindingFlags.NonPublic))
+                if (nested.GetField("<>4__this", Declared) != null) methods.AddRange(nested.GetMethods(Declared));
+            foreach (MethodInfo m in methods)
+            {
+                MethodBody body = m.GetMethodBody();
+                byte[] il = body == null ? null : body.GetILAsByteArray();
+                List<string> strings = new List<string>();
+                // ldstr with a string token (0x70......)
+                for (int i = 0; il != null && i + 4 < il.Length; i++)
+                    if (il[i] == 0x72 && il[i + 4] == 0x70) strings.Add(Literal(m.Module, BitConverter.ToInt32(il, i + 1)).ToLowerInvariant());
+                if (strings.Exists(s => s.EndsWith(folder + end))) return true;
+                if (strings.Contains(end) && strings.Exists(s => s.Contains("/") && LastPart(s).Length > 0 && folder.StartsWith(LastPart(s)))) return true;
+            }
+            return false;
+        }
+
+        static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
+
+        // The string of the token, or "" where the bytes that looked like one are another instruction's operand
+        static string Literal(Module module, int token)
+        {
+            try { return module.ResolveString(token); }
+            catch (ArgumentException) { return ""; }
         }
 
         // A prefab asset is in no scene (it never wakes); a child of a scene object is in its scene
