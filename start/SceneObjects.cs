@@ -65,8 +65,9 @@ static class SceneObjects
     // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera, its touch
     // input and its clips' ends, "UI Camera", "UI Effect Camera"), the EventSystem that the map asks whether a press is over
     // the UI, the player's island, whose IslandController makes it Global.selfIsland, the attacked island (AttackActionMgr,
-    // which makes it Global.attackIsland), the AttackController and the StealController with its three raided islands; blank,
-    // as the scene's objects would be
+    // which makes it Global.attackIsland), the AttackController, the StealController with its three raided islands and the
+    // EnterSeabedEffect (the pet window's way under the sea, found by the static instance its Awake sets); blank, as the
+    // scene's objects would be
     static void MakeMain()
     {
         BlankScene.Make("Main Camera", typeof(Camera), typeof(Animator), typeof(Lean.LeanTouch), typeof(GameCamera), typeof(CameraClips)).tag = "MainCamera";
@@ -77,6 +78,7 @@ static class SceneObjects
         BlankScene.Make("AttackIsland", typeof(Island), typeof(AttackActionMgr));
         BlankScene.Make("AttackController", typeof(AttackController));
         BlankScene.Make("StealController", typeof(StealController));
+        BlankScene.Make("EnterSeabedEffect", typeof(EnterSeabedEffect));
     }
 
     static CanvasLayer MakeLayer(string name, Transform canvas)
