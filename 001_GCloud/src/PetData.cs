@@ -31,13 +31,13 @@ public class PetData
         get { return _status; }
         set
         {
-            // The carry list is told only when ownership actually changes. It is called before
+            // The carry list is told only when carrying actually changes. It is called before
             // _status is overwritten, while the old value is still readable.
-            if (_status != PetStatus.notOwn && value == PetStatus.notOwn)
+            if (_status != PetStatus.carry && value == PetStatus.carry)
             {
                 Pet.HandleCarryList(id, true);
             }
-            else if (_status == PetStatus.notOwn && value != PetStatus.notOwn)
+            else if (_status == PetStatus.carry && value != PetStatus.carry)
             {
                 Pet.HandleCarryList(id, false);
             }
