@@ -221,6 +221,7 @@ public class BetGuide : MonoBehaviour {
     private void OnDestroy() {
         _guideTask.Complete();
         guide = null;
+        inGuide = false;
         request.Unload();
         request = null;
     }
