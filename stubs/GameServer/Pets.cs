@@ -1,8 +1,10 @@
 // Stand-in for the game's server, the pets: pet/list/ (every pet, the player's with their level and magic, their top level
-// and carry slots, as Pet.LoadDatas and PetData read them), pet/feed/ (hearts give magic), pet/upGrade/ (fish buy a level)
-// and pet/skill/ (a pet's skill spends magic). A pet's magic refills one point an hour up to its top.
+// and carry slots, as Pet.LoadDatas and PetData read them), pet/feed/ (hearts give magic), pet/upGrade/ (fish buy a level),
+// pet/skill/ (a pet's skill spends magic) and pet/status/ (the pets carried). A pet's magic refills one point an hour up to
+// its top.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -106,6 +108,24 @@ namespace GameServer
             if (!player.Pets.TryGetValue(id, out pet) || !s_activeSkills.ContainsKey(id) || pet.MagicNow < SkillCost) return Reply.Refused(1);
             pet.SetMagic(pet.MagicNow - SkillCost);
             return Changed(player, id, null);
+        }
+
+        // The pets carried ("_id") and at rest ("_pid"), owned ones and no more carried than the slots; the reply gives the
+        // carried as the list does (PetData.ChangeStatus reads each: "st" 0, carried)
+        [Cgi("pet/status/")]
+        public static JsonObject Carry(Request request, Player player)
+        {
+            string[] carried = request["_id"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] resting = request["_pid"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            int id;
+            foreach (string pet in carried.Concat(resting))
+                if (!int.TryParse(pet, out id) || !player.Pets.ContainsKey(id)) return Reply.Refused(1);
+            if (carried.Length > CarrySlots) return Reply.Refused(1);
+            JsonArray pets = new JsonArray();
+            foreach (string pet in carried) pets.Add(Json(player, int.Parse(pet)));
+            JsonObject reply = Reply.Ok();
+            reply["pet"] = pets;
+            return reply;
         }
 
         private static long Held(Player player, string prop)
