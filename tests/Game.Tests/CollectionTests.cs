@@ -1,10 +1,9 @@
 using GameServer;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The collections of the main game, by a player's taps as README.md's lines give them: the puzzle activity (its pieces and
-// its picture), the handbook and the pets.
+// its picture) and the handbook (the pets are FunctionTests').
 [Collection("Main game")]
 public class CollectionTests
 {
@@ -64,40 +63,5 @@ public class CollectionTests
     {
         game.Player.Levels[building] = level;
         Global.islandData.ParseBuildings(LitJson.JsonMapper.ToObject(game.Player.PlanetJson().ToJsonString()));
-    }
-
-    // The pets: their window stays locked below the pet function's stars, which the unlock button shows; once open (the
-    // function unlocks and their guides, which a new player can't reach: see README.md), its buttons' calls feed the octopus
-    // that the pet function gives with hearts and buy its next level with fish
-    [Fact]
-    public void ThePetsAreLockedBelowTheirStarsAndAPetIsFedWithHeartsAndLevelledUpWithFish()
-    {
-        Assert.True(EngineLoop.RunUntil(() => ActivityCenter.mInstance.GetActButton("unlock") != null && Global.mainUIVisible && !Global.busy, 600));
-        Assert.Null(ActivityCenter.mInstance.GetActButton("pet"));
-        Text stars = ActivityCenter.mInstance.GetActButton("unlock").Find("content/Unlock/StarNum").GetComponent<Text>();
-        Assert.Equal(FucUnlockMgr.Instance.curUnlockData.star.ToString(), stars.text);
-        UIPet.Show();
-        EngineLoop.RunFrames(60);
-        Assert.False(UIPet.active);
-
-        Pets.Gain(game.Player, PetID.octopus);
-        game.Player.Props["heart"] = 1;
-        game.Player.Props["fish"] = Pets.LevelCost(1);
-        Pet.LoadDatas();
-        Assert.True(EngineLoop.RunUntil(() => !Pet.isLoading && Pet.OwnPet(PetID.octopus), 300));
-        PetData octopus = Pet.GetData(PetID.octopus);
-        Assert.True(octopus.canFeed);
-
-        Pet.Feed(PetID.octopus);
-        Assert.True(EngineLoop.RunUntil(() => !Global.loadingActive, 300));
-        Assert.Equal(1, octopus.mp);
-        Assert.Equal(0, Global.userData.Heart.Value);
-        Pet.LevelUp(PetID.octopus);
-        Assert.True(EngineLoop.RunUntil(() => !Global.loadingActive, 300));
-        Assert.Equal(2, octopus.level);
-        Assert.Equal(0, Global.userData.Fish.Value);
-        Assert.Equal(2, game.Player.Pets[PetID.octopus].Level);
-        // With no fish left the next level is refused: the window's button sends the player to buy fish
-        Assert.False(octopus.canLevelUp);
     }
 }

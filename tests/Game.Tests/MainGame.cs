@@ -37,6 +37,19 @@ public sealed class MainGame : IDisposable
         Assert.True(EngineLoop.RunUntil(() => Global.gameStatus == GameStatus.Playing && UIMain.uimain != null, 60 * 60));
     }
 
+    // Out by the settings' logout (the build reminder asks while a building's level is affordable) and in again by the QQ
+    // button
+    internal static void SignInAgain()
+    {
+        Assert.True(EngineLoop.RunUntil(() => UIMenu.instance.button.interactable, 300));
+        Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Settings", "wait 3");
+        Steps("tap SettingsPanel(Clone)/disconnetButton", "wait 2", "tap UI_QuitPreEvent(Clone)/_logoutOrquit");
+        Assert.True(EngineLoop.RunUntil(StartTests.SignInWaits, 60 * 30));
+        Assert.Equal(GameStatus.Login, Global.gameStatus);
+        PlayerInput.Step("tap " + QQButton);
+        Assert.True(EngineLoop.RunUntil(() => Global.gameStatus == GameStatus.Playing && UIMain.uimain != null, 60 * 60));
+    }
+
     // A player's lines, one a step
     internal static void Steps(params string[] lines)
     {

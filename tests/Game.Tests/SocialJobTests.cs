@@ -89,15 +89,6 @@ public class SocialJobTests
     [Fact]
     public void LoggingOutInTheSettingsBringsTheLoginWindowBackWithItsButtons()
     {
-        Menu("Settings");
-        PlayerInput.Step("tap SettingsPanel(Clone)/disconnetButton");
-        EngineLoop.RunFrames(120);
-        PlayerInput.Step("tap UI_QuitPreEvent(Clone)/_logoutOrquit");
-        Assert.True(EngineLoop.RunUntil(StartTests.SignInWaits, 60 * 30));
-        Assert.Equal(GameStatus.Login, Global.gameStatus);
-
-        // The player signs in again, back to the main game
-        PlayerInput.Step("tap " + MainGame.QQButton);
-        Assert.True(EngineLoop.RunUntil(() => Global.gameStatus == GameStatus.Playing && UIMain.uimain != null, 60 * 60));
+        MainGame.SignInAgain();
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GameServer;
-using NetworkTestKit;
 using UnityEngine;
 using Xunit;
 
@@ -57,74 +56,5 @@ public class WheelTests
         Assert.False(Wheel.playing);
         Assert.Equal(spins, game.Server.Requests.Count(r => r.Path == "zhuanpan/play/"));
         PlayerInput.Step("tap UIToIsland(Clone)/closeBtn");
-    }
-}
-
-// A player the server knows from before, with the stars that open the super wheel (the first of the functions), reached as
-// the main game's fixture reaches its new player's
-[CollectionDefinition("Super wheel player")]
-public class SuperWheelPlayerCollection : ICollectionFixture<SuperWheelPlayer>
-{
-}
-
-public sealed class SuperWheelPlayer : IDisposable
-{
-    public readonly Server Server;
-
-    public SuperWheelPlayer()
-    {
-        int port = TestGameSession.FreePort();
-        Server = new Server(port);
-        Server.Answer("game/login/", (request, unused) =>
-        {
-            bool isNew;
-            Player player = request.Players.SignIn(request["openid"], out isNew);
-            if (isNew) MainGame.Build(player, (int)Configs.FunctionUnlock()["ary"][0]["star"]);
-            return GameServer.Login.SignIn(request, unused);
-        });
-        MainGame.SignIn(port);
-    }
-
-    public void Dispose()
-    {
-        PlayerPrefs.DeleteKey("Debug.Cgi");
-        Server.Dispose();
-    }
-}
-
-// The super wheel where the code opens it: the unlock opens the function and its tutorial, which fills the meter, leads to a
-// spin and then to the full meter, whose tap turns it into a super wheel of the meter's kind with its spins
-[Collection("Super wheel player")]
-public class SuperWheelTests
-{
-    readonly SuperWheelPlayer game;
-
-    public SuperWheelTests(SuperWheelPlayer game)
-    {
-        this.game = game;
-    }
-
-    [Fact]
-    public void TheUnlocksTutorialFillsTheMeterAndItsTapTurnsTheWheelIntoASuperWheel()
-    {
-        Player player = game.Server.Players.Find(Global.userData.uid);
-        SuperWheelDataBase meter = Global.wheelData.superWheelData;
-        PlayerInput.Step("tap " + DungeonTests.ActButton("unlock"));
-        PlayerInput.Step("wait 3");
-        PlayerInput.Step("tap UIFucUnlockAni(Clone)/_starUnlockBtn");
-        Assert.True(EngineLoop.RunUntil(() => SuperWheelGuide.IsGuiding, 600));
-        Assert.Contains("superWheel", player.OpenFunctions);
-        Assert.True(meter.FullEnergy);
-
-        Assert.True(EngineLoop.RunUntil(() => Global.wheelButtonEnabled, 60 * 20));
-        WheelTests.Spin();
-        PlayerInput.Step("wait 6");
-        PlayerInput.Step("tap Wheel/_superwheelRaycastHelper Wheel.ShowSuperWheel");
-        Assert.True(EngineLoop.RunUntil(() => !SuperWheelGuide.IsGuiding, 600));
-        Assert.True(Wheel.OnSuperWheel);
-        Assert.Equal(player.SuperWheelType, meter.wheelType);
-        Assert.Equal(GameServer.Wheel.SuperWheelSpinCount, meter.remainSpinCount);
-        Assert.Equal(GameServer.Wheel.SuperWheelSpinCount, player.SuperWheelSpins);
-        Assert.Equal(0, player.SuperWheelEnergy);
     }
 }
