@@ -9,7 +9,7 @@
 //                 where the prefab, which doesn't ship, wires the click to a game handler (a placeholder has no
 //                 listener): calls that method of the Class script on the object at PATH or the nearest above it (on a
 //                 placeholder that has none, the one its prefab holds, added as GetComponent adds it), with
-//                 the argument the prefab would give, if the object is active and its Button or Toggle interactable;
+//                 the argument the prefab would give, if the object is active and its Button or Toggle on and interactable;
 //                 a handler taking a table gets the one ClickDelegate sends (target, targetName, param) with the
 //                 argument's "key=value" pairs (the prefab's ClickDelegate values)
 //   type PATH TEXT  types TEXT into the input field at PATH, as a player's keyboard does (an empty TEXT clears it)
@@ -145,7 +145,7 @@ static class PlayerInput
                 if (m.Name == names[names.Length - 1] && m.GetParameters().Length == (argument == null ? 0 : 1)) { method = m; break; }
         string said = go == null ? "no object is there" : !go.activeInHierarchy ? "it is inactive" : script == null ? "no " + names[0] + " is on it or above it"
             : method == null ? names[0] + " has no " + names[names.Length - 1] + " taking " + (argument == null ? "nothing" : "one argument")
-            : !Interactable(go) && TakesClicks(go) ? "it is not interactable" : null;
+            : !Interactable(go) && TakesClicks(go) || Disabled(go) ? "it is not interactable" : null;
         if (said != null) { Console.WriteLine("[tap] " + path + " " + handler + ": " + said); return; }
         Console.WriteLine("[tap] " + path + " " + handler + (argument == null ? "" : " " + argument));
         Type parameter = argument == null ? null : method.GetParameters()[0].ParameterType;
@@ -210,6 +210,16 @@ static class PlayerInput
         foreach (CanvasGroup g in go.GetComponentsInParent<CanvasGroup>()) if (!g.interactable || !g.blocksRaycasts) return false;
         foreach (Selectable s in go.GetComponents<Selectable>()) if ((s is Button || s is Toggle) && s.interactable) return true;
         return go.GetComponents<IPointerClickHandler>().Length > 0;
+    }
+
+    // Its Buttons and Toggles are all switched off (a Button the game disables takes no click, as the event system sends
+    // none to a disabled component)
+    static bool Disabled(GameObject go)
+    {
+        Selectable[] parts = go.GetComponents<Selectable>();
+        foreach (Selectable s in parts) if ((s is Button || s is Toggle) && s.enabled) return false;
+        foreach (Selectable s in parts) if (s is Button || s is Toggle) return true;
+        return false;
     }
 
     // A child's name in a path: "#N" after it for the Nth of its siblings of that name (the second and on)
