@@ -1,7 +1,8 @@
 // Stand-in for the game's server, the activities: action/get/ (the activities open to the player as ActivityModule reads
 // them: the daily tasks and the daily sign-in reward in the task centre, the online lottery and, in the player's first seven
-// days, the star boxes), action/detail/ (the sign-in's and the lottery's details) and action/reward/ (a sign-in, lottery or
-// star box reward). Each reward is added to what the player holds. The stand-in runs the puzzle (Puzzle.cs).
+// days, the star boxes), action/detail/ (the sign-in's, the lottery's and the slingshot's details) and action/reward/ (a
+// sign-in, lottery, star box or slingshot reward). Each reward is added to what the player holds. The stand-in runs the puzzle
+// (Puzzle.cs) and the slingshot (Slingshot.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -137,6 +138,9 @@ namespace GameServer
                     data["worth"] = LotterySlots.Length;
                     data["userData"] = new JsonObject { ["leftCount"] = left, ["needTili"] = 0, ["todayEnd"] = left > 0 ? 0 : 1, ["maxPlayCount"] = DrawsPerDay };
                     break;
+                case "slingshot":
+                    data = Slingshot.Detail(request, player);
+                    break;
                 default:
                     return Reply.Refused(-1);
             }
@@ -170,6 +174,8 @@ namespace GameServer
                     int box = Array.IndexOf(BoxStars, request.Int("star", -1));
                     if (box < 0 || player.Stars < BoxStars[box] || !player.StarBoxesClaimed.Add(BoxStars[box])) return Reply.Refused(-1);
                     return player.Grant(Reward(BoxRewards[box]), Reply.Ok());
+                case "slingshot":
+                    return Slingshot.Reward(request, player);
                 default:
                     return Reply.Refused(-1);
             }

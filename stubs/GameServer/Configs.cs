@@ -48,7 +48,8 @@ namespace GameServer
 
         // funcUnlock/set: the player opens the next function ("id") once the stars reach it, as FucUnlockMgr does; the reply
         // places its button (ActivityType: the hidden list, or the activity list for those with a button) and rewards
-        // nothing. The pet function's opening gives the octopus, the pet that the pet guide shows as new.
+        // nothing. The pet function's opening gives the octopus, the pet that the pet guide shows as new; the slingshot's gives the
+        // first snowballs.
         [Cgi("funcUnlock/set")]
         public static JsonObject Unlock(Request request, Player player)
         {
@@ -56,6 +57,7 @@ namespace GameServer
             if (next < 0 || s_functions[next] != request["id"] || player.Stars < Stars(next)) return Reply.Refused(1);
             player.OpenFunctions.Add(request["id"]);
             if (request["id"] == "pet") Pets.Gain(player, 4);
+            if (request["id"] == "slingshot") Slingshot.Open(player);
             JsonObject reply = Reply.Ok();
             reply["position"] = Array.IndexOf(s_activities, request["id"]) < 0 ? HideList : ActList;
             reply["order"] = next + 1;

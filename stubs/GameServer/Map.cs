@@ -1,6 +1,7 @@
 // Stand-in for the game's server, the big map: the fishing ships of the player's islands as the client's MapDataManager reads
-// them (bigMap/getData, the "mapConfig" file of each ship's price and daily fish, bigMap/getFish), and a ship bought for its
-// price (bigMap/buy). No time passes for the fish here: none waits to be collected.
+// them (bigMap/getData, the "mapConfig" file of each ship's price and daily fish, bigMap/getFish: how often the ships bring a
+// fish), a ship bought for its price (bigMap/buy) and the fish collected (bigMap/calFish). The client counts the fish its
+// ships bring by its own clock and sends the count it collects; the server keeps none waiting.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -17,7 +18,7 @@ namespace GameServer
         // The client's refusal codes for a ship: not one the player may buy, too little money
         public const int NotForSale = -41, TooLittleMoney = -1500;
 
-        // A ship's price grows with its island and its rank; its daily fish with its rank
+        // A ship's price grows with its island and its rank; its daily fish (a fish a minute for the first) with its rank
         public static int ShipPrice(int islandId, int ship)
         {
             return 1000 * islandId * ship;
@@ -25,7 +26,7 @@ namespace GameServer
 
         public static int ShipFish(int ship)
         {
-            return 10 * ship;
+            return 1440 * ship;
         }
 
         [ConfigFile("mapConfig")]
@@ -56,8 +57,19 @@ namespace GameServer
         [Cgi("bigMap/getFish")]
         public static JsonObject Fish(Request request, Player player)
         {
-            JsonObject reply = FishReply();
+            JsonObject reply = FishReply(player);
             reply["minFish"] = 1;
+            return reply;
+        }
+
+        // The fish the client counted as collected ("fish") to the player's; the reply's total is the player's fish
+        [Cgi("bigMap/calFish")]
+        public static JsonObject Collect(Request request, Player player)
+        {
+            int fish = request.Int("fish");
+            if (fish <= 0) return Reply.Refused(-5);
+            JsonObject reply = player.Grant(new JsonObject { ["fish"] = fish }, Reply.Ok());
+            reply["totalfish"] = player.Props["fish"];
             return reply;
         }
 
@@ -76,19 +88,24 @@ namespace GameServer
             }
             player.Money -= price;
             player.ShipLevels[island - 1] = level;
-            JsonObject reply = FishReply();
+            JsonObject reply = FishReply(player);
             reply["money"] = player.Money;
             reply["level"] = level;
             reply["star"] = player.Stars;
             return reply;
         }
 
-        private static JsonObject FishReply()
+        // None waiting; a fish every so many seconds as the player's ships bring them in a day (none without a ship), the first
+        // after as long
+        private static JsonObject FishReply(Player player)
         {
+            int daily = 0;
+            foreach (int level in player.ShipLevels) if (level > 0) daily += ShipFish(level);
+            float seconds = daily == 0 ? 0 : 86400f / daily;
             JsonObject reply = Reply.Ok();
             reply["collectFish"] = 0;
-            reply["recoverTime"] = 3600;
-            reply["indicatorTime"] = 3600;
+            reply["indicatorTime"] = seconds;
+            reply["recoverTime"] = seconds;
             return reply;
         }
     }

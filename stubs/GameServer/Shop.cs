@@ -10,7 +10,7 @@ namespace GameServer
     public static class Shop
     {
         // The client's ShopType codes
-        private const int Money = 1, Energy = 2, Diamond = 100, Vip = 101;
+        private const int Money = 1, Energy = 2, Prop = 5, Diamond = 100, Vip = 101;
         // The client's code for a product that is not on sale
         private const int NotOnSale = -15102;
 
@@ -28,8 +28,11 @@ namespace GameServer
             }
             // The VIP card: 30 days
             diamonds.Add(new JsonObject { ["pid"] = "vip_30", ["buyType"] = Vip, ["buyItem"] = new JsonObject { ["vip"] = 30 }, ["price"] = "30" });
+            // The props: the cards and a pack of fish
+            JsonArray items = Props.ShopItems();
+            items.Add(new JsonObject { ["pid"] = "fish_100", ["buyType"] = Prop, ["price"] = "10", ["buyItem"] = new JsonObject { ["fish"] = 100 } });
             JsonObject reply = Reply.Ok();
-            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray(), ["item"] = Props.ShopItems() };
+            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray(), ["item"] = items };
             return reply;
         }
 
