@@ -67,6 +67,7 @@ public class BeyondFriendController
 		if (info != null)
 		{
 			_beyondFriend = new BeyondFriendData(info);
+			SetCanAutoShowBeyondReward();
 			EventCenter.Invoke("BeyondFriendDataSet", null);
 		}
 	}

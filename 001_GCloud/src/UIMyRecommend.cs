@@ -105,6 +105,7 @@ public class UIMyRecommend : MonoBehaviour
         _loading.SetActive(false);
         NoMoreTipVisible = false;
         _noMore.SetActive(false);
+        MonoSingleton<FriendMgr>.Instance.RequestFriendRecommendData();
     }
 
     public void Hide()
@@ -171,8 +172,7 @@ public class UIMyRecommend : MonoBehaviour
 
     void LateUpdate()
     {
-        // Reuses the friend-request loading state as the gate and failure check for this panel.
-        if (!_refresh || MonoSingleton<FriendMgr>.Instance.IsRequestingApplyList)
+        if (!_refresh || MonoSingleton<FriendMgr>.Instance.IsRequestingRecommendList)
         {
             return;
         }
@@ -182,7 +182,7 @@ public class UIMyRecommend : MonoBehaviour
         {
             _showContentCallBack();
         }
-        if (!MonoSingleton<FriendMgr>.Instance.IsRequestApplyListBack)
+        if (!MonoSingleton<FriendMgr>.Instance.IsRequestRecommendListBack)
         {
             _vList.ClearList();
             _noRelations.SetActive(true);

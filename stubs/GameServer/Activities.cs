@@ -1,9 +1,12 @@
 // Stand-in for the game's server, the activities: action/get/ (the activities open to the player as ActivityModule reads
-// them: the daily tasks and the daily sign-in reward in the task centre, the online lottery and, in the player's first seven
-// days, the star boxes), action/detail/ (the sign-in's and the lottery's details) and action/reward/ (a sign-in, lottery or
-// star box reward). Each reward is added to what the player holds. The stand-in runs the puzzle (Puzzle.cs).
+// them: the daily tasks, the daily sign-in reward, the invites' rewards and the recall in the task centre, the online lottery,
+// in the player's first seven days the star boxes, the discount, the login reward and the platform's privilege in the
+// activity list, the online box and the first purchase offer among the special entries, the friend to pass in the hidden
+// list), action/detail/ (the sign-in's, the lottery's and the invites' details) and action/reward/ (a sign-in, lottery, star
+// box, online box or invite reward). Each reward is added to what the player holds. The stand-in runs the puzzle (Puzzle.cs).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -19,6 +22,15 @@ namespace GameServer
         public DateTime DrawnOn;
         // The star boxes claimed, by the stars they ask for
         public readonly HashSet<int> StarBoxesClaimed = new HashSet<int>();
+        // The online boxes opened on the day opened last, and when the next opens; the invites' steps claimed
+        public int Boxes;
+        public DateTime BoxedOn, NextBox;
+        public readonly HashSet<int> InviteStepsClaimed = new HashSet<int>();
+
+        public int BoxesToday
+        {
+            get { return BoxedOn == DateTime.Today ? Boxes : 0; }
+        }
 
         public bool SignedToday
         {
@@ -68,8 +80,13 @@ namespace GameServer
     public static class Activities
     {
         // The client's ActivityType: where the activity centre shows an activity
-        private const int ActList = 3, TaskList = 5;
+        private const int ExtList = 2, ActList = 3, TaskList = 5;
         private const int DrawsPerDay = 3, SevenDays = 7;
+        // The online boxes a day, the minutes from one to the next (the first opens at once), each box's reward
+        public const int BoxesPerDay = 3, BoxMinutes = 10;
+        private const string BoxReward = "money:1000";
+        // The invites' steps: the reward for the first, second and third friend who joined by the player's invite
+        private static readonly string[] InviteRewards = { "money:3000", "tili:20", "money:10000" };
 
         public static readonly string[] SignRewards = { "money:1000", "tili:10", "money:3000", "diamond:5", "money:5000", "tili:20", "diamond:20" };
         private static readonly string[] LotterySlots = { "money:1000", "tili:5", "money:2000", "diamond:2", "money:3000", "tili:10", "money:5000", "diamond:5" };
@@ -85,8 +102,18 @@ namespace GameServer
                 Entry("dailyTask", TaskList, 1, Tasks.AnyToClaim(player)),
                 Entry("CumuReward", TaskList, 2, !player.SignedToday),
                 Entry("olTime", ActList, 1, player.DrawsToday < DrawsPerDay),
-                Puzzle.Activity()
+                Puzzle.Activity(),
+                Entry("discount", ActList, 9, false),
+                Entry("loginReward", ActList, 10, false),
+                Entry("privilege", ActList, 11, false),
+                Box(player),
+                // The client shows the offer from the second island on (FirstPayModel)
+                Entry("firstPay", ExtList, 2, false),
+                Entry("invite", TaskList, 3, player.Invitees.Take(InviteRewards.Length).Where((uid, step) => !player.InviteStepsClaimed.Contains(step + 1)).Any()),
+                Entry("callBack", TaskList, 4, !player.RecallRewarded)
             };
+            JsonObject beyond = Friends.Beyond(request, player);
+            if (beyond != null) lists.Add(beyond);
             int daysLeft = SevenDays - (DateTime.Today - player.Joined.Date).Days;
             if (daysLeft > 0)
             {
@@ -137,6 +164,18 @@ namespace GameServer
                     data["worth"] = LotterySlots.Length;
                     data["userData"] = new JsonObject { ["leftCount"] = left, ["needTili"] = 0, ["todayEnd"] = left > 0 ? 0 : 1, ["maxPlayCount"] = DrawsPerDay };
                     break;
+                case "invite":
+                    // A step a row (InviteModel): its reward, the friend who filled it, 2 once claimed
+                    JsonArray steps = new JsonArray();
+                    for (int i = 0; i < InviteRewards.Length; i++)
+                    {
+                        JsonObject info = new JsonObject { ["status"] = player.InviteStepsClaimed.Contains(i + 1) ? 2 : 0 };
+                        if (i < player.Invitees.Count) info["uid"] = player.Invitees[i].ToString();
+                        steps.Add(new JsonObject { ["reward"] = Reward(InviteRewards[i]), ["info"] = info });
+                    }
+                    JsonObject invites = Reply.Ok();
+                    invites["data"] = steps;
+                    return invites;
                 default:
                     return Reply.Refused(-1);
             }
@@ -170,6 +209,19 @@ namespace GameServer
                     int box = Array.IndexOf(BoxStars, request.Int("star", -1));
                     if (box < 0 || player.Stars < BoxStars[box] || !player.StarBoxesClaimed.Add(BoxStars[box])) return Reply.Refused(-1);
                     return player.Grant(Reward(BoxRewards[box]), Reply.Ok());
+                case "box":
+                    if (request.Int("step", -1) != player.BoxesToday || player.BoxesToday >= BoxesPerDay || DateTime.Now < player.NextBox) return Reply.Refused(-1);
+                    player.Boxes = player.BoxesToday + 1;
+                    player.BoxedOn = DateTime.Today;
+                    player.NextBox = DateTime.Now.AddMinutes(BoxMinutes);
+                    JsonObject opened = Box(player);
+                    opened["ret"] = 0;
+                    opened["reward"] = Reward(BoxReward);
+                    return player.Grant(Reward(BoxReward), opened);
+                case "invite":
+                    int step = request.Int("step");
+                    if (step < 1 || step > player.Invitees.Count || step > InviteRewards.Length || !player.InviteStepsClaimed.Add(step)) return Reply.Refused(-1);
+                    return player.Grant(Reward(InviteRewards[step - 1]), Reply.Ok());
                 default:
                     return Reply.Refused(-1);
             }
@@ -179,6 +231,19 @@ namespace GameServer
         private static JsonObject Entry(string id, int position, int order, bool notice)
         {
             return new JsonObject { ["id"] = id, ["position"] = position, ["order"] = order, ["redStatus"] = notice ? 1 : 0 };
+        }
+
+        // The online box as OnlineBoxData reads it: the boxes opened today ("step") of the day's, the seconds to the next
+        private static JsonObject Box(Player player)
+        {
+            JsonObject box = Entry("box", ExtList, 1, player.BoxesToday < BoxesPerDay && DateTime.Now >= player.NextBox);
+            box["step"] = player.BoxesToday;
+            box["maxStep"] = BoxesPerDay;
+            int left = (int)Math.Max(0, Math.Ceiling((player.NextBox - DateTime.Now).TotalSeconds));
+            box["boxDownTime"] = left;
+            box["remainTime"] = left;
+            box["done"] = player.BoxesToday >= BoxesPerDay ? 1 : 0;
+            return box;
         }
 
         // A reward's icon code as the client's ShopIconWrapper reads it: 1xx energy, 3xx diamonds, a small number money

@@ -1,6 +1,7 @@
-// Stand-in for the game's server, friends: the friend list the client loads at game start (userdata/login/), friend requests
-// (relation/*), the energy friends send each other (userfriend/*), the rewards of platform invites (userinvite/*) and the
-// recall of friends (callBackAction/*). Each player is the second player's friend from the first login.
+// Stand-in for the game's server, friends: the friend list the client loads at game start (userdata/login/), friend requests,
+// the players recommended and a friend deleted (relation/*), the energy friends send each other and the reward for passing a
+// friend's stars (userfriend/*), the invites and their rewards (userinvite/*) and the recall of friends (callBackAction/*).
+// Each player is the second player's friend from the first login.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -18,6 +19,14 @@ namespace GameServer
         // Friends recalled and whether the recall's reward was given
         public readonly HashSet<int> Recalled = new HashSet<int>();
         public bool RecallRewarded;
+        // The friend whose stars the player is to pass ("BeyondFri"), once listed, and the friends passed whose reward was given
+        public int BeyondUid;
+        public readonly HashSet<int> BeyondRewarded = new HashSet<int>();
+        // Whom the platform invites went to (userinvite/send); the players who joined by the player's invite, in the order they
+        // joined, and those whose reward was given
+        public readonly HashSet<string> Invited = new HashSet<string>();
+        public readonly List<int> Invitees = new List<int>();
+        public readonly HashSet<int> InviteesRewarded = new HashSet<int>();
 
         // A friend or request entry as FriendData and RelationData read it
         public JsonObject Card()
@@ -34,8 +43,10 @@ namespace GameServer
 
     public static class Friends
     {
-        public const int EnergyClaimMax = 50, FriendLimit = 20, InviteMax = 3, InviteRewardNum = 5, RecallReward = 5;
+        public const int EnergyClaimMax = 50, FriendLimit = 20, InviteMax = 3, InviteRewardNum = 5, RecallReward = 5, RecommendPage = 10;
         public const string InviteRewardType = "diamond";
+        // What passing a friend's stars gives, and what a player who joined by the player's invite gives
+        public const int BeyondMoney = 2000, JoinedEnergy = 10;
 
         public static void MakeFriends(Player one, Player other)
         {
@@ -79,6 +90,31 @@ namespace GameServer
             if (other.Requests.Contains(player.Uid)) return Reply.Refused(-5);
             other.Requests.Add(player.Uid);
             return Reply.Ok();
+        }
+
+        // A page ("page", from 0) of the players the player may ask to be a friend: neither a friend nor asked already
+        [Cgi("relation/recommend/")]
+        public static JsonObject Recommend(Request request, Player player)
+        {
+            List<Player> strangers = request.Players.All.Where(p => p != player && !player.FriendUids.Contains(p.Uid) && !p.Requests.Contains(player.Uid)).ToList();
+            JsonObject reply = Reply.Ok();
+            reply["count"] = strangers.Count;
+            reply["list"] = new JsonArray(strangers.Skip(request.Int("page") * RecommendPage).Take(RecommendPage).Select(p => (JsonNode)p.Card()).ToArray());
+            return reply;
+        }
+
+        // A friend no more, on both sides, for one "broken" (the item a delete spends); the reply's "broken" is what is left
+        [Cgi("relation/del/")]
+        public static JsonObject Delete(Request request, Player player)
+        {
+            Player other = request.Players.Find(request.Int("fuid"));
+            long broken;
+            player.Props.TryGetValue("broken", out broken);
+            if (other == null || broken <= 0 || !player.FriendUids.Remove(other.Uid)) return Reply.Refused(-1);
+            other.FriendUids.Remove(player.Uid);
+            JsonObject reply = Reply.Ok();
+            reply["broken"] = player.Props["broken"] = broken - 1;
+            return reply;
         }
 
         [Cgi("relation/agree/")]
@@ -169,6 +205,47 @@ namespace GameServer
                 int value;
                 if (int.TryParse(uid, out value) && player.FriendUids.Contains(value)) yield return request.Players.Find(value);
             }
+        }
+
+        // "BeyondFri" as action/get/ lists it (in the hidden list: the client shows its reward window, not a button): the friend with
+        // the fewest stars above the player's and the reward for passing them; none while no friend is above
+        public static JsonObject Beyond(Request request, Player player)
+        {
+            Player friend = player.FriendUids.Select(request.Players.Find).Where(f => f.Stars > player.Stars && !player.BeyondRewarded.Contains(f.Uid)).OrderBy(f => f.Stars).FirstOrDefault();
+            if (friend == null) return null;
+            player.BeyondUid = friend.Uid;
+            JsonObject info = friend.Card();
+            info["rewards"] = new JsonObject { ["money"] = BeyondMoney };
+            return new JsonObject { ["id"] = "BeyondFri", ["position"] = 0, ["order"] = 0, ["info"] = info };
+        }
+
+        // The reward for passing the listed friend's stars, once the player's reach them: the reply's fields are the new totals
+        [Cgi("userfriend/beyond/")]
+        public static JsonObject BeyondReward(Request request, Player player)
+        {
+            Player friend = request.Players.Find(player.BeyondUid);
+            if (friend == null || player.Stars < friend.Stars || !player.BeyondRewarded.Add(friend.Uid)) return Reply.Refused(-1);
+            return player.Grant(new JsonObject { ["money"] = BeyondMoney }, Reply.Ok());
+        }
+
+        // Platform invites sent from the invite list (UIFriendsInviteList, the Facebook platform's): "target" the ids joined by
+        // commas; "rewardTag" 1 while the day's invite rewards last
+        [Cgi("userinvite/send")]
+        public static JsonObject Invite(Request request, Player player)
+        {
+            player.Invited.UnionWith(request["target"].Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries));
+            JsonObject reply = Reply.Ok();
+            reply["rewardTag"] = player.InvitesRewarded < InviteMax ? 1 : 0;
+            return reply;
+        }
+
+        // The reward for a player who joined by the player's invite ("fuid"), once: the reply's fields are the new totals
+        [Cgi("userinvite/eachReward/")]
+        public static JsonObject JoinedReward(Request request, Player player)
+        {
+            int uid = request.Int("fuid");
+            if (!player.Invitees.Contains(uid) || !player.InviteesRewarded.Add(uid)) return Reply.Refused(-1);
+            return player.Grant(new JsonObject { ["tili"] = JoinedEnergy }, Reply.Ok());
         }
 
         // A successful platform invite's reward, while the day's invites last: the reward's new total and the day's count

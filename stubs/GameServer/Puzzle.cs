@@ -1,9 +1,11 @@
 // Stand-in for the game's server, the puzzle activity ("pic"): pic/List/ (the player's pieces of the nine, the picture's
 // bundle, the round's reward and the time left, as PuzzleData reads them), pic/take (the nine on the frame make the picture:
 // one of each piece is spent, a wild piece ("powPic") for each slot it fills) and pic/reward/ (a made picture's reward, and the
-// next round's). A player joins the activity at its first list with one of each piece.
+// next round's), pic/send/ (a spare piece sent to a friend) and pic/sendMessage (the pieces friends sent the player). A player
+// joins the activity at its first list with one of each piece.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -14,6 +16,9 @@ namespace GameServer
         public int[] PuzzlePieces;
         public bool PuzzleMade;
         public DateTime PuzzleJoined;
+        // The pieces friends sent, by piece, and a message of each (PuzzleMsgData)
+        public readonly int[] PuzzleGot = new int[Puzzle.Pieces];
+        public readonly List<JsonObject> PuzzleMessages = new List<JsonObject>();
     }
 
     public static class Puzzle
@@ -47,8 +52,8 @@ namespace GameServer
             foreach (int count in player.PuzzlePieces)
             {
                 pieces.Add(count);
-                sent.Add(0);
             }
+            foreach (int got in player.PuzzleGot) sent.Add(got);
             JsonObject data = new JsonObject
             {
                 ["reward"] = Reward(player),
@@ -99,6 +104,39 @@ namespace GameServer
             JsonObject data = new JsonObject { ["money"] = player.Money, ["tili"] = player.Energy, [RewardProp] = player.Props[RewardProp], ["randReward"] = Reward(player) };
             JsonObject reply = Reply.Ok();
             reply["data"] = data;
+            return reply;
+        }
+
+        // The client's statuses of a send (UIPuzzleSendItem): sent, or no spare piece to send
+        public const int Sent = 0, NoSparePiece = 5001;
+
+        // One spare piece of the player's (a piece held beyond the one the picture takes) to the friend ("friend"), who holds
+        // it and a message of it; "result" asks the client for no platform invite
+        [Cgi("pic/send/")]
+        public static JsonObject Send(Request request, Player player)
+        {
+            Player friend = request.Players.Find(request.Int("friend"));
+            int piece = player.PuzzlePieces == null ? -1 : Array.FindIndex(player.PuzzlePieces, count => count > 1);
+            JsonObject reply = Reply.Ok();
+            reply["result"] = new JsonObject { ["invite_friend"] = 0, ["tencentid"] = 0 };
+            if (friend == null || !player.FriendUids.Contains(friend.Uid) || friend.PuzzlePieces == null || piece < 0)
+            {
+                reply["status"] = NoSparePiece;
+                return reply;
+            }
+            player.PuzzlePieces[piece]--;
+            friend.PuzzlePieces[piece]++;
+            friend.PuzzleGot[piece]++;
+            friend.PuzzleMessages.Add(new JsonObject { ["uid"] = player.Uid, ["star"] = player.Stars, ["sex"] = player.Sex, ["type"] = 1, ["picId"] = piece + 1, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+            reply["status"] = Sent;
+            return reply;
+        }
+
+        [Cgi("pic/sendMessage")]
+        public static JsonObject Messages(Request request, Player player)
+        {
+            JsonObject reply = Reply.Ok();
+            reply["data"] = new JsonArray(player.PuzzleMessages.Select(m => m.DeepClone()).ToArray());
             return reply;
         }
 

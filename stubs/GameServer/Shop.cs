@@ -1,7 +1,7 @@
 // Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds, the props' cards
-// (Props.ShopItems) and the VIP card as PaymentData reads them, and paycenter/midasPay/, a money or energy pack bought with
-// diamonds. Money packs grow with the player's island; diamonds and the VIP card are bought with real money, which the
-// billing stand-in never takes.
+// (Props.ShopItems), the VIP card and the first purchase offer's pack as PaymentData reads them, and paycenter/midasPay/, a
+// money or energy pack bought with diamonds. Money packs grow with the player's island; diamonds, the VIP card and the first
+// purchase offer are bought with real money, which the billing stand-in never takes.
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -10,7 +10,7 @@ namespace GameServer
     public static class Shop
     {
         // The client's ShopType codes
-        private const int Money = 1, Energy = 2, Diamond = 100, Vip = 101;
+        private const int Money = 1, Energy = 2, Diamond = 100, Vip = 101, FirstPay = 102;
         // The client's code for a product that is not on sale
         private const int NotOnSale = -15102;
 
@@ -29,7 +29,9 @@ namespace GameServer
             // The VIP card: 30 days
             diamonds.Add(new JsonObject { ["pid"] = "vip_30", ["buyType"] = Vip, ["buyItem"] = new JsonObject { ["vip"] = 30 }, ["price"] = "30" });
             JsonObject reply = Reply.Ok();
-            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = new JsonArray(), ["item"] = Props.ShopItems() };
+            // The first purchase offer (UIFirstPay): money and energy for real money
+            JsonArray other = new JsonArray { new JsonObject { ["pid"] = "firstPay_6", ["buyType"] = FirstPay, ["buyMoney"] = 100000, ["buyTili"] = 50, ["price"] = "6" } };
+            reply["list"] = new JsonObject { ["money"] = money, ["tili"] = energy, ["diamond"] = diamonds, ["other"] = other, ["item"] = Props.ShopItems() };
             return reply;
         }
 

@@ -86,9 +86,11 @@ public class FriendChatJobTests
         PlayerInput.Step("type " + strangers + "/_input " + stranger.Uid);
         PlayerInput.Step("tap " + strangers + "/_input UIMyRecommend.OnInputValueChanged");
         PlayerInput.Step("tap " + strangers + "/_btnSearch UIMyRecommend.OnBtnSearchClick");
-        Assert.True(EngineLoop.RunUntil(() => Shown(strangers + "/_vList/content/InnerList/_listItem(Clone)/_lv") != null, 300));
+        // The one row left: the search's (the tab's recommended players go)
+        UIMyNewFriend[] rows = null;
+        Assert.True(EngineLoop.RunUntil(() => !Global.loadingActive && (rows = Object.FindObjectsOfType<UIMyNewFriend>().Where(r => r.gameObject.activeInHierarchy).ToArray()).Length == 1, 300));
 
-        PlayerInput.Step("tap " + strangers + "/_vList/content/InnerList/_listItem(Clone)/_btnAdd UIMyNewFriend.OnBtnAddClick");
+        PlayerInput.Step("tap " + MainGame.PathOf(rows[0].transform.parent) + "/" + PlayerInput.Named(rows[0].transform) + "/_btnAdd UIMyNewFriend.OnBtnAddClick");
         Assert.True(EngineLoop.RunUntil(() => stranger.Requests.Contains(game.Player.Uid), 300));
         Assert.False(Object.FindObjectsOfType<Button>().Single(b => b.name == "_btnAdd").interactable);
 

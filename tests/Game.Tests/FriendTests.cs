@@ -23,7 +23,7 @@ public class FriendTests
         Assert.Equal(0, (int)handler(new Request { Players = game.Server.Players, Form = { [field] = value.ToString() } }, player)["ret"]);
     }
 
-    static bool Answer(Action<Action<bool>> call)
+    internal static bool Answer(Action<Action<bool>> call)
     {
         bool? result = null;
         call(ok => result = ok);

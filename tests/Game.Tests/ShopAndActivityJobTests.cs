@@ -95,8 +95,9 @@ public class ShopAndActivityJobTests
         OpenTheShop();
         MainGame.Steps("tap " + Row + "#4 UIShopListItem.OnBtnCheckClick");
         Assert.True(EngineLoop.RunUntil(() => UIVIP.visible && At("UI_VIP(Clone)/loading") == null, 300));
-        // No VIP days are left to show: the player is no VIP
+        // No VIP days are left to show: the player is no VIP, and the game start asked no VIP reward
         Assert.Equal(VIPStatus.notVIP, Global.userData.Vip.Status);
+        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "props/reward/");
         Assert.False(At("UI_VIP(Clone)").transform.Find("vipLeft").gameObject.activeSelf);
 
         // The card is ordered from the server, then paid on the billing stand-in, which answers unpaid
@@ -134,5 +135,37 @@ public class ShopAndActivityJobTests
 
         MainGame.Steps("tap SevenDaysStarPanel/CloseObj SevenDaysStarPanel.OnBtnBackHide", "wait 2");
         Assert.Null(At("SevenDaysStarPanel"));
+    }
+
+    // The online box's first box opens from its button at once (the reward window can't show on a blank one, and the player
+    // closes it) and the button counts down to the next; a tap before then is refused with the game's tip
+    [Fact]
+    public void TheOnlineBoxOpensItsFirstBoxAndRefusesTheNextBeforeItsTime()
+    {
+        string box = DungeonTests.ActButton("box");
+        TapActivity(box);
+        Assert.True(EngineLoop.RunUntil(() => game.Player.BoxesToday == 1, 300));
+        Assert.True(EngineLoop.RunUntil(() => At(box.Replace("content/Button", "time")).GetComponent<Text>().text.StartsWith("00:0" + (GameServer.Activities.BoxMinutes - 1)), 300));
+        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+        Refuses("tap " + box, "action/reward/");
+        Assert.Equal(1, game.Player.BoxesToday);
+    }
+
+    // The discount opens the shop on its diamond tab and the privilege its platform's window; the first purchase offer is
+    // listed, but the game shows it from the second island on
+    [Fact]
+    public void TheDiscountOpensTheShopsDiamondTabAndThePrivilegeItsWindow()
+    {
+        Assert.True(ActivityModule.instance.HaveActivity("firstPay"));
+        Assert.Null(ActivityCenter.mInstance.GetActButton("firstPay"));
+        TapActivity(DungeonTests.ActButton("discount"));
+        Assert.True(EngineLoop.RunUntil(() => UIShop.active && !Global.locked && At(Row + "#4") != null, 600));
+        Assert.Contains("diamond_60", UnityEngine.Object.FindObjectsOfType<UIShopListItem>().Select(r => r.Prop.pid));
+        CloseTheShop();
+
+        TapActivity(DungeonTests.ActButton("privilege"));
+        Assert.True(EngineLoop.RunUntil(() => At("UI_BenefitQQ(Clone)/popUp") != null, 300));
+        MainGame.Steps("tap UI_BenefitQQ(Clone) UIBenefitQQ.Hide", "wait 2");
+        Assert.Null(At("UI_BenefitQQ(Clone)/popUp"));
     }
 }
