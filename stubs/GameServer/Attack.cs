@@ -118,9 +118,17 @@ namespace GameServer
             return islands;
         }
 
+        // A target whose mercy runs offers its money for sparing him (funWay/acceptMercy/)
         private static JsonObject Island(Player target)
         {
-            return new JsonObject { ["uid"] = target.Uid, ["name"] = target.Name, ["cur_pic"] = target.Head, ["fbpic"] = target.Picture, ["star"] = target.Stars, ["sex"] = target.Sex, ["planet"] = target.PlanetJson() };
+            JsonObject island = new JsonObject { ["uid"] = target.Uid, ["name"] = target.Name, ["cur_pic"] = target.Head, ["fbpic"] = target.Picture, ["star"] = target.Stars, ["sex"] = target.Sex, ["planet"] = target.PlanetJson() };
+            if (Props.SecondsLeft(target, "mercy") > 0)
+            {
+                island["hasMercy"] = 1;
+                island["reward"] = new JsonObject { ["money"] = Props.MercyMoney(target) };
+                island["siteuid"] = target.Account;
+            }
+            return island;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game's server, the islands: the player's island (its five buildings, shield and stars) as the client's
 // IslandData reads it, each island's building prices, and userplanet/*: a building bought a level up for its price, a damaged one
-// repaired, the next island once every building is at its top level and whole. The stars follow the builds.
+// repaired, the next island once every building is at its top level and whole, a held mini shield put on a building. The stars
+// follow the builds.
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -65,6 +66,17 @@ namespace GameServer
         public static int Price(int islandId, int building, int level)
         {
             return 40 * islandId * (building + 1) * level;
+        }
+
+        // A held mini shield (Props.MiniProtect) on the built building (the form's 1-based "id")
+        [Cgi("userplanet/protect/")]
+        public static JsonObject MiniShield(Request request, Player player)
+        {
+            int building = request.Int("id");
+            if (building < 1 || building > Player.BuildingCount || player.Levels[building - 1] == 0 || !Props.MiniShield(player, building)) return Reply.Refused(NoSuchLevel);
+            JsonObject reply = Reply.Ok();
+            reply["miniProtect"] = Props.MiniProtect(player);
+            return reply;
         }
 
         // Refusals, in the client's codes for the map's purchases: not a level the player may buy (or no next island), too little

@@ -43,6 +43,8 @@ namespace GameServer
             reply["money"] = player.Money;
             reply["diamond"] = player.Diamond;
             reply["props"] = player.PropsJson();
+            reply["miniProtect"] = Props.MiniProtect(player);
+            reply["vipReward"] = player.IsVip && player.VipRewardedOn != DateTime.Today ? 1 : 0;
             reply["planetCount"] = player.MaxIslandId;
             reply["planet"] = player.PlanetJson();
             reply["planetConfig"] = Islands.Config(player.IslandId);

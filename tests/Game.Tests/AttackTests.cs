@@ -27,26 +27,26 @@ public class AttackTests
     }
 
     // The spin's data of a fire or steal prize, as the server's spin answers it
-    JsonData Prize(string type)
+    static JsonData Prize(Server server, Player player, string type)
     {
         JsonObject data = new JsonObject();
-        GameServer.Attack.Prize(new GameServer.Request { Players = game.Server.Players }, game.Player, type, 1, data);
+        GameServer.Attack.Prize(new GameServer.Request { Players = server.Players }, player, type, 1, data);
         return JsonMapper.ToObject(data.ToJsonString());
     }
 
     // As the wheel does on a fire prize (Wheel.ParseData, then WheelEffect), up to the target's buildings to pick
-    void FirePrize()
+    internal static void FirePrize(Server server, Player player)
     {
-        AttackController.Instance.Initialize(Prize("fire"), 1, 1);
+        AttackController.Instance.Initialize(Prize(server, player, "fire"), 1, 1);
         AttackController.Instance.MoveToAttack();
         Assert.True(EngineLoop.RunUntil(() => AttackController.Instance.Status == AttackStatus.Ready && AttackSelect.Visible, 60 * 30));
     }
 
     // The first building standing on the second player's island and on the island the attack shows, once its button shows
-    int StandingBuilding()
+    internal static int StandingBuilding(Player second)
     {
         IslandData shown = Global.attackIsland.data;
-        int building = Enumerable.Range(0, Player.BuildingCount).First(i => Second.Levels[i] > 0 && Second.Hps[i] > 0 && shown.GetBuildingStatus(i) != BuildingStatus.Destroy);
+        int building = Enumerable.Range(0, Player.BuildingCount).First(i => second.Levels[i] > 0 && second.Hps[i] > 0 && shown.GetBuildingStatus(i) != BuildingStatus.Destroy);
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("AttackSelect").transform.Find("buttons" + building).gameObject.activeSelf, 60 * 5));
         return building;
     }
@@ -62,8 +62,8 @@ public class AttackTests
     [Fact]
     public void AShotAtTheSecondPlayersBuildingDamagesItAndPaysItsPrice()
     {
-        FirePrize();
-        int building = StandingBuilding();
+        FirePrize(game.Server, game.Player);
+        int building = StandingBuilding(Second);
         float hp = Second.Hps[building];
         long money = game.Player.Money, reward = Islands.Price(Second.IslandId, building, Second.Levels[building]);
 
@@ -82,8 +82,8 @@ public class AttackTests
     public void AShieldedTargetsShieldTakesTheShotAndTheBrokenShieldShows()
     {
         Second.Shield = 1;
-        FirePrize();
-        int building = StandingBuilding();
+        FirePrize(game.Server, game.Player);
+        int building = StandingBuilding(Second);
         float hp = Second.Hps[building];
         long money = game.Player.Money;
 
@@ -102,8 +102,8 @@ public class AttackTests
     [Fact]
     public void AShotAtABuildingDestroyedSinceThePrizeIsRefusedAndItsButtonGoes()
     {
-        FirePrize();
-        int building = StandingBuilding();
+        FirePrize(game.Server, game.Player);
+        int building = StandingBuilding(Second);
         float hp = Second.Hps[building];
         Second.Hps[building] = 0;   // another raid has destroyed it since
         try
@@ -119,7 +119,7 @@ public class AttackTests
         {
             Second.Hps[building] = hp;
         }
-        PlayerInput.Step("tap AttackSelect/buttons" + StandingBuilding());
+        PlayerInput.Step("tap AttackSelect/buttons" + StandingBuilding(Second));
         Assert.True(EngineLoop.RunUntil(() => ConfirmPanel.Visible, 60 * 30));
         ConfirmAndBack();
     }
@@ -128,7 +128,7 @@ public class AttackTests
     public void AStealTakesAQuarterOfTheRaidedPlayersMoneyAndShowsIt()
     {
         // As the wheel does on a steal prize (Wheel.ParseData, then WheelEffect)
-        JsonData data = Prize("steal");
+        JsonData data = Prize(game.Server, game.Player, "steal");
         IslandData[] islands = new IslandData[3];
         for (int i = 0; i < 3; i++)
         {

@@ -4,9 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The fun prop cards: a held police card run and its countdown, and a card held by none, whose purchase the player's diamonds
-// don't cover. The island's entrances to them are buttons that only the prefab lists (FunPropEntranceRoot.entrances), so a
-// blank island has none: each test opens the card as an entrance's click does.
+// The fun prop cards: a held police card run and its countdown, a card held by none, whose purchase the player's diamonds
+// don't cover, and the umbrella on a friend. The island's entrances to them are buttons that only the prefab lists
+// (FunPropEntranceRoot.entrances), and the umbrella's is a friend's island's (ProtectPropEntrance_Friend), found by walking a
+// blank window's missing children: each test opens the card as its entrance's click does.
 [Collection("Main game")]
 public class PropsTests
 {
@@ -78,5 +79,128 @@ public class PropsTests
         PlayerInput.Step("tap " + MainGame.PathOf(verify.transform) + " UIPayVerify.HidePanel");
         PlayerInput.Step("tap " + MainGame.PathOf(buy.transform) + "/closeBtn");
         Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropBuy>() == null && !verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
+    }
+
+    static bool NewTip(TopTip before)
+    {
+        TopTip tip = Object.FindObjectOfType<TopTip>();
+        return tip != null && tip != before;
+    }
+
+    // The umbrella's check and use window, as a friend's island's umbrella button opens them, once the island stands
+    void GuardSecond()
+    {
+        CoroutineProxy.Start(MonoSingleton<FunPropMgr>.Instance.OpenConfirmUseProtectProp(game.Server.Players.Second.Uid, FriendProtectPropStatus.Normal));
+        UIFunPropUse use = null;
+        Assert.True(EngineLoop.RunUntil(() => (use = Window<UIFunPropUse>()) != null, 60 * 3));
+        PlayerInput.Step("tap " + MainGame.PathOf(use.transform) + "/ensureBtn");
+    }
+
+    [Fact]
+    public void AHeldUmbrellaGuardsAFriendOnceAndItsDetailCountsDown()
+    {
+        Player me = game.Player, second = game.Server.Players.Second;
+        FunPropMgr props = MonoSingleton<FunPropMgr>.Instance;
+        Assert.True(EngineLoop.RunUntil(() => props.IsFunPropOpen(FunPropType.Protect) && props.protectFriendList.Any(f => f.uid == second.Uid), 60 * 10));
+        if (Global.islandData.IsEmpty)
+        {
+            IslandTests.OpenBuildPanel();
+            PlayerInput.Step("tap UIIslandUpgrade(Clone)/buildButtons0");
+            Assert.True(EngineLoop.RunUntil(() => !Global.islandData.IsEmpty && !Global.busy, 60 * 10));
+            IslandTests.CloseBuildPanel();
+        }
+        // Two umbrellas held, as a reward gives them
+        me.Props["umbrella"] = 2;
+        Global.userData.FunProp_Protect.Value = 2;
+
+        GuardSecond();
+        Assert.True(EngineLoop.RunUntil(() => me.Guarding == second.Uid && Window<UIFunPropUse>() == null, 60 * 5));
+        Assert.Equal(1, me.Props["umbrella"]);
+        Assert.True(props.IsFriendProtectByMe(second.Uid));
+
+        // A friend under the player's umbrella is refused a second by the use window: the game's tip, nothing sent
+        int used = game.Server.Requests.Count(r => r.Path == "funWay/useUmbrella/");
+        TopTip before = Object.FindObjectOfType<TopTip>();
+        GuardSecond();
+        Assert.True(EngineLoop.RunUntil(() => NewTip(before), 60 * 3));
+        Assert.Equal(used, game.Server.Requests.Count(r => r.Path == "funWay/useUmbrella/"));
+        UIManager.Instance.CloseWin(WinID.UIFunPropUse);
+
+        // The umbrella over him in detail (funWay/getUserDetail/): its eight hours counting down
+        CoroutineProxy.Start(props.ShowProtectDetail(second.Uid));
+        UIFunPropUsing running = null;
+        Assert.True(EngineLoop.RunUntil(() => (running = Window<UIFunPropUsing>()) != null, 60 * 3));
+        EngineLoop.RunFrame();
+        System.TimeSpan left = System.TimeSpan.Parse(running.transform.Find("text_time").GetComponent<Text>().text);
+        Assert.InRange(left, System.TimeSpan.FromSeconds(Props.CardTime - 60), System.TimeSpan.FromSeconds(Props.CardTime));
+        PlayerInput.Step("tap " + MainGame.PathOf(running.transform) + "/closeBtn");
+        Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropUsing>() == null, 60 * 3));
+    }
+
+    // The SOS to a friend for his umbrella, once a day: a second is refused by the server, with the game's tip
+    [Fact]
+    public void AFriendIsAskedForHisUmbrellaOnceADay()
+    {
+        Player me = game.Player, second = game.Server.Players.Second;
+        FunPropMgr props = MonoSingleton<FunPropMgr>.Instance;
+        Assert.True(EngineLoop.RunUntil(() => props.IsFunPropOpen(FunPropType.Protect), 60 * 10));
+        int asked = game.Server.Requests.Count(r => r.Path == "funWay/sendSos/");
+        CoroutineProxy.Start(props.AskForProtect(second.Uid));
+        Assert.True(EngineLoop.RunUntil(() => second.AskedBy.Contains(me.Uid) && !props.canAskForProtectToday, 60 * 3));
+
+        TopTip before = Object.FindObjectOfType<TopTip>();
+        CoroutineProxy.Start(props.AskForProtect(second.Uid));
+        Assert.True(EngineLoop.RunUntil(() => NewTip(before), 60 * 3));
+        Assert.Equal(asked + 2, game.Server.Requests.Count(r => r.Path == "funWay/sendSos/"));
+    }
+}
+
+// The mercy accepted: a target whose mercy card runs offers its money for sparing him. Its own launch: the attack's result
+// panel shows the mercy's icon, which the prefab's icon list holds at the mercy's code and a blank list lacks, so the attack
+// can't end on placeholders
+[CollectionDefinition("Mercy target")]
+public class MercyTargetCollection : ICollectionFixture<MercyTarget>
+{
+}
+
+public sealed class MercyTarget : KnownPlayer
+{
+    public MercyTarget() : base((player, second) =>
+    {
+        GameServer.Friends.MakeFriends(player, second);
+        second.Props["mercy"] = 1;
+        Props.UseCard(new Request { Form = { ["type"] = "mercy" } }, second);
+    })
+    {
+    }
+}
+
+[Collection("Mercy target")]
+public class MercyTests
+{
+    readonly MercyTarget game;
+
+    public MercyTests(MercyTarget game)
+    {
+        this.game = game;
+    }
+
+    // The building's tap opens the mercy's window, whose OK spends the attack on that money (funWay/acceptMercy/) and hits nothing
+    [Fact]
+    public void AnAttackOnAPlayerWhoseMercyRunsIsSparedForItsMoney()
+    {
+        Player me = game.Player, second = game.Server.Players.Second;
+        AttackTests.FirePrize(game.Server, me);
+        int building = AttackTests.StandingBuilding(second);
+        long money = me.Money + Props.MercyMoney(second);
+
+        PlayerInput.Step("tap AttackSelect/buttons" + building);
+        UIMercyConfirm mercy = null;
+        Assert.True(EngineLoop.RunUntil(() => (mercy = Object.FindObjectOfType<UIMercyConfirm>()) != null && mercy.gameObject.activeInHierarchy, 60 * 10));
+        PlayerInput.Step("tap " + MainGame.PathOf(mercy.transform) + "/okButton");
+        Assert.True(EngineLoop.RunUntil(() => me.Money == money, 60 * 10));
+        Assert.Equal(1f, second.Hps[building]);
+        Assert.Equal(Props.CardCount - 1, second.CardUses["mercy"]);
+        Assert.Equal(0, me.Fire);
     }
 }
