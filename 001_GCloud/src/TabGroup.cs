@@ -2,31 +2,32 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Tabs from the TabButtons below it; clicking one selects it. onChanged is told each change of
+/// Tabs as the prefab lists them (buttons); clicking one selects it. onChanged is told each change of
 /// SelectedIndex, -1 meaning no tab.
 /// </summary>
 public class TabGroup : MonoBehaviour
 {
     public Action<int> onChanged;
+    public TabButton[] buttons;
 
-    private TabButton[] _buttons;
+    private bool _wired;
     private int _selectedIndex = -1;
 
     public TabButton[] Buttons
     {
         get
         {
-            if (_buttons == null)
+            if (!_wired)
             {
-                _buttons = GetComponentsInChildren<TabButton>(true);
-                for (int i = 0; i < _buttons.Length; ++i)
+                _wired = true;
+                for (int i = 0; i < buttons.Length; ++i)
                 {
                     int index = i;
-                    _buttons[i].button.onClick.AddListener(() => SelectedIndex = index);
-                    _buttons[i].SetSelected(false);
+                    buttons[i].button.onClick.AddListener(() => SelectedIndex = index);
+                    buttons[i].SetSelected(false);
                 }
             }
-            return _buttons;
+            return buttons;
         }
     }
 

@@ -7,15 +7,19 @@
 //   topmost placeholder above where no parent has one; a game script added to a placeholder that the code has switched off
 //   wakes at once, as the prefab's own woke when the object was made.
 // - A game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
-//   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or component,
-//   or the game script of its type that the object or one above holds, a blank asset otherwise), "" for a string, a new
-//   instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a prefab's sprite list
-//   is never empty); of scene parts, a placeholder part (field name and index) at each index up to the highest that the
-//   code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting to 5 gives five; [i % 2]
-//   two), else none. An array the code sized gets a part at each index it lacks. Field placeholders nest at most four
-//   deep (a game script there, whose fields would stay empty, is left out). A placeholder's renderer has a blank
-//   material, its animator a blank controller. A game script that the code adds to a prefab asset, which never wakes,
-//   gets them as it is added.
+//   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
+//   component, or the game script of its type that the object or one above holds, a blank asset otherwise), "" for a
+//   string, a new instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a
+//   prefab's sprite list is never empty); of scene parts, a placeholder part (field name and index) at each index up
+//   to the highest that the code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting
+//   to 5 gives five; [i % 2] two; [i] beside an array that the class makes at a constant length, new T[2], indexed by
+//   the same i: two), else none; where a field of another script holds the script (a tab group), an array that its
+//   own code only walks has as many parts as the pages the holder picks by a number the script gives (its selection):
+//   one past a constant the holder compares it equal to, or the length of the arrays a holder's method indexes by it,
+//   given as its argument. An array the code sized gets a part at each index it lacks. Field placeholders nest at
+//   most four deep (a game script there, whose fields would stay empty, is left out). A placeholder's renderer has a
+//   blank material, its animator a blank controller. A game script that the code adds to a prefab asset, which never
+//   wakes, gets them as it is added.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
@@ -29,6 +33,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -68,6 +73,7 @@ namespace UnityEngine
         Type m_named;
         readonly HashSet<string> m_words;
         readonly int m_depth;
+        int m_walked;
 
         internal Placeholder(string path, int depth)
         {
@@ -225,12 +231,12 @@ namespace UnityEngine
                         if ((Object)a.GetValue(i) == null) a.SetValue(Value(a.GetType().GetElementType(), f.Key.Name + i, host, depth, nesting), i);
                 if (v is Object ? (Object)v != null : v != null) continue;
                 v = f.Key.FieldType.IsArray && ScenePart(f.Key.FieldType.GetElementType())
-                    ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
+                    ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting, f.Key);
                 if (v != null) f.Key.SetValue(target, v);
             }
         }
 
-        static object Value(Type t, string name, GameObject host, int depth, int nesting)
+        static object Value(Type t, string name, GameObject host, int depth, int nesting, FieldInfo field = null)
         {
             if (t == typeof(string)) return "";
             if (t.IsArray && Asset(t.GetElementType()))
@@ -249,6 +255,7 @@ namespace UnityEngine
                 Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
                 if (above.Length > 0) return above[0];
                 Transform c = Child(host.transform, name, depth + 1);
+                if (field != null && !Cloner.Engine(t)) c.m_gameObject.m_placeholder.m_walked = Walked(field);
                 return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }
             if (Asset(t)) return Blank(t, name);
@@ -262,50 +269,167 @@ namespace UnityEngine
         // An array of scene parts, a part at each index up to the highest the code of the field's class reads as a constant
         static Array Parts(FieldInfo field, GameObject host, int depth, int nesting)
         {
-            Array a = Array.CreateInstance(field.FieldType.GetElementType(), IndexedLength(field));
+            int n = IndexedLength(field);
+            if (n == 0 && nesting == 0) n = host.m_placeholder.m_walked;
+            Array a = Array.CreateInstance(field.FieldType.GetElementType(), n);
             for (int i = 0; i < a.Length; i++) a.SetValue(Value(field.FieldType.GetElementType(), field.Name + i, host, depth, nesting), i);
             return a;
         }
 
         static readonly Dictionary<FieldInfo, int> s_lengths = new Dictionary<FieldInfo, int>();
+        static readonly Dictionary<FieldInfo, int> s_made = new Dictionary<FieldInfo, int>();
+        static readonly Dictionary<FieldInfo, int> s_walked = new Dictionary<FieldInfo, int>();
+        const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        // The methods of a class and of the routines nested in it (and their constructors, where asked), with their IL
+        static IEnumerable<KeyValuePair<MethodBase, byte[]>> Code(Type type, bool constructors = false)
+        {
+            List<Type> types = new List<Type> { type };
+            types.AddRange(type.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public));
+            foreach (Type t in types)
+                foreach (MethodBase m in t.GetMethods(Declared).Concat<MethodBase>(constructors ? t.GetConstructors(Declared) : new ConstructorInfo[0]))
+                {
+                    MethodBody body = m.GetMethodBody();
+                    if (body != null) yield return new KeyValuePair<MethodBase, byte[]>(m, body.GetILAsByteArray());
+                }
+        }
 
         // One past the highest index that a method of the field's class (or a routine nested in it) reads from the field: a
         // constant one ("ldfld field; ldc.i4 N; ldelem" in its IL), a local modulo a constant ("ldloc; ldc.i4 N; rem; ldelem":
         // N - 1), or a local (or one a constant off it) in a method that counts a local up to a constant ("ldloc; ldc.i4 N;
-        // blt/bge/clt": N; "ble/bgt/cgt": N + 1, the loop's count)
-        static int IndexedLength(FieldInfo field)
+        // blt/bge/clt": N; "ble/bgt/cgt": N + 1, the loop's count); or the length of an array that the class makes at a
+        // constant length (Made) and that a method indexes by the same local or argument (arrays walked side by side)
+        static int IndexedLength(FieldInfo field) { return Cached(s_lengths, field, IndexedIn); }
+
+        static int IndexedIn(FieldInfo field)
+        {
+            int n = 0;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+            {
+                byte[] il = m.Value;
+                bool variable = false;
+                int count = 0;
+                HashSet<int> mine = new HashSet<int>();
+                List<KeyValuePair<int, int>> others = new List<KeyValuePair<int, int>>();
+                for (int i = 0; i + 6 < il.Length; i++)
+                {
+                    int index, k, after, id;
+                    if (Local(il, i, out k) && Constant(il, k, out index, out k))
+                    {
+                        if (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)) count = Math.Max(count, index);
+                        if (il[k] == 0x31 || il[k] == 0x3E || il[k] == 0x30 || il[k] == 0x3D || (il[k] == 0xFE && il[k + 1] == 0x02)) count = Math.Max(count, index + 1);
+                    }
+                    if (il[i] != 0x7B) continue;
+                    if (Variable(il, i + 5, out id, out k) && k < il.Length && Element(il[k]))
+                    {
+                        if (BitConverter.ToInt32(il, i + 1) == field.MetadataToken) mine.Add(id);
+                        else others.Add(new KeyValuePair<int, int>(id, i));
+                    }
+                    if (BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
+                    if (Constant(il, i + 5, out index, out k) && Element(il[k])) n = Math.Max(n, index + 1);
+                    else if (Local(il, i + 5, out k) && Element(il[k])) variable = true;
+                    else if (Local(il, i + 5, out k) && Constant(il, k, out index, out after) && after + 1 < il.Length && Element(il[after + 1]))
+                    {
+                        if (il[after] == 0x5D) n = Math.Max(n, index);
+                        else if (il[after] == 0x58 || il[after] == 0x59) variable = true;
+                    }
+                }
+                if (variable) n = Math.Max(n, count);
+                foreach (KeyValuePair<int, int> o in others)
+                {
+                    FieldInfo side = mine.Contains(o.Key) ? Token<FieldInfo>(m.Key, il, o.Value + 1) : null;
+                    if (side != null && side.DeclaringType == field.DeclaringType) n = Math.Max(n, Made(side));
+                }
+            }
+            return n;
+        }
+
+        // A field's count, counted once (0 while it is being counted, for a count that comes back to it)
+        static int Cached(Dictionary<FieldInfo, int> counted, FieldInfo field, Func<FieldInfo, int> count)
         {
             int n;
-            if (s_lengths.TryGetValue(field, out n)) return n;
-            List<Type> types = new List<Type> { field.DeclaringType };
-            types.AddRange(field.DeclaringType.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public));
-            foreach (Type t in types)
-                foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (counted.TryGetValue(field, out n)) return n;
+            counted[field] = 0;
+            return counted[field] = count(field);
+        }
+
+        // The length of an array that a method of the field's class makes at a constant length and keeps in the field
+        // ("ldc.i4 N; newarr" and then "stfld field", as `new T[2]` and `new T[2] { ... }`), else 0
+        static int Made(FieldInfo field) { return Cached(s_made, field, MadeIn); }
+
+        static int MadeIn(FieldInfo field)
+        {
+            int n = 0;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType, true))
+                for (int i = 0; i + 6 < m.Value.Length; i++)
                 {
-                    MethodBody body = m.GetMethodBody();
-                    byte[] il = body == null ? null : body.GetILAsByteArray();
-                    bool variable = false;
-                    int count = 0;
-                    for (int i = 0; il != null && i + 6 < il.Length; i++)
-                    {
-                        int index, k, after;
-                        if (Local(il, i, out k) && Constant(il, k, out index, out k))
+                    int length, k;
+                    if (!Constant(m.Value, i, out length, out k) || k + 5 >= m.Value.Length || m.Value[k] != 0x8D) continue;
+                    for (int j = k + 5; j + 4 < m.Value.Length && m.Value[j] != 0x8D; j++)
+                        if (m.Value[j] == 0x7D && m.Value[j + 4] == 0x04)
                         {
-                            if (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)) count = Math.Max(count, index);
-                            if (il[k] == 0x31 || il[k] == 0x3E || il[k] == 0x30 || il[k] == 0x3D || (il[k] == 0xFE && il[k + 1] == 0x02)) count = Math.Max(count, index + 1);
+                            if (Token<FieldInfo>(m.Key, m.Value, j + 1) == field) n = Math.Max(n, length);
+                            break;
                         }
-                        if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
-                        if (Constant(il, i + 5, out index, out k) && Element(il[k])) n = Math.Max(n, index + 1);
-                        else if (Local(il, i + 5, out k) && Element(il[k])) variable = true;
-                        else if (Local(il, i + 5, out k) && Constant(il, k, out index, out after) && after + 1 < il.Length && Element(il[after + 1]))
-                        {
-                            if (il[after] == 0x5D) n = Math.Max(n, index);
-                            else if (il[after] == 0x58 || il[after] == 0x59) variable = true;
-                        }
-                    }
-                    if (variable) n = Math.Max(n, count);
                 }
-            return s_lengths[field] = n;
+            return n;
+        }
+
+        // For a game script that a field of another holds (a tab group), as many parts for each array of scene parts that its
+        // own code only walks (Parts) as the holder's code uses of a number the script gives (a property or method with no
+        // argument): one past a constant it is compared equal to ("ldfld field; call; ldc.i4 N; ceq/beq/bne.un"), or the
+        // length of the arrays that a method of the holder indexes by it, given as its last argument ("ldfld field; call;
+        // call method"; in the method "ldfld array; ldarg; ldelem"): the pages the group's selection picks
+        static int Walked(FieldInfo field) { return Cached(s_walked, field, WalkedIn); }
+
+        static int WalkedIn(FieldInfo field)
+        {
+            int n = 0;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+            {
+                byte[] il = m.Value;
+                for (int i = 0; i + 11 < il.Length; i++)
+                {
+                    if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue;
+                    MethodInfo given = Token<MethodBase>(m.Key, il, i + 6) as MethodInfo;
+                    if (given == null || given.ReturnType != typeof(int) || given.GetParameters().Length > 0) continue;
+                    int value, k;
+                    if (Constant(il, i + 10, out value, out k) && k + 1 < il.Length
+                        && (il[k] == 0x2E || il[k] == 0x3B || il[k] == 0x33 || il[k] == 0x40 || (il[k] == 0xFE && il[k + 1] == 0x01)))
+                        n = Math.Max(n, value + 1);
+                    MethodBase taker = il[i + 10] == 0x6F || il[i + 10] == 0x28 ? Token<MethodBase>(m.Key, il, i + 11) : null;
+                    if (taker != null && taker.DeclaringType == field.DeclaringType && taker.GetParameters().Length > 0)
+                        n = Math.Max(n, ArgumentIndexed(taker));
+                }
+            }
+            return n;
+        }
+
+        // The longest known length (IndexedLength for scene parts, else Made) of the arrays that the method indexes by its
+        // last argument
+        static int ArgumentIndexed(MethodBase method)
+        {
+            MethodBody body = method.GetMethodBody();
+            byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+            int last = method.GetParameters().Length - (method.IsStatic ? 1 : 0) + 1000, n = 0;
+            for (int i = 0; i + 6 < il.Length; i++)
+            {
+                int id, k;
+                if (il[i] != 0x7B || !Variable(il, i + 5, out id, out k) || id != last || k >= il.Length || !Element(il[k])) continue;
+                FieldInfo array = Token<FieldInfo>(method, il, i + 1);
+                if (array == null || !array.FieldType.IsArray) continue;
+                n = Math.Max(n, ScenePart(array.FieldType.GetElementType()) ? IndexedLength(array) : Made(array));
+            }
+            return n;
+        }
+
+        // The field or method that the token at il[i] names, or null
+        static T Token<T>(MethodBase m, byte[] il, int i) where T : MemberInfo
+        {
+            Type[] types = m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null;
+            Type[] args = m.IsGenericMethod ? m.GetGenericArguments() : null;
+            try { return m.Module.ResolveMember(BitConverter.ToInt32(il, i), types, args) as T; }
+            catch (ArgumentException) { return null; }
         }
 
         // ldelem.ref, ldelem T
@@ -320,6 +444,21 @@ namespace UnityEngine
             if (il[i] >= 0x16 && il[i] <= 0x1E) { value = il[i] - 0x16; k = i + 1; return true; }
             if (il[i] == 0x1F) { value = (sbyte)il[i + 1]; k = i + 2; return true; }
             return false;
+        }
+
+        // ldloc.0-3, ldloc.s N (id N) or ldarg.0-3, ldarg.s N (id 1000 + N) at il[i]; k is past it
+        static bool Variable(byte[] il, int i, out int id, out int k)
+        {
+            id = -1;
+            k = i;
+            if (i + 1 >= il.Length) return false;
+            if (il[i] >= 0x06 && il[i] <= 0x09) id = il[i] - 0x06;
+            else if (il[i] == 0x11) id = il[i + 1];
+            else if (il[i] >= 0x02 && il[i] <= 0x05) id = 1000 + il[i] - 0x02;
+            else if (il[i] == 0x0E) id = 1000 + il[i + 1];
+            else return false;
+            k = i + (il[i] == 0x11 || il[i] == 0x0E ? 2 : 1);
+            return true;
         }
 
         // ldloc.0-3, ldloc.s N at il[i]; k is past it

@@ -16,7 +16,7 @@ public class SocialJobTests
     }
 
     // The menu's entry, as its item's ClickDelegate sends it up
-    static void Menu(string target)
+    internal static void Menu(string target)
     {
         Assert.True(EngineLoop.RunUntil(() => UIMenu.instance.button.interactable, 300));
         PlayerInput.Step("tap UI_Menu/button UIMenu.ToggleMenu");

@@ -1,0 +1,41 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The leaderboard, as a player reaches it from the main game, on the server stand-in.
+[Collection("Main game")]
+public class MenuJobTests
+{
+    const string Board = "LeaderboardPanel(Clone)";
+    readonly MainGame game;
+
+    public MenuJobTests(MainGame game)
+    {
+        this.game = game;
+    }
+
+    // The menu opens the friends' ranking; the tabs switch to the global ranking, with the player's place, and to the
+    // unions, whose first row opens that union's info
+    [Fact]
+    public void TheLeaderboardShowsTheRankingsByItsTabsAndAUnionsInfo()
+    {
+        SocialJobTests.Menu("Leaderboards");
+        string row = Board + "/starLists{0}/content/InnerList/startItemPrefab(Clone)/nick";
+        Assert.Equal(Utils.ShortenNick(Global.userData.nick, 6), MainGame.Text(string.Format(row, 2)));
+        Assert.Equal("1", MainGame.Text(Board + "/rankTip"));
+
+        MainGame.Steps("tap " + Board + "/starTabGroup/buttons0/button", "wait 2");
+        Player top = game.Server.Players.All.OrderByDescending(p => p.Stars).ThenBy(p => p.Uid).First();
+        Assert.Equal(Utils.ShortenNick(top.Name, 6), MainGame.Text(string.Format(row, 0)));
+        Assert.Equal(game.Server.Players.All.Count(p => p.Stars > game.Player.Stars || p.Stars == game.Player.Stars && p.Uid < game.Player.Uid) + 1,
+            int.Parse(MainGame.Text(Board + "/rankTip")));
+
+        MainGame.Steps("tap " + Board + "/tabGroup/buttons1/button", "wait 2",
+            "tap " + Board + "/unionLists0/content/InnerList/unionItemPrefab(Clone)/unionInfoBtn", "wait 3");
+        Assert.Equal(game.Server.Players.Second.Union.Name, MainGame.Text("UI_UnionInfoPanel(Clone)/UnionNameLabel"));
+
+        MainGame.Steps("tap UI_UnionInfoPanel(Clone)/CloseButton", "tap " + Board + " LeaderboardPanel.OnCloseClick");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find(Board + "/popup") == null && UIMenu.instance.button.interactable, 300));
+    }
+}
