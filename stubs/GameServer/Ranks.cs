@@ -10,11 +10,17 @@ namespace GameServer
 {
     public static class Ranks
     {
+        // The players of a ranking ("global", "local", "friend") by their stars
+        public static List<Player> Order(Request request, Player player, string type)
+        {
+            IEnumerable<Player> ranked = type == "friend" ? new[] { player } : request.Players.All;
+            return ranked.OrderByDescending(p => p.Stars).ThenBy(p => p.Uid).ToList();
+        }
+
         [Cgi("rank/getNew/")]
         public static JsonObject Get(Request request, Player player)
         {
-            IEnumerable<Player> ranked = request["type"] == "friend" ? new[] { player } : request.Players.All;
-            List<Player> order = ranked.OrderByDescending(p => p.Stars).ThenBy(p => p.Uid).ToList();
+            List<Player> order = Order(request, player, request["type"]);
             JsonArray list = new JsonArray();
             for (int i = 0; i < order.Count; i++)
             {

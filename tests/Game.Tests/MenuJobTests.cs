@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The leaderboard, as a player reaches it from the main game, on the server stand-in.
+// The leaderboard and the profile's figures, each as a player reaches it from the main game, on the server stand-in.
 [Collection("Main game")]
 public class MenuJobTests
 {
@@ -37,5 +37,18 @@ public class MenuJobTests
 
         MainGame.Steps("tap UI_UnionInfoPanel(Clone)/CloseButton", "tap " + Board + " LeaderboardPanel.OnCloseClick");
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find(Board + "/popup") == null && UIMenu.instance.button.interactable, 300));
+    }
+
+    // The server's profile/get reaches the profile: its show, which cuts the text table's daily form at its '/', ends by
+    // hiding the picture's edit button from a player signed in on a platform
+    [Fact]
+    public void TheProfileShowsWhatTheServerGives()
+    {
+        SocialJobTests.Menu("Edit");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UI_Profile/_EditButton") == null, 300));
+        Assert.Contains(game.Server.Requests, r => r.Path == "profile/get");
+        Assert.Equal(string.Format("(UID：{0})", game.Player.Uid), MainGame.Text("UI_Profile/UidLabel"));
+        PlayerInput.Step("tap UI_Profile UIProfile.hide");
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UI_Profile") == null, 300));
     }
 }
