@@ -1,13 +1,15 @@
 using System.Linq;
 using GameServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// The leaderboard and the profile's figures, each as a player reaches it from the main game, on the server stand-in.
+// The leaderboard, the profile's figures and the gift codes, each as a player reaches it from the main game, on the server
+// stand-in.
 [Collection("Main game")]
 public class MenuJobTests
 {
-    const string Board = "LeaderboardPanel(Clone)";
+    const string Board = "LeaderboardPanel(Clone)", Code = "BonusExchangePanel(Clone)";
     readonly MainGame game;
 
     public MenuJobTests(MainGame game)
@@ -50,5 +52,42 @@ public class MenuJobTests
         Assert.Equal(string.Format("(UID：{0})", game.Player.Uid), MainGame.Text("UI_Profile/UidLabel"));
         PlayerInput.Step("tap UI_Profile UIProfile.hide");
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("UI_Profile") == null, 300));
+    }
+
+    static void Exchange(string code)
+    {
+        SocialJobTests.Menu("Settings");
+        MainGame.Steps("tap SettingsPanel(Clone)/bonusExchangeButton", "wait 3", "type " + Code + "/inputField " + code, "tap " + Code + "/exchangButton", "wait 2");
+    }
+
+    // A code the server keeps pays its money once, and the two panels close
+    [Fact]
+    public void AGiftCodeGivesItsRewardOnce()
+    {
+        game.Player.CodesUsed.Remove("ISLAND1000");
+        long money = game.Player.Money;
+        Exchange("ISLAND1000");
+        Assert.Equal(money + 1000, game.Player.Money);
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find(Code + "/popup") == null && GameObject.Find("SettingsPanel(Clone)/popup") == null, 300));
+        // The reward's window fails on a blank prefab, so the client's purse keeps the login's: the server's goes back to it
+        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+        game.Player.Money = money;
+    }
+
+    // A code used before and one the server doesn't keep are refused: nothing is paid and the panel stays, its field empty
+    [Fact]
+    public void AUsedOrUnknownGiftCodeIsRefused()
+    {
+        game.Player.CodesUsed.Add("ISLAND1000");
+        long money = game.Player.Money;
+        foreach (string code in new[] { "ISLAND1000", "NOSUCHCODE" })
+        {
+            if (GameObject.Find(Code + "/popup") == null) Exchange(code);
+            else MainGame.Steps("type " + Code + "/inputField " + code, "tap " + Code + "/exchangButton", "wait 2");
+            Assert.Equal(money, game.Player.Money);
+            Assert.NotNull(GameObject.Find(Code + "/popup"));
+            Assert.Equal("", GameObject.Find(Code + "/inputField").GetComponent<InputField>().text);
+        }
+        MainGame.Steps("tap " + Code + "/closeButton", "tap SettingsPanel(Clone)/closeButton", "wait 2");
     }
 }
