@@ -1,11 +1,13 @@
+using System.Collections;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The leaderboard, the profile's figures and the gift codes, each as a player reaches it from the main game, on the server
-// stand-in.
+// The leaderboard, the profile's figures, the gift codes and the notice board, each as a player reaches it from the main
+// game, on the server stand-in.
 [Collection("Main game")]
 public class MenuJobTests
 {
@@ -89,5 +91,35 @@ public class MenuJobTests
             Assert.Equal("", GameObject.Find(Code + "/inputField").GetComponent<InputField>().text);
         }
         MainGame.Steps("tap " + Code + "/closeButton", "tap SettingsPanel(Clone)/closeButton", "wait 2");
+    }
+
+    // The game asks the notice board's notice at its start; one the server keeps shows on the board, once
+    [Fact]
+    public void ANoticeTheServerKeepsShowsOnceOnTheBoard()
+    {
+        Assert.Contains(game.Server.Requests, r => r.Path == "changeLog/get");
+        game.Player.Notices.Add(new JsonObject { ["id"] = 7, ["title"] = "t", ["content"] = "c" });
+        bool done = false;
+        CoroutineProxy.Start(GameStart(() => done = true));
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UINoticeBoard>() != null, 300));
+        EngineLoop.RunFrames(120);
+        Assert.Equal("c", Object.FindObjectOfType<UINoticeBoard>().content.text);
+        PlayerInput.Step("tap " + MainGame.PathOf(Object.FindObjectOfType<UINoticeBoard>().closeButton.transform));
+        Assert.True(EngineLoop.RunUntil(() => done && Object.FindObjectOfType<UINoticeBoard>() == null, 300));
+
+        // The next start's ask finds the same notice, which the board has shown already
+        done = false;
+        CoroutineProxy.Start(GameStart(() => done = true));
+        Assert.True(EngineLoop.RunUntil(() => done, 300));
+        Assert.Null(Object.FindObjectOfType<UINoticeBoard>());
+        game.Player.Notices.Clear();
+    }
+
+    // The notice board's part of the game's start (GameStartTask)
+    static IEnumerator GameStart(System.Action done)
+    {
+        yield return UINoticeBoard.RequestData();
+        yield return UINoticeBoard.ShowNotice();
+        done();
     }
 }
