@@ -8,7 +8,8 @@
 //   wakes at once, as the prefab's own woke when the object was made.
 // - A game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or component,
-//   or the game script of its type that the object or one above holds, a blank asset otherwise), "" for a string, a new
+//   under the parents that the script's code walks up from it: F.transform.parent.parent gives FParent2/FParent1/F; or
+//   the game script of its type that the object or one above holds, a blank asset otherwise), "" for a string, a new
 //   instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a prefab's sprite list
 //   is never empty); of scene parts, a placeholder part (field name and index) at each index up to the highest that the
 //   code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting to 5 gives five; [i % 2]
@@ -225,12 +226,13 @@ namespace UnityEngine
                         if ((Object)a.GetValue(i) == null) a.SetValue(Value(a.GetType().GetElementType(), f.Key.Name + i, host, depth, nesting), i);
                 if (v is Object ? (Object)v != null : v != null) continue;
                 v = f.Key.FieldType.IsArray && ScenePart(f.Key.FieldType.GetElementType())
-                    ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting);
+                    ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting, f.Key);
                 if (v != null) f.Key.SetValue(target, v);
             }
         }
 
-        static object Value(Type t, string name, GameObject host, int depth, int nesting)
+        // A field's part (field given) has the parents that the code walks up from it
+        static object Value(Type t, string name, GameObject host, int depth, int nesting, FieldInfo field = null)
         {
             if (t == typeof(string)) return "";
             if (t.IsArray && Asset(t.GetElementType()))
@@ -248,7 +250,9 @@ namespace UnityEngine
                 // A game script that the prefab holds on the object or above it is the one a reference of its type names
                 Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
                 if (above.Length > 0) return above[0];
-                Transform c = Child(host.transform, name, depth + 1);
+                Transform c = host.transform;
+                for (int up = field == null ? 0 : Walked(field); up > 0; up--) c = Child(c, name + "Parent" + up, depth + 1);
+                c = Child(c, name, depth + 1);
                 return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }
             if (Asset(t)) return Blank(t, name);
@@ -277,35 +281,76 @@ namespace UnityEngine
         {
             int n;
             if (s_lengths.TryGetValue(field, out n)) return n;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Bodies(field))
+            {
+                byte[] il = m.Value;
+                bool variable = false;
+                int count = 0;
+                for (int i = 0; i + 6 < il.Length; i++)
+                {
+                    int index, k, after;
+                    if (Local(il, i, out k) && Constant(il, k, out index, out k))
+                    {
+                        if (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)) count = Math.Max(count, index);
+                        if (il[k] == 0x31 || il[k] == 0x3E || il[k] == 0x30 || il[k] == 0x3D || (il[k] == 0xFE && il[k + 1] == 0x02)) count = Math.Max(count, index + 1);
+                    }
+                    if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
+                    if (Constant(il, i + 5, out index, out k) && Element(il[k])) n = Math.Max(n, index + 1);
+                    else if (Local(il, i + 5, out k) && Element(il[k])) variable = true;
+                    else if (Local(il, i + 5, out k) && Constant(il, k, out index, out after) && after + 1 < il.Length && Element(il[after + 1]))
+                    {
+                        if (il[after] == 0x5D) n = Math.Max(n, index);
+                        else if (il[after] == 0x58 || il[after] == 0x59) variable = true;
+                    }
+                }
+                if (variable) n = Math.Max(n, count);
+            }
+            return s_lengths[field] = n;
+        }
+
+        // The IL of each method of the field's class and of the routines nested in it
+        static IEnumerable<KeyValuePair<MethodBase, byte[]>> Bodies(FieldInfo field)
+        {
             List<Type> types = new List<Type> { field.DeclaringType };
             types.AddRange(field.DeclaringType.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public));
             foreach (Type t in types)
                 foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     MethodBody body = m.GetMethodBody();
-                    byte[] il = body == null ? null : body.GetILAsByteArray();
-                    bool variable = false;
-                    int count = 0;
-                    for (int i = 0; il != null && i + 6 < il.Length; i++)
-                    {
-                        int index, k, after;
-                        if (Local(il, i, out k) && Constant(il, k, out index, out k))
-                        {
-                            if (il[k] == 0x32 || il[k] == 0x3F || il[k] == 0x2F || il[k] == 0x3C || (il[k] == 0xFE && il[k + 1] == 0x04)) count = Math.Max(count, index);
-                            if (il[k] == 0x31 || il[k] == 0x3E || il[k] == 0x30 || il[k] == 0x3D || (il[k] == 0xFE && il[k + 1] == 0x02)) count = Math.Max(count, index + 1);
-                        }
-                        if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
-                        if (Constant(il, i + 5, out index, out k) && Element(il[k])) n = Math.Max(n, index + 1);
-                        else if (Local(il, i + 5, out k) && Element(il[k])) variable = true;
-                        else if (Local(il, i + 5, out k) && Constant(il, k, out index, out after) && after + 1 < il.Length && Element(il[after + 1]))
-                        {
-                            if (il[after] == 0x5D) n = Math.Max(n, index);
-                            else if (il[after] == 0x58 || il[after] == 0x59) variable = true;
-                        }
-                    }
-                    if (variable) n = Math.Max(n, count);
+                    if (body != null) yield return new KeyValuePair<MethodBase, byte[]>(m, body.GetILAsByteArray());
                 }
-            return s_lengths[field] = n;
+        }
+
+        static readonly Dictionary<FieldInfo, int> s_walks = new Dictionary<FieldInfo, int>();
+
+        // The most parents that a method of the field's class walks up from the field's part: the "parent" getters in a row
+        // of getters (transform, gameObject, parent) called on the field ("ldfld field; call(virt) get_transform;
+        // call(virt) get_parent ..." in its IL)
+        static int Walked(FieldInfo field)
+        {
+            int n;
+            if (s_walks.TryGetValue(field, out n)) return n;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Bodies(field))
+                for (int i = 0; i + 5 <= m.Value.Length; i++)
+                {
+                    if (m.Value[i] != 0x7B || BitConverter.ToInt32(m.Value, i + 1) != field.MetadataToken) continue;
+                    int up = 0;
+                    for (int k = i + 5; k + 5 <= m.Value.Length && (m.Value[k] == 0x6F || m.Value[k] == 0x28); k += 5)
+                    {
+                        string getter = Getter(m.Key, BitConverter.ToInt32(m.Value, k + 1));
+                        if (getter == "get_parent") up++;
+                        else if (getter != "get_transform" && getter != "get_gameObject") break;
+                    }
+                    n = Math.Max(n, up);
+                }
+            return s_walks[field] = n;
+        }
+
+        // The name of the method that a call's token names, if the method's module resolves it
+        static string Getter(MethodBase caller, int token)
+        {
+            try { return caller.Module.ResolveMethod(token).Name; }
+            catch (ArgumentException) { return null; }
         }
 
         // ldelem.ref, ldelem T

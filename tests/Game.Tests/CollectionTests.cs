@@ -18,8 +18,9 @@ public class CollectionTests
         this.game = game;
     }
 
-    // The puzzle: the activity centre's puzzle button asks for the player's pieces, and its window takes one of each of the nine
-    // (the window itself can't show on placeholders: see README.md); the nine make the picture, which spends them on the server
+    // The puzzle: the activity centre's puzzle button asks for the player's pieces, and its window takes one of each of the nine,
+    // a piece goes on the frame by its box's use button; the nine make the picture, which spends them on the server (asked with
+    // the window closed: the picture's finish effect never ends on a blank window, see README.md)
     [Fact]
     public void ThePuzzleButtonGetsThePlayersPiecesAndTheNineMakeThePicture()
     {
@@ -28,11 +29,14 @@ public class CollectionTests
         Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mInstance != null && UIPuzzle.mInstance.PuzzleList.Count == 9 && !Global.locked, 600));
         Assert.All(UIPuzzle.mInstance.PuzzleList, piece => Assert.Equal("x1", piece.GetComponent<UIPuzzleItem>().codeNumText.text));
 
-        CoroutineProxy.Start(UIPuzzle.mPuzzleData.RequestComplete());
-        Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mPuzzleData.isComplete, 300));
-        Assert.All(game.Player.PuzzlePieces, count => Assert.Equal(0, count));
-        UIPuzzle.mInstance.Hide();
+        MainGame.Steps("tap UI_Puzzle(Clone)/bottomListParent2/bottomListParent1/bottomList/1 UIPuzzleItem.ShowBox", "wait 1",
+            "tap UI_Puzzle(Clone)/useBtn UIPuzzle.UsePuzzle", "wait 3", "tap UI_Puzzle(Clone) UIPuzzle.Hide");
+        Assert.True(UIPuzzle.mPuzzleData.isOnFrame[0]);
         Assert.True(EngineLoop.RunUntil(() => !UIPuzzle.visible && !Global.busy, 300));
+
+        CoroutineProxy.Start(UIPuzzle.mPuzzleData.RequestComplete());
+        Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mPuzzleData.isComplete && !Global.busy, 300));
+        Assert.All(game.Player.PuzzlePieces, count => Assert.Equal(0, count));
     }
 
     // The handbook, from the menu: the player's island is lit only once its handbook building is at the top level (the
@@ -45,7 +49,7 @@ public class CollectionTests
         MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu UIMenu.clickDelegate type=menuEvt targetName=Handbook");
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIHandbook>() != null && !Global.locked, 600));
         UIHandbook window = Object.FindObjectOfType<UIHandbook>();
-        Assert.True(window.transform.Find("_btn2Build").gameObject.activeSelf);
+        Assert.True(PlayerInput.Find(Handbook + "/_btn2BuildParent1/_btn2Build").activeSelf);
         Assert.False(window.transform.Find("_btnUnlock").gameObject.activeSelf);
         MainGame.Steps("tap " + Handbook + " UIHandbook.Close", "wait 3");
 

@@ -197,7 +197,7 @@ public class DungeonTests
         Assert.Contains(second, boss.Invited);
 
         MainGame.Steps("tap UI_DungeonExit(Clone)/child0/child0 UIDungeonExit.Click", "wait 3", "tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
-        const string Reward = "UI_DungeonRewardList(Clone)/list/content/InnerList/UI_DungeonRewardItem(Clone)";
+        const string Reward = "UI_DungeonRewardList(Clone)/listParent1/list/content/InnerList/UI_DungeonRewardItem(Clone)";
         MainGame.Steps("tap " + Reward + "/btn UIDungeonRewardItem.Get", "wait 4");
         Assert.Equal(money + DungeonPlayer.HelpDamage * GameServer.Dungeon.MoneyPerDamage, player.Money);
         MainGame.Steps("tap UI_DungeonMain(Clone)/rewardAni UIDungeonMain.RewardList", "wait 2");
