@@ -51,6 +51,7 @@ namespace GameServer
             reply["MagicWheel"] = player.SuperWheelJson();
             reply["bit2"] = player.FunctionBits();
             reply["inviteNum"] = player.InviteJson();
+            reply["family"] = player.Union != null ? player.Union.Id : 0;
             reply["chat"] = new JsonObject { ["id"] = "world", ["sex"] = player.Sex };
             reply["timezone"] = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalHours;
             reply["APP_ROOT"] = root + Server.AppRoot;

@@ -59,13 +59,14 @@ public abstract class KnownPlayer : IDisposable
         MainGame.SignIn(port);
     }
 
-    // The stars that open the dungeon, and the functions before it open (and the dungeon, if asked)
-    protected static void Open(Player player, bool dungeon)
+    // The stars that open the function, and the functions before it open (and that one, if asked)
+    protected static void Open(Player player, string last, bool itself)
     {
         foreach (JsonNode function in Configs.FunctionUnlock()["ary"].AsArray())
         {
             MainGame.Build(player, Math.Max(player.Stars, (int)function["star"]));
-            if (dungeon || (string)function["id"] != "dungeon") player.OpenFunctions.Add((string)function["id"]);
+            if (itself || (string)function["id"] != last) player.OpenFunctions.Add((string)function["id"]);
+            if ((string)function["id"] == last) return;
         }
     }
 
@@ -89,7 +90,7 @@ public class UnlockPlayerCollection : ICollectionFixture<UnlockPlayer>
 
 public sealed class UnlockPlayer : KnownPlayer
 {
-    public UnlockPlayer() : base((player, second) => Open(player, false))
+    public UnlockPlayer() : base((player, second) => Open(player, "dungeon", false))
     {
     }
 
@@ -149,7 +150,7 @@ public sealed class DungeonPlayer : KnownPlayer
 
     static void Before(Player player, Player second)
     {
-        Open(player, true);
+        Open(player, "dungeon", true);
         second.OpenFunctions.Add("dungeon");
         Boss helped = new Boss { Id = second.Uid + "_1", Owner = second, RemainHp = 0, End = GameServer.Dungeon.Now - 60 };
         helped.Damage[second] = GameServer.Dungeon.Hp - HelpDamage;

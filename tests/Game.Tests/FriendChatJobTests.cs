@@ -96,7 +96,7 @@ public class FriendChatJobTests
         Assert.True(EngineLoop.RunUntil(() => !UIMyFriends.Active, 120));
     }
 
-    sealed class Heard : MessageListen
+    internal sealed class Heard : MessageListen
     {
         public readonly List<TextMessage> Messages = new List<TextMessage>();
 
@@ -115,7 +115,7 @@ public class FriendChatJobTests
     }
 
     // The friend's client: a chat user of the same service
-    static IMAPI ChatUser(int uid, Heard heard)
+    internal static IMAPI ChatUser(int uid, Heard heard)
     {
         IMAPI user = new IMAPI();
         user.Init("key", "secret");

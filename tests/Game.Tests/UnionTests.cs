@@ -1,0 +1,205 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using YIMEngine;
+
+// A player with the union's stars and the functions to it open, the union among them: a new player has no stars
+[CollectionDefinition("Union player")]
+public class UnionPlayerCollection : ICollectionFixture<UnionPlayer>
+{
+}
+
+public sealed class UnionPlayer : KnownPlayer
+{
+    public UnionPlayer() : base((player, second) => Open(player, "family", true))
+    {
+    }
+}
+
+// The union as a player meets it from the profile's union button: the list and its search, the second player's union
+// joined, its members and ranks, its chat, the quit; a union of the player's own refused for its diamonds. Each test starts
+// and ends out of a union, the union's windows closed.
+[Collection("Union player")]
+public class UnionTests
+{
+    internal const string List = "UI_NonUnionPanel(Clone)", Row = List + "/Vlist/content/InnerList/PrefabUnionItem(Clone)", Panel = "UI_UnionPanel(Clone)",
+        Info = "UI_UnionInfoPanel(Clone)", Create = "UI_UnionCreatePanel(Clone)";
+
+    readonly UnionPlayer game;
+
+    public UnionTests(UnionPlayer game)
+    {
+        this.game = game;
+    }
+
+    // The profile (the menu's Edit) and its union button
+    internal static void OpenList()
+    {
+        Assert.True(EngineLoop.RunUntil(() => UIMenu.instance.button.interactable && !Global.locked, 300));
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Edit", "wait 3",
+            "tap UI_Profile/JoinUnionButton", "wait 5");
+    }
+
+    static void Join()
+    {
+        OpenList();
+        MainGame.Steps("tap " + Row + "/ApplyBtn", "wait 5");
+    }
+
+    // The members' window's quit, confirmed; the union's list that it opens, closed
+    static void Quit()
+    {
+        MainGame.Steps("tap " + Panel + "/MemberButton", "wait 3", "tap " + Info + "/QuitButton", "wait 3", "tap UI_UnionMemberHandlePanel(Clone)/OkButton", "wait 5");
+        Assert.True(PlayerInput.Find(List).activeSelf);
+        MainGame.Steps("tap " + List + "/CloseButton", "wait 3");
+    }
+
+    [Fact]
+    public void TheListFindsTheSecondPlayersUnionByNameAndItsApplyJoinsIt()
+    {
+        Player second = game.Server.Players.Second;
+        OpenList();
+        Assert.Equal("Second's...", MainGame.Text(Row + "/NameLabel"));
+        MainGame.Steps("type " + List + "/FindUnionInput nobody's", "tap " + List + "/FindUnionButton", "wait 2");
+        Assert.True(PlayerInput.Find(List + "/empty").activeSelf);
+        MainGame.Steps("type " + List + "/FindUnionInput Second", "tap " + List + "/FindUnionButton", "wait 2", "tap " + Row + "/ApplyBtn", "wait 5");
+        Assert.Same(second.Union, game.Player.Union);
+        Assert.Equal(second.Union.Name, MainGame.Text(Panel + "/NameLabel"));
+        Assert.Equal("2/30", MainGame.Text(Panel + "/MemberLabel"));
+        Quit();
+    }
+
+    // The game's own check: a union costs diamonds, a new player has none, so the purchase opens and nothing is asked
+    [Fact]
+    public void ANewUnionWithoutItsDiamondsOpensTheDiamondsPurchaseAndAsksNothing()
+    {
+        OpenList();
+        MainGame.Steps("tap " + List + "/CreateButton", "wait 3", "type " + Create + "/UnionNameInput Bridge crew", "tap " + Create + "/CreateButton", "wait 1");
+        Assert.Equal(UnionDefine.UnionCreateNeedDiamond.ToString(), MainGame.Text("UIPayVerify(Clone)/_count"));
+        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "family/create");
+        Assert.Null(game.Player.Union);
+        MainGame.Steps("tap UIPayVerify(Clone) UIPayVerify.HidePanel", "tap " + Create + "/CloseBtn", "tap " + List + "/CloseButton", "wait 3");
+    }
+
+    [Fact]
+    public void TheUnionsPanelListsItsMembersAndRanksTheUnions()
+    {
+        Player second = game.Server.Players.Second;
+        Join();
+        const string Chief = Info + "/Vlist/content/InnerList/_prefabUnionItem(Clone)";
+        MainGame.Steps("tap " + Panel + "/MemberButton", "wait 3");
+        Assert.Equal(second.Stars.ToString(), MainGame.Text(Chief + "/StarLabel"));
+        MainGame.Steps("tap " + Chief + "/SelfButton", "wait 3");
+        Assert.Equal(second.Stars.ToString(), MainGame.Text("UI_UnionMemberInfoPanel(Clone)/StarLabel"));
+        MainGame.Steps("tap UI_UnionMemberInfoPanel(Clone)/CloseBtn", "tap " + Info + "/CloseButton", "tap " + Panel + "/RankButton", "wait 3");
+        Assert.Equal(second.Union.Stars.ToString(), MainGame.Text("UI_UnionRankPanel(Clone)/myRank/NumLabel"));
+        MainGame.Steps("tap UI_UnionRankPanel(Clone)/CloseBtn", "wait 1");
+        Quit();
+    }
+
+    // The chat's rows on a blank prefab show the chief's messages alone (a row reads its position's badge from the prefab's
+    // sprite list), so the second player, the chief, writes first; the union's input bar sends the reply
+    [Fact]
+    public void TheSecondPlayersUnionMessageShowsInTheUnionChatAndTheReplyReachesHim()
+    {
+        Join();
+        string room = game.Player.Union.Id.ToString();
+        Assert.True(EngineLoop.RunUntil(() => MyChatMgr.instance.IsJoinRoomSucc(MyChatMgr.RoomType.union), 300));
+        FriendChatJobTests.Heard heard = new FriendChatJobTests.Heard();
+        IMAPI chief = FriendChatJobTests.ChatUser(game.Server.Players.Second.Uid, heard);
+        chief.JoinChatRoom(room);
+        string ext = Utils.EncodeChatData("{\"nick\":\"Second\",\"position\":1,\"recordTime\":" + Utils.ConvertUTCDateTimeInt(System.DateTime.Now) + "}");
+        ulong requestId = 0;
+        chief.SendTextMessage(room, ChatType.ChatType_ChatRoom, "{\"msg\":\"hello union\",\"ext\":\"" + ext + "\"}", ref requestId);
+        Assert.True(EngineLoop.RunUntil(() => PlayerInput.Find(Panel + "/unionChat/_vlist/content/InnerList/_prefabChatOthers(Clone)/text") != null, 300));
+        Assert.Equal("hello union", MainGame.Text(Panel + "/unionChat/_vlist/content/InnerList/_prefabChatOthers(Clone)/text"));
+
+        Assert.True(MyChatMgr.instance.SendMessageRoom(MyChatMgr.RoomType.union, "hello Second"));
+        Assert.True(EngineLoop.RunUntil(() => heard.Messages.Any(m => m.SenderId == game.Player.Uid && m.Content.Contains("hello Second")), 30));
+        chief.Logout();
+        Quit();
+    }
+
+    [Fact]
+    public void TheQuitLeavesTheUnionAndTheProfilesButtonOpensTheListAgain()
+    {
+        Join();
+        Assert.NotNull(game.Player.Union);
+        Quit();
+        Assert.Null(game.Player.Union);
+        Assert.False(UnionManager.Instance.IsJoinUnion);
+        OpenList();
+        Assert.True(PlayerInput.Find(Row + "/ApplyBtn").activeSelf);
+        MainGame.Steps("tap " + List + "/CloseButton", "wait 3");
+    }
+}
+
+// A player who leads a union of its own (id 2; the second player's is 1) that takes members by approval
+[CollectionDefinition("Union leader")]
+public class UnionLeaderCollection : ICollectionFixture<UnionLeader>
+{
+}
+
+public sealed class UnionLeader : KnownPlayer
+{
+    public UnionLeader() : base((player, second) =>
+    {
+        Open(player, "family", true);
+        new Union { Id = 2, Name = "Bridge crew", JoinOption = (int)UnionApproveType.NeedApprove }.Join(player, Union.Chief);
+    })
+    {
+    }
+}
+
+// The leader's side, from the union's members' window: the message board lets an applicant in, the settings keep a notice
+[Collection("Union leader")]
+public class UnionLeaderTests
+{
+    const string Info = UnionTests.Info;
+
+    readonly UnionLeader game;
+
+    public UnionLeaderTests(UnionLeader game)
+    {
+        this.game = game;
+    }
+
+    // The lines in the members' window of the union's panel (the profile's button opens it for a member), what they show
+    // checked before both close
+    static void InMembers(System.Action shown, params string[] lines)
+    {
+        UnionTests.OpenList();
+        MainGame.Steps("tap " + UnionTests.Panel + "/MemberButton", "wait 3");
+        MainGame.Steps(lines);
+        shown();
+        MainGame.Steps("tap " + Info + "/CloseButton", "tap " + UnionTests.Panel + "/CloseBtn", "wait 3");
+    }
+
+    [Fact]
+    public void TheMessageBoardLetsAnApplicantIn()
+    {
+        bool isNew;
+        Player applicant = game.Server.Players.SignIn("union-applicant", out isNew);
+        applicant.Name = "Applicant";
+        game.Player.Union.Applicants.Add(applicant);
+        const string Row = "UI_UnionMessagePanel(Clone)/Vlist/content/InnerList/PrefabRankItem(Clone)";
+        InMembers(() =>
+        {
+            Assert.Same(game.Player.Union, applicant.Union);
+            Assert.True(PlayerInput.Find(Row + "/AgreeLabelParent1").activeSelf);
+            Assert.Equal(game.Player.Union.Members.Count + "/30", MainGame.Text(Info + "/MemberNumLabel"));
+            MainGame.Steps("tap UI_UnionMessagePanel(Clone)/CloseBtn");
+        }, "tap " + Info + "/MessageButton", "wait 3", "tap " + Row + "/AgreeBtn", "wait 3");
+    }
+
+    [Fact]
+    public void TheSettingsKeepTheNewNotice()
+    {
+        InMembers(() =>
+        {
+            Assert.Equal("Spins at nine", game.Player.Union.Notice);
+            Assert.Equal("Spins at nine", MainGame.Text(Info + "/NoticeLabel"));
+        }, "tap " + Info + "/SettingButton", "wait 3", "type " + UnionTests.Create + "/UnionNoticeInput Spins at nine", "tap " + UnionTests.Create + "/ModifyButton", "wait 3");
+    }
+}
