@@ -8,8 +8,9 @@
 //   wakes at once, as the prefab's own woke when the object was made.
 // - A game script on it gets, before its Awake, what loading a prefab gives its null serialized fields (public or
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
-//   component, or the game script of its type that the object or one above holds, a blank asset otherwise), "" for a
-//   string, a new instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a
+//   component, under the parents that the script's code walks up from it: F.transform.parent.parent gives
+//   FParent2/FParent1/F; or the game script of its type that the object or one above holds, a blank asset otherwise), ""
+//   for a string, a new instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a
 //   prefab's sprite list is never empty); of scene parts, a placeholder part (field name and index) at each index up
 //   to the highest that the code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting
 //   to 5 gives five; [i % 2] two; [i] beside an array that the class makes at a constant length, new T[2], indexed by
@@ -274,6 +275,7 @@ namespace UnityEngine
             }
         }
 
+        // A field's part (field given) has the parents that the code walks up from it
         static object Value(Type t, string name, GameObject host, int depth, int nesting, FieldInfo field = null)
         {
             if (t == typeof(string)) return "";
@@ -292,7 +294,9 @@ namespace UnityEngine
                 // A game script that the prefab holds on the object or above it is the one a reference of its type names
                 Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
                 if (above.Length > 0) return above[0];
-                Transform c = Child(host.transform, name, depth + 1);
+                Transform c = host.transform;
+                for (int up = field == null ? 0 : Parents(field); up > 0; up--) c = Child(c, name + "Parent" + up, depth + 1);
+                c = Child(c, name, depth + 1);
                 if (field != null && !Cloner.Engine(t)) c.m_gameObject.m_placeholder.m_walked = Walked(field);
                 return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
             }
@@ -317,6 +321,7 @@ namespace UnityEngine
         static readonly Dictionary<FieldInfo, int> s_lengths = new Dictionary<FieldInfo, int>();
         static readonly Dictionary<FieldInfo, int> s_made = new Dictionary<FieldInfo, int>();
         static readonly Dictionary<FieldInfo, int> s_walked = new Dictionary<FieldInfo, int>();
+        static readonly Dictionary<FieldInfo, int> s_parents = new Dictionary<FieldInfo, int>();
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         // The methods of a class and of the routines nested in it (and their constructors, where asked), with their IL
@@ -458,6 +463,31 @@ namespace UnityEngine
                 if (array == null || !array.FieldType.IsArray) continue;
                 n = Math.Max(n, ScenePart(array.FieldType.GetElementType()) ? IndexedLength(array) : Made(array));
             }
+            return n;
+        }
+
+        // The most parents that a method of the field's class walks up from the field's part: the "parent" getters in a row
+        // of getters (transform, gameObject, parent) called on the field ("ldfld field; call(virt) get_transform;
+        // call(virt) get_parent ..." in its IL)
+        static int Parents(FieldInfo field) { return Cached(s_parents, field, ParentsIn); }
+
+        static int ParentsIn(FieldInfo field)
+        {
+            int n = 0;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+                for (int i = 0; i + 5 <= m.Value.Length; i++)
+                {
+                    if (m.Value[i] != 0x7B || BitConverter.ToInt32(m.Value, i + 1) != field.MetadataToken) continue;
+                    int up = 0;
+                    for (int k = i + 5; k + 5 <= m.Value.Length && (m.Value[k] == 0x6F || m.Value[k] == 0x28); k += 5)
+                    {
+                        MethodBase getter = Token<MethodBase>(m.Key, m.Value, k + 1);
+                        string name = getter == null ? null : getter.Name;
+                        if (name == "get_parent") up++;
+                        else if (name != "get_transform" && name != "get_gameObject") break;
+                    }
+                    n = Math.Max(n, up);
+                }
             return n;
         }
 
