@@ -130,7 +130,7 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            HttpJob.WaitPending(100);
+            HttpJob.WaitPending(30000);
             Time.Advance();
             if (FrameStart != null) FrameStart();
             MonoBehaviour[] bs = s_behaviours.ToArray();
