@@ -133,8 +133,9 @@ public class UnlockGuideTests
     }
 }
 
-// The main game of a player who opened the dungeon in an earlier session, with a boss of the second player's that the
-// player helped defeat, its reward unclaimed (the second player has the dungeon too)
+// The main game of a player who opened the dungeon in an earlier session, the second player's friend since its first sign-in,
+// with a boss of the second player's that the player helped defeat, its reward unclaimed (the second player has the dungeon
+// too)
 [CollectionDefinition("Dungeon player")]
 public class DungeonPlayerCollection : ICollectionFixture<DungeonPlayer>
 {
@@ -151,6 +152,7 @@ public sealed class DungeonPlayer : KnownPlayer
     static void Before(Player player, Player second)
     {
         Open(player, "dungeon", true);
+        Friends.MakeFriends(player, second);
         second.OpenFunctions.Add("dungeon");
         Boss helped = new Boss { Id = second.Uid + "_1", Owner = second, RemainHp = 0, End = GameServer.Dungeon.Now - 60 };
         helped.Damage[second] = GameServer.Dungeon.Hp - HelpDamage;
