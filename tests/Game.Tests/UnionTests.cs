@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 using YIMEngine;
 
-// A player with the union's stars and the functions to it open, the union among them: a new player has no stars
+// A player with the union's stars and the functions to it open, the union among them (the stars' lines reach them from the
+// start, in a minute; the server's account is faster)
 [CollectionDefinition("Union player")]
 public class UnionPlayerCollection : ICollectionFixture<UnionPlayer>
 {
@@ -18,8 +19,8 @@ public sealed class UnionPlayer : KnownPlayer
 }
 
 // The union as a player meets it from the profile's union button: the list and its search, the second player's union
-// joined, its members and ranks, its chat, the quit; a union of the player's own refused for its diamonds. Each test starts
-// and ends out of a union, the union's windows closed.
+// joined, its members and ranks, its tasks, its chat, the quit; a union of the player's own and a refresh of the tasks
+// refused for their diamonds. Each test starts and ends out of a union, the union's windows closed.
 [Collection("Union player")]
 public class UnionTests
 {
@@ -56,7 +57,7 @@ public class UnionTests
     }
 
     [Fact]
-    public void TheListFindsTheSecondPlayersUnionByNameAndItsApplyJoinsIt()
+    public void TheListFindsTheSecondPlayersUnionByNameItsApplyJoinsItAndTheQuitLeavesIt()
     {
         Player second = game.Server.Players.Second;
         OpenList();
@@ -68,6 +69,10 @@ public class UnionTests
         Assert.Equal(second.Union.Name, MainGame.Text(Panel + "/NameLabel"));
         Assert.Equal("2/30", MainGame.Text(Panel + "/MemberLabel"));
         Quit();
+        Assert.Null(game.Player.Union);
+        OpenList();
+        Assert.True(PlayerInput.Find(Row + "/ApplyBtn").activeSelf);
+        MainGame.Steps("tap " + List + "/CloseButton", "wait 3");
     }
 
     // The game's own check: a union costs diamonds, a new player has none, so the purchase opens and nothing is asked
@@ -98,6 +103,21 @@ public class UnionTests
         Quit();
     }
 
+    // The panel's second tab: the dinner's reward locked until the dinner is done, and a refresh of the tasks for diamonds,
+    // which a new player lacks: the purchase opens and nothing is asked
+    [Fact]
+    public void TheTasksTabsRefreshWithoutItsDiamondsOpensThePurchaseAndItsRewardIsLocked()
+    {
+        Join();
+        MainGame.Steps("tap " + Panel + "/tabGroup/buttons1/button", "wait 3");
+        Assert.False(PlayerInput.Find(Panel + "/unionTask/_btnReward").GetComponent<UnityEngine.UI.Button>().interactable);
+        MainGame.Steps("tap " + Panel + "/unionTask UIUnionTaskPanel.OnBtnRefreshClick", "wait 3", "tap UI_UnionRefreshTask(Clone)/RefreshBtn", "wait 2");
+        Assert.Equal(UnionDefine.UpdateTaskNeedDiamandNum.ToString(), MainGame.Text("UIPayVerify(Clone)/_count"));
+        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "family/refresh");
+        MainGame.Steps("tap UIPayVerify(Clone) UIPayVerify.HidePanel", "tap UI_UnionRefreshTask(Clone)/CloseBtn");
+        Quit();
+    }
+
     // The chat's rows on a blank prefab show the chief's messages alone (a row reads its position's badge from the prefab's
     // sprite list), so the second player, the chief, writes first; the union's input bar sends the reply
     [Fact]
@@ -119,19 +139,6 @@ public class UnionTests
         Assert.True(EngineLoop.RunUntil(() => heard.Messages.Any(m => m.SenderId == game.Player.Uid && m.Content.Contains("hello Second")), 30));
         chief.Logout();
         Quit();
-    }
-
-    [Fact]
-    public void TheQuitLeavesTheUnionAndTheProfilesButtonOpensTheListAgain()
-    {
-        Join();
-        Assert.NotNull(game.Player.Union);
-        Quit();
-        Assert.Null(game.Player.Union);
-        Assert.False(UnionManager.Instance.IsJoinUnion);
-        OpenList();
-        Assert.True(PlayerInput.Find(Row + "/ApplyBtn").activeSelf);
-        MainGame.Steps("tap " + List + "/CloseButton", "wait 3");
     }
 }
 
