@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using GameServer;
 using NetworkTestKit;
@@ -75,7 +74,7 @@ public abstract class KnownPlayer : IDisposable
         get { return Server.Players.Find(Global.userData.uid); }
     }
 
-    public virtual void Dispose()
+    public void Dispose()
     {
         PlayerPrefs.DeleteKey("Debug.Cgi");
         Server.Dispose();
@@ -92,14 +91,6 @@ public sealed class UnlockPlayer : KnownPlayer
 {
     public UnlockPlayer() : base((player, second) => Open(player, "dungeon", false))
     {
-    }
-
-    // The dungeon's guide locks the wheel, the menu and the island view in static fields until it ends; a new launch in
-    // another process starts with them off, so the launch after this one does too
-    public override void Dispose()
-    {
-        typeof(DungeonGuide).GetMethod("ToggleHandOperationLockState", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { false });
-        base.Dispose();
     }
 }
 

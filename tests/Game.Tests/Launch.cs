@@ -6,7 +6,8 @@ using UnityEngine;
 // that outlive the engine reset (DailyTaskModule, PaymentData) drop their state before the new GameController clears all
 // listeners; the engine reset, and what outlives it made anew: the update controller (a plain singleton), as its service
 // was on the last launch's GameManager, the friend-passing controller (a plain singleton, which registers for the star
-// changes once, at its making), and the asset requests (a load the reset cut off would hold the next launch's)
+// changes once, at its making), the asset requests (a load the reset cut off would hold the next launch's), and the forced
+// guides' static locks of the wheel, the menu and the island view (a guide that the last launch left running would hold them)
 static class Launch
 {
     const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
@@ -20,5 +21,9 @@ static class Launch
         typeof(GameAssets).GetField("s_requests", Static).SetValue(null, new Dictionary<string, GameAssetRequest>());
         ((System.Collections.IDictionary)typeof(GameAssets).GetField("s_loadedAssets", Static).GetValue(null)).Clear();
         typeof(GameAssetRequest).GetField("mLoadingCount", Static).SetValue(null, 0);
+        typeof(DungeonGuide).GetMethod("ToggleHandOperationLockState", Static).Invoke(null, new object[] { false });
+        typeof(AngryBirdGuide).GetMethod("ToggleHandOperationLockState", Static).Invoke(null, new object[] { false });
+        MapGuide.IsGuiding = MapGuide.IsForceGuiding = false;
+        MapGuide.CanRaycast = true;
     }
 }
