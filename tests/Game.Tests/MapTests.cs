@@ -24,15 +24,6 @@ public sealed class FisherPlayer : KnownPlayer
     })
     {
     }
-
-    // The map's guide, which waits on the pet entrance at its end, keeps its locks in static fields until it ends; a new
-    // launch in another process starts with them off, so the launch after this one does too
-    public override void Dispose()
-    {
-        MapGuide.IsGuiding = MapGuide.IsForceGuiding = false;
-        MapGuide.CanRaycast = true;
-        base.Dispose();
-    }
 }
 
 [Collection("Fisher player")]
