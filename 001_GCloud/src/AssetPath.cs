@@ -5,6 +5,6 @@ public static class AssetPath
 {
     public static string GetPetCamera()
     {
-        return "Pet/PetCamera";
+        return "Sync/Sync_Pet/PetCamera";
     }
 }
