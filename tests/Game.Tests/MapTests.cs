@@ -1,5 +1,4 @@
 using System;
-using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -14,12 +13,11 @@ public class FisherPlayerCollection : ICollectionFixture<FisherPlayer>
 
 public sealed class FisherPlayer : KnownPlayer
 {
-    public const int Stars = 40, Money = 1500;
+    public const int Money = 1500;
 
     public FisherPlayer() : base((player, second) =>
     {
-        MainGame.Build(player, Stars);
-        MapPlayer.OpenBelow(player, Stars);
+        Open(player, "fisher", false);
         player.Money = Money;
     })
     {
@@ -74,23 +72,13 @@ public class SlingshotPlayerCollection : ICollectionFixture<MapPlayer>
 
 public sealed class MapPlayer : KnownPlayer
 {
-    public const int Stars = 60;
-
     public MapPlayer() : base((player, second) =>
     {
-        MainGame.Build(player, Stars);
-        OpenBelow(player, Stars + 1);
+        Open(player, "slingshot", true);
         GameServer.Slingshot.Open(player);
         for (int piece = 0; piece < 3; piece++) player.Pieces[piece] = 1;
     })
     {
-    }
-
-    // The functions that open below the stars
-    internal static void OpenBelow(Player player, int stars)
-    {
-        foreach (JsonNode function in Configs.FunctionUnlock()["ary"].AsArray())
-            if ((int)function["star"] < stars) player.OpenFunctions.Add((string)function["id"]);
     }
 }
 
