@@ -112,14 +112,21 @@ namespace GameServer
             if (player.FreeSummons > 0) player.FreeSummons--;
             else if (items >= SummonCost) player.Props["summon"] = items - SummonCost;
             else return Reply.Refused(-3);
-            Boss boss = new Boss { Id = player.Uid + "_" + (player.Bosses.Count + 1), Owner = player, End = Now + Duration };
-            player.Bosses.Insert(0, boss);
+            Boss boss = Summon(player);
             JsonObject data = Summons(player);
             data["dungeon_id"] = boss.Id;
             data["hp"] = Hp;
             data["remain_hp"] = boss.RemainHp;
             data["remain_time"] = Duration;
             return Data(data);
+        }
+
+        // A new boss of the player's, running for the duration
+        public static Boss Summon(Player player)
+        {
+            Boss boss = new Boss { Id = player.Uid + "_" + (player.Bosses.Count + 1), Owner = player, End = Now + Duration };
+            player.Bosses.Insert(0, boss);
+            return boss;
         }
 
         // A boss's fight as the player joins it: -4 when it is over

@@ -51,7 +51,7 @@ namespace GameServer
         private readonly List<Player> m_byUid = new List<Player>();
 
         // A second player the server keeps from its start, there to be a friend, a union member, a rank, a chat partner and
-        // a target for the player who signs in
+        // a target for the player who signs in, with the dungeon open and a boss of his running, there to be invited and helped
         public readonly Player Second;
 
         public Accounts()
@@ -60,6 +60,8 @@ namespace GameServer
             Second = SignIn("second-player", out isNew);
             Second.Name = "Second";
             for (int i = 0; i < Player.BuildingCount; i++) Second.Levels[i] = Player.BuildingMaxLevel;
+            Second.OpenFunctions.Add("dungeon");
+            Dungeon.Summon(Second);
             Second.NewSession();
         }
 

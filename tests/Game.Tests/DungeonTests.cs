@@ -125,10 +125,16 @@ public class UnlockGuideTests
 }
 
 // The main game of a player who opened the dungeon in an earlier session, the second player's friend since its first sign-in,
-// with a boss of the second player's that the player helped defeat, its reward unclaimed (the second player has the dungeon
-// too)
+// with an earlier boss of the second player's that the player helped defeat, its reward unclaimed (the second player has the
+// dungeon open and a boss of his running from the server's start)
 [CollectionDefinition("Dungeon player")]
 public class DungeonPlayerCollection : ICollectionFixture<DungeonPlayer>
+{
+}
+
+// The same player in a main game of its own for the friend's boss: the shell never lands, so a session shoots once
+[CollectionDefinition("Dungeon friend")]
+public class DungeonFriendCollection : ICollectionFixture<DungeonPlayer>
 {
 }
 
@@ -144,8 +150,7 @@ public sealed class DungeonPlayer : KnownPlayer
     {
         Open(player, "dungeon", true);
         Friends.MakeFriends(player, second);
-        second.OpenFunctions.Add("dungeon");
-        Boss helped = new Boss { Id = second.Uid + "_1", Owner = second, RemainHp = 0, End = GameServer.Dungeon.Now - 60 };
+        Boss helped = new Boss { Id = second.Uid + "_" + (second.Bosses.Count + 1), Owner = second, RemainHp = 0, End = GameServer.Dungeon.Now - 60 };
         helped.Damage[second] = GameServer.Dungeon.Hp - HelpDamage;
         helped.Damage[player] = HelpDamage;
         second.Bosses.Add(helped);
@@ -204,5 +209,35 @@ public class DungeonTests
         Assert.Equal(player.Props["dungeongun"] + "/" + GameServer.Dungeon.ShellsPerDay, MainGame.Text("UI_DungeonBattle(Clone)/shellNum"));
         MainGame.Steps(Shot, "wait 0.5", Release, "wait 5");
         Assert.Single(game.Server.Requests, r => r.Path == "dungeon/attack");
+    }
+}
+
+// The friend's boss by a player's taps, with no boss of the player's own: the friends' list holds the second player's running
+// boss, its row joins his fight, where the invite button is hidden and invites no one, and the shot hurts his boss
+[Collection("Dungeon friend")]
+public class DungeonFriendTests
+{
+    readonly DungeonPlayer game;
+
+    public DungeonFriendTests(DungeonPlayer game)
+    {
+        this.game = game;
+    }
+
+    [Fact]
+    public void TheFriendsListJoinsTheSecondPlayersBossAndTheShotHurtsIt()
+    {
+        Boss boss = game.Server.Players.Second.Boss;
+        const string Friend = "UI_DungeonFriendList(Clone)/listParent1/list/content/InnerList/UI_DungeonFriendItem(Clone)";
+        MainGame.Steps("tap ActivityCenter(Clone)/spread", "wait 2", "tap " + DungeonTests.ActButton("dungeon"), "wait 8",
+            "tap UI_DungeonMain(Clone) UIDungeonMain.ShowFriend", "wait 3");
+        Assert.Equal("Second", MainGame.Text(Friend + "/_nick"));
+        MainGame.Steps("tap " + Friend + "/btn UIDungeonFriendItem.JoinOthers", "wait 5", "tap UI_DungeonBattle(Clone)/inviteBtn UIDungeonBattle.InviteFriend", "wait 2");
+        Assert.DoesNotContain(game.Server.Requests, r => r.Path == "dungeon/inviteList");
+
+        MainGame.Steps("tap Dungeon(Clone)/cannon DungeonAttackController.Handle", "wait 0.5", "tap Dungeon(Clone)/cannon DungeonAttackController.PointUp", "wait 5");
+        Assert.Single(game.Server.Requests, r => r.Path == "dungeon/attack" && r["dungeon_id"] == boss.Id);
+        Assert.True(boss.RemainHp < GameServer.Dungeon.Hp);
+        Assert.Null(game.Player.Boss);
     }
 }
