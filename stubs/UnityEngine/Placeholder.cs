@@ -30,6 +30,10 @@
 //   script names its path by its strings): the object is there, and the prefab is a part of it ("Common/EnterSeabedEffect",
 //   the effect that the scene's EnterSeabedEffect puts on itself; "SuperWheel/Super_" + kind + "/Wheel", the super wheel
 //   that the Wheel puts on itself). Where the code adds a script of that kind itself, the guess goes.
+// - A prefab named as no game script holds the one whose own static code (a static method, or a routine or closure of one)
+//   names it by its strings and instantiates it, where that script's object sets a static field of its class to itself:
+//   the code knows the object it made by that field alone ("Common/UI/HeadMoreOption", a head's options window, whose
+//   UIMyFriendMoreOption sets _option = this in its Awake).
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
@@ -110,6 +114,7 @@ namespace UnityEngine
             GameObject g = Make(name, new Placeholder(bundle + "/" + name, 0));
             Type named = ClassesOf(typeof(MonoBehaviour)).Find(c => !Cloner.Engine(c) && Plain(c.Name) == Plain(name));
             if (named != null && LoadsOwnPart(named, bundle, name)) named = null;
+            else if (named == null) named = LoadedByOwnStatic(bundle, name);
             if ((g.m_placeholder.m_named = named) != null) g.AddComponent(named);
             return type == typeof(GameObject) ? g : (Object)g.GetComponent(type);
         }
@@ -137,6 +142,67 @@ namespace UnityEngine
                 if (strings.Contains(end) && strings.Exists(s => s.Contains("/") && LastPart(s).Length > 0 && folder.StartsWith(LastPart(s)))) return true;
             }
             return false;
+        }
+
+        static List<Type> s_registering, s_registeringOf;
+        static readonly Dictionary<Type, List<string>> s_loaded = new Dictionary<Type, List<string>>();
+
+        // The script whose own static code (a static method, or a routine or closure of one) loads the asset and instantiates
+        // it, where an instance method of the script stores "this" in a static field of its class: the code knows the object
+        // it made by that field alone, so the prefab holds the script. A method that calls Instantiate names the asset by a
+        // string that ends in "/" and the asset's name under a folder named as the bundle ("Common/UI/HeadMoreOption" in the
+        // bundle "common")
+        static Type LoadedByOwnStatic(string bundle, string name)
+        {
+            List<Type> classes = ClassesOf(typeof(MonoBehaviour));
+            if (s_registeringOf != classes)
+            {
+                s_loaded.Clear();
+                s_registering = classes.FindAll(c => !Cloner.Engine(c) && SetsItself(c));
+                s_registeringOf = classes;
+            }
+            string folder = "/" + bundle.ToLowerInvariant() + "/", end = "/" + name.ToLowerInvariant();
+            return s_registering.Find(c =>
+            {
+                List<string> strings;
+                if (!s_loaded.TryGetValue(c, out strings)) s_loaded[c] = strings = InstantiatingStrings(c);
+                return strings.Exists(s => s.EndsWith(end) && ("/" + s).Contains(folder));
+            });
+        }
+
+        // ldarg.0; stsfld a static field of the class's own type, in one of its instance methods
+        static bool SetsItself(Type script)
+        {
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(script))
+                if (m.Key.DeclaringType == script && !m.Key.IsStatic)
+                    for (int i = 0; i + 5 < m.Value.Length; i++)
+                    {
+                        FieldInfo f = m.Value[i] == 0x02 && m.Value[i + 1] == 0x80 ? Token<FieldInfo>(m.Key, m.Value, i + 2) : null;
+                        if (f != null && f.IsStatic && f.FieldType == script) return true;
+                    }
+            return false;
+        }
+
+        // The strings (lower case) of the class's static code that calls Instantiate (call or callvirt)
+        static List<string> InstantiatingStrings(Type script)
+        {
+            List<string> r = new List<string>();
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(script))
+            {
+                Type t = m.Key.DeclaringType;
+                if (t == script ? !m.Key.IsStatic : t.GetField("<>4__this", Declared) != null) continue;
+                byte[] il = m.Value;
+                List<string> strings = new List<string>();
+                bool instantiates = false;
+                for (int i = 0; i + 4 < il.Length; i++)
+                {
+                    if (il[i] == 0x72 && il[i + 4] == 0x70) strings.Add(Literal(m.Key.Module, BitConverter.ToInt32(il, i + 1)).ToLowerInvariant());
+                    MethodBase called = il[i] == 0x28 || il[i] == 0x6F ? Token<MethodBase>(m.Key, il, i + 1) : null;
+                    if (called != null && called.Name == "Instantiate" && called.DeclaringType == typeof(Object)) instantiates = true;
+                }
+                if (instantiates) r.AddRange(strings);
+            }
+            return r;
         }
 
         static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
