@@ -132,8 +132,8 @@ public class FriendChatJobTests
         return Object.FindObjectsOfType<Text>().Where(t => MainGame.PathOf(t.transform) == path).Select(t => t.text).ToList();
     }
 
-    // The friend's message lights the chat tab; the private chat (which a conversation's row and the friend's head options
-    // open, neither on a blank placeholder) is opened through the game's UIManager as they open it
+    // The friend's message lights the chat tab; the private chat opens from his row's head, whose options offer the chat and
+    // no add (he is a friend already)
     [Fact]
     public void AFriendsMessageLightsTheChatTabAndThePrivateChatShowsItAndSendsTheReply()
     {
@@ -153,8 +153,9 @@ public class FriendChatJobTests
         Assert.True(PlayerInput.Find(Friends + "/tab/_notices1").activeInHierarchy);
         Assert.False(PlayerInput.Find(Friends + "/content/chatListPref(Clone)/_noChats").activeInHierarchy);
 
-        FriendData friend = FriendMgr.Instance.GetFriendByUid(second.Uid);
-        CoroutineProxy.Start(UIManager.Instance.OpenWin(WinID.PrivateChat, null, new CheckIslandInfo(friend.uid, friend.name, friend.headUrl, friend.isVip, friend.star)));
+        MainGame.Steps("tap " + Friends + "/tab UIMyFriendsTab.OnTabClick 1", "wait 1", "tap " + Row + "/_headClick", "wait 1");
+        Assert.False(PlayerInput.Find("HeadMoreOption(Clone)/add").activeInHierarchy);
+        MainGame.Steps("tap HeadMoreOption(Clone)/chat UIMyFriendMoreOption.OnBtnChatClick");
         Assert.True(EngineLoop.RunUntil(() => AllShown(rows + "_prefabChatOthers(Clone)/text").Contains("hello from Second"), 300));
         Assert.Equal("Second", Shown(Chat + "/_nick"));
 
