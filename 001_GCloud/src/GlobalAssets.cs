@@ -21,7 +21,7 @@ public class GlobalAssets
 
     public ObjectCache activeIcon = null;
     public SpriteCache rewardAssets = null;
-    public ObjectCache shopAssets = null; // shop item sprites by image name; nothing here loads them
+    public ObjectCache shopAssets = null; // shop item sprites by image name
 
     public GameObject uiMainPrefab = null;
     public GameObject uiMenuPrefab = null;
@@ -85,6 +85,7 @@ public class GlobalAssets
         yield return LoadAssetToGO("Common/TextureAssets/RewardAssets", o => rewardAssets = o.GetComponent<SpriteCache>(), true);
         yield return LoadAssetToGO("Common/TextureAssets/HeadAssets", o => heads = o.GetComponent<SpriteAssets>().sprites, true);
         yield return LoadAssetToGO("Common/TextureAssets/UnionFlagAssets", o => unionFlags = o.GetComponent<SpriteAssets>().sprites, true);
+        yield return LoadAssetToGO("Common/TextureAssets/ShopAssets", o => shopAssets = o.GetComponent<ObjectCache>(), true);
         yield return LoadAssetToGO("Common/TextureAssets/PetIcon", o => petAndPropIcon = o.GetComponent<PetAndPropSpriteAssets>(), true);
         yield return LoadAssetToGO("Common/TextureAssets/vip", o => nickAssets = o.GetComponent<NickImgAsset>(), true);
         yield return LoadAssetToGO("Common/Loading", o => loadingPrefab = o);

@@ -31,6 +31,8 @@
 //   the effect that the scene's EnterSeabedEffect puts on itself; "SuperWheel/Super_" + kind + "/Wheel", the super wheel
 //   that the Wheel puts on itself). Where the code adds a script of that kind itself, the guess goes.
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
+// - A field's part that a routine of the script's class switches on and, after a wait, off again (a loading sign shown
+//   while the routine waits for data) is off on a placeholder, as the prefab holds it: the code shows it only for the wait.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
@@ -298,7 +300,9 @@ namespace UnityEngine
                 for (int up = field == null ? 0 : Parents(field); up > 0; up--) c = Child(c, name + "Parent" + up, depth + 1);
                 c = Child(c, name, depth + 1);
                 if (field != null && !Cloner.Engine(t)) c.m_gameObject.m_placeholder.m_walked = Walked(field);
-                return t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
+                object part = t == typeof(GameObject) ? c.gameObject : (object)c.gameObject.GetComponent(t);
+                if (field != null && ShownForAWait(field)) c.gameObject.SetActive(false);
+                return part;
             }
             if (Asset(t)) return Blank(t, name);
             if (!t.IsClass || t.IsAbstract || t.IsGenericType || nesting > 7 || !t.IsDefined(typeof(SerializableAttribute), false)
@@ -489,6 +493,49 @@ namespace UnityEngine
                     n = Math.Max(n, up);
                 }
             return n;
+        }
+
+        static readonly Dictionary<FieldInfo, int> s_waits = new Dictionary<FieldInfo, int>();
+
+        // Whether a routine of the field's class switches the field's part on before it switches it off, and off again after a
+        // wait: the code shows the part only for the wait (a loading sign), so the prefab holds it off. In a routine's IL
+        // ("ldfld field; [call(virt) get_gameObject;] ldc.i4.1; callvirt SetActive" first, then the same with ldc.i4.0), a
+        // wait sets the routine's state ("stfld <>1__state") between the two
+        static bool ShownForAWait(FieldInfo field) { return Cached(s_waits, field, ShownIn) > 0; }
+
+        static int ShownIn(FieldInfo field)
+        {
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+            {
+                if (m.Key.DeclaringType.GetField("<>1__state", Declared) == null) continue;
+                byte[] il = m.Value;
+                int on = -1;
+                for (int i = 0; i + 5 < il.Length; i++)
+                {
+                    int k = i + 5;
+                    if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
+                    MethodBase getter = il[k] == 0x6F || il[k] == 0x28 ? Token<MethodBase>(m.Key, il, k + 1) : null;
+                    if (getter != null && getter.Name == "get_gameObject") k += 5;
+                    if (k + 5 >= il.Length || (il[k] != 0x16 && il[k] != 0x17) || il[k + 1] != 0x6F) continue;
+                    MethodBase set = Token<MethodBase>(m.Key, il, k + 2);
+                    if (set == null || set.Name != "SetActive") continue;
+                    if (il[k] == 0x17 && on < 0) on = k;
+                    else if (il[k] == 0x16 && on < 0) break;
+                    else if (il[k] == 0x16 && Waits(m.Key, il, on, i)) return 1;
+                }
+            }
+            return 0;
+        }
+
+        // Whether the routine sets its state (a yield: "stfld <>1__state") between the two offsets
+        static bool Waits(MethodBase routine, byte[] il, int from, int to)
+        {
+            for (int j = from; j < to; j++)
+            {
+                FieldInfo state = il[j] == 0x7D ? Token<FieldInfo>(routine, il, j + 1) : null;
+                if (state != null && state.Name == "<>1__state") return true;
+            }
+            return false;
         }
 
         // The field or method that the token at il[i] names, or null

@@ -83,7 +83,7 @@ public sealed class MapPlayer : KnownPlayer
 }
 
 // The mine from the menu: two levels bought, the gold they make collected; the third level, dearer than the money left, is
-// refused by the game (it offers the money packs instead)
+// refused by the game (it offers the money packs instead, whose purchase goes to billing)
 [Collection("Mine player")]
 public class MapGoldTests
 {
@@ -113,6 +113,15 @@ public class MapGoldTests
 
         MainGame.Steps(LevelUp, "wait 3");
         Assert.Equal(2, Array.FindAll(game.Server.Requests, r => r.Path == "mineShell/buy/").Length);
+
+        // The packs it offers are bought with diamonds, which the player lacks: the first opens the diamonds' purchase, which
+        // the billing stand-in answers unpaid (the game's tip), and no diamond comes
+        MainGame.Steps("tap UI_QuickPayment/_listItems0 UIQuickPayment.Buy 1", "wait 1");
+        Assert.Equal("60", MainGame.Text("UIPayVerify(Clone)/_count"));
+        Assert.True(ShopAndActivityJobTests.ShowsATip("tap UIPayVerify(Clone) UIPayVerify.OnBtnBuyCLick"));
+        Assert.Equal(0, player.Diamond);
+        Assert.Equal(0, Global.userData.Diamond.ValueInt);
+        MainGame.Steps("tap UIPayVerify(Clone) UIPayVerify.HidePanel", "wait 2");
     }
 }
 

@@ -27,7 +27,7 @@ public class ShopAndActivityJobTests
     }
 
     // The step shows a tip that wasn't there before it
-    static bool ShowsATip(string step)
+    internal static bool ShowsATip(string step)
     {
         TopTip before = UnityEngine.Object.FindObjectOfType<TopTip>();
         PlayerInput.Step(step);
@@ -94,7 +94,7 @@ public class ShopAndActivityJobTests
     {
         OpenTheShop();
         MainGame.Steps("tap " + Row + "#4 UIShopListItem.OnBtnCheckClick");
-        Assert.True(EngineLoop.RunUntil(() => UIVIP.visible && At("UI_VIP(Clone)/loading") == null, 300));
+        Assert.True(EngineLoop.RunUntil(() => UIVIP.visible && !Global.locked && At("UI_VIP(Clone)/loading") == null, 300));
         // No VIP days are left to show: the player is no VIP, and the game start asked no VIP reward
         Assert.Equal(VIPStatus.notVIP, Global.userData.Vip.Status);
         Assert.DoesNotContain(game.Server.Requests, r => r.Path == "props/reward/");
