@@ -4,8 +4,11 @@
 // its leaders: family/begJoinList, family/agreeJoin, family/ignoreJoin), a new union for its diamonds (family/create), the
 // rankings by stars and by contribution (family/starRank, family/ctbRank), a union's details (family/info) and members
 // (family/members), its settings (family/modify, family/getConfig), positions (family/appoint, family/kicking), the quit
-// (family/quit), and the union panel's asks of the dinner (family/yestodayDinner, family/pastRank), which the server, keeping
-// no day before its start, answers with none. The second player leads a union, which takes anyone, from the server's start.
+// (family/quit), the union panel's asks of yesterday's dinner (family/yestodayDinner) and of last week's places
+// (family/pastRank, which the server, keeping no week before its start, answers with none), and the union's tasks: the day's
+// tasks anew for diamonds (family/refresh), a meal's reward of the union's dinner, today's or yesterday's (family/dinnerReward),
+// and the prop picked with yesterday's (family/reward). The second player leads a union, which takes anyone, from the server's
+// start.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +23,14 @@ namespace GameServer
         public Union Union;
         public int Position, ContributionToday, ContributionWeek;
         public long JoinedAt;
+        // The union's tasks: where the day's tasks begin in the tasks' turn, the day they count for and those done that day
+        // (each gave the union's dinner a meal); the dinner's meals whose reward the player took, by day, and the props to pick
+        // one of with yesterday's meal taken last (null: none)
+        public int UnionTaskTurn;
+        public DateTime UnionTasksDay;
+        public readonly HashSet<int> UnionTasksDone = new HashSet<int>();
+        public readonly Dictionary<DateTime, int> MealsTaken = new Dictionary<DateTime, int>();
+        public JsonObject MealPick;
     }
 
     public sealed class Union
@@ -43,6 +54,8 @@ namespace GameServer
         // The players who asked to join, and those whose ask was answered, with the answer (UnionApplyType: 2 let in, 3 not)
         public readonly List<Player> Applicants = new List<Player>();
         public readonly Dictionary<Player, int> Answered = new Dictionary<Player, int>();
+        // The dinner's meals reached each day: one for each task its members did that day, up to three
+        public readonly Dictionary<DateTime, int> Meals = new Dictionary<DateTime, int>();
 
         public void Join(Player player, int position)
         {
@@ -113,10 +126,11 @@ namespace GameServer
         }
 
         // The client's refusals (UnionRequestError): no such union, no name, a name taken, already in a union, no right to do it,
-        // the union takes no one, the union full, too few stars, the chief's quit while others stay, an application lost; and
-        // too few diamonds
+        // the union takes no one, the union full, too few stars, the chief's quit while others stay, an application lost, no
+        // part in the dinner, no reward to take; and too few diamonds
         const int NoSuchUnion = -21000, NoName = -21002, NameTaken = -21011, InAUnion = -21010, NoRight = -21008, Forbidden = -21014,
-            Full = -21013, TooFewStars = -21015, ChiefStays = -21030, ApplicationLost = -21036, TooFewDiamonds = -1;
+            Full = -21013, TooFewStars = -21015, ChiefStays = -21030, ApplicationLost = -21036, NoPart = -21033, NoReward = -21034,
+            TooFewDiamonds = -1;
         // UnionApproveType: anyone, no one
         const int AnyOne = 2, NotAllow = 3;
         const int Member = 4, PageSize = 20, CreateCost = 300;
@@ -278,11 +292,114 @@ namespace GameServer
             return Reply.Ok();
         }
 
-        // Yesterday's dinner of the player's union: its level reached ("dnLevel") and the rewards taken ("level")
+        // Yesterday's dinner of the player's union: its meals reached ("dnLevel"), those whose reward the player took ("level")
+        // and each meal's reward ("rewards", by the meal's number: what it pays, then the props to pick from)
         [Cgi("family/yestodayDinner")]
         public static JsonObject YesterdaysDinner(Request request, Player player)
         {
-            return None("dnLevel", "level");
+            JsonObject reply = Dinner(player, DateTime.Today.AddDays(-1));
+            JsonObject rewards = new JsonObject();
+            for (int i = 0; i < MealsADay; i++)
+                rewards[(i + 1).ToString()] = new JsonArray(Activities.Reward(MealRewards[i]).Select(r => (JsonNode)r.Key).Concat(PickKinds.Select(k => (JsonNode)k)).ToArray());
+            reply["rewards"] = rewards;
+            return reply;
+        }
+
+        // The union's tasks, each asking for one of what the server counts of the player today (a sign-in, a lottery draw, a
+        // friend's slingshot box), and where its button goes (the client's JumpType: the task centre, the lottery, the
+        // slingshot); the day's two come in turn. A meal's reward, and the props to pick one of with yesterday's.
+        static readonly string[] TaskNames = { "sign", "lottery", "slingshot" };
+        static readonly int[] TaskScenes = { 7, 11, 15 };
+        static readonly string[] MealRewards = { "money:5000", "tili:10", "money:10000" }, PickKinds = { "fish", "heart" };
+        const int TasksADay = 2, MealsADay = 3, RefreshCost = 60;
+
+        static int TaskCount(Player player, int task)
+        {
+            if (task == 0) return player.SignedToday ? 1 : 0;
+            return task == 1 ? player.DrawsToday : player.ShotFriendsOn == DateTime.Today ? player.ShotFriends.Count : 0;
+        }
+
+        // The player's tasks of the day; each one done gives the player's union a meal of the day's dinner, once
+        static int[] DayTasks(Player player)
+        {
+            if (player.UnionTasksDay != DateTime.Today)
+            {
+                player.UnionTasksDone.Clear();
+                player.UnionTasksDay = DateTime.Today;
+            }
+            int[] tasks = Enumerable.Range(player.UnionTaskTurn, TasksADay).Select(t => t % TaskNames.Length).ToArray();
+            foreach (int task in tasks)
+                if (player.Union != null && TaskCount(player, task) > 0 && player.UnionTasksDone.Add(task))
+                    player.Union.Meals[DateTime.Today] = Math.Min(MealsADay, player.Union.Meals.GetValueOrDefault(DateTime.Today) + 1);
+            return tasks;
+        }
+
+        static int MealsToday(Union union)
+        {
+            foreach (Player member in union.Members) DayTasks(member);
+            return union.Meals.GetValueOrDefault(DateTime.Today);
+        }
+
+        // The day's dinner of the player's union: its meals reached and those whose reward the player took
+        static JsonObject Dinner(Player player, DateTime day)
+        {
+            JsonObject reply = Reply.Ok();
+            reply["dnLevel"] = player.Union == null ? 0 : player.Union.Meals.GetValueOrDefault(day);
+            reply["level"] = player.MealsTaken.GetValueOrDefault(day);
+            return reply;
+        }
+
+        // The day's tasks anew, the next in turn, for the refresh's diamonds: "list" the tasks as UnionTaskInfoData reads them (the
+        // tasks done before still count)
+        [Cgi("family/refresh")]
+        public static JsonObject Refresh(Request request, Player player)
+        {
+            if (player.Union == null) return Reply.Refused(NoSuchUnion);
+            if (player.Diamond < RefreshCost) return Reply.Refused(TooFewDiamonds);
+            player.Diamond -= RefreshCost;
+            DayTasks(player);
+            player.UnionTaskTurn += TasksADay;
+            return Ok("list", new JsonArray(DayTasks(player).Select(t => (JsonNode)new JsonObject { ["content"] = TaskNames[t], ["type"] = TaskNames[t],
+                ["times"] = 1, ["realTimes"] = Math.Min(1, TaskCount(player, t)), ["scenes"] = TaskScenes[t] }).ToArray()));
+        }
+
+        // The next meal's reward of the union's dinner not taken, once: today's ("data") for a player who did a task of the day;
+        // yesterday's ("yestoday" 1) with the props to pick one of ("must", "props") and the dinner's meals (as yesterday's
+        // dinner tells them)
+        [Cgi("family/dinnerReward")]
+        public static JsonObject DinnerReward(Request request, Player player)
+        {
+            Union union = Own(request, player);
+            if (union == null) return Reply.Refused(NoSuchUnion);
+            bool yesterday = request.Int("yestoday") == 1;
+            DateTime day = DateTime.Today.AddDays(yesterday ? -1 : 0);
+            int reached = yesterday ? union.Meals.GetValueOrDefault(day) : MealsToday(union), taken = player.MealsTaken.GetValueOrDefault(day);
+            if (!yesterday && player.UnionTasksDone.Count == 0) return Reply.Refused(NoPart);
+            if (taken >= reached) return Reply.Refused(NoReward);
+            player.MealsTaken[day] = taken + 1;
+            JsonObject reward = Activities.Reward(MealRewards[taken]);
+            player.Grant(reward, new JsonObject());
+            if (!yesterday) return Ok("data", reward);
+            player.MealPick = new JsonObject();
+            foreach (string kind in PickKinds) player.MealPick[kind] = 1;
+            JsonObject reply = Dinner(player, day);
+            reply["must"] = reward;
+            reply["props"] = player.MealPick.DeepClone();
+            return reply;
+        }
+
+        // The prop picked ("props") of those offered with yesterday's meal taken last, once: "data" it, and yesterday's dinner
+        [Cgi("family/reward")]
+        public static JsonObject Pick(Request request, Player player)
+        {
+            JsonObject offer = player.MealPick;
+            if (offer == null || !offer.ContainsKey(request["props"])) return Reply.Refused(NoReward);
+            player.MealPick = null;
+            JsonObject picked = new JsonObject { [request["props"]] = (int)offer[request["props"]] };
+            player.Grant(picked, new JsonObject());
+            JsonObject reply = Dinner(player, DateTime.Today.AddDays(-1));
+            reply["data"] = picked;
+            return reply;
         }
 
         // The union's places in last week's rankings ("ctb", "star"; 0 for none)
@@ -300,7 +417,7 @@ namespace GameServer
             return reply;
         }
 
-        // A reply of counts of a day or week before the server's start: each 0
+        // A reply of counts of a week before the server's start: each 0
         static JsonObject None(params string[] counts)
         {
             JsonObject reply = Reply.Ok();
@@ -317,6 +434,7 @@ namespace GameServer
             data["notice"] = union.Notice;
             data["rank"] = All(request.Players).OrderByDescending(u => u.Stars).ToList().IndexOf(union) + 1;
             data["status"] = 0;
+            data["dnLevel"] = MealsToday(union);
             return Ok("data", data);
         }
 

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using GameServer;
+using LitJson;
 using UnityEngine;
 using Xunit;
 using YIMEngine;
@@ -142,7 +145,8 @@ public class UnionTests
     }
 }
 
-// A player who leads a union of its own (id 2; the second player's is 1) that takes members by approval
+// A player who leads a union of its own (id 2; the second player's is 1) that takes members by approval, and who holds the
+// diamonds of a refresh of the union's tasks (no player's lines reach them)
 [CollectionDefinition("Union leader")]
 public class UnionLeaderCollection : ICollectionFixture<UnionLeader>
 {
@@ -153,6 +157,7 @@ public sealed class UnionLeader : KnownPlayer
     public UnionLeader() : base((player, second) =>
     {
         Open(player, "family", true);
+        player.Diamond = UnionDefine.UpdateTaskNeedDiamandNum;
         new Union { Id = 2, Name = "Bridge crew", JoinOption = (int)UnionApproveType.NeedApprove }.Join(player, Union.Chief);
     })
     {
@@ -208,5 +213,102 @@ public class UnionLeaderTests
             Assert.Equal("Spins at nine", game.Player.Union.Notice);
             Assert.Equal("Spins at nine", MainGame.Text(Info + "/NoticeLabel"));
         }, "tap " + Info + "/SettingButton", "wait 3", "type " + UnionTests.Create + "/UnionNoticeInput Spins at nine", "tap " + UnionTests.Create + "/ModifyButton", "wait 3");
+    }
+}
+
+// The union's tasks tab on the leader's account: the refresh for its diamonds, a done task's meal of the union's dinner and
+// its reward, yesterday's meal and the prop picked with it, each paid once
+[Collection("Union leader")]
+public class UnionTaskTests
+{
+    const string Panel = UnionTests.Panel, Tasks = Panel + "/unionTask", Refresh = "UI_UnionRefreshTask(Clone)";
+
+    readonly UnionLeader game;
+
+    public UnionTaskTests(UnionLeader game)
+    {
+        this.game = game;
+    }
+
+    int Asked(string path)
+    {
+        return game.Server.Requests.Count(r => r.Path == path);
+    }
+
+    // The server takes the diamonds and gives the day's tasks anew, which the tab keeps; the client's count still holds the
+    // diamonds, so the next refresh is asked, refused, and changes nothing: the window stays
+    [Fact]
+    public void TheRefreshTakesItsDiamondsForTheDaysTasksAnewAndIsRefusedWithoutThem()
+    {
+        int asked = Asked("family/refresh");
+        UnionTests.OpenList();
+        MainGame.Steps("tap " + Panel + "/tabGroup/buttons1/button", "wait 3", "tap " + Tasks + " UIUnionTaskPanel.OnBtnRefreshClick", "wait 3",
+            "tap " + Refresh + "/RefreshBtn", "wait 2");
+        Assert.Equal(0, game.Player.Diamond);
+        Assert.Equal(new[] { "slingshot", "sign" }, UnionManager.Instance.UnionTaskData.GetTaskData().Select(t => t.TaskDesc));
+        Assert.Null(PlayerInput.Find(Refresh));
+        MainGame.Steps("tap " + Tasks + " UIUnionTaskPanel.OnBtnRefreshClick", "wait 3", "tap " + Refresh + "/RefreshBtn", "wait 2");
+        Assert.Equal(asked + 2, Asked("family/refresh"));
+        Assert.Equal("slingshot", UnionManager.Instance.UnionTaskData.GetTaskData()[0].TaskDesc);
+        Assert.True(PlayerInput.Find(Refresh).activeSelf);
+        MainGame.Steps("tap " + Refresh + "/CloseBtn", "tap " + Panel + "/CloseBtn", "wait 3");
+    }
+
+    // The day's sign-in (as the task centre's tab claims it) is a task of the day: the dinner has its first meal. The push that
+    // its reward is ready (the server's socket, which the stand-in hasn't) unlocks the tab's reward button, whose tap is paid;
+    // the button locks. Asked before the task (no part in the dinner) and again after the tap, it is refused and pays nothing
+    [Fact]
+    public void ADoneTaskGivesTheDinnerAMealWhoseRewardIsPaidOnce()
+    {
+        bool refusedPaid = false;
+        int asked = Asked("family/dinnerReward");
+        UnionRequest.UnionGetRewardRequest(game.Player.Union.Id, json => refusedPaid = true);
+        Assert.True(EngineLoop.RunUntil(() => Asked("family/dinnerReward") == asked + 1, 300));
+        JsonData signed = null;
+        DailySignModel.Instance.GetReward(json => signed = json);
+        Assert.True(EngineLoop.RunUntil(() => signed != null, 300));
+        UnionTests.OpenList();
+        Assert.Equal("1/3", MainGame.Text(Panel + "/TaskLabel"));
+        MainGame.Steps("tap " + Panel + "/tabGroup/buttons1/button", "wait 3");
+        UnionManager.Instance.UnionFoodOnMessage(JsonMapper.ToObject("{\"canReward\":true}"));
+        long money = game.Player.Money;
+        MainGame.Steps("tap " + Tasks + "/_btnReward UIUnionTaskPanel.OnBtnRewardClick", "wait 2");
+        Assert.True(game.Player.Money > money);
+        Assert.False(PlayerInput.Find(Tasks + "/_btnReward").GetComponent<UnityEngine.UI.Button>().interactable);
+        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+        money = game.Player.Money;
+        UnionRequest.UnionGetRewardRequest(game.Player.Union.Id, json => refusedPaid = true);
+        Assert.True(EngineLoop.RunUntil(() => Asked("family/dinnerReward") == asked + 3, 300));
+        MainGame.Steps("wait 1", "tap " + Panel + "/CloseBtn", "wait 3");
+        Assert.False(refusedPaid);
+        Assert.Equal(money, game.Player.Money);
+    }
+
+    // The server keeps no day before its start, so the test gives the union yesterday's meal: the panel opens its reward
+    // window, whose button takes the meal's reward with props to pick one of; the pick (as the reward window's close sends it)
+    // is paid once, and the meal too: the panel's next opening shows no window
+    [Fact]
+    public void YesterdaysMealIsPaidOnceWithThePropPicked()
+    {
+        game.Player.Union.Meals[DateTime.Today.AddDays(-1)] = 1;
+        UnionTests.OpenList();
+        long money = game.Player.Money;
+        MainGame.Steps("tap UnionBackRewardPanel(Clone)/SureBtn", "wait 3");
+        Assert.True(game.Player.Money > money);
+        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+        OptionalRewardData offer = new OptionalRewardData(JsonMapper.ToObject("{\"fish\":1,\"heart\":1}"), null) { isHistoryReward = true };
+        foreach (string prop in new[] { "fish", "heart" })
+        {
+            int asked = Asked("family/reward");
+            UnionRequest.UnionSelectRewardRequest(offer, new HashSet<string> { prop }, json => { });
+            Assert.True(EngineLoop.RunUntil(() => Asked("family/reward") > asked, 300));
+            MainGame.Steps("wait 1");
+        }
+        MainGame.Steps("tap " + Panel + "/CloseBtn", "wait 3");
+        Assert.Equal(1, game.Player.Props["fish"]);
+        Assert.False(game.Player.Props.ContainsKey("heart"));
+        UnionTests.OpenList();
+        Assert.Null(PlayerInput.Find("UnionBackRewardPanel(Clone)"));
+        MainGame.Steps("tap " + Panel + "/CloseBtn", "wait 3");
     }
 }
