@@ -3,7 +3,7 @@
 // funWay/acceptMercy/), and the umbrella, which guards a friend's island (funWay/umbrellaMsg/: the friends and their umbrellas,
 // funWay/useUmCheck/ and funWay/useUmbrella/, funWay/getUserDetail/, funWay/sendSos/: a friend asked for one); props/use/
 // (one of a held prop, the chat's speaker); props/reward/ (a VIP's daily reward); the mini shields on the player's buildings
-// (Islands.cs serves userplanet/protect/); and the cards the shop sells for diamonds.
+// (Islands.cs serves userplanet/protect/); and the cards and the mini shield that the shop sells for diamonds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -190,8 +190,9 @@ namespace GameServer
             return reply;
         }
 
-        // The mini shields a day, and the buildings one island may have under them at once
-        public const int MiniShieldsPerDay = 3, MiniShieldedMax = 2;
+        // The mini shields a day, the buildings one island may have under them at once, a mini shield's price in diamonds (what
+        // the day's task of a lottery draw pays)
+        public const int MiniShieldsPerDay = 3, MiniShieldedMax = 2, MiniShieldPrice = 5;
 
         // "miniProtect" as MiniShieldData reads it: the mini shields held, put on today, the two limits, the buildings shielded
         public static JsonObject MiniProtect(Player player)
@@ -228,13 +229,18 @@ namespace GameServer
             return reply;
         }
 
-        // The shop's cards ("item", ShopType.Prop): one card each, for diamonds
+        // The shop's props ("item", ShopType.Prop): one card each and one mini shield, for diamonds
         public static JsonArray ShopItems()
         {
             JsonArray items = new JsonArray();
-            foreach (string card in Cards)
-                items.Add(new JsonObject { ["pid"] = card + "_1", ["buyType"] = 5, ["price"] = CardPrice.ToString(), ["buyItem"] = new JsonObject { [card] = 1 } });
+            foreach (string card in Cards) items.Add(ShopItem(card, CardPrice));
+            items.Add(ShopItem("miniShield", MiniShieldPrice));
             return items;
+        }
+
+        private static JsonObject ShopItem(string prop, int price)
+        {
+            return new JsonObject { ["pid"] = prop + "_1", ["buyType"] = 5, ["price"] = price.ToString(), ["buyItem"] = new JsonObject { [prop] = 1 } };
         }
 
         // A card's state: running (FunPropStatus.Using, with the seconds left) or not (NotInUse), what one card gives

@@ -1,7 +1,8 @@
-// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds, the props' cards
-// (Props.ShopItems), the VIP card and the first purchase offer's pack as PaymentData reads them, and paycenter/midasPay/, a
-// money or energy pack bought with diamonds. Money packs grow with the player's island; diamonds, the VIP card and the first
-// purchase offer are bought with real money, which the billing stand-in never takes.
+// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds, the props (the cards and
+// the mini shield, Props.ShopItems), the VIP card and the first purchase offer's pack as PaymentData reads them, and
+// paycenter/midasPay/, a money or energy pack or a prop bought with diamonds. Money packs grow with the player's island;
+// diamonds, the VIP card and the first purchase offer are bought with real money, which the billing stand-in never takes.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -48,20 +49,24 @@ namespace GameServer
             return reply;
         }
 
-        // "count" packs for their price in diamonds; the reply's fields are the player's new totals
+        // "count" packs or props for their price in diamonds; the reply's fields are the player's new totals
         [Cgi("paycenter/midasPay/")]
         public static JsonObject Trade(Request request, Player player)
         {
             JsonObject list = (JsonObject)List(request, player)["list"];
-            JsonObject item = list["money"].AsArray().Concat(list["tili"].AsArray()).Cast<JsonObject>().FirstOrDefault(i => (string)i["pid"] == request["pid"]);
+            JsonObject item = list["money"].AsArray().Concat(list["tili"].AsArray()).Concat(list["item"].AsArray()).Cast<JsonObject>().FirstOrDefault(i => (string)i["pid"] == request["pid"]);
             int count = request.Int("count", 1), price = item == null ? 0 : int.Parse((string)item["price"]) * count;
             if (item == null || count < 1) return Reply.Refused(NotOnSale);
             if (price > player.Diamond) return Reply.Refused(-1);
             player.Diamond -= price;
             JsonObject reply = Reply.Ok();
             reply["diamond"] = player.Diamond;
-            string kind = (int)item["buyType"] == Money ? "money" : "tili";
-            return player.Grant(new JsonObject { [kind] = (long)item["buyNum"] * count }, reply);
+            JsonObject bought = new JsonObject();
+            if ((int)item["buyType"] == Prop)
+                foreach (KeyValuePair<string, JsonNode> prop in item["buyItem"].AsObject()) bought[prop.Key] = long.Parse(prop.Value.ToJsonString()) * count;
+            else
+                bought[(int)item["buyType"] == Money ? "money" : "tili"] = (long)item["buyNum"] * count;
+            return player.Grant(bought, reply);
         }
 
         private static JsonObject Item(string pid, int buyType, long buyNum, int price)

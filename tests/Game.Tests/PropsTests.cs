@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -79,6 +80,33 @@ public class PropsTests
         PlayerInput.Step("tap " + MainGame.PathOf(verify.transform) + " UIPayVerify.HidePanel");
         PlayerInput.Step("tap " + MainGame.PathOf(buy.transform) + "/closeBtn");
         Assert.True(EngineLoop.RunUntil(() => Window<UIFunPropBuy>() == null && !verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
+    }
+
+    // The shop's props tab sells the mini shield for diamonds (the price of the day's lottery task's reward; given here, as
+    // its claim gives them). The row opens the trade window, whose root its code switches off and a blank Popup never shows,
+    // so the test calls its OK as its button does: paycenter/midasPay/ takes the diamonds and gives the shield. The reward
+    // window that would count it can't end on a blank one: the next sign-in's count shows the build panel's button
+    [Fact]
+    public void AMiniShieldBoughtInTheShopShowsTheBuildPanelsButton()
+    {
+        const string row = "UI_Shop(Clone)/_listContent/UI_ShopListItem(Clone)#4";
+        int diamonds = game.Player.Diamond;
+        game.Player.Diamond += Props.MiniShieldPrice;
+        Global.userData.Diamond.Value = game.Player.Diamond;
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop", "wait 3",
+            "tap UI_Shop(Clone)/_assets/_left UIShop.OnBtnAssetClick 2", "wait 2");
+        Assert.Equal("miniShield_1", PlayerInput.Find(row).GetComponent<UIShopListItem>().Prop.pid);
+        MainGame.Steps("tap " + row + " UIShopListItem.OnBtnCLick", "wait 1");
+        ((UIShopTrade)typeof(UIShopTrade).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).OnBtnTradeClick();
+        Assert.True(EngineLoop.RunUntil(() => game.Player.Props.ContainsKey("miniShield") && Global.userData.Diamond.Value == diamonds, 60 * 3));
+        Assert.Equal(1, game.Player.Props["miniShield"]);
+        Assert.Equal(diamonds, game.Player.Diamond);
+        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+
+        MainGame.SignInAgain();
+        IslandTests.OpenBuildPanel();
+        Assert.True(PlayerInput.Find("UIIslandUpgrade(Clone)/miniShieldButton").activeInHierarchy);
+        IslandTests.CloseBuildPanel();
     }
 
     static bool NewTip(TopTip before)
