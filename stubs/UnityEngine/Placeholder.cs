@@ -10,7 +10,7 @@
 //   [SerializeField]): a placeholder for an engine object (a child named after the field for a GameObject or
 //   component, under the parents that the script's code walks up from it: F.transform.parent.parent gives
 //   FParent2/FParent1/F; or the game script of its type that the object or one above holds, a blank asset otherwise), ""
-//   for a string, a new instance for a [Serializable] class, an empty list, and an array: of assets, one blank asset (a
+//   for a string, a new instance for a [Serializable] class, an empty list, and an array: of assets, blank assets (below; a
 //   prefab's sprite list is never empty); of scene parts, a placeholder part (field name and index) at each index up
 //   to the highest that the code of the script's class reads (Coins[2] gives three; [i] or [i - 1] in a loop counting
 //   to 5 gives five; [i % 2] two; [i] beside an array that the class makes at a constant length, new T[2], indexed by
@@ -21,6 +21,14 @@
 //   most four deep (a game script there, whose fields would stay empty, is left out). A placeholder's renderer has a
 //   blank material, its animator a blank controller. A game script that the code adds to a prefab asset, which never
 //   wakes, gets them as it is added.
+// - An array of assets holds one blank asset, or one at each index up to the highest that the code of the script's class
+//   reads from it by a plain value (a local, an argument or a static field, the fields and getters read off it, less a
+//   constant): the largest value of its enum (positionSprite[(int)type - 1], of an enum up to 5: five), the highest
+//   that a getter it calls returns, found the same way (positionSprites[data.SpriteIndex()]), or the bound that the
+//   method compares the same value with before it reads (rankSprites[rank - 1] after "rank <= 3": three).
+// - A tab group held in a field has, besides, a tab for each page that a handler of the holder picks by the number the
+//   group hands it (a method of the holder taking one int, given to the group as a delegate: group.onChanged = TabChange):
+//   one past a constant it is compared equal to, two past one it is compared above (index != 0: two tabs).
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
@@ -281,9 +289,9 @@ namespace UnityEngine
             if (t == typeof(string)) return "";
             if (t.IsArray && Asset(t.GetElementType()))
             {
-                Array one = Array.CreateInstance(t.GetElementType(), 1);
-                one.SetValue(Blank(t.GetElementType(), name + "0"), 0);
-                return one;
+                Array some = Array.CreateInstance(t.GetElementType(), field == null ? 1 : ReadLength(field));
+                for (int i = 0; i < some.Length; i++) some.SetValue(Blank(t.GetElementType(), name + i), i);
+                return some;
             }
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
@@ -445,7 +453,7 @@ namespace UnityEngine
                         n = Math.Max(n, ArgumentIndexed(taker));
                 }
             }
-            return n;
+            return Math.Max(n, Handed(field));
         }
 
         // The longest known length (IndexedLength for scene parts, else Made) of the arrays that the method indexes by its
@@ -488,6 +496,147 @@ namespace UnityEngine
                     }
                     n = Math.Max(n, up);
                 }
+            return n;
+        }
+
+        static readonly Dictionary<FieldInfo, int> s_read = new Dictionary<FieldInfo, int>();
+        static readonly Dictionary<FieldInfo, int> s_handed = new Dictionary<FieldInfo, int>();
+
+        // The blank assets of an array of assets: one (a prefab's sprite list is never empty), or one at each index up to
+        // the highest that a method of the field's class reads from it by a plain value (Highest): positionSprite[(int)type
+        // - 1], of an enum up to 5, gives five; rankSprites[rank - 1] after "rank <= 3" three; positionSprites[data.
+        // SpriteIndex()] as many as the value that the getter returns reaches
+        static int ReadLength(FieldInfo field) { return Math.Max(1, Cached(s_read, field, ReadIn)); }
+
+        static int ReadIn(FieldInfo field)
+        {
+            int n = 0, k;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+                for (int i = 0; i + 6 < m.Value.Length; i++)
+                {
+                    if (m.Value[i] != 0x7B || BitConverter.ToInt32(m.Value, i + 1) != field.MetadataToken) continue;
+                    int top = Highest(m.Key, m.Value, i + 5, 0, out k);
+                    if (top >= 0 && k < m.Value.Length && Element(m.Value[k])) n = Math.Max(n, top + 1);
+                }
+            return n;
+        }
+
+        // The highest that a plain value at il[i] (k past it; where an end is given, one that ends there) can be, else -1.
+        // The value: a local, an argument or a static field, then the fields and getters of no argument read off it
+        // ("ldloc/ldarg/ldsfld; ldfld/call/callvirt ..."), less a constant ("ldc.i4 N; sub"). Of an enum, its largest
+        // value; of a getter's return, the highest of the value that the getter returns (its "(int)Type - 1"); else the
+        // bound that the method compares the same value with before it ("ldc.i4 N; cgt/bgt/ble", as "rank <= 3": N;
+        // "clt/blt/bge": N - 1)
+        static int Highest(MethodBase m, byte[] il, int i, int depth, out int k, int end = -1)
+        {
+            Type type = null;
+            MethodInfo given = null;
+            int id, less, after, top = -1;
+            if (Variable(il, i, out id, out k))
+                type = id < 1000 ? Locals(m, id) : id > 1000 || m.IsStatic ? Parameter(m, id - 1000) : m.DeclaringType;
+            else if (il[i] == 0x7E && i + 5 <= il.Length && Token<FieldInfo>(m, il, i + 1) != null)
+            {
+                type = Token<FieldInfo>(m, il, i + 1).FieldType;
+                k = i + 5;
+            }
+            for (; type != null && k + 5 <= il.Length && (il[k] == 0x7B || il[k] == 0x28 || il[k] == 0x6F); k += 5)
+            {
+                MemberInfo read = Token<MemberInfo>(m, il, k + 1);
+                given = read as MethodInfo;
+                if (read is FieldInfo) type = ((FieldInfo)read).FieldType;
+                else if (given != null && !given.IsStatic && given.GetParameters().Length == 0) type = given.ReturnType;
+                else return -1;
+            }
+            if (type == null) return -1;
+            int value = k;
+            if (Constant(il, k, out less, out after) && after < il.Length && il[after] == 0x59) k = after + 1;
+            else less = 0;
+            if (end >= 0 && k != end) return -1;
+            if (type.IsEnum) return Enum.GetValues(type).Cast<object>().Max(v => Convert.ToInt32(v)) - less;
+            if (type != typeof(int)) return -1;
+            if (given != null && depth < 3 && (top = Returned(given, depth + 1)) >= 0) return top - less;
+            for (int j = 0; j < i; j++)
+            {
+                int bound, c;
+                if (!Same(il, i, j, value - i) || !Constant(il, j + value - i, out bound, out c) || c + 1 >= il.Length) continue;
+                if (il[c] == 0x30 || il[c] == 0x3D || il[c] == 0x31 || il[c] == 0x3E || (il[c] == 0xFE && il[c + 1] == 0x02))
+                    top = Math.Max(top, bound);
+                if (il[c] == 0x32 || il[c] == 0x3F || il[c] == 0x2F || il[c] == 0x3C || (il[c] == 0xFE && il[c + 1] == 0x04))
+                    top = Math.Max(top, bound - 1);
+            }
+            return top < 0 ? -1 : top - less;
+        }
+
+        // The highest of the value that a method returns ("value; ret", or "value; stloc.0; br.s; ldloc.0; ret" as a debug
+        // build gives it), else -1
+        static int Returned(MethodInfo method, int depth)
+        {
+            MethodBody body = method.GetMethodBody();
+            byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+            if (il.Length == 0 || il[il.Length - 1] != 0x2A) return -1;
+            bool debug = il.Length >= 5 && il[il.Length - 5] == 0x0A && il[il.Length - 4] == 0x2B && il[il.Length - 2] == 0x06;
+            int end = il.Length - (debug ? 5 : 1), k;
+            for (int i = 0; i < end; i++)
+            {
+                int top = Highest(method, il, i, depth, out k, end);
+                if (k == end) return top;
+            }
+            return -1;
+        }
+
+        static bool Same(byte[] il, int a, int b, int length)
+        {
+            for (int x = 0; x < length; x++) if (il[a + x] != il[b + x]) return false;
+            return true;
+        }
+
+        static Type Locals(MethodBase m, int id)
+        {
+            IList<LocalVariableInfo> locals = m.GetMethodBody().LocalVariables;
+            return id < locals.Count ? locals[id].LocalType : null;
+        }
+
+        static Type Parameter(MethodBase m, int n)
+        {
+            ParameterInfo[] p = m.GetParameters();
+            int at = m.IsStatic ? n : n - 1;
+            return at >= 0 && at < p.Length ? p[at].ParameterType : null;
+        }
+
+        // For a game script that a field of another holds (a tab group), the pages that a handler of the holder picks by
+        // the number the script hands it: a method of the holder taking one int and giving nothing, given to the script
+        // as a delegate kept in a field of the script's ("ldfld field; ldarg.0; ldftn handler; newobj; stfld",
+        // group.onChanged = TabChange), where its argument is compared with a constant: equal to N ("ldarg; ldc.i4 N;
+        // ceq/beq/bne.un") N + 1 pages, above it (index != 0, index > N: "cgt.un/cgt") N + 2
+        static int Handed(FieldInfo field) { return Cached(s_handed, field, HandedIn); }
+
+        static int HandedIn(FieldInfo field)
+        {
+            int n = 0;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+            {
+                byte[] il = m.Value;
+                for (int i = 0; i + 21 < il.Length; i++)
+                {
+                    if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken || il[i + 5] != 0x02 || il[i + 6] != 0xFE
+                        || il[i + 7] != 0x06) continue;
+                    MethodInfo handler = Token<MethodBase>(m.Key, il, i + 8) as MethodInfo;
+                    FieldInfo kept = il[i + 12] == 0x73 && il[i + 17] == 0x7D ? Token<FieldInfo>(m.Key, il, i + 18) : null;
+                    if (handler == null || kept == null || !kept.DeclaringType.IsAssignableFrom(field.FieldType) || handler.DeclaringType != field.DeclaringType
+                        || handler.ReturnType != typeof(void) || handler.GetParameters().Length != 1 || handler.GetParameters()[0].ParameterType != typeof(int))
+                        continue;
+                    byte[] code = handler.GetMethodBody().GetILAsByteArray();
+                    byte arg = (byte)(handler.IsStatic ? 0x02 : 0x03);
+                    for (int j = 0; j + 3 < code.Length; j++)
+                    {
+                        int value, k;
+                        if (code[j] != arg || !Constant(code, j + 1, out value, out k) || k + 1 >= code.Length) continue;
+                        if (code[k] == 0x2E || code[k] == 0x3B || code[k] == 0x33 || code[k] == 0x40 || (code[k] == 0xFE && code[k + 1] == 0x01))
+                            n = Math.Max(n, value + 1);
+                        if (code[k] == 0xFE && (code[k + 1] == 0x02 || code[k + 1] == 0x03)) n = Math.Max(n, value + 2);
+                    }
+                }
+            }
             return n;
         }
 

@@ -19,8 +19,8 @@ public class MenuJobTests
         this.game = game;
     }
 
-    // The menu opens the friends' ranking; the tabs switch to the global ranking, with the player's place, and to the
-    // unions, whose first row opens that union's info
+    // The menu opens the friends' ranking; the tabs switch to the global ranking, its rows with the medals of their ranks and
+    // the player's place, and to the unions, whose first row opens that union's info
     [Fact]
     public void TheLeaderboardShowsTheRankingsByItsTabsAndAUnionsInfo()
     {
@@ -30,8 +30,9 @@ public class MenuJobTests
         Assert.Equal("1", MainGame.Text(Board + "/rankTip"));
 
         MainGame.Steps("tap " + Board + "/starTabGroup/buttons0/button", "wait 2");
-        Player top = game.Server.Players.All.OrderByDescending(p => p.Stars).ThenBy(p => p.Uid).First();
-        Assert.Equal(Utils.ShortenNick(top.Name, 6), MainGame.Text(string.Format(row, 0)));
+        Player[] ranked = game.Server.Players.All.OrderByDescending(p => p.Stars).ThenBy(p => p.Uid).ToArray();
+        Assert.Equal(Utils.ShortenNick(ranked[0].Name, 6), MainGame.Text(string.Format(row, 0)));
+        Assert.Equal(Utils.ShortenNick(ranked[1].Name, 6), PlayerInput.Find(Board + "/starLists0/content/InnerList/startItemPrefab(Clone)#2/nick").GetComponent<Text>().text);
         Assert.Equal(game.Server.Players.All.Count(p => p.Stars > game.Player.Stars || p.Stars == game.Player.Stars && p.Uid < game.Player.Uid) + 1,
             int.Parse(MainGame.Text(Board + "/rankTip")));
 

@@ -87,19 +87,28 @@ public class UnionTests
         MainGame.Steps("tap UIPayVerify(Clone) UIPayVerify.HidePanel", "tap " + Create + "/CloseBtn", "tap " + List + "/CloseButton", "wait 3");
     }
 
+    // The members: the chief's row, then the player's, a member's, whose window has no position's buttons; the ranking by
+    // stars, and by contribution on its second tab
     [Fact]
     public void TheUnionsPanelListsItsMembersAndRanksTheUnions()
     {
         Player second = game.Server.Players.Second;
         Join();
-        const string Chief = Info + "/Vlist/content/InnerList/_prefabUnionItem(Clone)";
+        const string Chief = Info + "/Vlist/content/InnerList/_prefabUnionItem(Clone)", Rank = "UI_UnionRankPanel(Clone)";
         MainGame.Steps("tap " + Panel + "/MemberButton", "wait 3");
         Assert.Equal(second.Stars.ToString(), MainGame.Text(Chief + "/StarLabel"));
-        MainGame.Steps("tap " + Chief + "/SelfButton", "wait 3");
-        Assert.Equal(second.Stars.ToString(), MainGame.Text("UI_UnionMemberInfoPanel(Clone)/StarLabel"));
+        Assert.Equal(game.Player.Stars.ToString(), PlayerInput.Find(Chief + "#2/StarLabel").GetComponent<UnityEngine.UI.Text>().text);
+        MainGame.Steps("tap " + Chief + "#2/SelfButton", "wait 3");
+        Assert.Equal(game.Player.Stars.ToString(), MainGame.Text("UI_UnionMemberInfoPanel(Clone)/StarLabel"));
+        Assert.False(PlayerInput.Find("UI_UnionMemberInfoPanel(Clone)/PostButton").activeSelf);
+        second.ContributionWeek = 40;
         MainGame.Steps("tap UI_UnionMemberInfoPanel(Clone)/CloseBtn", "tap " + Info + "/CloseButton", "tap " + Panel + "/RankButton", "wait 3");
-        Assert.Equal(second.Union.Stars.ToString(), MainGame.Text("UI_UnionRankPanel(Clone)/myRank/NumLabel"));
-        MainGame.Steps("tap UI_UnionRankPanel(Clone)/CloseBtn", "wait 1");
+        Assert.Equal(second.Union.Stars.ToString(), MainGame.Text(Rank + "/myRank/NumLabel"));
+        MainGame.Steps("tap " + Rank + "/rankTabGroup/buttons1/button", "wait 2");
+        Assert.False(PlayerInput.Find(Rank + "/StarVlist").activeSelf);
+        Assert.Equal("40", MainGame.Text(Rank + "/CtbVlist/content/InnerList/PrefabRankItem(Clone)/NumLabel"));
+        second.ContributionWeek = 0;
+        MainGame.Steps("tap " + Rank + "/CloseBtn", "wait 1");
         Quit();
     }
 
@@ -137,6 +146,9 @@ public class UnionTests
 
         Assert.True(MyChatMgr.instance.SendMessageRoom(MyChatMgr.RoomType.union, "hello Second"));
         Assert.True(EngineLoop.RunUntil(() => heard.Messages.Any(m => m.SenderId == game.Player.Uid && m.Content.Contains("hello Second")), 30));
+        const string Mine = Panel + "/unionChat/_vlist/content/InnerList/_prefabChatMine(Clone)/text";
+        Assert.True(EngineLoop.RunUntil(() => PlayerInput.Find(Mine) != null, 300));
+        Assert.Equal("hello Second", MainGame.Text(Mine));
         chief.Logout();
         Quit();
     }
