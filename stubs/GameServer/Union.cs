@@ -20,6 +20,8 @@ namespace GameServer
         public Union Union;
         public int Position, ContributionToday, ContributionWeek;
         public long JoinedAt;
+        // The members the player sent out of its union
+        public int Kicks;
     }
 
     public sealed class Union
@@ -241,7 +243,7 @@ namespace GameServer
         }
 
         // Another member "fuid" of the player's union given the "position"; the chief's (1) hands the union over, and the player
-        // becomes a deputy
+        // becomes a deputy. "data": the member's new "position"
         [Cgi("family/appoint")]
         public static JsonObject Appoint(Request request, Player player)
         {
@@ -249,17 +251,18 @@ namespace GameServer
             if (member == null) return Reply.Refused(NoRight);
             if (request.Int("position") == Union.Chief) player.Position = 2;
             member.Position = request.Int("position");
-            return Reply.Ok();
+            return Ok("data", new JsonObject { ["position"] = member.Position });
         }
 
-        // Another member "fuid" sent out of the player's union
+        // Another member "fuid" sent out of the player's union. "data": his "fuid" and the player's members sent out so far
+        // ("kickCount")
         [Cgi("family/kicking")]
         public static JsonObject Kick(Request request, Player player)
         {
             Player member = Own(request, player) == null ? null : Other(player, request.Int("fuid"));
             if (member == null) return Reply.Refused(NoRight);
             player.Union.Leave(member);
-            return Reply.Ok();
+            return Ok("data", new JsonObject { ["fuid"] = member.Uid, ["kickCount"] = ++player.Kicks });
         }
 
         static Player Other(Player player, int uid)

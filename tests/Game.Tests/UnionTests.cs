@@ -212,6 +212,31 @@ public class UnionLeaderTests
         }, "tap " + Info + "/MessageButton", "wait 3", "tap " + Row + "/AgreeBtn", "wait 3");
     }
 
+    // A member's window, as the chief sees it: no demotion for a member; the post makes him an elder (family/appoint), whom
+    // the chief may demote too; the fire sends him out (family/kicking) and closes the window
+    [Fact]
+    public void TheChiefPostsAMemberAndSendsHimOut()
+    {
+        bool isNew;
+        Player member = game.Server.Players.SignIn("union-member", out isNew);
+        member.Name = "Crew";
+        game.Player.Union.Join(member, 4);
+        const string Window = "UI_UnionMemberInfoPanel(Clone)", Ok = "tap UI_UnionMemberHandlePanel(Clone)/OkButton";
+        InMembers(() =>
+        {
+            Transform row = PlayerInput.Find(Info + "/Vlist/content/InnerList").transform.Cast<Transform>()
+                .First(r => r.gameObject.activeSelf && r.Find("nick").GetComponent<UnityEngine.UI.Text>().text == member.Name);
+            MainGame.Steps("tap " + Info + "/Vlist/content/InnerList/" + PlayerInput.Named(row) + "/SelfButton", "wait 3");
+            Assert.False(PlayerInput.Find(Window + "/DemationButton").activeSelf);
+            MainGame.Steps("tap " + Window + "/PostButton", "wait 2", Ok, "wait 3");
+            Assert.Equal(3, member.Position);
+            Assert.True(PlayerInput.Find(Window + "/DemationButton").activeSelf);
+            MainGame.Steps("tap " + Window + "/FireButton", "wait 2", Ok, "wait 3");
+            Assert.Null(member.Union);
+            Assert.Null(GameObject.Find(Window));
+        });
+    }
+
     [Fact]
     public void TheSettingsKeepTheNewNotice()
     {
