@@ -31,6 +31,8 @@ namespace GameServer
         public readonly HashSet<int> UnionTasksDone = new HashSet<int>();
         public readonly Dictionary<DateTime, int> MealsTaken = new Dictionary<DateTime, int>();
         public JsonObject MealPick;
+        // The members the player sent out of its union
+        public int Kicks;
     }
 
     public sealed class Union
@@ -255,7 +257,7 @@ namespace GameServer
         }
 
         // Another member "fuid" of the player's union given the "position"; the chief's (1) hands the union over, and the player
-        // becomes a deputy
+        // becomes a deputy. "data": the member's new "position"
         [Cgi("family/appoint")]
         public static JsonObject Appoint(Request request, Player player)
         {
@@ -263,17 +265,18 @@ namespace GameServer
             if (member == null) return Reply.Refused(NoRight);
             if (request.Int("position") == Union.Chief) player.Position = 2;
             member.Position = request.Int("position");
-            return Reply.Ok();
+            return Ok("data", new JsonObject { ["position"] = member.Position });
         }
 
-        // Another member "fuid" sent out of the player's union
+        // Another member "fuid" sent out of the player's union. "data": his "fuid" and the player's members sent out so far
+        // ("kickCount")
         [Cgi("family/kicking")]
         public static JsonObject Kick(Request request, Player player)
         {
             Player member = Own(request, player) == null ? null : Other(player, request.Int("fuid"));
             if (member == null) return Reply.Refused(NoRight);
             player.Union.Leave(member);
-            return Reply.Ok();
+            return Ok("data", new JsonObject { ["fuid"] = member.Uid, ["kickCount"] = ++player.Kicks });
         }
 
         static Player Other(Player player, int uid)
