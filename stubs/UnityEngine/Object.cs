@@ -279,7 +279,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
             Component[] a = GetComponentsInChildren(type, includeInactive);
-            return a.Length > 0 ? a[0] : Placeholder.Add(this, type);
+            return a.Length > 0 ? a[0] : Placeholder.AddBelow(this, type);
         }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)

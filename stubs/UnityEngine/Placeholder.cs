@@ -30,6 +30,12 @@
 //   script names its path by its strings): the object is there, and the prefab is a part of it ("Common/EnterSeabedEffect",
 //   the effect that the scene's EnterSeabedEffect puts on itself; "SuperWheel/Super_" + kind + "/Wheel", the super wheel
 //   that the Wheel puts on itself). Where the code adds a script of that kind itself, the guess goes.
+// - Children found by name: a placeholder that a game method walks (asks its childCount, or goes through it) holds a child
+//   for each constant that the method compares a name with (switch (child.name) { case "Close": ... }), made on the first
+//   walk as Transform.Find makes one. A list of scene parts that the script's initializer leaves empty holds a part at each
+//   index that its class's code reads as a constant (list[2] gives three). GetComponentInChildren<T> of a game script that
+//   switches its own object off (gameObject.SetActive(false) in its code) adds it on a child named after its class, as the
+//   asker shows the object apart from it.
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
@@ -268,6 +274,7 @@ namespace UnityEngine
                 if (a != null && ScenePart(a.GetType().GetElementType()))
                     for (int i = 0; i < a.Length; i++)
                         if ((Object)a.GetValue(i) == null) a.SetValue(Value(a.GetType().GetElementType(), f.Key.Name + i, host, depth, nesting), i);
+                Listed(f.Key, v, host, depth, nesting);
                 if (v is Object ? (Object)v != null : v != null) continue;
                 v = f.Key.FieldType.IsArray && ScenePart(f.Key.FieldType.GetElementType())
                     ? Parts(f.Key, host, depth, nesting) : Value(f.Key.FieldType, f.Key.Name, host, depth, nesting, f.Key);
@@ -489,6 +496,126 @@ namespace UnityEngine
                     n = Math.Max(n, up);
                 }
             return n;
+        }
+
+        static readonly Dictionary<Type, bool> s_hiding = new Dictionary<Type, bool>();
+
+        // GetComponentInChildren's answer on a placeholder that holds none: a game script that switches its own object off
+        // ("ldarg.0; call get_gameObject; ldc.i4.0; call SetActive" in its class's code) is a part below the object asked, on a
+        // child named after its class, as the asker shows the object apart from it; anything else is added on the object
+        internal static Component AddBelow(GameObject g, Type type)
+        {
+            Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
+            if (t == null || Cloner.Engine(t)) return Add(g, type);
+            bool hides;
+            if (!s_hiding.TryGetValue(t, out hides))
+                s_hiding[t] = hides = Code(t).Any(m => HidesItself(m.Key, m.Value));
+            return hides ? Add(Child(g.transform, t.Name).gameObject, t) : Add(g, type);
+        }
+
+        static bool HidesItself(MethodBase m, byte[] il)
+        {
+            for (int i = 0; i + 11 < il.Length; i++)
+            {
+                if (il[i] != 0x02 || (il[i + 1] != 0x28 && il[i + 1] != 0x6F) || il[i + 6] != 0x16 || (il[i + 7] != 0x28 && il[i + 7] != 0x6F)) continue;
+                MethodBase get = Token<MethodBase>(m, il, i + 2), set = Token<MethodBase>(m, il, i + 8);
+                if (get != null && get.Name == "get_gameObject" && set != null && set.Name == "SetActive") return true;
+            }
+            return false;
+        }
+
+        static readonly Dictionary<FieldInfo, int> s_listed = new Dictionary<FieldInfo, int>();
+
+        // A list of scene parts that the class's own initializer leaves empty holds, as the prefab's list would, a part at each
+        // index up to the highest that the code of the field's class reads as a constant ("ldfld field; ldc.i4 N; call
+        // get_Item": list[2] gives three)
+        static void Listed(FieldInfo field, object v, GameObject host, int depth, int nesting)
+        {
+            System.Collections.IList list = v as System.Collections.IList;
+            Type t = field.FieldType;
+            if (list == null || list.Count > 0 || !t.IsGenericType || t.GetGenericTypeDefinition() != typeof(List<>) || !ScenePart(t.GetGenericArguments()[0])) return;
+            for (int i = 0, n = Cached(s_listed, field, ListedIn); i < n; i++) list.Add(Value(t.GetGenericArguments()[0], field.Name + i, host, depth, nesting));
+        }
+
+        static int ListedIn(FieldInfo field)
+        {
+            int n = 0;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(field.DeclaringType))
+                for (int i = 0; i + 6 < m.Value.Length; i++)
+                {
+                    int index, k;
+                    if (m.Value[i] != 0x7B || BitConverter.ToInt32(m.Value, i + 1) != field.MetadataToken || !Constant(m.Value, i + 5, out index, out k)
+                        || k + 5 > m.Value.Length || (m.Value[k] != 0x6F && m.Value[k] != 0x28)) continue;
+                    MethodBase get = Token<MethodBase>(m.Key, m.Value, k + 1);
+                    if (get != null && get.Name == "get_Item") n = Math.Max(n, index + 1);
+                }
+            return n;
+        }
+
+        static readonly Dictionary<MethodBase, List<string>> s_compared = new Dictionary<MethodBase, List<string>>();
+
+        // A placeholder walked (its childCount asked, or gone through) holds a child for each name that the walking method
+        // compares a name with, made on the first walk as Transform.Find makes one; the walker is the first method on the
+        // stack outside the engine
+        internal static void Walking(Transform parent)
+        {
+            if (parent.m_gameObject.m_placeholder == null) return;
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(1, false).GetFrames())
+            {
+                MethodBase walker = frame.GetMethod();
+                if (walker == null || walker.DeclaringType == null || walker.DeclaringType.Assembly == typeof(Placeholder).Assembly) continue;
+                foreach (string name in Compared(walker)) Child(parent, name);
+                return;
+            }
+        }
+
+        // The constants that a method compares a name with: "ldstr S; call string.op_Equality (or Equals)" right after the
+        // name (call get_name) or a local or field the name was kept in ("call get_name; stloc/stfld", then "ldloc/ldfld"),
+        // or a copy of it, in the order of its IL
+        static List<string> Compared(MethodBase method)
+        {
+            List<string> names;
+            if (s_compared.TryGetValue(method, out names)) return names;
+            names = new List<string>();
+            MethodBody body = method.GetMethodBody();
+            byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+            HashSet<int> kept = new HashSet<int>();
+            for (int i = 0; i + 10 < il.Length; i++)
+            {
+                int id, k;
+                if (NameCall(method, il, i))
+                {
+                    if (il[i + 5] == 0x7D) kept.Add(BitConverter.ToInt32(il, i + 6));
+                    else if (Stored(il, i + 5, out id)) kept.Add(id);
+                }
+                // a kept name copied to another local ("ldloc; stloc", as a switch does)
+                int copy;
+                if (Variable(il, i, out id, out k) && id < 1000 && kept.Contains(id) && Stored(il, k, out copy)) kept.Add(copy);
+                if (il[i] != 0x72 || il[i + 4] != 0x70 || (il[i + 5] != 0x28 && il[i + 5] != 0x6F) || il[i + 9] != 0x0A) continue;
+                MethodBase compare = Token<MethodBase>(method, il, i + 6);
+                if (compare == null || compare.DeclaringType != typeof(string) || (compare.Name != "op_Equality" && compare.Name != "Equals")) continue;
+                bool name = (i >= 5 && NameCall(method, il, i - 5)) || (i >= 5 && il[i - 5] == 0x7B && kept.Contains(BitConverter.ToInt32(il, i - 4)))
+                    || (i >= 1 && Variable(il, i - 1, out id, out k) && k == i && id < 1000 && kept.Contains(id))
+                    || (i >= 2 && il[i - 2] == 0x11 && kept.Contains(il[i - 1]));
+                string s = Literal(method.Module, BitConverter.ToInt32(il, i + 1));
+                if (name && s.Length > 0 && !names.Contains(s)) names.Add(s);
+            }
+            return s_compared[method] = names;
+        }
+
+        // A call of an engine object's name getter at il[i]
+        static bool NameCall(MethodBase method, byte[] il, int i)
+        {
+            if ((il[i] != 0x28 && il[i] != 0x6F) || (il[i + 4] != 0x0A && il[i + 4] != 0x06)) return false;
+            MethodBase m = Token<MethodBase>(method, il, i + 1);
+            return m != null && m.Name == "get_name" && m.DeclaringType == typeof(Object);
+        }
+
+        // stloc.0-3, stloc.s N at il[i]: the local's id
+        static bool Stored(byte[] il, int i, out int id)
+        {
+            id = il[i] >= 0x0A && il[i] <= 0x0D ? il[i] - 0x0A : il[i] == 0x13 ? il[i + 1] : -1;
+            return id >= 0;
         }
 
         // The field or method that the token at il[i] names, or null

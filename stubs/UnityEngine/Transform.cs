@@ -46,14 +46,14 @@ namespace UnityEngine
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-        public int childCount { get { return m_children.Count; } }
+        public int childCount { get { Placeholder.Walking(this); return m_children.Count; } }
         // A placeholder holds a child at each index asked (made on first ask), as its prefab would
         public Transform GetChild(int index)
         {
             for (int n = m_children.Count; n <= index && Placeholder.Child(this, "child" + n) != null && m_children.Count > n; n++) { }
             return m_children[index];
         }
-        public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
+        public IEnumerator GetEnumerator() { Placeholder.Walking(this); return m_children.ToArray().GetEnumerator(); }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
