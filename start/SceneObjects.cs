@@ -64,7 +64,8 @@ static class SceneObjects
 
     // Main: the cameras that Global looks up by name ("Main Camera", the scene's main camera, with the GameCamera, its touch
     // input and its clips' ends, "UI Camera", "UI Effect Camera"), the EventSystem that the map asks whether a press is over
-    // the UI, the player's island, whose IslandController makes it Global.selfIsland, the attacked island (AttackActionMgr,
+    // the UI, the player's island, whose IslandController makes it Global.selfIsland, the island looked at (FriendIsland, which
+    // flies the camera to another's island and shows it), the attacked island (AttackActionMgr,
     // which makes it Global.attackIsland), the AttackController, the StealController with its three raided islands and the
     // EnterSeabedEffect (the pet window's way under the sea, found by the static instance its Awake sets); blank, as the
     // scene's objects would be
@@ -75,6 +76,7 @@ static class SceneObjects
         BlankScene.Make("UI Effect Camera", typeof(Camera));
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
         BlankScene.Make("SelfIsland", typeof(Island), typeof(IslandController));
+        BlankScene.Make("FriendIsland", typeof(Island), typeof(FriendIsland));
         BlankScene.Make("AttackIsland", typeof(Island), typeof(AttackActionMgr));
         BlankScene.Make("AttackController", typeof(AttackController));
         BlankScene.Make("StealController", typeof(StealController));

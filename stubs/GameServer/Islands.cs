@@ -1,7 +1,7 @@
 // Stand-in for the game's server, the islands: the player's island (its five buildings, shield and stars) as the client's
 // IslandData reads it, each island's building prices, and userplanet/*: a building bought a level up for its price, a damaged one
-// repaired, the next island once every building is at its top level and whole, a held mini shield put on a building. The stars
-// follow the builds.
+// repaired, the next island once every building is at its top level and whole, a held mini shield put on a building, another
+// player's island to look at. The stars follow the builds.
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -66,6 +66,18 @@ namespace GameServer
         public static int Price(int islandId, int building, int level)
         {
             return 40 * islandId * (building + 1) * level;
+        }
+
+        // Another player's island (the form's "puid"), as a friend's island window shows it: the player and his planet
+        [Cgi("userplanet/get/")]
+        public static JsonObject Get(Request request, Player player)
+        {
+            Player other = request.Players.Find(request.Int("puid"));
+            if (other == null) return Reply.Refused(-1);
+            JsonObject reply = other.Card();
+            reply["ret"] = 0;
+            reply["planet"] = other.PlanetJson();
+            return reply;
         }
 
         // A held mini shield (Props.MiniProtect) on the built building (the form's 1-based "id")
