@@ -62,7 +62,7 @@ public class MenuJobTests
         MainGame.Steps("tap SettingsPanel(Clone)/bonusExchangeButton", "wait 3", "type " + Code + "/inputField " + code, "tap " + Code + "/exchangButton", "wait 2");
     }
 
-    // A code the server keeps pays its money once, and the two panels close
+    // A code the server keeps pays its money once, the two panels close, and the reward's window, closed, puts it in the purse
     [Fact]
     public void AGiftCodeGivesItsRewardOnce()
     {
@@ -71,9 +71,9 @@ public class MenuJobTests
         Exchange("ISLAND1000");
         Assert.Equal(money + 1000, game.Player.Money);
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find(Code + "/popup") == null && GameObject.Find("SettingsPanel(Clone)/popup") == null, 300));
-        // The reward's window fails on a blank prefab, so the client's purse keeps the login's: the server's goes back to it
-        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
-        game.Player.Money = money;
+        MainGame.Steps("wait 1", "tap GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close", "wait 2");
+        Assert.False(UIManager.Instance.IsWinShowing(WinID.UIDisplayReward));
+        Assert.Equal(game.Player.Money, Global.userData.Money.Value);
     }
 
     // A code used before and one the server doesn't keep are refused: nothing is paid and the panel stays, its field empty

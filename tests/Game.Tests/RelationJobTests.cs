@@ -6,8 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 // The friends' other jobs: a friend deleted, who the strangers tab then recommends; a friend who joined by the player's invite;
-// the pieces of the puzzle friends send. The windows that send a delete (a friend's island) and an invite's reward (the message
-// centre's rows), and the puzzle's own window, can't show on blank placeholders: the tests call what their buttons call.
+// the pieces of the puzzle friends send. The window that sends an invite's reward (the message centre's rows) and the puzzle's
+// own window can't show on blank placeholders: the tests call what their buttons call (a friend's island's delete, whose
+// window a union member's opens, runs in UnionTests).
 [Collection("Main game")]
 public class RelationJobTests
 {

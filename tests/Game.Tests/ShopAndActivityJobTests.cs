@@ -151,6 +151,21 @@ public class ShopAndActivityJobTests
         Assert.Equal(1, game.Player.BoxesToday);
     }
 
+    // The task centre's side button opens it on its tasks' page, its tabs, pages and close found by their names; the close
+    // closes it
+    [Fact]
+    public void TheTaskCentreOpensOnItsTasksPageAndItsCloseClosesIt()
+    {
+        const string Centre = "GlobalCanvas(Clone)/UITaskCenter(Clone)/Container";
+        TapActivity(DungeonTests.ActButton("task"));
+        Assert.True(EngineLoop.RunUntil(() => At(Centre + "/Close") != null, 300));
+        Assert.NotNull(At(Centre + "/TabGroup/Recall"));
+        Assert.NotNull(At(Centre + "/Content/Task"));
+        Assert.Null(At(Centre + "/Content/Sign"));
+        MainGame.Steps("tap " + Centre + "/Close", "wait 2");
+        Assert.False(UIManager.Instance.IsWinShowing(WinID.UITaskCenter));
+    }
+
     // The discount opens the shop on its diamond tab and the privilege its platform's window; the first purchase offer is
     // listed, but the game shows it from the second island on
     [Fact]

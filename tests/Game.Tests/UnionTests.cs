@@ -13,7 +13,8 @@ public class UnionPlayerCollection : ICollectionFixture<UnionPlayer>
 
 public sealed class UnionPlayer : KnownPlayer
 {
-    public UnionPlayer() : base((player, second) => Open(player, "family", true))
+    // The second player's friend, as a new player is from the first login
+    public UnionPlayer() : base((player, second) => { Open(player, "family", true); GameServer.Friends.MakeFriends(player, second); })
     {
     }
 }
@@ -100,6 +101,27 @@ public class UnionTests
         MainGame.Steps("tap UI_UnionMemberInfoPanel(Clone)/CloseBtn", "tap " + Info + "/CloseButton", "tap " + Panel + "/RankButton", "wait 3");
         Assert.Equal(second.Union.Stars.ToString(), MainGame.Text("UI_UnionRankPanel(Clone)/myRank/NumLabel"));
         MainGame.Steps("tap UI_UnionRankPanel(Clone)/CloseBtn", "wait 1");
+        Quit();
+    }
+
+    // A member's island, from his window: the friend's island window finds its prop buttons by their names, and its delete,
+    // confirmed, spends a "broken" (held as a reward gives it) and ends the friendship on the server (relation/del/)
+    [Fact]
+    public void AFriendsIslandFromTheUnionsMembersDeletesTheFriendForABroken()
+    {
+        Player me = game.Player, second = game.Server.Players.Second;
+        me.Props["broken"] = 1;
+        Global.userData.Broken.Value = 1;
+        Join();
+        const string Chief = Info + "/Vlist/content/InnerList/_prefabUnionItem(Clone)", Member = "UI_UnionMemberInfoPanel(Clone)";
+        MainGame.Steps("tap " + Panel + "/MemberButton", "wait 3", "tap " + Chief + "/SelfButton", "wait 3", "tap " + Member + "/LookIslandBtn", "wait 5");
+        Assert.Equal(Utils.ShortenNick(second.Name, 5), MainGame.Text("UI_CheckIsland(Clone)/_nick"));
+        MainGame.Steps("tap PropButtons/Delete", "wait 3", "tap Wheel/wheelRotate/Canvas/TipsPanel(Clone)/okButton", "wait 3");
+        Assert.DoesNotContain(second.Uid, me.FriendUids);
+        Assert.Equal(0, me.Props["broken"]);
+        // The window's back returns to the union's panel
+        MainGame.Steps("tap UI_CheckIsland(Clone)/_btnBack UICheckIsland.OnBtnCloseClick", "wait 5");
+        GameServer.Friends.MakeFriends(me, second);
         Quit();
     }
 
