@@ -6,8 +6,8 @@ using Xunit;
 
 // The fun prop cards: a held police card run and its countdown, a card held by none, whose purchase the player's diamonds
 // don't cover, and the umbrella on a friend. The island's entrances to them are buttons that only the prefab lists
-// (FunPropEntranceRoot.entrances), and the umbrella's is a friend's island's (ProtectPropEntrance_Friend), found by walking a
-// blank window's missing children: each test opens the card as its entrance's click does.
+// (FunPropEntranceRoot.entrances), and the umbrella's is a friend's island's (ProtectPropEntrance_Friend): each test opens the
+// card as its entrance's click does.
 [Collection("Main game")]
 public class PropsTests
 {
