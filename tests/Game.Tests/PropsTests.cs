@@ -7,8 +7,8 @@ using Xunit;
 
 // The fun prop cards: a held police card run and its countdown, a card held by none, whose purchase the player's diamonds
 // don't cover, and the umbrella on a friend. The island's entrances to them are buttons that only the prefab lists
-// (FunPropEntranceRoot.entrances), and the umbrella's is a friend's island's (ProtectPropEntrance_Friend), found by walking a
-// blank window's missing children: each test opens the card as its entrance's click does.
+// (FunPropEntranceRoot.entrances), and the umbrella's is a friend's island's (ProtectPropEntrance_Friend): each test opens the
+// card as its entrance's click does.
 [Collection("Main game")]
 public class PropsTests
 {
@@ -85,7 +85,7 @@ public class PropsTests
     // The shop's props tab sells the mini shield for diamonds (the price of the day's lottery task's reward; given here, as
     // its claim gives them). The row opens the trade window, whose root its code switches off and a blank Popup never shows,
     // so the test calls its OK as its button does: paycenter/midasPay/ takes the diamonds and gives the shield. The reward
-    // window that would count it can't end on a blank one: the next sign-in's count shows the build panel's button
+    // window's close counts it: the build panel's button shows
     [Fact]
     public void AMiniShieldBoughtInTheShopShowsTheBuildPanelsButton()
     {
@@ -101,9 +101,7 @@ public class PropsTests
         Assert.True(EngineLoop.RunUntil(() => game.Player.Props.ContainsKey("miniShield") && Global.userData.Diamond.Value == diamonds, 60 * 3));
         Assert.Equal(1, game.Player.Props["miniShield"]);
         Assert.Equal(diamonds, game.Player.Diamond);
-        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
-
-        MainGame.SignInAgain();
+        MainGame.Steps("tap UI_Shop(Clone) UIShop.OnClose", "wait 2", "tap GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close", "wait 2");
         IslandTests.OpenBuildPanel();
         Assert.True(PlayerInput.Find("UIIslandUpgrade(Clone)/miniShieldButton").activeInHierarchy);
         IslandTests.CloseBuildPanel();
