@@ -250,7 +250,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (Component c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
-            return Placeholder.Add(this, type);
+            return m_placeholder != null && Placeholder.Elsewhere(type) ? null : Placeholder.Add(this, type);
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)

@@ -31,6 +31,11 @@
 //   the effect that the scene's EnterSeabedEffect puts on itself; "SuperWheel/Super_" + kind + "/Wheel", the super wheel
 //   that the Wheel puts on itself). Where the code adds a script of that kind itself, the guess goes.
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
+// - A part the code looks for elsewhere is none: GetComponent<T>, asked by the game's code of a placeholder that has no T,
+//   answers null where that code tests the answer against null (kept, compared with null, a branch on it) and, on null,
+//   asks for a T again by another call (GetComponentInChildren<T>: a guide's button on its target's child), or where the
+//   asking code is a T's own, asking another object (a script nested in itself, a mask's panel a mask: a prefab's nesting
+//   ends, and the code's null branch goes on without it). Every other ask gets its T.
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
@@ -39,6 +44,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
@@ -489,6 +495,113 @@ namespace UnityEngine
                     n = Math.Max(n, up);
                 }
             return n;
+        }
+
+        // A part the code looks for elsewhere: whether the game's code that asks GetComponent (the first frame past the engine's
+        // GetComponent overloads) tests the answer against null and looks elsewhere on null (LookedForElsewhere); counted once
+        // a call site and type
+        static readonly Dictionary<Tuple<MethodBase, int, Type>, bool> s_elsewhere = new Dictionary<Tuple<MethodBase, int, Type>, bool>();
+
+        internal static bool Elsewhere(Type type)
+        {
+            foreach (System.Diagnostics.StackFrame f in new System.Diagnostics.StackTrace(1, false).GetFrames())
+            {
+                MethodBase m = f.GetMethod();
+                if (m == null || m.DeclaringType == null) return false;
+                if (m.DeclaringType.Assembly == typeof(Placeholder).Assembly && m.Name == "GetComponent") continue;
+                if (Cloner.Engine(m.DeclaringType)) return false;
+                Tuple<MethodBase, int, Type> at = Tuple.Create(m, f.GetILOffset(), type);
+                bool none;
+                if (!s_elsewhere.TryGetValue(at, out none)) s_elsewhere[at] = none = LookedForElsewhere(m, at.Item2, type);
+                return none;
+            }
+            return false;
+        }
+
+        // Whether the method, at the first GetComponent<T> call of the statement at the offset (a frame's place is its
+        // statement's start), tests the answer against null: the answer kept and loaded again, compared with null
+        // (op_Equality, op_Inequality with ldnull, or op_Implicit) and a branch on it; and then either is a T's own code (an
+        // instance method of the class, or a routine or closure of one) or, on the null branch before it leaves or comes back
+        // to the call, asks for a T by another GetComponent call
+        static bool LookedForElsewhere(MethodBase m, int offset, Type t)
+        {
+            MethodBody body = m.GetMethodBody();
+            byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+            int i = 0, next = 0;
+            OpCode op = OpCodes.Nop;
+            for (; i < il.Length; i = next)
+            {
+                op = Op(il, i, out next);
+                MethodInfo asked = i >= offset && (op == OpCodes.Call || op == OpCodes.Callvirt) ? Token<MethodBase>(m, il, i + 1) as MethodInfo : null;
+                if (asked != null && asked.Name == "GetComponent" && asked.IsGenericMethod && asked.GetGenericArguments()[0] == t) break;
+                if (i >= offset && op.FlowControl != FlowControl.Next && op.FlowControl != FlowControl.Call) return false;
+            }
+            if (i >= il.Length) return false;
+            int call = i;
+            bool nulled = false, tested = false, isTrue = false;
+            for (i = next; i < il.Length; i = next)
+            {
+                op = Op(il, i, out next);
+                MethodBase called = op == OpCodes.Call ? Token<MethodBase>(m, il, i + 1) : null;
+                if (op == OpCodes.Ldnull) nulled = true;
+                else if (called != null && (called.Name == "op_Equality" || called.Name == "op_Inequality" || called.Name == "op_Implicit"))
+                {
+                    tested = nulled || called.Name == "op_Implicit";
+                    isTrue = called.Name == "op_Equality";
+                }
+                else if (op == OpCodes.Ceq || op == OpCodes.Cgt_Un)
+                {
+                    tested = nulled;
+                    isTrue = op == OpCodes.Ceq;
+                }
+                else if (op.FlowControl == FlowControl.Cond_Branch) break;
+                else if (!Regex.IsMatch(op.Name, "^(nop|dup|ldloc|stloc|ldarg|ldfld|stfld|ldsfld|stsfld)")) return false;
+            }
+            if (i >= il.Length || !tested || op != OpCodes.Brtrue && op != OpCodes.Brtrue_S && op != OpCodes.Brfalse && op != OpCodes.Brfalse_S) return false;
+            int target = next + (op.OperandType == OperandType.ShortInlineBrTarget ? (sbyte)il[next - 1] : BitConverter.ToInt32(il, next - 4));
+            bool jumps = (op == OpCodes.Brtrue || op == OpCodes.Brtrue_S) == isTrue;
+            // The script's own class (a routine's or closure's, the class it is nested in), asked of another object by its code
+            Type script = m.DeclaringType;
+            while (script.IsNested && script.Name.StartsWith("<")) script = script.DeclaringType;
+            bool own = m.DeclaringType == script ? !m.IsStatic : m.DeclaringType.GetField("<>4__this", Declared) != null;
+            if (own && t.IsAssignableFrom(script) && !Cloner.Engine(t)) return true;
+            // The null branch: from the branch's target on, or up to it
+            for (i = jumps ? target : next; i < il.Length && i != call && (jumps || i < target); i = next)
+            {
+                op = Op(il, i, out next);
+                MethodInfo again = op == OpCodes.Call || op == OpCodes.Callvirt ? Token<MethodBase>(m, il, i + 1) as MethodInfo : null;
+                if (again != null && again.Name.StartsWith("GetComponent") && again.IsGenericMethod && again.GetGenericArguments()[0] == t) return true;
+                if (op.FlowControl == FlowControl.Branch || op.FlowControl == FlowControl.Return || op.FlowControl == FlowControl.Throw) break;
+            }
+            return false;
+        }
+
+        static Dictionary<short, OpCode> s_ops;
+
+        // The op code at il[i]; next is past its operand
+        static OpCode Op(byte[] il, int i, out int next)
+        {
+            if (s_ops == null)
+            {
+                s_ops = new Dictionary<short, OpCode>();
+                foreach (FieldInfo f in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    OpCode o = (OpCode)f.GetValue(null);
+                    s_ops[o.Value] = o;
+                }
+            }
+            OpCode op = s_ops[il[i] == 0xFE && i + 1 < il.Length ? unchecked((short)(0xFE00 | il[i + 1])) : il[i]];
+            int size = 4;
+            switch (op.OperandType)
+            {
+                case OperandType.InlineNone: size = 0; break;
+                case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: size = 1; break;
+                case OperandType.InlineVar: size = 2; break;
+                case OperandType.InlineI8: case OperandType.InlineR: size = 8; break;
+                case OperandType.InlineSwitch: size = 4 + 4 * BitConverter.ToInt32(il, i + op.Size); break;
+            }
+            next = i + op.Size + size;
+            return op;
         }
 
         // The field or method that the token at il[i] names, or null

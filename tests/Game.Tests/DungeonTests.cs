@@ -94,8 +94,9 @@ public sealed class UnlockPlayer : KnownPlayer
     }
 }
 
-// The guides to a function, by a player's taps: the unlock guide's finger on the unlock button, whose window's button opens
-// the dungeon; the dungeon's guide then starts and locks the wheel, which takes no spin
+// The guides to a function, by a player's taps: the unlock guide's finger on the unlock button, its mask laid each frame
+// without a fault, and the tap on the button ends its step; the window's button opens the dungeon, whose guide then starts
+// and locks the wheel, which takes no spin
 [Collection("Unlock player")]
 public class UnlockGuideTests
 {
@@ -113,7 +114,14 @@ public class UnlockGuideTests
         Assert.True(EngineLoop.RunUntil(() => GuideMgr.Instance.GetTarget("ActivityUnlockBtn") != null, 600));
         Assert.True(GuideMgr.Instance.IsGuideingById(GuideID.FucUnlock));
         Assert.Equal(ActivityCenter.mInstance.GetActButton("unlock"), GuideMgr.Instance.GetTarget("ActivityUnlockBtn").transform);
+        string faults = "";
+        Application.LogCallback log = (condition, stack, type) => faults += type == LogType.Exception && stack.Contains("GuideMask") ? condition : "";
+        Application.logMessageReceived += log;
+        MainGame.Steps("wait 1");
+        Application.logMessageReceived -= log;
+        Assert.Equal("", faults);
         MainGame.Steps("tap " + unlock, "wait 3");
+        Assert.False(GuideMgr.Instance.IsGuideingById(GuideID.FucUnlock));
         MainGame.Steps("tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 5");
         Assert.Contains("dungeon", game.Player.OpenFunctions);
         Assert.NotNull(ActivityCenter.mInstance.GetActButton("dungeon"));
