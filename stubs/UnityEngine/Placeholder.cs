@@ -37,6 +37,9 @@
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A field's part that a routine of the script's class switches on and, after a wait, off again (a loading sign shown
 //   while the routine waits for data) is off on a placeholder, as the prefab holds it: the code shows it only for the wait.
+// - A field's part that shows the script holding it sits on the script's own object, not on a child: where the field's
+//   class is a game script whose own code switches its own object on (a Popup's Show) and the holder's code switches its
+//   own object off and never on, leaving its showing to that part (a window that hides itself and waits for its Popup).
 // - A scene doesn't ship either: the start makes the objects of a scene it loads as blank placeholders
 //   (BlankScene.Make), the scripts it names added, and woken once all are there.
 // Objects made by code keep the engine's plain behaviour.
@@ -362,6 +365,8 @@ namespace UnityEngine
                 // A game script that the prefab holds on the object or above it is the one a reference of its type names
                 Component[] above = Cloner.Engine(t) ? new Component[0] : host.GetComponentsInParent(t, true);
                 if (above.Length > 0) return above[0];
+                // The part that shows a script which hides its own object sits on that object
+                if (field != null && ShowsItsHolder(field)) return host.GetComponent(t);
                 Transform c = host.transform;
                 for (int up = field == null ? 0 : Parents(field); up > 0; up--) c = Child(c, name + "Parent" + up, depth + 1);
                 c = Child(c, name, depth + 1);
@@ -602,6 +607,61 @@ namespace UnityEngine
                 if (state != null && state.Name == "<>1__state") return true;
             }
             return false;
+        }
+
+        static readonly Dictionary<FieldInfo, int> s_shows = new Dictionary<FieldInfo, int>();
+        static readonly Dictionary<Type, int> s_switches = new Dictionary<Type, int>();
+        const int Off = 1, On = 2, Given = 4;
+
+        // Whether the field's part is what shows its holder: the field's class is a game script whose own code switches its own
+        // object on (a Popup's Show), held by a script whose code switches its own object off and never on (nor to a value it
+        // is given), so that it leaves the showing to the part (a window that hides itself and waits for its Popup): the
+        // prefab holds the part on the script's own object, which its show switches on. Where such a script finds the part
+        // by its own GetComponent, the code says so itself
+        static bool ShowsItsHolder(FieldInfo field) { return Cached(s_shows, field, ShowsIn) > 0; }
+
+        static int ShowsIn(FieldInfo field)
+        {
+            Type part = field.FieldType;
+            if (!typeof(MonoBehaviour).IsAssignableFrom(part) || Cloner.Engine(part) || (Switches(part) & On) == 0) return 0;
+            return Switches(field.DeclaringType) == Off ? 1 : 0;
+        }
+
+        // How the class's code (and its routines') switches the class's own object: Off for "get_gameObject; ldc.i4.0;
+        // callvirt SetActive" on it, On for ldc.i4.1, Given for a value that the code loads (ldloc, ldarg: a setter's)
+        static int Switches(Type script)
+        {
+            int n;
+            if (s_switches.TryGetValue(script, out n)) return n;
+            foreach (KeyValuePair<MethodBase, byte[]> m in Code(script))
+            {
+                byte[] il = m.Value;
+                for (int i = 1; i + 10 < il.Length; i++)
+                {
+                    MethodBase getter = il[i] == 0x6F || il[i] == 0x28 ? Token<MethodBase>(m.Key, il, i + 1) : null;
+                    if (getter == null || getter.Name != "get_gameObject" || !Own(script, m.Key, il, i)) continue;
+                    int id, k = i + 5;
+                    bool off = il[k] == 0x16, constant = off || il[k] == 0x17;
+                    if (constant) k++;
+                    else if (!Variable(il, k, out id, out k)) continue;
+                    MethodBase set = k + 5 <= il.Length && il[k] == 0x6F ? Token<MethodBase>(m.Key, il, k + 1) : null;
+                    if (set != null && set.Name == "SetActive") n |= off ? Off : constant ? On : Given;
+                }
+            }
+            return s_switches[script] = n;
+        }
+
+        // Whether what the code loads before il[i] is the class's own object: "this" in its own instance method (ldarg.0), a
+        // field of the class's type (ldfld, ldsfld: its static instance, or a routine's <>4__this), or a routine's local of it
+        static bool Own(Type script, MethodBase m, byte[] il, int i)
+        {
+            if (il[i - 1] == 0x02 && m.DeclaringType == script && !m.IsStatic) return true;
+            FieldInfo f = i >= 5 && (il[i - 5] == 0x7B || il[i - 5] == 0x7E) ? Token<FieldInfo>(m, il, i - 4) : null;
+            if (f != null && f.FieldType == script) return true;
+            if (m.DeclaringType == script) return false;
+            int local = il[i - 1] >= 0x06 && il[i - 1] <= 0x09 ? il[i - 1] - 0x06 : i >= 2 && il[i - 2] == 0x11 ? il[i - 1] : -1;
+            IList<LocalVariableInfo> locals = m.GetMethodBody().LocalVariables;
+            return local >= 0 && local < locals.Count && locals[local].LocalType == script;
         }
 
         // The field or method that the token at il[i] names, or null
