@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,6 +65,36 @@ public class IslandTests
 
         PlayerInput.Step("tap UIMapAerialView(Clone)/_buttonGoBack");
         Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Map && GameObject.Find("UIMapAerialView(Clone)") == null, 600));
+        PlayerInput.Step("tap UIMapMain(Clone)/_buttonGoBackToMain");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Play && !Global.busy, 1200));
+    }
+
+    // The map's fish button opens its window, a pack of fish for diamonds; the buy with too few opens the diamonds' purchase,
+    // which billing answers unpaid: nothing is traded and no diamond comes
+    [Fact]
+    public void TheMapsFishButtonOffersFishWhoseBuyWithTooFewDiamondsOpensTheirPurchase()
+    {
+        const string window = "QuickBuyProp(Clone)";
+        int diamonds = game.Player.Diamond, trades = game.Server.Requests.Count(r => r.Path == "paycenter/midasPay/");
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Map");
+        Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Map && !Global.locked, 1200));
+        MainGame.Steps("tap UIMapMain(Clone)/_buttonBuyFish", "wait 3");
+        GameObject shown = PlayerInput.Find(window);
+        Assert.True(shown.activeInHierarchy);
+        Assert.Equal("100", MainGame.Text(window + "/count"));
+        Assert.Equal("10", MainGame.Text(window + "/price"));
+        Assert.True(int.Parse(MainGame.Text(window + "/price")) > diamonds);
+
+        MainGame.Steps("tap " + window + "/buyButton", "wait 2");
+        Assert.False(shown.activeInHierarchy);
+        Assert.Equal("60", MainGame.Text("UIPayVerify(Clone)/_count"));
+        MainGame.Steps("tap UIPayVerify(Clone) UIPayVerify.OnBtnBuyCLick", "wait 0.5");
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<TopTip>());
+        MainGame.Steps("wait 3", "tap UIPayVerify(Clone) UIPayVerify.HidePanel", "wait 2");
+        Assert.Equal(diamonds, game.Player.Diamond);
+        Assert.Equal(diamonds, Global.userData.Diamond.ValueInt);
+        Assert.Equal(trades, game.Server.Requests.Count(r => r.Path == "paycenter/midasPay/"));
+
         PlayerInput.Step("tap UIMapMain(Clone)/_buttonGoBackToMain");
         Assert.True(EngineLoop.RunUntil(() => Global.camera.status == CameraStatus.Play && !Global.busy, 1200));
     }

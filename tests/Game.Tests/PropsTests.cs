@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -83,21 +82,32 @@ public class PropsTests
     }
 
     // The shop's props tab sells the mini shield for diamonds (the price of the day's lottery task's reward; given here, as
-    // its claim gives them). The row opens the trade window, whose root its code switches off and a blank Popup never shows,
-    // so the test calls its OK as its button does: paycenter/midasPay/ takes the diamonds and gives the shield. The reward
-    // window that would count it can't end on a blank one: the next sign-in's count shows the build panel's button
+    // its claim gives them). The row opens the trade window: two shields cost more than the diamonds, and its OK sends
+    // nothing and shows the shop's diamond tab; one is sold (paycenter/midasPay/: the diamonds go, the shield comes). The
+    // reward window that would count it can't end on a blank one: the next sign-in's count shows the build panel's button
     [Fact]
     public void AMiniShieldBoughtInTheShopShowsTheBuildPanelsButton()
     {
-        const string row = "UI_Shop(Clone)/_listContent/UI_ShopListItem(Clone)#4";
-        int diamonds = game.Player.Diamond;
+        const string row = "UI_Shop(Clone)/_listContent/UI_ShopListItem(Clone)#4", trade = "UI_ShopTrade(Clone)";
+        string[] propsTab = { "tap UI_Shop(Clone)/_assets/_left UIShop.OnBtnAssetClick 2", "wait 2", "tap " + row + " UIShopListItem.OnBtnCLick", "wait 1" };
+        int diamonds = game.Player.Diamond, trades = game.Server.Requests.Count(r => r.Path == "paycenter/midasPay/");
         game.Player.Diamond += Props.MiniShieldPrice;
         Global.userData.Diamond.Value = game.Player.Diamond;
-        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop", "wait 3",
-            "tap UI_Shop(Clone)/_assets/_left UIShop.OnBtnAssetClick 2", "wait 2");
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop", "wait 3");
+        MainGame.Steps(propsTab);
         Assert.Equal("miniShield_1", PlayerInput.Find(row).GetComponent<UIShopListItem>().Prop.pid);
-        MainGame.Steps("tap " + row + " UIShopListItem.OnBtnCLick", "wait 1");
-        ((UIShopTrade)typeof(UIShopTrade).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).OnBtnTradeClick();
+        GameObject window = PlayerInput.Find(trade);
+        Assert.True(window.activeInHierarchy);
+        Assert.Equal(Props.MiniShieldPrice.ToString(), window.transform.Find("price").GetComponent<Text>().text);
+
+        // Two cost more than the diamonds: the OK sends nothing and the shop shows its diamond tab
+        MainGame.Steps("tap " + trade + "/tradeTimes/plus", "tap " + trade + " UIShopTrade.OnBtnTradeClick", "wait 1");
+        Assert.False(window.activeInHierarchy);
+        Assert.Equal(ShopType.Diamond, PlayerInput.Find("UI_Shop(Clone)/_listContent/UI_ShopListItem(Clone)").GetComponent<UIShopListItem>().Prop.buyType);
+        Assert.Equal(trades, game.Server.Requests.Count(r => r.Path == "paycenter/midasPay/"));
+
+        MainGame.Steps(propsTab);
+        MainGame.Steps("tap " + trade + " UIShopTrade.OnBtnTradeClick");
         Assert.True(EngineLoop.RunUntil(() => game.Player.Props.ContainsKey("miniShield") && Global.userData.Diamond.Value == diamonds, 60 * 3));
         Assert.Equal(1, game.Player.Props["miniShield"]);
         Assert.Equal(diamonds, game.Player.Diamond);
