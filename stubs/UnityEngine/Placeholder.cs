@@ -630,30 +630,15 @@ namespace UnityEngine
             return false;
         }
 
-        static readonly Dictionary<Type, bool> s_hiding = new Dictionary<Type, bool>();
-
         // GetComponentInChildren's answer on a placeholder that holds none: a game script that switches its own object off
-        // ("ldarg.0; call get_gameObject; ldc.i4.0; call SetActive" in its class's code) is a part below the object asked, on a
-        // child named after its class, as the asker shows the object apart from it; anything else is added on the object
+        // (Switches: "get_gameObject; ldc.i4.0; callvirt SetActive" on it in its class's code) is a part below the object
+        // asked, on a child named after its class, as the asker shows the object apart from it; anything else is added on
+        // the object
         internal static Component AddBelow(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
             if (t == null || Cloner.Engine(t)) return Add(g, type);
-            bool hides;
-            if (!s_hiding.TryGetValue(t, out hides))
-                s_hiding[t] = hides = Code(t).Any(m => HidesItself(m.Key, m.Value));
-            return hides ? Add(Child(g.transform, t.Name).gameObject, t) : Add(g, type);
-        }
-
-        static bool HidesItself(MethodBase m, byte[] il)
-        {
-            for (int i = 0; i + 11 < il.Length; i++)
-            {
-                if (il[i] != 0x02 || (il[i + 1] != 0x28 && il[i + 1] != 0x6F) || il[i + 6] != 0x16 || (il[i + 7] != 0x28 && il[i + 7] != 0x6F)) continue;
-                MethodBase get = Token<MethodBase>(m, il, i + 2), set = Token<MethodBase>(m, il, i + 8);
-                if (get != null && get.Name == "get_gameObject" && set != null && set.Name == "SetActive") return true;
-            }
-            return false;
+            return (Switches(t) & Off) != 0 ? Add(Child(g.transform, t.Name).gameObject, t) : Add(g, type);
         }
 
         static readonly Dictionary<FieldInfo, int> s_read = new Dictionary<FieldInfo, int>();
