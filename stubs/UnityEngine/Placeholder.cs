@@ -28,7 +28,10 @@
 //   method compares the same value with before it reads (rankSprites[rank - 1] after "rank <= 3": three).
 // - A tab group held in a field has, besides, a tab for each page that a handler of the holder picks by the number the
 //   group hands it (a method of the holder taking one int, given to the group as a delegate: group.onChanged = TabChange):
-//   one past a constant it is compared equal to, two past one it is compared above (index != 0: two tabs).
+//   one past a constant it is compared equal to, two past one it is compared above (index != 0: two tabs); and one past
+//   the highest of a plain value that the holder sets its selection to (group.SelectedIndex = (int)type, of an enum up
+//   to 3: four tabs). A script that the game's code gets by GetComponent<T> and keeps in a field of its own class
+//   ("GetComponent<T>; stfld field" at the asking statement) has these parts as one that the field holds.
 // - T resolves by one rule: of T (if concrete) and the concrete classes deriving from it, the one whose name shares the
 //   most words with the placeholder's path (bundle file, asset and child names; words split at capitals and marks),
 //   then has the fewest words not in it; with no word shared, T if concrete, else its only concrete subclass. So UIWin
@@ -44,10 +47,13 @@
 //   UIMyFriendMoreOption sets _option = this in its Awake).
 // - Children found by name: a placeholder that a game method walks (asks its childCount, or goes through it) holds a child
 //   for each constant that the method compares a name with (switch (child.name) { case "Close": ... }), made on the first
-//   walk as Transform.Find makes one. A list of scene parts that the script's initializer leaves empty holds a part at each
-//   index that its class's code reads as a constant (list[2] gives three). GetComponentInChildren<T> of a game script that
-//   switches its own object off (gameObject.SetActive(false) in its code) adds it on a child named after its class, as the
-//   asker shows the object apart from it.
+//   walk as Transform.Find makes one; a child so made holds the prefab's own script named for its place: a game script
+//   that no game code asks for or adds (no method called with it as a type argument, GetComponent<T> and the like, no
+//   field of its type), whose name ends in the child's name and whose words are all in the child's path ("Content/Task"
+//   under "UITaskCenter": TaskCenterContentTask), where no object above holds one. A list of scene parts that the script's
+//   initializer leaves empty holds a part at each index that its class's code reads as a constant (list[2] gives three).
+//   GetComponentInChildren<T> of a game script that switches its own object off (gameObject.SetActive(false) in its code)
+//   adds it on a child named after its class, as the asker shows the object apart from it.
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A part the code looks for elsewhere is none: GetComponent<T>, asked by the game's code of a placeholder that has no T,
 //   answers null where that code tests the answer against null (kept, compared with null, a branch on it) and, on null,
@@ -271,6 +277,7 @@ namespace UnityEngine
         internal static Component Add(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
+            if (t != null && !Cloner.Engine(t)) Kept(g, type);
             Component c = t == null ? null : g.AddComponent(t);
             MonoBehaviour b = c as MonoBehaviour;
             if (b != null && !b.m_awoken && !g.m_active && g.m_scene != 0)
@@ -428,6 +435,26 @@ namespace UnityEngine
                 }
         }
 
+        // A game script that the game's code asks for by GetComponent<T> and keeps in a field of its own class ("call
+        // GetComponent<T>; stfld field" at the asking statement, the first frame past the engine's GetComponent overloads)
+        // has the parts of a script that the field holds (Walked): a tab group found on a child by name and kept
+        static void Kept(GameObject g, Type type)
+        {
+            foreach (System.Diagnostics.StackFrame f in new System.Diagnostics.StackTrace(2, false).GetFrames())
+            {
+                MethodBase m = f.GetMethod();
+                if (m == null || m.DeclaringType == null) return;
+                if (m.DeclaringType.Assembly == typeof(Placeholder).Assembly && m.Name == "GetComponent") continue;
+                if (Cloner.Engine(m.DeclaringType)) return;
+                byte[] il = m.GetMethodBody().GetILAsByteArray();
+                int next, call = AskedAt(m, il, f.GetILOffset(), type, out next);
+                FieldInfo kept = call >= 0 && next + 5 <= il.Length && il[next] == 0x7D ? Token<FieldInfo>(m, il, next + 1) : null;
+                if (kept != null && kept.FieldType == type && !kept.IsStatic && !Cloner.Engine(kept.DeclaringType))
+                    g.m_placeholder.m_walked = Math.Max(g.m_placeholder.m_walked, Walked(kept));
+                return;
+            }
+        }
+
         // One past the highest index that a method of the field's class (or a routine nested in it) reads from the field: a
         // constant one ("ldfld field; ldc.i4 N; ldelem" in its IL), a local modulo a constant ("ldloc; ldc.i4 N; rem; ldelem":
         // N - 1), or a local (or one a constant off it) in a method that counts a local up to a constant ("ldloc; ldc.i4 N;
@@ -524,7 +551,9 @@ namespace UnityEngine
                 byte[] il = m.Value;
                 for (int i = 0; i + 11 < il.Length; i++)
                 {
-                    if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue;
+                    if (il[i] != 0x7B || BitConverter.ToInt32(il, i + 1) != field.MetadataToken) continue;
+                    n = Math.Max(n, Selected(m.Key, il, i + 5, field.FieldType));
+                    if (il[i + 5] != 0x6F && il[i + 5] != 0x28) continue;
                     MethodInfo given = Token<MethodBase>(m.Key, il, i + 6) as MethodInfo;
                     if (given == null || given.ReturnType != typeof(int) || given.GetParameters().Length > 0) continue;
                     int value, k;
@@ -537,6 +566,21 @@ namespace UnityEngine
                 }
             }
             return Math.Max(n, Handed(field));
+        }
+
+        // The pages of a selection that the holder sets from a plain value whose highest it knows (Highest): one past it
+        // ("plain value; call(virt) set_P(int)" of the script, as group.SelectedIndex = (int)type of an enum up to 3: four)
+        static int Selected(MethodBase m, byte[] il, int i, Type script)
+        {
+            for (int end = i + 1; end < i + 20 && end + 5 <= il.Length; end++)
+            {
+                MethodBase set = il[end] == 0x6F || il[end] == 0x28 ? Token<MethodBase>(m, il, end + 1) : null;
+                if (set == null || !set.Name.StartsWith("set_") || !set.DeclaringType.IsAssignableFrom(script) || set.GetParameters().Length != 1
+                    || set.GetParameters()[0].ParameterType != typeof(int)) continue;
+                int k, top = Highest(m, il, i, 0, out k, end);
+                if (top >= 0 && k == end) return top + 1;
+            }
+            return 0;
         }
 
         // The longest known length (IndexedLength for scene parts, else Made) of the arrays that the method indexes by its
@@ -691,7 +735,7 @@ namespace UnityEngine
                 type = Token<FieldInfo>(m, il, i + 1).FieldType;
                 k = i + 5;
             }
-            for (; type != null && k + 5 <= il.Length && (il[k] == 0x7B || il[k] == 0x28 || il[k] == 0x6F); k += 5)
+            for (; type != null && k != end && k + 5 <= il.Length && (il[k] == 0x7B || il[k] == 0x28 || il[k] == 0x6F); k += 5)
             {
                 MemberInfo read = Token<MemberInfo>(m, il, k + 1);
                 given = read as MethodInfo;
@@ -832,9 +876,65 @@ namespace UnityEngine
             {
                 MethodBase walker = frame.GetMethod();
                 if (walker == null || walker.DeclaringType == null || walker.DeclaringType.Assembly == typeof(Placeholder).Assembly) continue;
-                foreach (string name in Compared(walker)) Child(parent, name);
+                foreach (string name in Compared(walker))
+                {
+                    bool made = !parent.m_children.Exists(c => c.name == name);
+                    Transform child = Child(parent, name);
+                    Type page = made ? NamedFor(child) : null;
+                    if (page != null) child.gameObject.AddComponent(page);
+                }
                 return;
             }
+        }
+
+        // The prefab's own script named for a child's place: a game script that no game code asks for or adds (Asked), whose
+        // name ends in the child's name and whose words are all in the child's path (the prefab's and the names above it:
+        // "Content/Task" under "UITaskCenter" gives TaskCenterContentTask), and that no object above holds (a script is not
+        // nested in itself)
+        static Type NamedFor(Transform child)
+        {
+            Placeholder p = child.m_gameObject.m_placeholder;
+            List<Type> named = ClassesOf(typeof(MonoBehaviour)).FindAll(c => !Cloner.Engine(c) && c.Name.EndsWith(child.name, StringComparison.Ordinal)
+                && c.Name.Length > child.name.Length && Words(c.Name).TrueForAll(p.m_words.Contains) && !Asked(c)
+                && child.parent.gameObject.GetComponentsInParent(c, true).Length == 0);
+            return named.Count == 1 ? named[0] : null;
+        }
+
+        static HashSet<Type> s_asked;
+
+        // Whether the game's code names the script as the type argument of a method it calls (GetComponent<T>,
+        // AddComponent<T>, ...: "call(virt)/newobj/ldftn" of a method instance, a 0x2B token) or as the type of a field
+        // (T, T[], List<T>; not a routine's own "this"): the code gets it or holds it, so it is not the prefab's alone
+        static bool Asked(Type script)
+        {
+            if (s_asked == null)
+            {
+                s_asked = new HashSet<Type>();
+                Type[] types;
+                try { types = script.Assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                HashSet<int> tokens = new HashSet<int>();
+                foreach (Type t in types)
+                {
+                    foreach (FieldInfo f in t.GetFields(Declared))
+                    {
+                        // a routine's or closure's own instance of the class it belongs to
+                        if (f.Name == "<>4__this") continue;
+                        s_asked.Add(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType);
+                        if (f.FieldType.IsGenericType) s_asked.UnionWith(f.FieldType.GetGenericArguments());
+                    }
+                    foreach (KeyValuePair<MethodBase, byte[]> m in Code(t))
+                        for (int i = 0; i + 4 < m.Value.Length; i++)
+                            if ((m.Value[i] == 0x28 || m.Value[i] == 0x6F || m.Value[i] == 0x73 || (m.Value[i] == 0x06 && i > 0 && m.Value[i - 1] == 0xFE)) && m.Value[i + 4] == 0x2B)
+                                tokens.Add(BitConverter.ToInt32(m.Value, i + 1));
+                }
+                foreach (int token in tokens)
+                {
+                    try { s_asked.UnionWith(script.Module.ResolveMethod(token).GetGenericArguments()); }
+                    catch (ArgumentException) { }
+                }
+            }
+            return s_asked.Contains(script);
         }
 
         // The constants that a method compares a name with: "ldstr S; call string.op_Equality (or Equals)" right after the
@@ -916,17 +1016,9 @@ namespace UnityEngine
         {
             MethodBody body = m.GetMethodBody();
             byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
-            int i = 0, next = 0;
+            int i, next, call = AskedAt(m, il, offset, t, out next);
             OpCode op = OpCodes.Nop;
-            for (; i < il.Length; i = next)
-            {
-                op = Op(il, i, out next);
-                MethodInfo asked = i >= offset && (op == OpCodes.Call || op == OpCodes.Callvirt) ? Token<MethodBase>(m, il, i + 1) as MethodInfo : null;
-                if (asked != null && asked.Name == "GetComponent" && asked.IsGenericMethod && asked.GetGenericArguments()[0] == t) break;
-                if (i >= offset && op.FlowControl != FlowControl.Next && op.FlowControl != FlowControl.Call) return false;
-            }
-            if (i >= il.Length) return false;
-            int call = i;
+            if (call < 0) return false;
             bool nulled = false, tested = false, isTrue = false;
             for (i = next; i < il.Length; i = next)
             {
@@ -963,6 +1055,21 @@ namespace UnityEngine
                 if (op.FlowControl == FlowControl.Branch || op.FlowControl == FlowControl.Return || op.FlowControl == FlowControl.Throw) break;
             }
             return false;
+        }
+
+        // The first GetComponent<T> call of the statement at the offset (a frame's place is its statement's start), else -1;
+        // next is past it
+        static int AskedAt(MethodBase m, byte[] il, int offset, Type t, out int next)
+        {
+            next = 0;
+            for (int i = 0; i < il.Length; i = next)
+            {
+                OpCode op = Op(il, i, out next);
+                MethodInfo asked = i >= offset && (op == OpCodes.Call || op == OpCodes.Callvirt) ? Token<MethodBase>(m, il, i + 1) as MethodInfo : null;
+                if (asked != null && asked.Name == "GetComponent" && asked.IsGenericMethod && asked.GetGenericArguments()[0] == t) return i;
+                if (i >= offset && op.FlowControl != FlowControl.Next && op.FlowControl != FlowControl.Call) return -1;
+            }
+            return -1;
         }
 
         static Dictionary<short, OpCode> s_ops;
