@@ -64,6 +64,7 @@ public class PropsTests
     public void ACardHeldByNoneOpensItsPurchaseAndTooFewDiamondsOpenTheirs()
     {
         Assert.Equal(0, Global.userData.FunProp_Mercy.ValueInt);
+        int diamonds = game.Player.Diamond;
         OpenCard(FunPropType.Mercy);
         UIFunPropBuy buy = null;
         Assert.True(EngineLoop.RunUntil(() => (buy = Window<UIFunPropBuy>()) != null, 60 * 3));
@@ -74,7 +75,7 @@ public class PropsTests
         Assert.True(EngineLoop.RunUntil(() => (verify = Window<UIPayVerify>()) != null && verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
         // The smallest diamond pack that covers the card's price
         Assert.Equal("60", verify.transform.Find("_count").GetComponent<Text>().text);
-        Assert.Equal(0, game.Player.Diamond);
+        Assert.Equal(diamonds, game.Player.Diamond);
         Assert.False(game.Player.Props.ContainsKey("mercy"));
 
         PlayerInput.Step("tap " + MainGame.PathOf(verify.transform) + " UIPayVerify.HidePanel");

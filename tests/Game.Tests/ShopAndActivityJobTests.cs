@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // The shop, VIP and activity jobs from the main game, by the README's lines: the shop's packs and a purchase on the billing
-// stand-in, the VIP card, the online lottery's draws left and the seven days' countdown (the task centre's contents are its
-// prefab's: ShopTests has the sign-in's rule).
+// stand-in, the VIP card, the online lottery's draws left, the seven days' countdown and the task centre (its sign-in tab,
+// the day's tasks and the main mission).
 [Collection("Main game")]
 public class ShopAndActivityJobTests
 {
@@ -156,7 +156,6 @@ public class ShopAndActivityJobTests
     [Fact]
     public void TheTaskCentreOpensOnItsTasksPageAndItsCloseClosesIt()
     {
-        const string Centre = "GlobalCanvas(Clone)/UITaskCenter(Clone)/Container";
         TapActivity(DungeonTests.ActButton("task"));
         Assert.True(EngineLoop.RunUntil(() => At(Centre + "/Close") != null, 300));
         Assert.NotNull(At(Centre + "/TabGroup/Recall"));
@@ -166,14 +165,76 @@ public class ShopAndActivityJobTests
         Assert.False(UIManager.Instance.IsWinShowing(WinID.UITaskCenter));
     }
 
+    const string Centre = "GlobalCanvas(Clone)/UITaskCenter(Clone)/Container", Close = "GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close";
+
+    // The reward window shows; its close puts the reward in the purse
+    void ClosesTheReward()
+    {
+        Assert.True(EngineLoop.RunUntil(() => At(Close) != null, 300));
+        MainGame.Steps("tap " + Close, "wait 2");
+        Assert.Equal(game.Player.Money, Global.userData.Money.Value);
+        Assert.Equal(game.Player.Diamond, Global.userData.Diamond.ValueInt);
+    }
+
+    // The sign-in tab (the tab group's second tab) claims today's reward once, its claim then locked; after a sign-in the
+    // day's sign-in task is done and its row pays; the day's award is refused while a task is unclaimed
+    [Fact]
+    public void TheSignInTabClaimsTodaysRewardAndTheDaysTaskPaysAfterASignIn()
+    {
+        TapActivity(DungeonTests.ActButton("task"));
+        Assert.True(EngineLoop.RunUntil(() => At(Centre + "/Close") != null, 300));
+        MainGame.Steps("tap " + Centre + "/TabGroup/buttons1/button", "wait 2");
+        Assert.Null(At(Centre + "/Content/Task"));
+        MainGame.Steps("tap " + Centre + "/Content/Sign/_btnClaim TaskCenterContentSign.OnCollectClick");
+        ClosesTheReward();
+        Assert.True(game.Player.SignedToday);
+        int claims = Requests("action/reward/");
+        MainGame.Steps("tap " + Centre + "/Content/Sign/_btnClaim TaskCenterContentSign.OnCollectClick", "wait 1");
+        Assert.Equal(claims, Requests("action/reward/"));
+        MainGame.Steps("tap " + Centre + "/Close", "wait 2");
+
+        MainGame.SignInAgain();
+        TapActivity(DungeonTests.ActButton("task"));
+        const string Task = Centre + "/Content/Task/DailyTask/Scroll/content/InnerList/_itemPrefab(Clone)";
+        Assert.True(EngineLoop.RunUntil(() => At(Task + "/btn") != null, 300));
+        Assert.Equal("1/1", MainGame.Text(Task + "/proportion"));
+        Refuses("tap " + Centre + "/Content/Task/DailyTask/DayAward/Get", "task/reward/");
+        MainGame.Steps("tap " + Task + "/btn UIDailyTaskItem.OnBtnClick");
+        ClosesTheReward();
+        Assert.Contains("daiyBouns", game.Player.TasksClaimedToday);
+        MainGame.Steps("tap " + Centre + "/Close", "wait 2");
+    }
+
+    // The main mission, its money gained (as the wheel would pay it), shows done at the next sign-in: its tip opens the task
+    // centre, whose claim pays the mission's diamonds once (the button is off until the claim is shown)
+    [Fact]
+    public void TheMainMissionDoneShowsItsTipAndItsClaimPaysItsDiamondsOnce()
+    {
+        const string Tip = "ActivityCenter(Clone)/extList/ActButton(Clone)/AttachingPoint/MainMissionTips(Clone)";
+        const string Claim = "tap " + Centre + "/Content/Task/MainMission/Content/Button";
+        game.Player.Money += 5000 * game.Player.MainMission;
+        MainGame.SignInAgain();
+        Assert.True(EngineLoop.RunUntil(() => At(Tip) != null && !Global.busy, 600));
+        int mission = game.Player.MainMission, diamonds = game.Player.Diamond, asked = Requests("task/mainReward");
+        MainGame.Steps("tap " + Tip);
+        Assert.True(EngineLoop.RunUntil(() => At(Centre + "/Content/Task/MainMission/Content/Button") != null, 300));
+        MainGame.Steps(Claim, "wait 1", Claim);
+        ClosesTheReward();
+        Assert.Equal(asked + 1, Requests("task/mainReward"));
+        Assert.Equal(mission + 1, game.Player.MainMission);
+        Assert.Equal(diamonds + 10 * mission, game.Player.Diamond);
+        MainGame.Steps("tap " + Centre + "/Close", "wait 2");
+    }
+
     // The discount opens the shop on its diamond tab and the privilege its platform's window; the first purchase offer is
     // listed, but the game shows it from the second island on
     [Fact]
     public void TheDiscountOpensTheShopsDiamondTabAndThePrivilegeItsWindow()
     {
+        string discount = DungeonTests.ActButton("discount");
         Assert.True(ActivityModule.instance.HaveActivity("firstPay"));
         Assert.Null(ActivityCenter.mInstance.GetActButton("firstPay"));
-        TapActivity(DungeonTests.ActButton("discount"));
+        TapActivity(discount);
         Assert.True(EngineLoop.RunUntil(() => UIShop.active && !Global.locked && At(Row + "#4") != null, 600));
         Assert.Contains("diamond_60", UnityEngine.Object.FindObjectsOfType<UIShopListItem>().Select(r => r.Prop.pid));
         CloseTheShop();

@@ -70,7 +70,7 @@ public class ShopTests
         Assert.Equal(1, DailyTaskModule.GetFinishTaskCount());
     }
 
-    // The task centre's sign-in tab calls DailySignModel's claim (the tab itself is its prefab's, blank on placeholders)
+    // The task centre's sign-in tab calls DailySignModel's claim, which counts the day's sign-in task done in the client
     [Fact]
     public void TheDailySignInPaysTodaysTotalsAndCountsTheDaysSignInTask()
     {
