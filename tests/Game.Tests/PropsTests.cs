@@ -63,6 +63,7 @@ public class PropsTests
     public void ACardHeldByNoneOpensItsPurchaseAndTooFewDiamondsOpenTheirs()
     {
         Assert.Equal(0, Global.userData.FunProp_Mercy.ValueInt);
+        int diamonds = game.Player.Diamond;
         OpenCard(FunPropType.Mercy);
         UIFunPropBuy buy = null;
         Assert.True(EngineLoop.RunUntil(() => (buy = Window<UIFunPropBuy>()) != null, 60 * 3));
@@ -73,7 +74,7 @@ public class PropsTests
         Assert.True(EngineLoop.RunUntil(() => (verify = Window<UIPayVerify>()) != null && verify.transform.Find("_popup").gameObject.activeSelf, 60 * 3));
         // The smallest diamond pack that covers the card's price
         Assert.Equal("60", verify.transform.Find("_count").GetComponent<Text>().text);
-        Assert.Equal(0, game.Player.Diamond);
+        Assert.Equal(diamonds, game.Player.Diamond);
         Assert.False(game.Player.Props.ContainsKey("mercy"));
 
         PlayerInput.Step("tap " + MainGame.PathOf(verify.transform) + " UIPayVerify.HidePanel");
@@ -90,8 +91,8 @@ public class PropsTests
     {
         const string row = "UI_Shop(Clone)/_listContent/UI_ShopListItem(Clone)#4", trade = "UI_ShopTrade(Clone)";
         string[] propsTab = { "tap UI_Shop(Clone)/_assets/_left UIShop.OnBtnAssetClick 2", "wait 2", "tap " + row + " UIShopListItem.OnBtnCLick", "wait 1" };
-        int diamonds = game.Player.Diamond, trades = game.Server.Requests.Count(r => r.Path == "paycenter/midasPay/");
-        game.Player.Diamond += Props.MiniShieldPrice;
+        int diamonds = 0, trades = game.Server.Requests.Count(r => r.Path == "paycenter/midasPay/");
+        game.Player.Diamond = Props.MiniShieldPrice;
         Global.userData.Diamond.Value = game.Player.Diamond;
         MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Shop", "wait 3");
         MainGame.Steps(propsTab);
