@@ -52,8 +52,9 @@
 //   field of its type), whose name ends in the child's name and whose words are all in the child's path ("Content/Task"
 //   under "UITaskCenter": TaskCenterContentTask), where no object above holds one. A list of scene parts that the script's
 //   initializer leaves empty holds a part at each index that its class's code reads as a constant (list[2] gives three).
-//   GetComponentInChildren<T> of a game script that switches its own object off (gameObject.SetActive(false) in its code)
-//   adds it on a child named after its class, as the asker shows the object apart from it.
+//   GetComponentInChildren<T> of a game script that switches its own object off (gameObject.SetActive(false) in its code),
+//   asked of another object than the asking script's own, adds it on a child named after its class, as the asker shows
+//   the object apart from it.
 // - A class whose settings are the ticks of a prefab author (BlankScene.Unticked) has them all off on a placeholder.
 // - A part the code looks for elsewhere is none: GetComponent<T>, asked by the game's code of a placeholder that has no T,
 //   answers null where that code tests the answer against null (kept, compared with null, a branch on it) and, on null,
@@ -675,14 +676,29 @@ namespace UnityEngine
         }
 
         // GetComponentInChildren's answer on a placeholder that holds none: a game script that switches its own object off
-        // (Switches: "get_gameObject; ldc.i4.0; callvirt SetActive" on it in its class's code) is a part below the object
-        // asked, on a child named after its class, as the asker shows the object apart from it; anything else is added on
-        // the object
+        // (Switches: "get_gameObject; ldc.i4.0; callvirt SetActive" on it in its class's code), asked of another object than
+        // the asking script's own, is a part below the object asked, on a child named after its class, as the asker shows
+        // the object apart from it; anything else, and what a script asks of its own object (its Popup, which shows and
+        // hides it), is added on the object
         internal static Component AddBelow(GameObject g, Type type)
         {
             Type t = g.m_placeholder == null ? null : g.m_placeholder.Resolve(type);
-            if (t == null || Cloner.Engine(t)) return Add(g, type);
-            return (Switches(t) & Off) != 0 ? Add(Child(g.transform, t.Name).gameObject, t) : Add(g, type);
+            if (t == null || Cloner.Engine(t) || (Switches(t) & Off) == 0 || AskedOfItself(g)) return Add(g, type);
+            return Add(Child(g.transform, t.Name).gameObject, t);
+        }
+
+        // Whether the game's code asking (the first frame past the engine) is a script's (or a routine's or closure's of one)
+        // that the object holds
+        static bool AskedOfItself(GameObject g)
+        {
+            foreach (System.Diagnostics.StackFrame f in new System.Diagnostics.StackTrace(1, false).GetFrames())
+            {
+                Type asker = f.GetMethod() == null ? null : f.GetMethod().DeclaringType;
+                if (asker == null || asker.Assembly == typeof(Placeholder).Assembly) continue;
+                while (asker.DeclaringType != null) asker = asker.DeclaringType;
+                return g.m_components.Exists(c => asker.IsInstanceOfType(c));
+            }
+            return false;
         }
 
         static readonly Dictionary<FieldInfo, int> s_read = new Dictionary<FieldInfo, int>();
