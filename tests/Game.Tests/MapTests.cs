@@ -40,9 +40,12 @@ public class FishingTests
     public void TheMapsGuideLeadsToAShipWhoseFishAreCollectedAndTheNextShipIsBeyondTheMoney()
     {
         Player player = game.Player;
-        MainGame.Steps("tap " + DungeonTests.ActButton("unlock"), "wait 3", "tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 12");
+        // The sign-in's unlock guide shows on the unlock button a moment after the buttons are there, and ends on its tap
+        MainGame.Steps("wait 3", "tap " + DungeonTests.ActButton("unlock"), "wait 3", "tap UIFucUnlockAni(Clone)/_starUnlockBtn", "wait 12");
         Assert.Contains("fisher", player.OpenFunctions);
-        MainGame.Steps("tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Map", "wait 15", Ship, "wait 5",
+        MainGame.Steps("tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Map", "wait 15");
+        Assert.Equal(CameraStatus.Map, Global.camera.status);
+        MainGame.Steps(Ship, "wait 5",
             "tap UIMapShipUpgrade(Clone)/ShipUpgradeItem#0/_buttonForClick", "wait 10");
         Assert.Equal(1, player.ShipLevels[0]);
         Assert.Equal(FisherPlayer.Money - GameServer.Map.ShipPrice(1, 1), player.Money);
