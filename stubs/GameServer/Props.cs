@@ -3,7 +3,8 @@
 // funWay/acceptMercy/), and the umbrella, which guards a friend's island (funWay/umbrellaMsg/: the friends and their umbrellas,
 // funWay/useUmCheck/ and funWay/useUmbrella/, funWay/getUserDetail/, funWay/sendSos/: a friend asked for one); props/use/
 // (one of a held prop, the chat's speaker); props/reward/ (a VIP's daily reward); the mini shields on the player's buildings
-// (Islands.cs serves userplanet/protect/); and the cards and the mini shield that the shop sells for diamonds.
+// (Islands.cs serves userplanet/protect/); and the props that the shop sells for diamonds: the cards, the mini shield, a pack
+// of fish and the props that the game's quick purchase asks for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -229,18 +230,28 @@ namespace GameServer
             return reply;
         }
 
-        // The shop's props ("item", ShopType.Prop): one card each and one mini shield, for diamonds
+        // The props the game's quick purchase (QuickBuyProp.Buy) asks for besides the fish: the world chat's speaker, a friend's
+        // delete's "broken", the pets' hearts, the dungeon's shells and summons, the slingshot's snowballs and magic bottles; one
+        // each for a plain price in diamonds
+        private static readonly string[] QuickProps = { "speaker", "broken", "heart", "dungeongun", "summon", "snowBall", "magicBottle" };
+        public const int QuickPropPrice = 5;
+        private const int FishPack = 100, FishPackPrice = 10;
+
+        // The shop's props ("item", ShopType.Prop): one card each, one mini shield, a pack of fish and one of each quick
+        // purchase's prop, for diamonds
         public static JsonArray ShopItems()
         {
             JsonArray items = new JsonArray();
             foreach (string card in Cards) items.Add(ShopItem(card, CardPrice));
             items.Add(ShopItem("miniShield", MiniShieldPrice));
+            items.Add(ShopItem("fish", FishPackPrice, FishPack));
+            foreach (string prop in QuickProps) items.Add(ShopItem(prop, QuickPropPrice));
             return items;
         }
 
-        private static JsonObject ShopItem(string prop, int price)
+        private static JsonObject ShopItem(string prop, int price, int count = 1)
         {
-            return new JsonObject { ["pid"] = prop + "_1", ["buyType"] = 5, ["price"] = price.ToString(), ["buyItem"] = new JsonObject { [prop] = 1 } };
+            return new JsonObject { ["pid"] = prop + "_" + count, ["buyType"] = 5, ["price"] = price.ToString(), ["buyItem"] = new JsonObject { [prop] = count } };
         }
 
         // A card's state: running (FunPropStatus.Using, with the seconds left) or not (NotInUse), what one card gives

@@ -1,7 +1,8 @@
-// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds, the props (the cards and
-// the mini shield, Props.ShopItems), the VIP card and the first purchase offer's pack as PaymentData reads them, and
-// paycenter/midasPay/, a money or energy pack or a prop bought with diamonds. Money packs grow with the player's island;
-// diamonds, the VIP card and the first purchase offer are bought with real money, which the billing stand-in never takes.
+// Stand-in for the game's server, the shop: paycenter/list/, the packs of money, energy and diamonds, the props (the cards, the
+// mini shield, the fish and the quick purchase's props, Props.ShopItems), the VIP card and the first purchase offer's pack as
+// PaymentData reads them, and paycenter/midasPay/, a money or energy pack or a prop bought with diamonds. Money packs grow with
+// the player's island; diamonds, the VIP card and the first purchase offer are bought with real money, which the billing
+// stand-in never takes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -29,9 +30,8 @@ namespace GameServer
             }
             // The VIP card: 30 days
             diamonds.Add(new JsonObject { ["pid"] = "vip_30", ["buyType"] = Vip, ["buyItem"] = new JsonObject { ["vip"] = 30 }, ["price"] = "30" });
-            // The props: the cards and a pack of fish
+            // The props: the cards, the mini shield, a pack of fish and the quick purchase's props
             JsonArray items = Props.ShopItems();
-            items.Add(new JsonObject { ["pid"] = "fish_100", ["buyType"] = Prop, ["price"] = "10", ["buyItem"] = new JsonObject { ["fish"] = 100 } });
             JsonObject reply = Reply.Ok();
             // The first purchase offer (UIFirstPay): money and energy for real money
             JsonArray other = new JsonArray { new JsonObject { ["pid"] = "firstPay_6", ["buyType"] = FirstPay, ["buyMoney"] = 100000, ["buyTili"] = 50, ["price"] = "6" } };

@@ -181,6 +181,39 @@ public class FriendChatJobTests
         Assert.True(EngineLoop.RunUntil(() => !UIMyFriends.Active && UIMyPrivateChat.ChatingUid == 0, 120));
     }
 
+    // The private chat's bar sends by the world chat's type on a blank prefab: a typed message with no speaker opens the
+    // speaker's quick purchase, which sells one for the diamonds of the day's lottery task (given here, as its claim gives
+    // them; paycenter/midasPay/); the send then spends it (props/use/) and the message reaches the world room
+    [Fact]
+    public void AWorldMessageWithNoSpeakerOpensItsQuickPurchaseAndTheBoughtSpeakerSendsIt()
+    {
+        const string buy = "QuickBuyProp(Clone)";
+        Heard heard = new Heard();
+        IMAPI friendChat = ChatUser(game.Server.Players.Second.Uid, heard);
+        friendChat.JoinChatRoom(MyChatMgr.instance.GetRoomId(MyChatMgr.RoomType.global));
+        game.Player.Diamond = Props.QuickPropPrice;
+        Global.userData.Diamond.Value = game.Player.Diamond;
+        OpenFriends();
+        MainGame.Steps("tap " + Row + "/_headClick", "wait 1", "tap HeadMoreOption(Clone)/chat UIMyFriendMoreOption.OnBtnChatClick", "wait 2",
+            "tap " + Chat + " UIChatFoot.OnBtnEnterClick", "type " + Chat + "/chatInput hello world", "tap " + Chat + " UIChatFoot.OnBtnEnterClick", "wait 3");
+        Assert.Equal(Props.QuickPropPrice.ToString(), Shown(buy + "/price"));
+        Assert.Equal("1", Shown(buy + "/tradeTimes/num"));
+
+        MainGame.Steps("tap " + buy + "/buyButton");
+        const string close = "GlobalCanvas(Clone)/UIDisplayReward(Clone)/Buttons/Close";
+        Assert.True(EngineLoop.RunUntil(() => Global.userData.Diamond.ValueInt == 0 && PlayerInput.Find(close) != null && PlayerInput.Find(close).activeInHierarchy, 60 * 3));
+        Assert.Equal(1, game.Player.Props["speaker"]);
+        MainGame.Steps("tap " + close, "wait 2", "tap " + Chat + " UIChatFoot.OnBtnEnterClick");
+        Assert.True(EngineLoop.RunUntil(() => heard.Messages.Any(m => m.SenderId == game.Player.Uid && m.Content.Contains("hello world")), 60 * 3));
+        friendChat.Logout();
+        Assert.Equal(0, game.Player.Props["speaker"]);
+        Assert.Equal(0, Global.userData.Speaker.ValueInt);
+
+        PlayerInput.Step("tap " + Chat + " UIMyPrivateChat.OnBtnCloseClick");
+        PlayerInput.Step("tap " + Friends + " UIMyFriends.OnBtnCloseClick");
+        Assert.True(EngineLoop.RunUntil(() => !UIMyFriends.Active && UIMyPrivateChat.ChatingUid == 0, 120));
+    }
+
     [Fact]
     public void TheMessageCentreOpensFromTheMenuAndTheMenuCountsTheServersMail()
     {
