@@ -687,18 +687,25 @@ namespace UnityEngine
             return Add(Child(g.transform, t.Name).gameObject, t);
         }
 
-        // Whether the game's code asking (the first frame past the engine) is a script's (or a routine's or closure's of one)
-        // that the object holds
+        // Whether the game's code asking (GameCaller) is a script's (or a routine's or closure's of one) that the object holds
         static bool AskedOfItself(GameObject g)
         {
-            foreach (System.Diagnostics.StackFrame f in new System.Diagnostics.StackTrace(1, false).GetFrames())
+            MethodBase m = GameCaller();
+            Type asker = m == null ? null : m.DeclaringType;
+            if (asker == null) return false;
+            while (asker.DeclaringType != null) asker = asker.DeclaringType;
+            return g.m_components.Exists(c => asker.IsInstanceOfType(c));
+        }
+
+        // The first method on the stack outside the engine: the game's code that called into it, or null
+        static MethodBase GameCaller()
+        {
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(2, false).GetFrames())
             {
-                Type asker = f.GetMethod() == null ? null : f.GetMethod().DeclaringType;
-                if (asker == null || asker.Assembly == typeof(Placeholder).Assembly) continue;
-                while (asker.DeclaringType != null) asker = asker.DeclaringType;
-                return g.m_components.Exists(c => asker.IsInstanceOfType(c));
+                MethodBase m = frame.GetMethod();
+                if (m != null && m.DeclaringType != null && m.DeclaringType.Assembly != typeof(Placeholder).Assembly) return m;
             }
-            return false;
+            return null;
         }
 
         static readonly Dictionary<FieldInfo, int> s_read = new Dictionary<FieldInfo, int>();
@@ -877,19 +884,14 @@ namespace UnityEngine
         // stack outside the engine
         internal static void Walking(Transform parent)
         {
-            if (parent.m_gameObject.m_placeholder == null) return;
-            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(1, false).GetFrames())
+            MethodBase walker = parent.m_gameObject.m_placeholder == null ? null : GameCaller();
+            if (walker == null) return;
+            foreach (string name in Compared(walker))
             {
-                MethodBase walker = frame.GetMethod();
-                if (walker == null || walker.DeclaringType == null || walker.DeclaringType.Assembly == typeof(Placeholder).Assembly) continue;
-                foreach (string name in Compared(walker))
-                {
-                    bool made = !parent.m_children.Exists(c => c.name == name);
-                    Transform child = Child(parent, name);
-                    Type page = made ? NamedFor(child) : null;
-                    if (page != null) child.gameObject.AddComponent(page);
-                }
-                return;
+                bool made = !parent.m_children.Exists(c => c.name == name);
+                Transform child = Child(parent, name);
+                Type page = made ? NamedFor(child) : null;
+                if (page != null) child.gameObject.AddComponent(page);
             }
         }
 
