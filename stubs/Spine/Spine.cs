@@ -1,20 +1,35 @@
-// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete (no animation data is loaded, so no keyed event); nothing is posed or drawn.
+// Stand-in for the Spine runtime (namespace Spine): skeleton data, slots and an animation state that times its tracks and raises Complete; nothing is posed or drawn.
+// No skeleton file is read, so a blank skeleton's keyed events are those its handlers wait for, as a walked placeholder holds
+// the children its walker compares: an animation the game starts (not one set from a Complete, which follows on) raises,
+// halfway through its first pass, each event name that a handler subscribed to its state compares its event's name with,
+// directly or in a string handler that it holds and hands the name on to.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace Spine
 {
     public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
     public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
 
-    // Timeline events: no animation data is loaded, so none is ever raised
+    // Timeline events: raised by name only (see the top of this file)
     public class EventData
     {
+        public EventData(string name)
+        {
+            Name = name;
+        }
+
         public string Name { get; private set; }
     }
 
     public class Event
     {
+        public Event(EventData data)
+        {
+            Data = data;
+        }
+
         public EventData Data { get; private set; }
     }
 
@@ -183,11 +198,17 @@ namespace Spine
 
         // Passes through the end so far (a non-looping entry completes once)
         internal int completions;
+
+        // Whether the entry raises its events (one the game starts) and has raised them
+        internal bool raises, raised;
     }
 
     public class AnimationState
     {
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
+
+        // Set while Complete runs: an animation set then follows on from the one that completed
+        bool completing;
 
         public AnimationState(AnimationStateData data)
         {
@@ -215,7 +236,7 @@ namespace Spine
             {
                 tracks.Add(null);
             }
-            return tracks[trackIndex] = new TrackEntry(animation, loop);
+            return tracks[trackIndex] = new TrackEntry(animation, loop) { raises = !completing };
         }
 
         public void Update(float delta)
@@ -229,6 +250,16 @@ namespace Spine
                 }
                 float d = entry.Animation.Duration;
                 entry.Time += delta;
+                if (entry.raises && !entry.raised && entry.Time >= d / 2 && Event != null)
+                {
+                    entry.raised = true;
+                    List<string> names = new List<string>();
+                    ComparedNames(Event, false, names, 0);
+                    foreach (string name in names)
+                    {
+                        Event(this, i, new Event(new EventData(name)));
+                    }
+                }
                 int passes = d > 0 ? (int)(entry.Time / d) : 1;
                 if (!entry.Loop)
                 {
@@ -237,8 +268,67 @@ namespace Spine
                 if (passes > entry.completions)
                 {
                     entry.completions = passes;
+                    completing = true;
                     if (Complete != null) Complete(this, i, passes);
+                    completing = false;
                 }
+            }
+        }
+
+        // The literals that the handlers compare the event's name with: after EventData.get_Name, or, in a handler
+        // the name is handed on to, after its string argument; a delegate field of a handler's target taking a
+        // string is a handler the name is handed on to
+        static void ComparedNames(Delegate handlers, bool handedOn, List<string> names, int depth)
+        {
+            foreach (Delegate handler in handlers.GetInvocationList())
+            {
+                MethodInfo method = handler.Method;
+                MethodBody body = method.GetMethodBody();
+                byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+                for (int i = 1; i + 10 <= il.Length; i++)
+                {
+                    if (il[i] == 0x7B && depth < 3 && handler.Target != null)
+                    {
+                        FieldInfo field = Resolve(method, il, i + 1) as FieldInfo;
+                        Delegate next = field != null && field.DeclaringType.IsInstanceOfType(handler.Target) ? field.GetValue(handler.Target) as Delegate : null;
+                        ParameterInfo[] p = next == null ? null : next.Method.GetParameters();
+                        if (p != null && p.Length == 1 && p[0].ParameterType == typeof(string))
+                        {
+                            ComparedNames(next, true, names, depth + 1);
+                        }
+                    }
+                    if (il[i] != 0x72 || il[i + 4] != 0x70 || (il[i + 5] != 0x28 && il[i + 5] != 0x6F))
+                    {
+                        continue;
+                    }
+                    MethodBase compare = Resolve(method, il, i + 6) as MethodBase;
+                    if (compare == null || compare.DeclaringType != typeof(string) || (compare.Name != "op_Equality" && compare.Name != "Equals"))
+                    {
+                        continue;
+                    }
+                    MethodBase read = i >= 5 && (il[i - 5] == 0x28 || il[i - 5] == 0x6F) ? Resolve(method, il, i - 4) as MethodBase : null;
+                    bool ofName = handedOn ? il[i - 1] == (method.IsStatic ? 0x02 : 0x03)
+                        : read != null && read.DeclaringType == typeof(EventData) && read.Name == "get_Name";
+                    string literal = ofName ? method.Module.ResolveString(BitConverter.ToInt32(il, i + 1)) : null;
+                    if (literal != null && !names.Contains(literal))
+                    {
+                        names.Add(literal);
+                    }
+                }
+            }
+        }
+
+        static MemberInfo Resolve(MethodInfo method, byte[] il, int at)
+        {
+            try
+            {
+                return method.Module.ResolveMember(BitConverter.ToInt32(il, at),
+                    method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null,
+                    method.IsGenericMethod ? method.GetGenericArguments() : null);
+            }
+            catch (ArgumentException)
+            {
+                return null;
             }
         }
     }

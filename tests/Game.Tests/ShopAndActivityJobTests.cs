@@ -137,8 +137,8 @@ public class ShopAndActivityJobTests
         Assert.Null(At("SevenDaysStarPanel"));
     }
 
-    // The online box's first box opens from its button at once (the reward window can't show on a blank one, and the player
-    // closes it) and the button counts down to the next; a tap before then is refused with the game's tip
+    // The online box's first box opens from its button at once, its reward reaching the purse through the reward window's
+    // close, and the button counts down to the next; a tap before then is refused with the game's tip
     [Fact]
     public void TheOnlineBoxOpensItsFirstBoxAndRefusesTheNextBeforeItsTime()
     {
@@ -146,7 +146,9 @@ public class ShopAndActivityJobTests
         TapActivity(box);
         Assert.True(EngineLoop.RunUntil(() => game.Player.BoxesToday == 1, 300));
         Assert.True(EngineLoop.RunUntil(() => At(box.Replace("content/Button", "time")).GetComponent<Text>().text.StartsWith("00:0" + (GameServer.Activities.BoxMinutes - 1)), 300));
-        UIManager.Instance.CloseWin(WinID.UIDisplayReward);
+        var purse = Global.userData.Money.Value;
+        ClosesTheReward();
+        Assert.True(Global.userData.Money.Value > purse);
         Refuses("tap " + box, "action/reward/");
         Assert.Equal(1, game.Player.BoxesToday);
     }
