@@ -275,60 +275,32 @@ namespace Spine
             }
         }
 
-        // The literals that the handlers compare the event's name with: after EventData.get_Name, or, in a handler
-        // the name is handed on to, after its string argument; a delegate field of a handler's target taking a
-        // string is a handler the name is handed on to
+        static readonly MethodInfo s_name = typeof(EventData).GetProperty("Name").GetGetMethod();
+
+        // The literals that the handlers compare the event's name with (after EventData.get_Name, or, in a handler the name
+        // is handed on to, its string argument: UnityEngine.Placeholder.Compared); a delegate field of a handler's target
+        // taking a string is a handler the name is handed on to
         static void ComparedNames(Delegate handlers, bool handedOn, List<string> names, int depth)
         {
             foreach (Delegate handler in handlers.GetInvocationList())
             {
                 MethodInfo method = handler.Method;
-                MethodBody body = method.GetMethodBody();
-                byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
-                for (int i = 1; i + 10 <= il.Length; i++)
+                foreach (string name in UnityEngine.Placeholder.Compared(method, handedOn ? null : s_name, handedOn ? 0 : -1))
                 {
-                    if (il[i] == 0x7B && depth < 3 && handler.Target != null)
+                    if (!names.Contains(name)) names.Add(name);
+                }
+                MethodBody body = method.GetMethodBody();
+                byte[] il = body == null || depth >= 3 || handler.Target == null ? new byte[0] : body.GetILAsByteArray();
+                for (int i = 0; i + 5 <= il.Length; i++)
+                {
+                    FieldInfo field = il[i] == 0x7B ? UnityEngine.Placeholder.Token<FieldInfo>(method, il, i + 1) : null;
+                    Delegate next = field != null && field.DeclaringType.IsInstanceOfType(handler.Target) ? field.GetValue(handler.Target) as Delegate : null;
+                    ParameterInfo[] p = next == null ? null : next.Method.GetParameters();
+                    if (p != null && p.Length == 1 && p[0].ParameterType == typeof(string))
                     {
-                        FieldInfo field = Resolve(method, il, i + 1) as FieldInfo;
-                        Delegate next = field != null && field.DeclaringType.IsInstanceOfType(handler.Target) ? field.GetValue(handler.Target) as Delegate : null;
-                        ParameterInfo[] p = next == null ? null : next.Method.GetParameters();
-                        if (p != null && p.Length == 1 && p[0].ParameterType == typeof(string))
-                        {
-                            ComparedNames(next, true, names, depth + 1);
-                        }
-                    }
-                    if (il[i] != 0x72 || il[i + 4] != 0x70 || (il[i + 5] != 0x28 && il[i + 5] != 0x6F))
-                    {
-                        continue;
-                    }
-                    MethodBase compare = Resolve(method, il, i + 6) as MethodBase;
-                    if (compare == null || compare.DeclaringType != typeof(string) || (compare.Name != "op_Equality" && compare.Name != "Equals"))
-                    {
-                        continue;
-                    }
-                    MethodBase read = i >= 5 && (il[i - 5] == 0x28 || il[i - 5] == 0x6F) ? Resolve(method, il, i - 4) as MethodBase : null;
-                    bool ofName = handedOn ? il[i - 1] == (method.IsStatic ? 0x02 : 0x03)
-                        : read != null && read.DeclaringType == typeof(EventData) && read.Name == "get_Name";
-                    string literal = ofName ? method.Module.ResolveString(BitConverter.ToInt32(il, i + 1)) : null;
-                    if (literal != null && !names.Contains(literal))
-                    {
-                        names.Add(literal);
+                        ComparedNames(next, true, names, depth + 1);
                     }
                 }
-            }
-        }
-
-        static MemberInfo Resolve(MethodInfo method, byte[] il, int at)
-        {
-            try
-            {
-                return method.Module.ResolveMember(BitConverter.ToInt32(il, at),
-                    method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null,
-                    method.IsGenericMethod ? method.GetGenericArguments() : null);
-            }
-            catch (ArgumentException)
-            {
-                return null;
             }
         }
     }

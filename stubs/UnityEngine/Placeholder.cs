@@ -77,6 +77,9 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Text.RegularExpressions;
 
+// The Spine stand-in raises a blank skeleton's events by the placeholders' rule (Placeholder.Compared)
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Spine")]
+
 namespace UnityEngine
 {
     public static class BlankScene
@@ -945,46 +948,57 @@ namespace UnityEngine
             return s_asked.Contains(script);
         }
 
-        // The constants that a method compares a name with: "ldstr S; call string.op_Equality (or Equals)" right after the
-        // name (call get_name) or a local or field the name was kept in ("call get_name; stloc/stfld", then "ldloc/ldfld"),
-        // or a copy of it, in the order of its IL
+        static readonly MethodInfo s_name = typeof(Object).GetProperty("name").GetGetMethod();
+
+        // The constants that a method compares an engine object's name with (see below), once a method
         static List<string> Compared(MethodBase method)
         {
             List<string> names;
-            if (s_compared.TryGetValue(method, out names)) return names;
-            names = new List<string>();
+            if (!s_compared.TryGetValue(method, out names)) names = s_compared[method] = Compared(method, s_name, -1);
+            return names;
+        }
+
+        // The constants that a method compares a name with: "ldstr S; call string.op_Equality (or Equals)" right after the
+        // name (a call of getter, or the method's argument of that index) or a local or field the name was kept in ("call
+        // get_name; stloc/stfld", then "ldloc/ldfld"), or a copy of it, in the order of its IL (the Spine stand-in's events
+        // are the names that their handlers compare, as a walked placeholder's children are)
+        internal static List<string> Compared(MethodBase method, MethodInfo getter, int argument)
+        {
+            List<string> names = new List<string>();
             MethodBody body = method.GetMethodBody();
             byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
             HashSet<int> kept = new HashSet<int>();
+            // an argument's id, as Variable gives it ("this" is argument 0 of an instance method)
+            if (argument >= 0) kept.Add(1000 + argument + (method.IsStatic ? 0 : 1));
             for (int i = 0; i + 10 < il.Length; i++)
             {
                 int id, k;
-                if (NameCall(method, il, i))
+                if (NameCall(method, il, i, getter))
                 {
                     if (il[i + 5] == 0x7D) kept.Add(BitConverter.ToInt32(il, i + 6));
                     else if (Stored(il, i + 5, out id)) kept.Add(id);
                 }
                 // a kept name copied to another local ("ldloc; stloc", as a switch does)
                 int copy;
-                if (Variable(il, i, out id, out k) && id < 1000 && kept.Contains(id) && Stored(il, k, out copy)) kept.Add(copy);
+                if (Variable(il, i, out id, out k) && kept.Contains(id) && Stored(il, k, out copy)) kept.Add(copy);
                 if (il[i] != 0x72 || il[i + 4] != 0x70 || (il[i + 5] != 0x28 && il[i + 5] != 0x6F) || il[i + 9] != 0x0A) continue;
                 MethodBase compare = Token<MethodBase>(method, il, i + 6);
                 if (compare == null || compare.DeclaringType != typeof(string) || (compare.Name != "op_Equality" && compare.Name != "Equals")) continue;
-                bool name = (i >= 5 && NameCall(method, il, i - 5)) || (i >= 5 && il[i - 5] == 0x7B && kept.Contains(BitConverter.ToInt32(il, i - 4)))
-                    || (i >= 1 && Variable(il, i - 1, out id, out k) && k == i && id < 1000 && kept.Contains(id))
+                bool name = (i >= 5 && NameCall(method, il, i - 5, getter)) || (i >= 5 && il[i - 5] == 0x7B && kept.Contains(BitConverter.ToInt32(il, i - 4)))
+                    || (i >= 1 && Variable(il, i - 1, out id, out k) && k == i && kept.Contains(id))
                     || (i >= 2 && il[i - 2] == 0x11 && kept.Contains(il[i - 1]));
                 string s = Literal(method.Module, BitConverter.ToInt32(il, i + 1));
                 if (name && s.Length > 0 && !names.Contains(s)) names.Add(s);
             }
-            return s_compared[method] = names;
+            return names;
         }
 
-        // A call of an engine object's name getter at il[i]
-        static bool NameCall(MethodBase method, byte[] il, int i)
+        // A call of the name's getter at il[i]
+        static bool NameCall(MethodBase method, byte[] il, int i, MethodInfo getter)
         {
-            if ((il[i] != 0x28 && il[i] != 0x6F) || (il[i + 4] != 0x0A && il[i + 4] != 0x06)) return false;
+            if (getter == null || (il[i] != 0x28 && il[i] != 0x6F) || (il[i + 4] != 0x0A && il[i + 4] != 0x06)) return false;
             MethodBase m = Token<MethodBase>(method, il, i + 1);
-            return m != null && m.Name == "get_name" && m.DeclaringType == typeof(Object);
+            return m != null && m.Name == getter.Name && m.DeclaringType == getter.DeclaringType;
         }
 
         // stloc.0-3, stloc.s N at il[i]: the local's id
@@ -1164,7 +1178,7 @@ namespace UnityEngine
         }
 
         // The field or method that the token at il[i] names, or null
-        static T Token<T>(MethodBase m, byte[] il, int i) where T : MemberInfo
+        internal static T Token<T>(MethodBase m, byte[] il, int i) where T : MemberInfo
         {
             Type[] types = m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null;
             Type[] args = m.IsGenericMethod ? m.GetGenericArguments() : null;
