@@ -101,7 +101,10 @@ public class AngryBirdContext
             }
 
             Global.locked = false;
-            AddAndroidBack();
+            if (data.isEntered)
+            {
+                AddAndroidBack();
+            }
         }
     }
 
