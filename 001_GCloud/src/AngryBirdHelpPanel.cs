@@ -85,6 +85,7 @@ public class AngryBirdHelpPanel : UIWin
         // Each heading gets its own vertical layout container, placed under the content right
         // after the heading item, which stacks its detail lines.
         _tempDetail = new GameObject("detailList");
+        _detailList.Add(_tempDetail);
         _tempDetail.transform.SetParent(_content.transform, true);
         _tempDetail.transform.localScale = Vector3.one;
         _tempDetail.transform.localPosition = Vector3.zero;
@@ -119,6 +120,7 @@ public class AngryBirdHelpPanel : UIWin
                     gameObject.transform.localScale = Vector3.one;
                     gameObject.transform.localPosition = Vector3.zero;
 
+                    gameObject.transform.Find("orderNum").gameObject.SetActive(true);
                     gameObject.transform.Find("orderNum/num").GetComponent<Text>().text = (j + 1).ToString();
                     string text = array[j];
                     // The second heading's details are shown without order numbers.
@@ -149,6 +151,7 @@ public class AngryBirdHelpPanel : UIWin
         {
             GameObject.Destroy(each);
         }
+        _detailList.Clear();
     }
 
     protected override void OnWinDestroy()
