@@ -68,8 +68,8 @@ public class AnimatorAutoDisable : MonoBehaviour {
         AnimationEvent ae = new AnimationEvent();
         ae.messageOptions = SendMessageOptions.DontRequireReceiver;
         ae.functionName = functionName;
-        // Placed one frame past the clip end so the event fires after the last frame has shown.
-        ae.time = clip.length + 1.0f / clip.frameRate;
+        // Placed at the clip end so the event fires once the last frame has shown.
+        ae.time = clip.length;
 
         // Clips are shared assets, so the event is added only once even when several instances run
         // Awake.
