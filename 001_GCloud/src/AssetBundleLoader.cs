@@ -404,9 +404,10 @@ public class AssetBundleLoader : UnityEngine.MonoBehaviour
             yield break;
         }
 
-        // The reference count may have dropped to zero while the download was running; then the
-        // bundle is unloaded at once instead of being stored.
-        if (GetReferencedCount(assetBundleName) <= 0)
+        // The reference count may have dropped to zero, or the bundle may have been loaded
+        // synchronously, while the download was running; then the bundle is unloaded at once
+        // instead of being stored.
+        if (GetReferencedCount(assetBundleName) <= 0 || mLoadedAssetBundles.ContainsKey(assetBundleName))
         {
             // 如果此时引用计数为0代表此时该AssetBundle已经不再被需要, 所以也不必添加到mLoadedAssetBundles里
             downloadWWW.assetBundle.Unload(false);
