@@ -97,14 +97,14 @@ public class AssetBundleManager
         }
 
         JsonData islandData = JsonUtils.GetJson(data, "island");
-        int nislandCount = islandData.Count;
+        int nislandCount = islandData != null ? islandData.Count : 0;
         // The loop runs to the larger of the island table size and the saved maxIslandId, so the
         // saved value can add entries beyond the table; each extra id reuses the last island
         // entry, e.g. a table of 5 with a saved value of 7 gives ids 6 and 7 the data of entry 5.
-        for (int i = 0; i < nislandCount || i < Global.userData.maxIslandId; ++i)
+        for (int i = 0; nislandCount > 0 && (i < nislandCount || i < Global.userData.maxIslandId); ++i)
         {
-            // With an empty island table nislandCount - 1 is -1, so this index only works while
-            // the table has at least one entry.
+            // The loop runs only while the table has at least one entry, so nislandCount - 1 is
+            // never -1.
             JsonData islandJson = islandData[i >= nislandCount ? nislandCount - 1 : i];
             IslandAsset islandAsset = new IslandAsset();
             islandAsset.Parse(islandJson, SetURL);
