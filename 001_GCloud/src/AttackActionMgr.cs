@@ -431,7 +431,11 @@ public partial class AttackActionMgr : MonoSingleton<AttackActionMgr>
         {
             // The shield appears at flyTime plus 60% of the gap between flyTime and vertical. For
             // example, flyTime 1.0 and vertical 2.0 give a delay of 1.6 s.
-            yield return ShowShield(goalWorldPosition, flyTime + (vertical - flyTime) * 0.6f);
+            var shieldCoroutine = StartCoroutine(ShowShield(goalWorldPosition, flyTime + (vertical - flyTime) * 0.6f));
+            if (attackResultData.IsDefendSuccess)
+            {
+                yield return shieldCoroutine;
+            }
         }
 
         if (!attackResultData.IsDefendSuccess)
