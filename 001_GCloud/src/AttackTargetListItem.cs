@@ -117,7 +117,7 @@ public class AttackTargetListItem : MonoBehaviour
         SetBaseInfo();
         // The row for the currently selected target is drawn selected and its button is made
         // non-interactable.
-        SetButton(AttackTargetPanel.Instance.currentTargetUser.uid == _data.uid);
+        SetButton(null != AttackTargetPanel.Instance.currentTargetUser && AttackTargetPanel.Instance.currentTargetUser.uid == _data.uid);
         SetNewsText();
 
         // 复仇好友，新手引导

@@ -591,7 +591,7 @@ public class AttackTargetPanel : MonoBehaviour
         var tabIndex = _tabGroup.SelectedIndex + 1;
         SelectTabIndex(InvalidPageIndex);//关闭详情
         // Picking the target that is already shown only closes the list and starts no switch.
-        if (targetData.uid == currentTargetUser.uid)
+        if (null != currentTargetUser && targetData.uid == currentTargetUser.uid)
         {
             return;
         }
