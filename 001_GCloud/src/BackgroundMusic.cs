@@ -77,14 +77,14 @@ public class MusicProxy
                 }
                 else
                 {
-                    // If pausing or resuming fails, the id is dropped and the setter runs again;
-                    // mPlaying already equals value, so that second call returns at once and the
-                    // track is not restarted here.
+                    // If pausing fails, the id is dropped and the setter runs again; mPlaying
+                    // already equals value, so that second call returns at once. If resuming
+                    // fails, the id is dropped and the track is started again here.
                     if (!AudioPlayer.Instance.UnPause(audioId))
                     {
                         AudioPlayer.Instance.Stop(audioId);
                         audioId = -1;
-                        playing = value;
+                        audioId = AudioPlayer.Instance.Play(new AudioParms(audioName).Type(AudioType.Music).Loop(), null);
                     }
                 }
             }
