@@ -120,6 +120,7 @@ public class BeyondFriendController
 		// _myRankData and is flagged isSelf.
 		JsonData[] array = JsonUtils.ToArray(JsonUtils.GetJson(json, "friendRank"));
 		_rankData.Clear();
+		_myRankData = null;
 		for (int i = 0; i < array.Length; i++)
 		{
 			BeyondFriendRankData beyondFriendRankData = new BeyondFriendRankData();
@@ -145,8 +146,12 @@ public class BeyondFriendController
 		{
 			return false;
 		}
-		// Reads _myRankData, which keeps the entry from an earlier parse when no entry in the
-		// current list matches the player's uid.
+		// Reads _myRankData, which is null when no entry in the current list matches the
+		// player's uid.
+		if (_myRankData == null)
+		{
+			return false;
+		}
 		if (_myRankData.rank == 1)
 		{
 			// A player now first who was third needs at least three entries for the panel to show.
