@@ -61,9 +61,9 @@ public class ChatRoomInfo
     {
         if (_msgs.Count > count)
         {
-            // Removes from index count-1, leaving count-1 old items followed by the last one; for
-            // 5 messages and count 3, indices 2-3 go and 0,1,4 remain.
-            _msgs.RemoveRange(count - 1, _msgs.Count - count);
+            // Removes the oldest items, keeping the last count; for
+            // 5 messages and count 3, indices 0-1 go and 2,3,4 remain.
+            _msgs.RemoveRange(0, _msgs.Count - count);
         }
     }
 
