@@ -26,8 +26,9 @@ public class CommunityViewItem : MonoBehaviour
 	public void SetData(Sprite sprite_background, Sprite sprite_icon, string strHanzi, string strPinyin, Color fontColor, UnityEngine.Events.UnityAction clickEvent)
 	{
 		background.sprite = sprite_background;
-		// AddListener adds to the existing ones, so a reused row may run the actions of earlier
-		// channels too.
+		// AddListener adds to the existing ones, so earlier ones are cleared first and a reused row
+		// runs only the current channel's action.
+		button.onClick.RemoveAllListeners();
 		button.onClick.AddListener(clickEvent);
 		icon.sprite = sprite_icon;
 		hanzi.text = strHanzi;
