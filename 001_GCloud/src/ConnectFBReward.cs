@@ -9,6 +9,8 @@ public class ConnectFBReward : MonoBehaviour
 
 	private static ConnectFBReward mInstance;
 
+	private GameAssetRequest mRequest;
+
 	public SkeletonGraphic spineAni;
 
 	private Popup popup;
@@ -34,6 +36,7 @@ public class ConnectFBReward : MonoBehaviour
 		GameObject original = request.asset as GameObject;
 		GameObject instance = UnityEngine.Object.Instantiate(original);
 		mInstance = instance.GetComponent<ConnectFBReward>();
+		mInstance.mRequest = request;
 		mInstance.ShowTask();
 	}
 
@@ -80,7 +83,7 @@ public class ConnectFBReward : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// The static request is unloaded here, when this popup is destroyed.
-		request.Unload();
+		// The request that loaded this popup is unloaded here, when this popup is destroyed.
+		(mRequest ?? request).Unload();
 	}
 }
