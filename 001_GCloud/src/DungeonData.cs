@@ -143,14 +143,16 @@ public class DungeonData
                         dataBase.damageList.Add(info);
                     }
                 }
+                bool assistRecorded = false;
                 for (int i = 0; i < dataBase.damageList.Count; i++)
                 {
                     dataBase.damageList[i].uid = JsonUtils.GetString(datas[i], "uid", string.Empty);
                     if(dataBase.damageList[i].uid == Global.userData.uid.ToString())
                     {
                         dataBase.damageList[i].hasChange = true;
-                    }else
+                    }else if (!assistRecorded)
                     {
+                        assistRecorded = true;
                         EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "assistDun"));
                     }
                     dataBase.damageList[i].name = JsonUtils.GetString(datas[i], "name", string.Empty);
@@ -314,7 +316,7 @@ public class DungeonData
                 if (DungeonData.dataBase.joinId == DungeonData.dataBase.id)
                 {
                     EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "attackSelfDun"));
-                    if (DungeonData.dataBase.totalHp <= 0)
+                    if (DungeonData.dataBase.joinRemainHp <= 0)
                     {
                         EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "finishSelfiDun"));
                     }
@@ -323,7 +325,7 @@ public class DungeonData
                 else 
                 {
                     EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "attackFriDun"));
-                    if (DungeonData.dataBase.totalHp <= 0)
+                    if (DungeonData.dataBase.joinRemainHp <= 0)
                     {
                         EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "helpFriDun"));
                     }
