@@ -157,8 +157,8 @@ public class DungeonGuide : MonoBehaviour
         }
         click.Hide();
         GuideMask.Hide(true);
-        // Waits until the dungeon main UI exists and has closed before the summon tips begin.
-        while (UIDungeonMain.mInstance == null || UIDungeonMain.mInstance.visible)
+        // Waits until the dungeon main UI exists and is shown before the summon tips begin.
+        while (UIDungeonMain.mInstance == null || !UIDungeonMain.mInstance.visible)
             yield return null;
         yield return GuideClickSummon();
     }
