@@ -75,7 +75,7 @@ public class FindNewIsland : MonoBehaviour
 		this.json = (args as JsonData);
 		Global.maskActive = true;
 		// The GameTask is created once and reused, so later FindNewIsland events use the same
-		// task. task.Complete is called only at the end of ToNewIsland.
+		// task. task.Complete is called at the end of ToNewIsland or after a refused move.
 		this.task = (this.task ?? new GameTask(new UnityEngine.Events.UnityAction(this.FindAction), -1));
 		this.task.Invoke();
 	}
@@ -239,6 +239,7 @@ public class FindNewIsland : MonoBehaviour
 			if (this.json != null && this.json.Keys.Contains("ret"))
 			{
 				yield return this.Back2Island(this.json);
+				this.task.Complete();
 			}
 			else
 			{
