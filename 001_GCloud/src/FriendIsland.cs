@@ -204,6 +204,7 @@ public class FriendIsland : MonoBehaviour
 	private IEnumerator HideIsland()
 	{
 		yield return island.Hide(immediately: true);
+		island.data = null;
 		// Cleared before the unload so a waiting ShowIsland can go on in the same frame.
 		hideCoroutine = null;
 		if (operation != null)
