@@ -195,7 +195,7 @@ public class FriendSendEnergyMgr : MonoBehaviour {
             if(friendType == FriendType.union && UnionManager.Instance.UnionData.IsUnionMemberByUId(enumerator.Current.uid)) {
                 return true;
             }
-            if (friendType == enumerator.Current.friendData.friendType)
+            if (enumerator.Current.friendData != null && friendType == enumerator.Current.friendData.friendType)
             {
                 return true;
             }
@@ -648,7 +648,7 @@ public class FriendSendEnergyMgr : MonoBehaviour {
             // long as the dictionary does not change in between.
             for (int i = 0, max = FriendSendEnergyMgr.Instance.friendsCount; i < max; i++)
             {
-                if (_list[i].friendData.friendType == FriendType.FBandTencent)
+                if (_list[i].friendData != null && _list[i].friendData.friendType == FriendType.FBandTencent)
                 {
                     _platform[_list[i].friendData.platformId] = _list[i].uid;
                 }
