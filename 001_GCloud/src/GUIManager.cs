@@ -80,7 +80,7 @@ public class FeedBackController
 
         // The app id is inserted by string.Format into the one placeholder; the rest of the query
         // is passed as written.
-        string tempURL = string.Format("https://game.weixin.qq.com/cgi-bin/h5/static/circle/index.html?jsapi=1&appid=“{0}”&auth_type = 2 & ssid = 12", "YOUR_WX_APP_ID");
+        string tempURL = string.Format("https://game.weixin.qq.com/cgi-bin/h5/static/circle/index.html?jsapi=1&appid={0}&auth_type=2&ssid=12", "YOUR_WX_APP_ID");
         LoginPlatformManager.Instance.CurrentLoginPlatform.OpenUrl(tempURL);
     }
 
