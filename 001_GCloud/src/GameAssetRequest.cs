@@ -185,7 +185,7 @@ public class GameAssetRequest : IEnumerator
 	public bool Destroy()
 	{
 		// Destroy refuses while a load is still in flight, so the caller must try again later.
-		if (request != null)
+		if (request != null && !request.isDone)
 			return false;
 
 		mAsset = null;
