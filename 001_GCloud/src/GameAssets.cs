@@ -131,7 +131,10 @@ public class GameAssets : MonoBehaviour
 
         var assetBundle = AssetBundleManager.LoadSync(assetBundleName);
         asset = assetBundle.LoadAsset<T>(assetName);
-        s_loadedAssets[path] = asset;
+        if (asset != null)
+        {
+            s_loadedAssets[path] = asset;
+        }
 
         return asset as T;
     }
