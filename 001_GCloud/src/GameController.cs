@@ -411,9 +411,9 @@ public class GameController : MonoBehaviour
         UIMainContext.Instance.SetBuyActive(true);
         UIMainContext.Instance.SetActive(true, UIMainActiveChannel.Default);
 
-        // Background preloading runs only on a real device that is on mobile data, and not in the
+        // Background preloading runs only on a real device that is on Wi-Fi, and not in the
         // QA environment.
-        if (!Application.isEditor && Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork && !GameSettings.Instance.IsQAEnv)
+        if (!Application.isEditor && Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork && !GameSettings.Instance.IsQAEnv)
         {
             StartCoroutine(LoadViaWiFi());
         }
@@ -469,11 +469,11 @@ public class GameController : MonoBehaviour
                     // assets do not stay in memory.
                     AssetBundleManager.Unload(bundleInfo, true);
                     // Downloads are spaced apart by these waits. After each one the connection is
-                    // checked again, and preloading stops once the device is no longer on mobile
-                    // data.
+                    // checked again, and preloading stops once the device is no longer on
+                    // Wi-Fi.
                     yield return new WaitForSeconds(3);
 
-                    if (Application.internetReachability != NetworkReachability.ReachableViaCarrierDataNetwork)
+                    if (Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork)
                     {
                         yield break;
                     }
@@ -492,7 +492,7 @@ public class GameController : MonoBehaviour
                 AssetBundleManager.Unload(islandBundle, true);
                 yield return new WaitForSeconds(60);
 
-                if (Application.internetReachability != NetworkReachability.ReachableViaCarrierDataNetwork)
+                if (Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork)
                 {
                     yield break;
                 }
