@@ -231,8 +231,7 @@ public class GameCommandLANG
     }
 
     /// <summary>
-    /// _openStatus is never changed after start-up, so this keeps either showing or hiding
-    /// depending on the launch state.
+    /// Toggles the selector, showing or hiding it depending on the current state.
     /// </summary>
     public void HandleCMD()
     {
@@ -240,6 +239,9 @@ public class GameCommandLANG
             HideSelector();
         else
             DisplaySelector();
+
+        // Flipped after the call because HideSelector returns early unless _openStatus is still true.
+        _openStatus = !_openStatus;
     }
 
     public void HideSelector()
