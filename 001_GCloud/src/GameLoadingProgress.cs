@@ -79,9 +79,9 @@ public class GameLoadingProgress
         {
             return;
         }
-        // The value is added to the stored progress, not assigned, so callers pass an increment;
+        // The value replaces the stored progress, so callers pass the absolute progress;
         // the result stays within 0-1.
-        _subProgressDict[subType] = Mathf.Clamp(_subProgressDict[subType] + progress, 0, 1);
+        _subProgressDict[subType] = Mathf.Clamp(progress, 0, 1);
         _isAnyUpdate = true;
     }
 }
