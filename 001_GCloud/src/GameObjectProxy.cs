@@ -50,8 +50,15 @@ public class GameObjectProxy
     [Hotfix]
     IEnumerator LoadAsync()
     {
-        request = GameAssets.LoadAsync<GameObject>(path);
-        yield return request;
+        GameAssetRequest req = GameAssets.LoadAsync<GameObject>(path);
+        request = req;
+        yield return req;
+
+        // The proxy was destroyed (or reloaded) while this request was pending.
+        if (request != req)
+        {
+            yield break;
+        }
 
         if (request.asset == null)
         {
@@ -62,20 +69,20 @@ public class GameObjectProxy
             mGameObject = GameObject.Instantiate(request.asset as GameObject);
             // Visibility set before loading finished is applied to the new instance.
             mGameObject.SetActive(active);
-            // Stored position and angles are applied only when a parent was stored.
+            // Stored parent, position and angles are applied to the new instance.
             if (mParent != null)
             {
                 mGameObject.transform.SetParent(mParent, mWorldPositionStays);
+            }
 
-                if (mPosition != Unassigned)
-                {
-                    mGameObject.transform.position = mPosition;
-                }
+            if (mPosition != Unassigned)
+            {
+                mGameObject.transform.position = mPosition;
+            }
 
-                if (mEulerAngles != Unassigned)
-                {
-                    mGameObject.transform.eulerAngles = mEulerAngles;
-                }
+            if (mEulerAngles != Unassigned)
+            {
+                mGameObject.transform.eulerAngles = mEulerAngles;
             }
         }
     }
@@ -129,7 +136,7 @@ public class GameObjectProxy
 
                 if (mEulerAngles != Unassigned)
                 {
-                    mEulerAngles = mParent.TransformVector(mEulerAngles);
+                    mEulerAngles = (mParent.rotation * Quaternion.Euler(mEulerAngles)).eulerAngles;
                 }
             }
         }
