@@ -446,7 +446,7 @@ public class Global
         {
             // Refreshes UIIslandUpgrade.CanBuildNum before it is read below.
             UIIslandUpgrade.CalculateBuildNum(null);
-            if(Global.islandData.islandId != 1 || Global.islandData.islandId != 2)
+            if(Global.islandData.islandId != 1 && Global.islandData.islandId != 2)
             {
                 if (Global.camera.status != CameraStatus.Play)
                     return false;
