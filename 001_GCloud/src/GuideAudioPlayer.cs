@@ -94,7 +94,7 @@ public class GuideAudioPlayer {
   [LuaHotfix]
   public void PlayActAudio(string name, float delay = 0) {
     if (IsActPrefsKeys (name)) {
-      PlayAudio (name);
+      PlayAudio (name, delay);
     }
   }
 
