@@ -436,8 +436,8 @@ public class GuideLocalData {
         json["ret"] = 0;
         planet["cur_planet"] = 1;
         long money = JsonUtils.GetLong(JsonUtils.GetJson(info, "d"), "money");
-        // The sum is written into the step config (info), not into json or _localData.
-        info["money"] = Global.userData.Money.realValue + money;
+        // The sum is written into both the reply and the save.
+        json["money"] = _localData["money"] = Global.userData.Money.realValue + money;
         JsonData buildings = new JsonData();
         buildings.SetJsonType(JsonType.Array);
         // This is the same layout as GetAttackedData, with slot 2 repaired to full hp.
