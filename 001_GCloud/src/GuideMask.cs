@@ -147,6 +147,7 @@ public class GuideMask : MonoBehaviour
             }
             else
             {
+                DOTween.Kill(canvasGroup);
                 canvasGroup.alpha = 1;
             }
         }

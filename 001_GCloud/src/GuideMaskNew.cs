@@ -168,6 +168,7 @@ public class GuideMaskNew : MonoBehaviour
             }
             else
             {
+                DG.Tweening.DOTween.Kill(canvasGroup);
                 canvasGroup.alpha = 1f;
             }
         }
