@@ -671,6 +671,11 @@ public class GuideMgr : MonoBehaviour
         if (UIGuide.Instance != null) UIGuide.Instance.Hide();
     }
 
+    private void OnDestroy()
+    {
+        Destroy();
+    }
+
     private void Destroy()
     {
         EventCenter.RemoveListener("Logout", OnLogout);
