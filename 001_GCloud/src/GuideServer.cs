@@ -41,6 +41,24 @@ public static class GuideServer
       initBuildings = buildings;
     }
     initBuildingsLevel = new int[5];
+    int initStar = 0;
+    if (!string.IsNullOrEmpty(initBuildings))
+    {
+      // Buildings arrive as "id_level" pairs split by commas, e.g. "1_2,3_1" sets building 1 to
+      // level 2 and building 3 to level 1, giving 3 stars. Ids must be 1 to 5, and a pair
+      // without '_' throws.
+      string[] strs = initBuildings.Split(new char[] { ',' });
+      foreach (string str in strs)
+      {
+        string[] buildStat = str.Trim().Split(new char[] { '_' });
+        int buildID = 1;
+        int buildLevel = 0;
+        int.TryParse(buildStat[0].Trim(), out buildID);
+        int.TryParse(buildStat[1].Trim(), out buildLevel);
+        initBuildingsLevel[buildID - 1] = buildLevel;
+        initStar += buildLevel;
+      }
+    }
     if (PlayerPrefs.HasKey(prefsKey))
     {
       try
@@ -58,28 +76,9 @@ public static class GuideServer
       localData = new LitJson.JsonData();
       localData["money"] = 50000;
       localData["tili"] = 8;
-      localData["star"] = 0;
+      localData["star"] = initStar;
       localData["shild"] = 0;
       localData["guide"] = 1;
-      int initStar = 0;
-      if (!string.IsNullOrEmpty(initBuildings))
-      {
-        // Buildings arrive as "id_level" pairs split by commas, e.g. "1_2,3_1" sets building 1 to
-        // level 2 and building 3 to level 1, giving 3 stars. Ids must be 1 to 5, and a pair
-        // without '_' throws.
-        string[] strs = initBuildings.Split(new char[] { ',' });
-        foreach (string str in strs)
-        {
-          string[] buildStat = str.Trim().Split(new char[] { '_' });
-          int buildID = 1;
-          int buildLevel = 0;
-          int.TryParse(buildStat[0].Trim(), out buildID);
-          int.TryParse(buildStat[1].Trim(), out buildLevel);
-          initBuildingsLevel[buildID - 1] = buildLevel;
-          initStar += buildLevel;
-        }
-        localData["star"] = initStar;
-      }
       var buildsJson = new LitJson.JsonData();
       buildsJson.SetJsonType(JsonType.Array);
       for (int i = 0, length = 5; i < length; ++i)
