@@ -105,7 +105,7 @@ public class GuideServerNew
         }
 
         if (Debug.enabled)
-            Debug.Log(new object[] { "guide:", guide, "---", url, ":result:", result.ToJson() });
+            Debug.Log(new object[] { "guide:", guide, "---", url, ":result:", result == null ? "null" : result.ToJson() });
 
         callback(result);
         if (step >= 0)
@@ -170,8 +170,8 @@ public class GuideServerNew
         if (GuideLocalData.Instance.IsGuideInfoNull())
             return;
 
-        // Report is started before guide is incremented. Report reads the current guide when its
-        // form is built, so a step finish reports the step that just ended.
+        // Report is given guide before it is incremented, so a step finish reports the step that
+        // just ended.
         CoroutineProxy.Start(Report(guide, subStep, isFinalStep));
         if (!isFinalStep && subStep == 0)
         {
@@ -198,9 +198,8 @@ public class GuideServerNew
     private static System.Collections.IEnumerator Report(int step, int subStep, bool isFinalStep)
     {
         var form = new WWWForm();
-        // Sends the current guide, not the step argument. StepNoviceMainTaskChanged's guideTemp is
-        // therefore not what gets sent.
-        form.AddField("step", GuideServerNew.guide);
+        // Sends the step argument passed by the caller.
+        form.AddField("step", step);
         form.AddField("subStep", subStep);
         form.AddField("finish", subStep == 0 ? 1 : 0);
         if (isFinalStep)
