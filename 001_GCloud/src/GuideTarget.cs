@@ -127,7 +127,7 @@ public class HandBookBeforeGuide : GuideBase {
     protected override IEnumerator MainGuide() {
 
         yield return ShowDialogList(85);
-        yield return MainGuide();
+        yield return base.MainGuide();
     }
 }
 public class HandbookGuide : GuideBase {
