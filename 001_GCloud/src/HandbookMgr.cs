@@ -153,8 +153,10 @@ public class HandbookMgr : MonoBehaviour
 		while (iter.MoveNext())
 		{
 			yield return iter.Current.LoadAB();
-			// A failed bundle load leaves PageAsset null, and that null is still passed to the
-			// callback.
+			// A failed bundle load leaves PageAsset null. The callers place each page by its index,
+			// so then no pages are handed back (the scroll's wait for them ends as a bad network).
+			if (iter.Current.PageAsset == null)
+				yield break;
 			pageAssets.Add(iter.Current.PageAsset);
 		}
 		callBack(pageAssets.ToArray());
