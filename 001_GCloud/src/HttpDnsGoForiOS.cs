@@ -36,16 +36,16 @@ public class HttpDnsGoForiOS : MonoBehaviour
 	{
 		Debug.Log("httpdns return:" + ip);
 		string ipret = string.Empty;
-	    // Fewer than two ';' fields gives an empty result. When the second field is "0", the first
-	    // is wrapped in brackets; otherwise it is used only if it is not "0".
+	    // Fewer than two ';' fields gives an empty result. When the second field is not "0", it
+	    // is wrapped in brackets; otherwise the first is used only if it is not "0".
 	    string[] items = ip.Split(';');
 	    if (null == items || items.Length <= 1) {
 		    OnDnsReturn(ipret);
 		    return;
 	    }
 	    
-	    if (items[1].Equals("0")) {
-		    ipret = string.Format("[{0}]", items[0]);
+	    if (!items[1].Equals("0")) {
+		    ipret = string.Format("[{0}]", items[1]);
 	    } else if (!items[0].Equals("0")) {
 		    ipret = items[0];
 	    }
