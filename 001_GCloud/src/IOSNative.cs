@@ -116,7 +116,11 @@ public class IOSNative : MonoBehaviour
 
 	private static string getDiveceInfo()
 	{
-		return SystemInfo.deviceUniqueIdentifier;
+		JsonData info = new JsonData();
+		info["deviceName"] = SystemInfo.deviceName;
+		info["deviceModel"] = SystemInfo.deviceModel;
+		info["Language"] = Application.systemLanguage.ToString();
+		return info.ToJson();
 	}
 
 	private static void _Buy(string id)
