@@ -81,9 +81,12 @@ public class ImgUtils : MonoBehaviour {
                     }        
         }
         //set default       
-        if(round)
-            img.material = null;
-        img.sprite = Global.GetHead(27);
+        if (img != null)
+        {
+            if(round)
+                img.material = null;
+            img.sprite = Global.GetHead(27);
+        }
 
 		CoroutineProxy.Start(LoadWithWWW(url));
 	}
@@ -123,7 +126,7 @@ public class ImgUtils : MonoBehaviour {
                     {
                         imageSetting.material = null;
                     }
-                    else if (IsUsingRoundMaterial() && !isNormalUV)
+                    else if (round && !IsUsingRoundMaterial() && isNormalUV)
                     {
                         imageSetting.material = Global.assets.headMat;
                     }
@@ -268,8 +271,15 @@ public class ImgUtils : MonoBehaviour {
     {
         // "this == null" uses Unity's destroyed-object check, since a coroutine may finish after
         // the component is gone.
-        if (this == null || image == null || img == null)
+        if (this == null || image == null)
             return;
+        if (img == null)
+        {
+            RawImage rawImage = this.gameObject.GetComponent<RawImage>();
+            if (rawImage != null)
+                rawImage.texture = image;
+            return;
+        }
 
         RectTransform rectT = this.gameObject.GetComponent<RectTransform>();
         if (rectT == null)
