@@ -114,9 +114,8 @@ public class Language : MonoBehaviour
             // later from fontSize see the new size.
             if(txt.StartsWith("<size=") && txt.EndsWith("</size>"))
             {
-                // Reads exactly two digits after "<size=", so "<size=36>" gives 36; a one-digit or
-                // three-digit size parses wrongly or throws.
-                int fontSize = Convert.ToInt32(txt.Substring(6, 2));
+                // Reads the digits between "<size=" and the first ">", so "<size=36>" gives 36.
+                int fontSize = Convert.ToInt32(txt.Substring(6, txt.IndexOf('>') - 6));
                 text.fontSize = fontSize;
             }
 
@@ -467,9 +466,9 @@ public class Language : MonoBehaviour
                         {
                             foreach (var item in languages)
                             {
-                                // Chinese variants are tried in order; a match at index 0 of the
-                                // list is skipped because of the > 0 test.
-                                if(SupportedLanguages.SystemMap.TryGetValue(item, out mCurrentLanauage) && Array.IndexOf(SupportedLanguages.List, mCurrentLanauage) > 0)
+                                // Chinese variants are tried in order; the first supported match
+                                // is used.
+                                if(SupportedLanguages.SystemMap.TryGetValue(item, out mCurrentLanauage) && Array.IndexOf(SupportedLanguages.List, mCurrentLanauage) >= 0)
                                 {
                                     return mCurrentLanauage;
                                 }
