@@ -40,11 +40,11 @@ public class LanguageCacheFile
         }
         var www = new WWW(this.urlDict[language]);
         yield return www;
-        // On a failed download the content stays empty, yet the two key lines are still appended
-        // and written. The result is a file with only the signed name and version.
+        // On a failed download nothing is written, so the cache keeps its previous state.
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError(www.error);
+            yield break;
         }
         else
         {
@@ -107,9 +107,8 @@ public class LanguageCacheFile
     {
         Dictionary<string, string> texts = new Dictionary<string, string>();
         string path = Path.Combine(Application.persistentDataPath, "Localization");
-        // This path has no ".txt" extension, while SynlanguageNew writes "Language.txt".
-        // File.Exists only matches a file named exactly "Language".
-        path = Path.Combine(path, languageType + "/Language");
+        // This is the "Language.txt" file that SynlanguageNew writes.
+        path = Path.Combine(path, languageType + "/Language.txt");
         bool flag = true;
         if (File.Exists(path))
         {
