@@ -89,6 +89,7 @@ public class LeaderboardTitle : MonoBehaviour
         }
         else
         {
+            Global.loadingActive = false;
             UIMyFriendDelete.Show(uid);
         }
     }
