@@ -27,7 +27,8 @@ public class LocalizationConfig
     {
         // Throws a FormatException for non-numeric text; a missing key returns 0 since the empty
         // string is treated as null.
-        return Convert.ToInt32(GetString(key));
+        string text = GetString(key);
+        return string.IsNullOrEmpty(text) ? 0 : Convert.ToInt32(text);
     }
 
     public static bool ContainsKey(string key)
