@@ -38,14 +38,13 @@ public class LocalizationFloat : MonoBehaviour
                 LayoutElement le = GetComponent<LayoutElement>();
                 if (le != null)
                 {
-                    // This inner switch only matches the SizeDelta types, so preferred width and
-                    // height are never assigned here.
+                    // This inner switch assigns the preferred width or height.
                     switch (type)
                     {
-                        case Type.SizeDeltaX:
+                        case Type.PreferredWidth:
                             le.preferredWidth = GetValue();
                             break;
-                        case Type.SizeDeltaY:
+                        case Type.PreferredHeight:
                             le.preferredHeight = GetValue();
                             break;
                     }
@@ -112,7 +111,7 @@ public class LocalizationFloat : MonoBehaviour
     }
 
     /// <summary>
-    /// Only SizeDelta types have a default; preferred sizes and scales default to 0.
+    /// Each type defaults to its authored value; 0 when the component is missing.
     /// </summary>
     float GetDefaultValueInternal()
     {
@@ -130,6 +129,25 @@ public class LocalizationFloat : MonoBehaviour
                     break;
 
             }
+        }
+        LayoutElement le = GetComponent<LayoutElement>();
+        switch (type)
+        {
+            case Type.PreferredWidth:
+                defaultValue = le != null ? le.preferredWidth : 0;
+                break;
+            case Type.PreferredHeight:
+                defaultValue = le != null ? le.preferredHeight : 0;
+                break;
+            case Type.ScaleX:
+                defaultValue = transform.localScale.x;
+                break;
+            case Type.ScaleY:
+                defaultValue = transform.localScale.y;
+                break;
+            case Type.ScaleZ:
+                defaultValue = transform.localScale.z;
+                break;
         }
         return defaultValue;
     }
