@@ -53,13 +53,13 @@ public class Logger : MonoBehaviour
     {
         // Unsubscribed in OnDisable, so a disabled or destroyed console gets no more logs or
         // swipes.
-        Application.logMessageReceivedThreaded += LogText;
+        Application.logMessageReceived += LogText;
         Lean.LeanTouch.OnFingerSwipe += OnFingerSwipe;
     }
 
     void OnDisable()
     {
-        Application.logMessageReceivedThreaded -= LogText;
+        Application.logMessageReceived -= LogText;
         Lean.LeanTouch.OnFingerSwipe -= OnFingerSwipe;
     }
 
