@@ -440,6 +440,8 @@ public class LoginController : MonoBehaviour
         // awaited later, just before the island bundles start loading, so both must finish first.
         var reportPerformance= StartCoroutine(InitializeMainUI());
         yield return LoginRequest(form);
+        if (progress[ProgressKeys.Login] != 1)
+            yield break;
         
         //加载 Manifest 文件
         status = LoginStatus.LoadResource;
