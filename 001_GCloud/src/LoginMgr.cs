@@ -159,6 +159,7 @@ public class LoginMgr : MonoBehaviour
         // this object is non-null.
         _loadProgress = new GameLoadingProgress();
 
+        _coroutineRet.SetResult(false, null);
         yield return LoginRequest(form);
         if (!_coroutineRet.result)
         {
@@ -214,7 +215,7 @@ public class LoginMgr : MonoBehaviour
 
     /// <summary>
     /// On success, sets _coroutineRet to true. On failure, this coroutine returns without setting
-    /// it, and the caller relies on the earlier value.
+    /// it, so the caller clears it before.
     /// </summary>
     private IEnumerator LoginRequest(WWWForm form)
     {
