@@ -42,11 +42,15 @@ public class Loom : MonoBehaviour
 
     private static Loom _instance;
 
+    // Time.time as last read on the main thread, so other threads can use it.
+    private static volatile float _mainThreadTime;
+
 
 
     void Awake()
     {
         _instance = this;
+        _mainThreadTime = Time.time;
     }
 
     public static void RunOnMainThread(Action action, float delayTime = 0f)
@@ -56,8 +60,8 @@ public class Loom : MonoBehaviour
             lock (_instance._delayedActionList)
             {
                 // The stored time is absolute: at Time.time 10, a delay of 2 runs at 12. Unity
-                // allows Time.time only on the main thread.
-                _instance._delayedActionList.Add(new DelayedActionItem { time = Time.time + delayTime, action = action });
+                // allows Time.time only on the main thread, so the value cached there is used.
+                _instance._delayedActionList.Add(new DelayedActionItem { time = _mainThreadTime + delayTime, action = action });
             }
         }
         else
@@ -108,6 +112,7 @@ public class Loom : MonoBehaviour
     {
         // Actions are copied out under the lock and run outside it, so callers are not blocked
         // while they run; work queued by an action runs on the next frame.
+        _mainThreadTime = Time.time;
         lock (_actionList)
         {
             _runActionList.Clear();
@@ -117,7 +122,14 @@ public class Loom : MonoBehaviour
 
         for (int i = 0; i < _runActionList.Count; i++)
         {
-            _runActionList[i]();
+            try
+            {
+                _runActionList[i]();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Loom Action Exception:" + e);
+            }
         }
 
         lock (_delayedActionList)
@@ -142,7 +154,14 @@ public class Loom : MonoBehaviour
 
         for (int i = 0; i < _runDelayedActionList.Count; i++)
         {
-            _runDelayedActionList[i].action();
+            try
+            {
+                _runDelayedActionList[i].action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Loom Action Exception:" + e);
+            }
         }
     }
 }
