@@ -22,10 +22,9 @@ public class MainMissionData
         id = JsonUtils.GetString(json, "id");
         type = JsonUtils.GetString(json, "type");
         key = JsonUtils.GetString(json, "condition");
-        // current and target are long but read through GetInt, so values beyond int range are not
-        // kept.
-        current = JsonUtils.GetInt(json, "real");
-        target = JsonUtils.GetInt(json, "target");       
+        // current and target are long and read as long, so values beyond int range are kept.
+        current = JsonUtils.GetLong(json, "real");
+        target = JsonUtils.GetLong(json, "target");       
         jumpType = (JumpType)JsonUtils.GetInt(json, "go");
         reward = new RewardData(JsonUtils.GetJson(json, "reward"), false);
     }
