@@ -109,6 +109,12 @@ public class MainMissionUI : MonoBehaviour
     void OnDisable()
     {
         _changeEffectGO.SetActive(false);
+        _nameText.rectTransform.DOKill();
+        _nameText.DOKill();
+        _nameText.rectTransform.anchoredPosition = Vector2.zero;
+        var nameColor = _nameText.color;
+        nameColor.a = 1f;
+        _nameText.color = nameColor;
     }
 
     private void OnClickButton()
