@@ -73,6 +73,7 @@ public class MainUIMoney : MonoBehaviour
         delta -= delta % 100;
         if (delta == 0)
         {
+            animator.enabled = false;
             money = goalMoney;
         }
         else

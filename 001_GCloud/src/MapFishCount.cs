@@ -102,7 +102,10 @@ public class MapFishCount : MonoBehaviour {
 		delta = (Global.userData.Fish.Value - fishCount) / maxFrameCount;
 
 		if(delta==0)
+		{
+			animator.enabled = false;
 			fishCount = Global.userData.Fish.Value;
+		}
 		else
 			animator.enabled = true;
 	}
