@@ -40,7 +40,7 @@ public class MapCommonSceneCloudController : SpecSceneScriptBase
 			_vecStart [i] = _cloudObjects [i].localPosition;
 
 			// 计算目标偏移距离，子对象的偏移要一起考虑在内
-			Transform childTrans = _cloudObjects [i].transform.GetChild (0);
+			Transform childTrans = _cloudObjects [i].transform.childCount > 0 ? _cloudObjects [i].transform.GetChild (0) : null;
 			if (childTrans != null) 
 			{
 				// The target distance includes the first child's local x, so the slide covers the
