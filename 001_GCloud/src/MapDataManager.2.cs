@@ -70,7 +70,7 @@ public class MapFishCollectData
         // shifted dt 25, collected 2 over FishCollect 0 gives 10 - (25 - 20) = 5 seconds to the
         // next fish.
         RecoverTime = IndicatorTime - (dt - (collectFishCount - FishCollect) * IndicatorTime);
-        FishCount += FishCollect;
+        FishCount += collectFishCount;
         FishCollect = 0;
         // Restamped last, after FishCollect is zeroed, so counting restarts from this moment.
         ResetRequestTime();
