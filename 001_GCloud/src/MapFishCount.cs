@@ -12,6 +12,7 @@ public class MapFishCount : MonoBehaviour {
 	
 	Text text_fishCount;
 	public Text text_fishNumPerDay;
+	Color fishNumPerDayColor;
 	Animator animator;
 
 	/// <summary>
@@ -46,6 +47,7 @@ public class MapFishCount : MonoBehaviour {
 	{
 		text_fishCount = GetComponent<Text>();
 		animator = GetComponent<Animator>();
+		fishNumPerDayColor = text_fishNumPerDay.color;
 		EventCenter.AddListener("MapEnter", OnMapEnter);
 		EventCenter.AddListener(EventNames.FishChanged.ToString(), OnFishCountChanged);
 	}
@@ -129,7 +131,8 @@ public class MapFishCount : MonoBehaviour {
 		tempObj.transform.localScale = Vector3.one;
 
 		Text tempText = tempObj.GetComponent<Text>();
-		var tempColor = tempText.color;
+		var tempColor = fishNumPerDayColor;
+		tempText.color = tempColor;
 
 		Color color = tempColor;
 		color.a = 0;
