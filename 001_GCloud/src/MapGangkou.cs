@@ -215,7 +215,7 @@ public class MapGangkou : MonoBehaviour
 			}
 			else if (shipLevel >= 1)
 			{
-				ChuanLevel[shipLevel - 2].SetActive(false);
+				ChuanLevel[shipLevel - 1].SetActive(false);
 			}
 		}
 		else
