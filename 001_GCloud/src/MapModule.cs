@@ -10,6 +10,7 @@ public class MapModule : CSharpSingleton<MapModule>
     private UIMapMain _uiMapMain;
     private MapWorld _mapWorld;
     private bool _gobackEnabled = true;
+    private bool _isEnteringMap;
 
     public MapModule()
     {
@@ -30,6 +31,8 @@ public class MapModule : CSharpSingleton<MapModule>
 
     public void AddGlobalListeners()
     {
+        // Runs at each login, when a map load of the last session has been stopped.
+        _isEnteringMap = false;
         EventCenter.AddListener(MapInnerEvent.GoBackToMainSceneClick, OnGoBackToMainSceneClick);
         EventCenter.AddListener(MapInnerEvent.GoToMinerIslandClick, OnGoToMinerIslandClick);
         EventCenter.AddListener(MapInnerEvent.GoToMainSceneBuild, OnGoToMainSceneBuild);
@@ -92,10 +95,19 @@ public class MapModule : CSharpSingleton<MapModule>
     
     public void EnterMap(ToMapType toMapType = ToMapType.Normal)
     {
-        // Starts loading only when neither the world nor the UI exists, so repeated calls while
-        // the map is open or still loading do nothing.
-        if (_mapWorld == null && _uiMapMain == null)
-            CoroutineProxy.Start(EnterMapInCoroutine(toMapType));
+        // Starts loading only when no load is running and neither the world nor the UI exists, so
+        // repeated calls while the map is open or still loading do nothing.
+        if (!_isEnteringMap && _mapWorld == null && _uiMapMain == null)
+        {
+            _isEnteringMap = true;
+            CoroutineProxy.Start(EnterMapTrackedInCoroutine(toMapType));
+        }
+    }
+
+    private IEnumerator EnterMapTrackedInCoroutine(ToMapType toMapType)
+    {
+        yield return EnterMapInCoroutine(toMapType);
+        _isEnteringMap = false;
     }
 
     public UIMapMain UiMapMain
