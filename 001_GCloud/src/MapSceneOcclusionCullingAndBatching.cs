@@ -165,11 +165,11 @@ public class MapSceneOcclusionCullingAndBatching : SpecSceneScriptBase
 
 			for (int j = -1; j < 2; j = j + 2) 
 			{
-				offsetPoint.y = j * extent_z;
+				offsetPoint.y = j * extent_y;
 				
 				for (int k = -1; k < 2; k = k + 2) 
 				{
-					offsetPoint.z = k * extent_y;
+					offsetPoint.z = k * extent_z;
 
 					// Fills the shared cache in place; the returned array is overwritten by the
 					// next call.
