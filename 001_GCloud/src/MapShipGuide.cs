@@ -151,6 +151,10 @@ public class MapShipGuide : MonoBehaviour
         if (moveToSea != null)
         {
             CoroutineProxy.Stop(moveToSea);
+            moveToSea = null;
+            // Frees the lock only once the move has taken it.
+            if (moveToSeaLocked)
+                Global.locked = moveToSeaLocked = false;
         }
         mask.Hide(true);
     }
@@ -196,6 +200,7 @@ public class MapShipGuide : MonoBehaviour
     }
 
     Coroutine moveToSea;
+    bool moveToSeaLocked;
     float delayForShowGuide = 0;
 
     void MapGuide()
@@ -209,10 +214,11 @@ public class MapShipGuide : MonoBehaviour
         // started it has finished.
         yield return 0;
         // Global.locked stays set while the camera moves and is cleared on both exits.
-        Global.locked = true;
+        Global.locked = moveToSeaLocked = true;
         if (!CanGuide)
         {
-            Global.locked = false;
+            Global.locked = moveToSeaLocked = false;
+            moveToSea = null;
             yield break;
         }
         // Stops the player from moving the map. It is never switched back on in this class.
@@ -223,7 +229,8 @@ public class MapShipGuide : MonoBehaviour
             yield return 0;
         }
         yield return mMap.MoveToIsLandSlowly(1, 1.0f);
-        Global.locked = false;
+        Global.locked = moveToSeaLocked = false;
+        moveToSea = null;
         // The next step is started before the welcome text is shown. MapSeaAreaGuide then sets
         // WelComeText once the sea area is found.
         CurrentMapShipGuideStatus = MapShipGuideStatus.SeaArea;
