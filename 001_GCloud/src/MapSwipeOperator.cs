@@ -218,17 +218,17 @@ public class MapSwipeOperator : MonoBehaviour
 				{
 					// Release speed picks the jump: 100 or more moves three islands, 70 two, 10
 					// one; downward motion moves to higher ids.
-					SlideToIsLand(CurrentIslandId + ((!(_currentSwipeSpeed < 0f)) ? (-3) : 3));
+					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-3) : 3));
 					_currentSwipeSpeed = 0f;
 				}
 				else if (num2 >= 70f)
 				{
-					SlideToIsLand(CurrentIslandId + ((!(_currentSwipeSpeed < 0f)) ? (-2) : 2));
+					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-2) : 2));
 					_currentSwipeSpeed = 0f;
 				}
 				else if (num2 >= 10f)
 				{
-					SlideToIsLand(CurrentIslandId + ((!(_currentSwipeSpeed < 0f)) ? (-1) : 1));
+					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-1) : 1));
 					_currentSwipeSpeed = 0f;
 				}
 			}
@@ -290,17 +290,17 @@ public class MapSwipeOperator : MonoBehaviour
 				}
 				else if (num3 >= 100f)
 				{
-					SlideToIsLand(CurrentIslandId + ((!(_currentSwipeSpeed < 0f)) ? (-3) : 3));
+					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-3) : 3));
 					_currentSwipeSpeed = 0f;
 				}
 				else if (num3 >= 70f)
 				{
-					SlideToIsLand(CurrentIslandId + ((!(_currentSwipeSpeed < 0f)) ? (-2) : 2));
+					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-2) : 2));
 					_currentSwipeSpeed = 0f;
 				}
 				else if (num3 >= 10f)
 				{
-					SlideToIsLand(CurrentIslandId + ((!(_currentSwipeSpeed < 0f)) ? (-1) : 1));
+					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-1) : 1));
 					_currentSwipeSpeed = 0f;
 				}
 			}
