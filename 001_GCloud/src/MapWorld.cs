@@ -1164,6 +1164,7 @@ public class MapWorld : MonoBehaviour
         {
             // 错误码的统计 和 提示
             var requestRet = JsonUtils.GetRequestRet(upgradeRequestRet);
+            _fishFlyEnable = true;
             string errShow = string.Empty;
 
             switch (requestRet)
