@@ -398,10 +398,16 @@ public class MessageController : MonoBehaviour
       UIMessage.model.SystemRewardCount--;
       EventCenter.Invoke( "UpdateNoticeNum", null );
       EventCenter.Invoke( "DailyTaskRecord", Utils.Hash( "id", "friendComing", "record", 1 ) );
+      if (callback != null)
+        callback( true );
       SetRedPoint();
     }
     else
+    {
       NetUtils.BadNetwork();
+      if (callback != null)
+        callback( false );
+    }
   }
 
   void ReadMail()
