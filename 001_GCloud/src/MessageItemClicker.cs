@@ -143,8 +143,7 @@ public class MessageItemClicker : MonoBehaviour
     {
         _isShowingSubMsg = false;
 
-        // The lock is released only in OnComplete; if the tween is killed before it finishes, the
-        // lock stays set.
+        // The lock is released when the tween ends, whether it completes or is killed early.
         Global.locked = true;
         //DropDown消失时，消息整体向外上侧移出
         Vector3 pos = _dropDownGO.GetComponent<RectTransform>().anchoredPosition3D;
@@ -168,6 +167,9 @@ public class MessageItemClicker : MonoBehaviour
                 // One final size update after the drop-down is deactivated, since the last
                 // OnUpdate still saw it active.
                 EventCenter.Invoke("UpdateUIMessageSize", transform);
+                Global.locked = false;
+            }).
+            OnKill(() =>{
                 Global.locked = false;
             });
     }

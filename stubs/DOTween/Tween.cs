@@ -29,7 +29,7 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal bool isPlaying = true, isComplete, isActive = true, started;
         internal Sequence sequence;
-        internal TweenCallback onStart, onUpdate, onComplete;
+        internal TweenCallback onStart, onUpdate, onComplete, onKill;
 
         internal abstract void Startup();
         internal abstract void Apply(float loopTime);
@@ -92,6 +92,7 @@ namespace DG.Tweening
             isActive = false;
             isPlaying = false;
             DOTween.active.Remove(this);
+            if (onKill != null) onKill();
             Sequence s = this as Sequence;
             if (s != null) foreach (Sequence.Part p in s.parts) p.tween.DoKill(false);
         }
