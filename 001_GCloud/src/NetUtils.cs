@@ -75,11 +75,11 @@ public class NetUtils
     /// <param name="gameUrl">URL.</param>
     public static string GetFunctionName(string gameUrl)
     {
-        string[] arr = gameUrl.Split('/');
+        string[] arr = gameUrl.TrimStart('/').Split('/');
         if (arr.Length >= 2)
         {
-            // A leading "/" makes the first part empty, so "/UserCgi/GetServerInfo" gives
-            // "_UserCgi"; only the first two parts are joined.
+            // A leading "/" is dropped before splitting, so "/UserCgi/GetServerInfo" gives
+            // "UserCgi_GetServerInfo"; only the first two parts are joined.
             return arr[0] + "_" + arr[1];
         }
         else
