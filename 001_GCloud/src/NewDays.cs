@@ -113,7 +113,7 @@ public class NewDays : MonoBehaviour
 	private static void OnNewDays(object obj)
 	{
 		NewDays.days++;
-		// days is multiplied in cumulatively, so the second event adds 2 days and not 1.
-		NewDays.timeStampRefresh += (long)(86400 * NewDays.days);
+		// Each event moves the reset time forward by exactly one day.
+		NewDays.timeStampRefresh += 86400L;
 	}
 }
