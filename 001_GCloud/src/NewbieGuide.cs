@@ -37,6 +37,7 @@ public class NewbieGuide : MonoBehaviour
     public RectTransform maskNormalTop; // 盖子后的遮罩顶层
 
     public Coroutine guideCoroutine;
+    private Coroutine revengeClickCoroutine;
 
     private bool wheelRotating;
     private bool buildActive;
@@ -863,7 +864,7 @@ public class NewbieGuide : MonoBehaviour
 
         // The tab and revenge-button prompts run in parallel and are stopped once the attack
         // leaves Ready.
-        var cor = StartCoroutine(GuideRevengeClick());
+        var cor = revengeClickCoroutine = StartCoroutine(GuideRevengeClick());
 
         while (attackStatus == AttackStatus.Ready)
         {
@@ -1144,6 +1145,10 @@ public class NewbieGuide : MonoBehaviour
             case GuideEvent.SkipGuide:
                 if (guideCoroutine != null) {
                     StopCoroutine(guideCoroutine);
+                    if (revengeClickCoroutine != null) {
+                        StopCoroutine(revengeClickCoroutine);
+                        revengeClickCoroutine = null;
+                    }
                     locked = false;
                     clickAndSwipeEnabled = true;
                     wheelButtonEnabled = true;
@@ -1153,7 +1158,7 @@ public class NewbieGuide : MonoBehaviour
                     swipe.Hide();
                     // Restarts the stage loop from the current server stage instead of finishing
                     // the interrupted step.
-                    StartCoroutine(Guide());
+                    guideCoroutine = StartCoroutine(Guide());
                 }
                 break;
         }
