@@ -70,9 +70,9 @@ public class NickAndIconsUtil : MonoBehaviour, IPointerClickHandler
     void SetNick()
     {
         _nick.text = _info.Nick;
-        // Text exactly as wide as the limit may be cut off, so it is re-fitted. Coroutines cannot
+        // Text not exactly as wide as the limit is re-fitted. Coroutines cannot
         // start on an inactive object, and OnEnable covers that case.
-        if (_nick.preferredWidth == _width && gameObject.activeInHierarchy)
+        if (_nick.preferredWidth != _width && gameObject.activeInHierarchy)
         {
             StartCoroutine(ResetWidth());
         }
@@ -160,6 +160,7 @@ public class NickAndIconsUtil : MonoBehaviour, IPointerClickHandler
 
             _sexIcon.sprite = Global.assets.nickAssets.GetSexIcon(_info.Sex);
             _sexIcon.SetNativeSize();
+            _sexIcon.gameObject.SetActive(true);
         }
     }
 
@@ -195,6 +196,7 @@ public class NickAndIconsUtil : MonoBehaviour, IPointerClickHandler
             rt.anchoredPosition = _vipIcon && _vipIcon.gameObject.activeSelf ? new Vector2(_vipIcon.GetComponent<Image>().preferredWidth - 16, 0) : Vector2.zero;
             _privilegeIcon.sprite = Global.assets.nickAssets.GetPrivilegeIcon(_info.Privilege);
             _privilegeIcon.SetNativeSize();
+            _privilegeIcon.gameObject.SetActive(true);
         }
     }
 
@@ -246,9 +248,9 @@ public class NickAndIconsUtil : MonoBehaviour, IPointerClickHandler
                 if (index <= 0)
                     break;
                 var si = new StringInfo(nick_t.text);
-                // The space index comes from UTF-16 units but is used as a text-element count, so
-                // the two only match when no element spans several units.
-                nick_t.text = si.SubstringByTextElements(0, index);
+                // The space index comes from UTF-16 units, so it is converted to a text-element
+                // count before cutting.
+                nick_t.text = si.SubstringByTextElements(0, new StringInfo(nick_t.text.Substring(0, index)).LengthInTextElements);
 
                 //2 如果宽度满足了，跳转循环
                 yield return null;
