@@ -62,7 +62,7 @@ public class NoviceMainTaskGuide : GuideBase
 
         GuideServerNew.StepNoviceMainTaskChanged(20, 0);
         Global.camera.locked = false;
-        GuideMgr.Instance.WheelButtonEnabled = false;
+        GuideMgr.Instance.WheelButtonEnabled = true;
         GuideMgr.Instance.ReportGuide(GuideID.NoviceMainTask);
         // Finishing this guide starts the room chat guide straight away.
         GuideMgr.Instance.ActiveGuide(GuideID.RoomChat);
