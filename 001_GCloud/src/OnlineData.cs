@@ -114,7 +114,7 @@ public class OnlineData
     {
         // Indexes Data directly, so SetReward must not be called with an index beyond the parsed
         // list.
-        get { return (s_onlineData == null || s_onlineData._rewardIndex < 0) ? null : Data[s_onlineData._rewardIndex]; }
+        get { return (s_onlineData == null || s_onlineData._rewardIndex < 0 || Data == null) ? null : Data[s_onlineData._rewardIndex]; }
     }
 
     public static bool isDataBack
