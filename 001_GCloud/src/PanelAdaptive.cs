@@ -17,7 +17,8 @@ public class PanelAdaptive : MonoBehaviour
         var resolution = ScreenAdaptive.GetResolution();
         float ResByVert = resolution.y / resolution.x;
 
-        // Aspect ratios of 1.5 or less keep the authored height, and targetHeight stays 0.
+        // Aspect ratios of 1.5 or less keep the authored height as targetHeight.
+        targetHeight = InitHeight;
         if (ResByVert <= 1.5f)
             return; //don't adaptive
 
