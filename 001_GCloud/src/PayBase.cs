@@ -72,8 +72,7 @@ public abstract class PayBase
         HTTPOperation op = null;
         int retryTime = 0;
         // Replies that are empty or have no "ret" are retried up to 5 times, 1 s apart. After the
-        // fifth failure the coroutine ends without reporting success or failure and without
-        // cleaning up.
+        // fifth failure the order is cleaned up and reported as failed.
         while (retryTime < 5)
         {
             op = HTTP.Submit(deliveryURL, GetDeliveryForm());
@@ -91,6 +90,8 @@ public abstract class PayBase
         }
         if (retryTime >= 5)
         {
+            Clean();
+            PayController.OnPayFail(false);
             yield break;
         }
         // Only OK counts as delivered: this version has no code for "already certified".
