@@ -337,10 +337,10 @@ public partial class Pet
         }
 
         // 加载特效
-        foreach (var id in datas.Keys)
+        foreach (var id in new List<int>(datas.Keys))
         {
             // Effects are only loaded for pets at level 10 or above.
-            if (datas[id].level >= 10)
+            if (datas.ContainsKey(id) && datas[id].level >= 10)
             {
                 GetEffect(id);
                 yield return null;
