@@ -409,11 +409,12 @@ public class Popup : MonoBehaviour
 		if(hideMainUI)
 			--mainUIHideTimes;
 
-		gameObject.SetActive(false);
+		if(!mVisibible)
+			gameObject.SetActive(false);
 
 		// Cached rather than destroyed at once, so a quick Show can reuse it. PreventDestroy keeps
 		// it alive for good.
-		if(autoDestory)
+		if(autoDestory && !mVisibible)
 			destroyer.Add(this);
 	}
 
