@@ -40,11 +40,10 @@ public class RecallActivityReward : MonoBehaviour
 	
 	private void Init(RecallStageReward data)
 	{
-		// An empty list returns early, but a list with one item fails below because two slots are
-		// always filled.
+		// An empty list returns early; otherwise up to two slots are filled from the list.
 		if(data.objects.Count <= 0)return;
 		
-		for(var i = 0; i< 2;i++)
+		for(var i = 0; i< 2 && i < data.objects.Count;i++)
 		{
 			icons[i].sprite = Global.userData.GetUserPropertyData(((RecallRewardItem)data.objects[i]).type).IconSprite;
 			SetImageSize(icons[i]);
