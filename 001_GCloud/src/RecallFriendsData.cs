@@ -332,24 +332,24 @@ public class RecallFriendsData
                     if (js_step != null)
                     {
                         data.recallStageRewards[0].canReward = JsonUtils.GetInt(js_step, "step1", 0);
-						// Unlike the check above, these calls assume SetRewardStatus is not null.
-						SetRewardStatus(0,data.recallStageRewards[0].canReward);
+						// As above, these calls are skipped when SetRewardStatus is null.
+						if(SetRewardStatus != null) SetRewardStatus(0,data.recallStageRewards[0].canReward);
 
                         data.recallStageRewards[1].canReward = JsonUtils.GetInt(js_step, "step2", 0);
-						SetRewardStatus(1,data.recallStageRewards[1].canReward);
+						if(SetRewardStatus != null) SetRewardStatus(1,data.recallStageRewards[1].canReward);
                         data.recallStageRewards[2].canReward = JsonUtils.GetInt(js_step, "step3", 0);
-						SetRewardStatus(2,data.recallStageRewards[2].canReward);
+						if(SetRewardStatus != null) SetRewardStatus(2,data.recallStageRewards[2].canReward);
                         SetRecallStatus(data.clickedRecallBtn);
                     }
                     else // 这一轮全部领完了
                     {
                         data.recallStageRewards[0].canReward = (int) RecallGiftBoxStatus.CannotGet;
-                        SetRewardStatus(0,0);
+                        if(SetRewardStatus != null) SetRewardStatus(0,0);
 
                         data.recallStageRewards[1].canReward = (int) RecallGiftBoxStatus.CannotGet;
-                        SetRewardStatus(1,0);
+                        if(SetRewardStatus != null) SetRewardStatus(1,0);
                         data.recallStageRewards[2].canReward = (int) RecallGiftBoxStatus.CannotGet;
-                        SetRewardStatus(2,0);
+                        if(SetRewardStatus != null) SetRewardStatus(2,0);
                         SetRecallStatus(data.clickedRecallBtn);
                     }
                     //更新轮次显示
