@@ -30,9 +30,10 @@ public class RewardItem_Light : RewardItem
     public override IEnumerator BeforeHide()
     {
         _animator.SetTrigger("xiaoshi");
+        yield return null;
 
-        // Waits until the current state on layer 0 reaches its end before hiding goes on.
-        while (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1)
+        // Waits for the transition on layer 0, then until the current state reaches its end before hiding goes on.
+        while (_animator.IsInTransition(0) || _animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1)
         {
             yield return null;
         }

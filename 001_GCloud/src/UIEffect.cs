@@ -77,9 +77,9 @@ public class UIEffect : MonoBehaviour
 	public IEnumerator HideAnimation()
 	{
 		this.animator.SetTrigger("xiaoshi");
-		// Assumes the trigger has already switched layer 0 to the hide state; otherwise
-		// normalizedTime of the old state decides.
-		while (this.animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+		yield return null;
+		// Waits for the transition on layer 0, then until the hide state reaches its end.
+		while (this.animator.IsInTransition(0) || this.animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
 		{
 			yield return null;
 		}

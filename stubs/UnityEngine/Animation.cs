@@ -86,6 +86,8 @@ namespace UnityEngine
         public void Update(float deltaTime) { m_time += deltaTime * speed; }
         public void Rebind() { m_state = 0; m_time = 0; m_params.Clear(); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_hash = m_state, m_time = m_time, m_length = StateLength }; }
+        // No state runs a transition here: Play and CrossFade switch at once
+        public bool IsInTransition(int layerIndex) { return false; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
