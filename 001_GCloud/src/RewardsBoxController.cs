@@ -188,7 +188,7 @@ public class RewardsBoxController : MonoBehaviour {
     int GetPieceKinds(Hashtable hs_pieces)
     {
         int num = 0;
-        for (int i = 1; i <= 9; i++)
+        for (int i = 0; i < 9; i++)
         {
             if (hs_pieces.Contains(i))
                 num++;
