@@ -19,8 +19,8 @@ public class RewardsBoxSpineController : MonoBehaviour
 	private string spineNameCurrent = string.Empty;
 
 	/// <summary>
-	/// Every load request from all instances; only Unload releases them, so cached itemList entries
-	/// must not be used after it.
+	/// Every load request from all instances; only Unload releases them, and it empties itemList
+	/// with them.
 	/// </summary>
 	private static List<GameAssetRequest> requests = new List<GameAssetRequest>();
 
@@ -175,6 +175,7 @@ public class RewardsBoxSpineController : MonoBehaviour
 			current.Unload();
 		}
 		RewardsBoxSpineController.requests.Clear();
+		RewardsBoxSpineController.itemList.Clear();
 	}
 
 	public class SpineItem
