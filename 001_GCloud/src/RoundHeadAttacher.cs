@@ -53,6 +53,7 @@ public class RoundHeadAttacher : MonoBehaviour
     public void SetHead(int headId, string url)
     {
         // Positive ids use built-in heads; otherwise the image is downloaded from url.
+        HeadImageDownload.UnRegisterLoadedCallback(this.url, OnHeadLoaded);
         if (headId > 0)
         {
             Attach(Global.GetHead(headId), false);
