@@ -74,6 +74,7 @@ public class SevenDaysStarData
 
         int canGetRewardNum = 0;
 	    int getRewardNum = 0;
+        List<int> unlockedBoxes = new List<int>();
         for (int k = 0; k < arr.Length; k++)
         {
             JsonData obj = arr[k];
@@ -85,7 +86,7 @@ public class SevenDaysStarData
 		    if (Global.userData.stars >= data.star && data.status==0)
 		    {
 		    	data.status = 1;
-			    EventCenter.Invoke("StarUpGetBoxReward",(k+1));
+			    unlockedBoxes.Add(k + 1);
 		    }
 
             if (data.status == 1)
@@ -100,10 +101,8 @@ public class SevenDaysStarData
             JsonData rewardJson = JsonUtils.GetJson(obj, "reward");
             data.rewards = new Dictionary<string, long>();
             data.rewardJson = rewardJson;
-            // A box with no reward object ends parsing: it and every later box are left out, and
-            // the reward count is not updated.
-            if (rewardJson == null)
-                return;
+            // A box with no reward object keeps an empty reward list.
+            if (rewardJson != null)
             foreach (string key in rewardJson.Keys)
             {
                 data.rewards[key] = JsonUtils.GetLong(rewardJson, key, 0);
@@ -112,6 +111,10 @@ public class SevenDaysStarData
         }
         _canGetRewardNum = canGetRewardNum;
         SetIsShow(getRewardNum);
+        foreach (int boxNum in unlockedBoxes)
+        {
+            EventCenter.Invoke("StarUpGetBoxReward", boxNum);
+        }
     }
 
     private void SetIsShow(int getNum)
