@@ -42,7 +42,7 @@ enum ClickTarget
 		// Open panels close once the map rotation drifts more than a twentieth of island 0's
 		// rotation away from the current island.
 		maxShowUIWuCha = mMap.mMapModel.GetRotation4IslandNO (0) / 20f;
-		if( mCurrentFishUI == null && !MapManager.Instance.map.IsOverViewIsland()){
+		if( mCurrentFishUI == null ){
 			yield return InitFishiUI ();
 		}
 
@@ -186,6 +186,7 @@ enum ClickTarget
 		}else if(clicktarget == ClickTarget.Root){
 			mShipLevelUp.Status(false);
 			MapManager.Instance.mapModel.canMove = true ;
+			ClickUIFinish = true;
 			// Tapping the same island again toggles its description off.
 			MapManager.Instance.uiMap.ViewIsland = !MapManager.Instance.uiMap.ViewIsland;
 			//显示岛屿的说明
