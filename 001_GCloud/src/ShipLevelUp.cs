@@ -186,6 +186,7 @@ public class ShipLevelUp : MonoBehaviour
     {
         if (isBuying)
         {
+            isBuying = false;
             Status(false);
 
             MapManager.Instance.mapModel.canMove = true;
