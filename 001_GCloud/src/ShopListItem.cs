@@ -65,7 +65,7 @@ public class ShopListItem
 		case ShopType.Package:
 			// Defaults to "fish_heart" when "package" is missing.
 			subItem = JsonUtils.GetString(json, "package", "fish_heart");
-			if (list != null)
+			if (list != null && list.GetJsonType() != LitJson.JsonType.Array)
 			{
 				buyItems = new Dictionary<string, int>();
 				foreach (string key in list.Keys)
