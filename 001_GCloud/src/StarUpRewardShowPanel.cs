@@ -29,6 +29,7 @@ public class StarUpRewardShowPanel : MonoBehaviour {
 	}
 
 	void Awake(){
+		_isRewardShow = reward.activeSelf;
 		IsRewardShow = false;
 	}
 
