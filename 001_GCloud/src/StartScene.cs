@@ -18,7 +18,7 @@ public class StartScene : MonoBehaviour
 
         Vector2 res = ScreenAdaptive.GetResolution();
         // Screens taller than 1.775 (about 16:9 portrait) match width; others match height.
-        canvasScaler.matchWidthOrHeight = res.y / res.x > 1.775f ? 1 : 0;
+        canvasScaler.matchWidthOrHeight = res.y / res.x > 1.775f ? 0 : 1;
 
         GameCrashHelper.Instance.GameStart();
         TssGameHelper.GameStart();
