@@ -774,6 +774,7 @@ public class StealController : MonoBehaviour
         {
             // The non-king effect is instantiated each raid and stays hidden until the sound
             // plays. Deactivate destroys it.
+            if (notCashkingEffect != null) Destroy(notCashkingEffect);
             notCashkingEffect = Instantiate(assets.notCashKingEffect);
             notCashkingEffect.gameObject.SetActive(false);
             yield return new WaitForSeconds(delay - (Time.time + Time.deltaTime - offset));
