@@ -251,7 +251,12 @@ public class TaskCenterContentRecall : MonoBehaviour {
         // 刷新虚拟列表item
         SetContent();
         // 设置SelectAllToggle为on
-        _selectAllToggle.isOn = true;
+        _selectFriendIndexSet.Clear();
+        if (_selectAllToggle.isOn) {
+            SetSelectAllStatus(true);
+        } else {
+            _selectAllToggle.isOn = true;
+        }
     }
 
     /// <summary>
