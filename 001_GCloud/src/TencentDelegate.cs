@@ -225,11 +225,12 @@ public partial class TencentDelegate : MonoBehaviour
     {
         CurLoginStatus = TencentLoginStatus.Failed;
         _loginStartTime = 0f;
-        if (_loginFailCallback != null)
-            _loginFailCallback.Invoke(isCancel);
-
+        UnityAction<bool> onFail = _loginFailCallback;
         _loginFailCallback = null;
         _loginSuccessCallback = null;
+
+        if (onFail != null)
+            onFail.Invoke(isCancel);
     }
 
     private void HandleLoginSuccess(Msdk.LoginRet loginRet, Msdk.PersonInfo person)
