@@ -294,9 +294,13 @@ public class TencentFriendHelper : FriendBase
 			System.IO.File.WriteAllBytes(saveFilePath, textAsset.bytes);
 		}
 		// This routes through the controller. OnShareCallBack runs once from the inner share and
-		// again from this wrapper. The first run clears _onShareResoult, so the outer report is
-		// still sent but the callback is not invoked a second time.
-		FriendsController.GetInstance().ShareFriend(mShareType, OnShareOutPanelCallBack);
+		// again from this wrapper. The wrapper restores the caller's callback, so the outer report
+		// is still sent and the caller is answered once.
+		FriendsController.GetInstance().ShareFriend(mShareType, delegate(FriendShareResult result)
+		{
+			_onShareResoult = onShareResoult;
+			OnShareOutPanelCallBack(result);
+		});
 	}
 
 	private void OnShareOutPanelCallBack(FriendShareResult result)
@@ -314,9 +318,10 @@ public class TencentFriendHelper : FriendBase
 		{
 			FriendShareResult friendShareResult = new FriendShareResult();
 			friendShareResult.IsSucc = IsSucc;
-			_onShareResoult(friendShareResult);
-			// The callback is cleared after use, so each request answers its caller at most once.
+			var callback = _onShareResoult;
+			// The callback is cleared before use, so each request answers its caller at most once.
 			_onShareResoult = null;
+			callback(friendShareResult);
 		}
 	}
 
