@@ -28,7 +28,8 @@ public class TextParser{
 				{
 					// Keeps text before the first "//"; a value that starts with "//" keeps the
 					// part after it instead.
-					value = value.Split(new string[]{"//"}, StringSplitOptions.RemoveEmptyEntries)[0].Trim();
+					string[] parts = value.Split(new string[]{"//"}, StringSplitOptions.RemoveEmptyEntries);
+					value = parts.Length > 0 ? parts[0].Trim() : string.Empty;
 				}
 				// A literal backslash-n in the file becomes a real line break.
 				value = value.Replace(newlineString, Environment.NewLine);
