@@ -487,7 +487,7 @@ public class UserProperty
         }
 
         // After a diamond animation the pay record is shown.
-        if (GainEffectModel.Instance.effectStatus == GainEffect.diamond)
+        if (GainEffectModel.Instance != null && GainEffectModel.Instance.effectStatus == GainEffect.diamond)
         {
             EventCenter.Invoke("ShowPayRecord", null);
         }
