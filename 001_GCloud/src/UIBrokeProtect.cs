@@ -70,7 +70,11 @@ public class UIBrokeProtect : MonoBehaviour
         }
         else
         {
-            CoroutineProxy.Start(Wait4Show());
+            if (_showCoroutine != null)
+            {
+                CoroutineProxy.Stop(_showCoroutine);
+            }
+            _showCoroutine = CoroutineProxy.Start(Wait4Show());
         }
     }
 
@@ -164,7 +168,9 @@ public class UIBrokeProtect : MonoBehaviour
 
             if (showResultImmediately)
             {
-                MonoSingleton<RewardMgr>.Instance.GetDisplayParamsForTotalValue(json).MultipleWithBox(string.Empty, "box3").Display();
+                MonoSingleton<RewardMgr>.Instance.GetDisplayParamsForTotalValue(json).MultipleWithBox(string.Empty, "box3").SetCompleteCallback(delegate () {
+                    Global.buildButtonVisible = true;
+                }).Display();
             }
             result = json;
         });
