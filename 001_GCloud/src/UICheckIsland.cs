@@ -282,7 +282,7 @@ public class UICheckIsland : MonoBehaviour
         // Share entry hiding overrides the requested state.
         if (Global.IsHideShareEntry)
             isShow = false;
-        CameraBtn.gameObject.SetActive(false);
+        CameraBtn.gameObject.SetActive(isShow);
     }
 
     void OnCameraBtn()
