@@ -27,13 +27,14 @@ public class UIDailyBonusItem : MonoBehaviour {
 
 	private int index;
 	private string content;
+	private bool masked;
 
 	private void OnDisable () {
 		// SetImgsStatus scales the colours by 0.7 to dim a collected day. When the item is
 		// disabled for pooling, they are scaled back up by 1/0.7 so a reused item starts undimmed.
-		bool isRewarded = index < UIDailyBonus.model.dayIndex || (index == UIDailyBonus.model.dayIndex && !UIDailyBonus.model.canReward);
-		if (isRewarded) {
+		if (masked) {
 			Mask (1/0.7f);
+			masked = false;
 		}
 	}
 
@@ -60,8 +61,9 @@ public class UIDailyBonusItem : MonoBehaviour {
 		}
 		bool isRewarded = index < UIDailyBonus.model.dayIndex || (index == UIDailyBonus.model.dayIndex && !UIDailyBonus.model.canReward);
 		seal.SetActive (isRewarded);
-		if (isRewarded) {
+		if (isRewarded && !masked) {
 			Mask (0.7f);
+			masked = true;
 		}
 		content = string.Empty;
 		icon.transform.localScale = Vector3.one;
