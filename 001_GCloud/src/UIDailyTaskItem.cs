@@ -388,12 +388,11 @@ public class UIDailyTaskItem : MonoBehaviour
         // settle on their own.
         if (Global.camera.status == CameraStatus.Play || Global.camera.status == CameraStatus.ToPlay)
             yield return Global.camera.Play(CameraStatus.Island);
-        // Waits for the camera to reach or head to the island; it loops forever if the camera
-        // never enters either state.
-        while (Global.camera.status != CameraStatus.ToIsland && Global.camera.status != CameraStatus.Island)
+        // Waits for the camera to reach the island; it loops forever if the camera never
+        // arrives there.
+        while (Global.camera.status != CameraStatus.Island)
             yield return 0;
-        // The loop also exits on ToIsland, so the upgrade window opens only once the camera has
-        // fully arrived.
+        // The upgrade window opens only once the camera has fully arrived.
         if (Global.camera.status == CameraStatus.Island)
             UIIslandUpgrade.Show();
     }
