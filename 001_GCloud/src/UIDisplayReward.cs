@@ -194,6 +194,7 @@ public class UIDisplayReward : UIWin {
 	IEnumerator HandleRenewClick() {
 		yield return HideRewards();
 
+		OnDisplayComplete();
 		_fadeMask.FadeOut();
 		Close();
 		VIPMgr.ShowPrivilege();
@@ -426,6 +427,10 @@ public class UIDisplayReward : UIWin {
     }
 
 	IEnumerator HideRewards() {
+		if (_displayStrategy == null) {
+			ShowUIContent(false);
+			yield break;
+		}
 		yield return _displayStrategy.HideRewards(_rewardItemList, () => {
 			ShowUIContent(false);
 		});
