@@ -83,7 +83,7 @@ public class UIDungeonRules : MonoBehaviour {
     IEnumerator Show()
     {
         int order = 0;
-        List<int> haveTimeCountList = new List<int>();
+        List<string> haveTimeCountList = new List<string>();
         haveTimeCountObj = new List<GameObject>();
         #region 规则
         GameObject obj = detailTittlePool.Retrive();
@@ -101,7 +101,7 @@ public class UIDungeonRules : MonoBehaviour {
             if(Language.GetText(string.Format("UI.Dungeon.Rules.tip{0}", order)).Contains("{4}"))
             {
                 haveTimeCountObj.Add(obj);
-                haveTimeCountList.Add(order);
+                haveTimeCountList.Add("UI.Dungeon.Rules.tip" + order.ToString());
             }
             obj.transform.SetParent(list.transform);
             obj.transform.localScale = Vector3.one;
@@ -134,7 +134,7 @@ public class UIDungeonRules : MonoBehaviour {
             if (Language.GetText(string.Format("UI.Dungeon.Rules.rewardtip{0}", order)).Contains("{4}"))
             {
                 haveTimeCountObj.Add(obj);
-                haveTimeCountList.Add(order);
+                haveTimeCountList.Add("UI.Dungeon.Rules.rewardtip" + order.ToString());
             }
             if (order != 0)
             {
@@ -166,10 +166,10 @@ public class UIDungeonRules : MonoBehaviour {
         {
             for (int index = 0; index < haveTimeCountList.Count; index++)
             {
-                int i = haveTimeCountList[index];
-                // The refresh always reads tipN keys and passes expireTime in raw seconds, unlike
-                // the first fill, which used hours.
-                haveTimeCountObj[index].transform.GetChild(1).GetComponentInChildren<Text>().text = string.Format(Language.GetText("UI.Dungeon.Rules.tip" + i.ToString()), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay, DungeonData.dataBase.expireTime, DungeonSceneManager.mInstance.timeRemain);
+                string key = haveTimeCountList[index];
+                // The refresh reads the same key and passes expireTime in hours, like the first
+                // fill.
+                haveTimeCountObj[index].transform.GetChild(1).GetComponentInChildren<Text>().text = string.Format(Language.GetText(key), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay, DungeonData.dataBase.expireTime / 3600f, DungeonSceneManager.mInstance.timeRemain);
             }
             yield return new WaitForSeconds(1);
         }
