@@ -79,8 +79,8 @@ public class UIFindNewIsland : MonoBehaviour
 	private void Awake()
 	{
 		animator = GetComponent<Animator>();
-		// Kept hidden until ShowBtnToggle runs; while it is inactive, OnConfirm neither shares nor
-		// calls onConfirm.
+		// Kept hidden until ShowBtnToggle runs; while it is inactive, OnConfirm skips sharing and
+		// calls onConfirm directly.
 		shareToggle.gameObject.SetActive(false);
 	}
 
@@ -155,6 +155,10 @@ public class UIFindNewIsland : MonoBehaviour
 			{
 				Confirm();
 			}
+		}
+		else
+		{
+			Confirm();
 		}
 		FriendsController.GetInstance().SetShareDefault(TencentShareType.FindIsland, shareToggle.isOn);
 	}
