@@ -446,6 +446,11 @@ public class UIFriendsInviteList : MonoBehaviour
         if (toIds.Count > 0)
         {
             totalInviteNum = 0;
+#if UNITY_EDITOR
+            EditorInvite(toIds);
+#else
+            FacebookInvite(toIds);
+#endif
 		}
 	}
 
@@ -548,6 +553,7 @@ public class UIFriendsInviteList : MonoBehaviour
 		HTTP.Submit("userinvite/send", form, (data) => {
 			if (data == null) {
 				Debug.Log ("[UIFriends] userinvite Get json Data is Null");
+				Global.loadingActive = false;
 				return;
 			}
 			// rewardTag is true only when the server sends 1; a missing field counts as 0.
