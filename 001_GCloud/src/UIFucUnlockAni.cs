@@ -99,8 +99,11 @@ public class UIFucUnlockAni : MonoBehaviour
         if (param != null)
         {
             s_instance._data = MonoSingleton<FucUnlockMgr>.Instance.GetUnlockDataById(param);
-            // An explicitly requested feature always flies to its own activity button.
-            s_instance._data.position = ActivityType.ExtList;
+            // An explicitly requested feature flies to its own activity button, unless it has none (HideList).
+            if (s_instance._data.position != ActivityType.HideList)
+            {
+                s_instance._data.position = ActivityType.ExtList;
+            }
         }
         s_instance.PlayAudio("ShowFucUnlockAni.mp3");
 
