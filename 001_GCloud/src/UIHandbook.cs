@@ -159,6 +159,8 @@ public class UIHandbook : UIWin
         {
             Close(null);
             Global.camera.cloud.Hide();
+            Global.locked = false;
+            yield break;
         }
         _unlockWord.gameObject.SetActive(false);
         _role.gameObject.SetActive(false);
