@@ -134,9 +134,9 @@ public class UIHandbookScroll: UIWin {
         yield return new WaitForSeconds(hideAnimDuration);
         anim.enabled = false;
         container.SetActive(false);
-        // Close(null) is the base close that actually removes the window; the override below only
+        // base.Close(null) is the close that actually removes the window; the override below only
         // starts this animation.
-        Close(null);
+        base.Close(null);
         Global.locked = false;
     }
 
