@@ -154,7 +154,7 @@ public class UIMapAerialViewCoverCloud : MonoBehaviour
             if (cloud1 != null && cloud2 != null &&
             _dicAlphaCache.ContainsKey(cloud1.GetInstanceID()) && _dicAlphaCache.ContainsKey(cloud2.GetInstanceID()))
             {
-                return (int)Mathf.Sign(_dicAlphaCache[cloud1.GetInstanceID()] - _dicAlphaCache[cloud2.GetInstanceID()]);
+                return _dicAlphaCache[cloud1.GetInstanceID()].CompareTo(_dicAlphaCache[cloud2.GetInstanceID()]);
             }
 
             return 0;

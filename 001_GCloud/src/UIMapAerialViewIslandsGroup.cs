@@ -59,7 +59,7 @@ public class UIMapAerialViewIslandsGroup : MonoBehaviour
                 return 0;
             }
 
-            return (int)Mathf.Sign(island2.transform.localPosition.y - island1.transform.localPosition.y);
+            return island2.transform.localPosition.y.CompareTo(island1.transform.localPosition.y);
         });
         
         for (int i = 0; i < _islandArr.Length; ++i)
