@@ -193,9 +193,8 @@ public class UIMapGold : MonoBehaviour
 
     void OnEnable()
     {
-        // Currency formatting cut at the first '.' drops the decimals. This relies on the current
-        // culture's "c" output containing a '.'; with none, IndexOf gives -1 and Substring throws.
-        GoldCanClaim.text = CurGold.ToString("c").Substring(0, CurGold.ToString("c").IndexOf("."));
+        // Currency formatting of the truncated value drops the decimals in any culture.
+        GoldCanClaim.text = Math.Truncate(CurGold).ToString("c0");
         SetScheduleLength();
     }
 
@@ -513,7 +512,7 @@ public class UIMapGold : MonoBehaviour
             AudioPlayer.Play("Digging.mp3");
         }
 
-        uiMapGold.GoldCanClaim.text = mNumber.ToString("c").Substring(0, mNumber.ToString("c").IndexOf("."));
+        uiMapGold.GoldCanClaim.text = Math.Truncate(mNumber).ToString("c0");
     }
 
     public void backToisland()
