@@ -59,6 +59,13 @@ public class UIMapLoadResConfirmDialog : MonoBehaviour
             yield return MapUtil.LoadGameAssets("Map/UIMapLoadResConfirm",
                 (request, resConfirmObj) => { _instance = resConfirmObj.GetComponent<UIMapLoadResConfirmDialog>(); });
         }
+        else
+        {
+            while (_instance == null && _initialized)
+            {
+                yield return null;
+            }
+        }
     }    
     
     
@@ -117,7 +124,7 @@ public class UIMapLoadResConfirmDialog : MonoBehaviour
     {
         if (_instance)
         {
-            Object.Destroy(_instance);
+            Object.Destroy(_instance.gameObject);
             _instance = null;
         }
 
