@@ -114,6 +114,13 @@ public class UIMapShipUpgradeItem : MonoBehaviour
     public void RefreshShipData(int level, MapIslandItemShipData data)
     {
         _data = data;
+        if (_data == null)
+        {
+            MapUtil.SetTextSafe(_textUpgradeConsume, string.Empty);
+            MapUtil.SetTextSafe(_textFishProductCapacity, string.Empty);
+            RefreshStatus(UIMapShipUpgradeItemStatus.Invalid);
+            return;
+        }
 
         // A zero cost shows a fixed label instead of a formatted number.
         MapUtil.SetTextSafe(_textUpgradeConsume, _data.Money != 0 ? Utils.FormatNum(_data.Money) : "免费");
