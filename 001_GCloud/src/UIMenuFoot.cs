@@ -13,7 +13,7 @@ public class UIMenuFoot : MonoBehaviour
     {
         // Kill any running punch first so rapid taps restart the wobble from rest instead of
         // stacking rotations.
-        _compass.DOKill();
+        _compass.DOKill(true);
         _compass.DOPunchRotation(new Vector3(0, 0, Rotation), time, 10, 1);
     }
 }
