@@ -732,14 +732,15 @@ public class UIMessageItem : MonoBehaviour
             newPosition.y = minSpinnerDropDownPosition_y;
             SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D = newPosition;
             EventCenter.Invoke("UpdateUIMessageSize", this.transform);
-            // The child count is read once and child 0 is destroyed each time; Destroy is deferred
-            // to the end of the frame, so GetChild(0) returns the same child each pass.
-            // SpinnerDropDown and uiMessageDropDownItems are not cleared, so they still refer to
-            // the old objects afterwards.
+            // The child count is read once and each child is destroyed by its index; Destroy is
+            // deferred to the end of the frame, so the indices stay valid during the loop.
+            // uiMessageDropDownItems is cleared so the next InitDropDownList builds a new
+            // drop-down.
             for (int i = SpinnerDropDown.transform.childCount, idx = 0; idx < i; idx++)
             {
-                GameObject.Destroy(SpinnerDropDown.transform.GetChild(0).gameObject);
+                GameObject.Destroy(SpinnerDropDown.transform.GetChild(idx).gameObject);
             }
+            uiMessageDropDownItems = null;
         }
         ArrowUp.SetActive(false);
 
