@@ -21,12 +21,13 @@ public class UIMyFriendIgnore : MonoBehaviour
 		if (_request != null)
 		{
 			_request.Unload();
+			_request = null;
 		}
 	}
 
 	static IEnumerator Initialize()
 	{
-		// The asset is loaded only once, and the instance it creates registers itself as _ignore
+		// The asset is loaded while no instance is alive, and the instance it creates registers itself as _ignore
 		// in Awake.
 		if (_request == null)
 		{
