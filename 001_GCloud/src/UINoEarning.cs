@@ -65,6 +65,7 @@ public class UINoEarning : MonoBehaviour
         {
             OnClose();
             Destroy(gameObject, 1);
+            enabled = false;
         }
     }
 
