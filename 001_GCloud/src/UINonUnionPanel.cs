@@ -172,9 +172,9 @@ public class UINonUnionPanel : UnionUIBase
 		// 快速滑动可能会有多请求出现
 		if(isRequesting) return null;
 
-		// Which source backs a row is decided by the live input text, not isFindInput. Typing
-		// without pressing search therefore reads the filtered list.
-		if (string.IsNullOrEmpty(FindUnionInput.text))
+		// Which source backs a row is decided by isFindInput, not the live input text. Typing
+		// without pressing search therefore still reads the plain list.
+		if (!isFindInput)
 		{
 			return RequestUnionListItem(index);
 		}
