@@ -54,9 +54,10 @@ public class UIOnlineShine : MonoBehaviour
         if (isBright && Time.frameCount % 15 == 0)
         {
             int index = 0;
-            // Picks a random star that is not already active; if all 16 were active this would
-            // never end, which relies on each shine lasting 1.6 s, about 96 frames, so at most
-            // about 7 overlap at 60 fps.
+            // Picks a random star that is not already active; if all 16 are active, no star
+            // starts this time.
+            if (!System.Array.Exists(stars, s => !s.gameObject.activeInHierarchy))
+                return;
             do
             {
                 index = Random.Range(0, stars.Length);
