@@ -63,6 +63,7 @@ public class UIPet : MonoBehaviour
   }
 
   private bool maskStatus;
+  private bool dimApplied;
   private bool _hasChangedCarryStatus;
   public bool hasChangedCarryStatus { private get { return _hasChangedCarryStatus; } set { _hasChangedCarryStatus = value; } }
 
@@ -370,8 +371,8 @@ public class UIPet : MonoBehaviour
   public void MaskAll(bool isShow)
   {
     // The state is recorded before the guide check, so while the pet guide runs, the mask flag
-    // changes but nothing on screen is dimmed. A later undim outside the guide would then apply
-    // the x5 step to colours that were never dimmed.
+    // changes but nothing on screen is dimmed. Colours are only scaled when their dimmed state
+    // differs from the mask flag, so a later undim never brightens colours that were never dimmed.
     if (maskStatus == isShow || _ui1st == null)
       return;
     maskStatus = isShow;
@@ -382,8 +383,12 @@ public class UIPet : MonoBehaviour
     // element whenever MaskAll runs with _ui1st set.
     hide42nd[0].SetActive(!isShow);
 
-    MaskObjects(transform);
-    MaskObjects(_ui1st.transform);
+    if (dimApplied != maskStatus)
+    {
+      MaskObjects(transform);
+      MaskObjects(_ui1st.transform);
+      dimApplied = maskStatus;
+    }
 
     // The mask is registered as its own window entry, so a back press first removes the mask
     // through OnAndroidBack2HideMask before the screen itself closes.
@@ -427,7 +432,7 @@ public class UIPet : MonoBehaviour
       Color c = g.color;
       // Dimming multiplies RGB by 0.2 and undimming by 5, so one round trip restores the colour,
       // e.g. 0.6 becomes 0.12 and then 0.6 again. This holds only if every dim is matched by one
-      // undim; the equality guard in MaskAll keeps them paired. Alpha is forced to 1 either way.
+      // undim; the dimmed-state check in MaskAll keeps them paired. Alpha is forced to 1 either way.
       c *= maskStatus ? 0.2f : 5;
       c.a = 1;
       g.color = c;
