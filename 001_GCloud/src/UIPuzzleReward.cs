@@ -18,7 +18,7 @@ public class UIPuzzleReward : MonoBehaviour
 
     /// <summary>
     /// isIniting stops a second call from loading the prefab while the first load is still in
-    /// progress. That second call returns before mInstance exists.
+    /// progress. That second call returns before mInstance exists, and Show then ends without a request.
     /// </summary>
     public static IEnumerator Initialize()
     {
@@ -40,6 +40,8 @@ public class UIPuzzleReward : MonoBehaviour
     public static IEnumerator Show()
     {
         yield return Initialize();
+        if (null == mInstance)
+            yield break;
         yield return mInstance.RequestReward();
         mInstance.ShowRewardAndHideMainPanel();
     }
