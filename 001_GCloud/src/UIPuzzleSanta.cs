@@ -83,6 +83,10 @@ public class UIPuzzleSanta : MonoBehaviour
     {
         if (!beClaim)
         {
+            beClaim = true;
+            btnImg.sprite = sp[0];
+            btnText.text = Language.GetText("Common.hasClaim");
+            btnImg.GetComponent<Button>().enabled = false;
             StartCoroutine(ClaimCoroutine());
         }
     }
