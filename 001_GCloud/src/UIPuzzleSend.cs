@@ -225,6 +225,7 @@ public class UIPuzzleSend : MonoBehaviour
         }
         // The list is rebuilt before the text is cleared; clearing the text also triggers
         // OnSearchTextChange with empty input.
+        siftFriends.Clear();
         list.Rebuild(friendList.Count);
         list.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
         searchInput.text = string.Empty;
