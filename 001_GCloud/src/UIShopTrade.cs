@@ -90,7 +90,7 @@ public class UIShopTrade : MonoBehaviour
     {
         OnBtnCloseClick();
         // The cost is read back from the displayed text.
-        if (int.Parse(price.text) > Global.userData.Diamond.Value)
+        if ((string.IsNullOrEmpty(price.text) ? 0 : int.Parse(price.text)) > Global.userData.Diamond.Value)
         {
             NeedAutoShowShop = true;
             UIShop.Show(3);
