@@ -90,7 +90,7 @@ public class UISpeakerTip : MonoBehaviour
     private void OnDestroy()
     {
         // Shared request, so one tip being destroyed unloads the asset for every later load.
-        _request.Unload();
+        if (_request != null) _request.Unload();
     }
 
     private void PlayHideAnimation()
