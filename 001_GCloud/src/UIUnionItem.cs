@@ -54,6 +54,7 @@ public class UIUnionItem : MonoBehaviour
     {
         _data = data;
         _applyCallBack = applyCallBack;
+        isRequeting = false;
 
         FlagImage.sprite = UnionManager.Instance.Utils.GetUnionFlage(data.Flag);
         // Name is cut to 8 by ShortenNick to fit the row.
@@ -75,7 +76,8 @@ public class UIUnionItem : MonoBehaviour
 
     void OnApply()
     {
-        // Blocks repeat taps while the flag is set; it clears when UnionApplyBack arrives.
+        // Blocks repeat taps while the flag is set; it clears when UnionApplyBack arrives or the
+        // row is set up again.
         if (isRequeting)
         {
             return;
@@ -89,7 +91,10 @@ public class UIUnionItem : MonoBehaviour
         // The actual request is left to the owner through the callback; a null callback makes the
         // tap do nothing.
         if (_applyCallBack != null)
+        {
+            isRequeting = true;
             _applyCallBack(this);
+        }
     }
 
 
