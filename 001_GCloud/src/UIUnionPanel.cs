@@ -295,8 +295,8 @@ public class UIUnionPanel : UnionUIBase
         }
         else
         {
-            // Both ranks above 10000 reuse the "top" text with no format arguments.
-            str = string.Format(Language.GetText("UI.union.rank.top"));
+            // Both ranks above 10000 reuse the "top" text with the star and contribution ranks.
+            str = string.Format(Language.GetText("UI.union.rank.top"), starRank, ctbRank);
         }
 
         ChatTipsLabel.text = str;
