@@ -103,9 +103,8 @@ public class UIUnionRankPanel : UnionUIBase
 
     private void UpdateRank(JsonData json)
     {
-        // Star data is stored only while the star tab is selected; if this callback lands while
-        // the contribution tab is active, only that list is redrawn.
-        if (currentTabGroupIndex == 0)
+        // Star data is always stored; if this callback lands while the contribution tab is
+        // active, only that list is redrawn.
         {
             _starUnionList = UnionManager.Instance.UnionData.SetStarUnionRankList(json);
         
@@ -124,8 +123,11 @@ public class UIUnionRankPanel : UnionUIBase
                 myrank = 10000;
             }
             myUnionStarRank.SetRank(myrank);
-            StarVlist.ClearList();
-            StarVlist.Rebuild(_starUnionList.Count);
+            if (currentTabGroupIndex == 0)
+            {
+                StarVlist.ClearList();
+                StarVlist.Rebuild(_starUnionList.Count);
+            }
 
             // Copies the guild's star rank from the list onto the player's own guild data, where
             // it appears.
@@ -137,7 +139,7 @@ public class UIUnionRankPanel : UnionUIBase
                 }
             }
         }
-        else
+        if (currentTabGroupIndex != 0)
         {
             
             CtbVlist.ClearList();
