@@ -626,12 +626,12 @@ public class UI_Map : UnityEngine.MonoBehaviour {
                 island = mMap.IsLandRoot.transform.FindChild(islandId.ToString());
                 yield return 0;
             }
-            Transform islandShow = island.GetChild(0);
+            Transform islandShow = island.childCount > 0 ? island.GetChild(0) : null;
             while(islandShow == null){
                 if(islandId != MapManager.Instance.mapModel.GetCurrentIslandNumber()){
                     yield break;
                 }
-                islandShow = island.GetChild(0);
+                islandShow = island.childCount > 0 ? island.GetChild(0) : null;
                 yield return 0;
             }
             // Island numbers start at 1 and IslandInfos starts at 0, so island 3 reads
