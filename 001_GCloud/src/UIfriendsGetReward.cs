@@ -18,6 +18,7 @@ public class UIfriendsGetReward : MonoBehaviour {
     static GameAssetRequest requestMain = null;
     static UIfriendsGetReward mInstance = null;
     Popup popup = null;
+    UnityAction onCloseCallback = null;
 
     /// <summary>
     /// True only while an instance exists and is shown in the hierarchy.
@@ -93,6 +94,7 @@ public class UIfriendsGetReward : MonoBehaviour {
     }
 
     void ShowInternal(UnityEngine.Events.UnityAction onClose = null, bool inviteImmediate = false) {
+        onCloseCallback = onClose;
         CoroutineProxy.Start(popup.Show());
 
         BackInfo info = new BackInfo(this.name);
@@ -115,6 +117,12 @@ public class UIfriendsGetReward : MonoBehaviour {
             EventCenter.Invoke("CloseWindow", info);
 
             yield return popup.Hide();
+
+            UnityAction callback = onCloseCallback;
+            onCloseCallback = null;
+            if (callback != null) {
+                callback();
+            }
         }
     }
 
