@@ -17,10 +17,14 @@ public class UnderwaterBlendEffect : MonoBehaviour {
     }
 
     /// <summary>
-    /// Relies on the material that Start creates only when underwaterShader is assigned. Uses
-    /// shader pass 0.
+    /// Uses the material that Start creates only when underwaterShader is assigned; without it
+    /// the source is copied unchanged. Uses shader pass 0.
     /// </summary>
     void OnRenderImage(RenderTexture source, RenderTexture destination) {
+        if (material == null) {
+            Graphics.Blit(source, destination);
+            return;
+        }
         var tempRT = RenderTexture.GetTemporary(source.width, source.height);
         material.SetColor("_BlendColor", blendColor);
         Graphics.Blit(source, destination, material, 0);
