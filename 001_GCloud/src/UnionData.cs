@@ -417,6 +417,7 @@ public class UnionData
 
         if (_currentDinnerIndex >= 3)
         {
+            FinishTaskDinaerContri.ResetData();
             EventCenter.Invoke("UnionGetRewardFinish", null);
             return false;
         }
