@@ -216,7 +216,7 @@ public class UnionRequest
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("familyId", unionid);
-		form.AddField("uidList", uIdList.ToString());
+		form.AddField("uidList", string.Join(",", System.Array.ConvertAll(uIdList, id => id.ToString())));
 		Request("family/ignoreJoin", form, callBack);
 	}
 
