@@ -10,7 +10,7 @@ public class UseOctopusGuide : GuideBase
 
     protected override IEnumerator MainGuide()
     {
-        yield return MainGuide();
+        yield return base.MainGuide();
 
         PetData pet = Pet.GetData(4);
         // Leaves without reporting if pet 4 is missing or its skill is not usable.
