@@ -130,11 +130,9 @@ public class VIPName: MonoBehaviour
                 index = text.text.LastIndexOf(" ", System.StringComparison.Ordinal);
                 if(index>0)
                 {
-                    // The cut goes through StringInfo, but index is a char position, so with
-                    // surrogate pairs or combining marks it can fall later in the string than the
-                    // matching space.
-                    StringInfo b = new StringInfo(text.text);
-                    text.text = b.SubstringByTextElements(0, index);
+                    // The cut uses the char position of the space, so it always ends right before
+                    // that space and never splits a surrogate pair.
+                    text.text = text.text.Substring(0, index);
                     yield return null;
                 }
                 else
