@@ -792,6 +792,7 @@ class VirtualListItem
     public void CalculateSize()
     {
         LayoutElement layout = rectTransform.GetComponent<LayoutElement>();
+        size = 0;
         if (layout != null)
         {
             size = isVertical ? layout.preferredHeight : layout.preferredWidth;
