@@ -112,16 +112,16 @@ public class WheelData
 		int nextIndex;
 		int count = ChangedList.Count;
 		for (int i = 0; i < count; i++) {
-			// The neighbour indices wrap around, so the first and last entries count as
+			// The neighbour indices wrap around, so the first and last wheel slots count as
 			// neighbours.
-			beforeIndex = i > 0 ? i - 1 : count - 1;
-			nextIndex = i < count-1 ? i + 1 : 0;
+			beforeIndex = ChangedList[i] > 0 ? ChangedList[i] - 1 : items.Length - 1;
+			nextIndex = ChangedList[i] < items.Length-1 ? ChangedList[i] + 1 : 0;
 
 			// Picks the first position whose neighbours are both absent from the list; without
 			// one, ChangedItemIndex keeps its previous value.
 			if(!ChangedList.Contains(beforeIndex) && !ChangedList.Contains(nextIndex))
 			{
-				ChangedItemIndex = i;
+				ChangedItemIndex = ChangedList[i];
 				break;
 			}
 
