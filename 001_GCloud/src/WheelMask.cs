@@ -15,6 +15,7 @@ public class WheelMask : MonoBehaviour
     public void Show(bool animation = true)
     {
         gameObject.SetActive(true);
+        canvasGroup.DOKill();
 
         if(animation)
         {
