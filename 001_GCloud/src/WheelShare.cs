@@ -142,7 +142,7 @@ public class WheelShare
         }
         else
         {
-            RequestDataCallBack(isSuccShare);
+            RequestDataCallBack(false);
             NetUtils.BadNetwork();
         }
     }
