@@ -17,7 +17,7 @@ public class WindbellGift : MonoBehaviour
     {
         // Scale captured here is the target of the appear tween; the tween scales the skeleton
         // child, not this object.
-        this.initScale = this.transform.localScale;
+        this.initScale = this.skeletonAnimation.transform.localScale;
         this.skeletonAnimation.Initialize(false);
 
         // standby <-> fear <-> laugh
