@@ -74,6 +74,27 @@ public class ChatTests
         }
     }
 
+    // Opening the chat window trims the world room to its limit (200), keeping the newest messages
+    [Fact]
+    public void OpeningTheChatKeepsTheNewestWorldMessagesWhenTheRoomHoldsMoreThanTheLimit()
+    {
+        using (Server server = StartChat())
+        {
+            IMAPI second = Second(server);
+            second.JoinChatRoom("world-7");
+            for (int i = 0; i < 202; i++)
+                Send(second, "world-7", ChatType.ChatType_ChatRoom, "m" + i);
+            MyChatMgr chat = MyChatMgr.instance;
+            Assert.True(EngineLoop.RunUntil(() => chat.GetRoomChatCount(MyChatMgr.RoomType.global) == 202, 60));
+            second.Logout();
+
+            chat.CleanGlobalMsgOnOpen();     // as UIMyChat does when it shows the world room
+            Assert.Equal(200, chat.GetRoomChatCount(MyChatMgr.RoomType.global));
+            Assert.Equal("m2", chat.GetRoomMsg(MyChatMgr.RoomType.global, 0).msg);
+            Assert.Equal("m201", chat.GetRoomMsg(MyChatMgr.RoomType.global, 199).msg);
+        }
+    }
+
     [Fact]
     public void AfterChatLoginTheGameJoinsTheMatchRoomTheServerGivesAndEventsTravelThroughIt()
     {
