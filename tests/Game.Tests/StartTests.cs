@@ -43,4 +43,27 @@ public class StartTests
             PlayerPrefs.DeleteKey("Debug.Cgi");
         }
     }
+
+    // A session's logout by the settings and a sign-in that the game's server then refuses: the failure tip, and the game
+    // stays at the login window instead of loading the main game on the earlier session's login answer
+    [Fact]
+    public void ARefusedSignInAfterALogoutStaysAtTheLoginWindow()
+    {
+        int port = TestGameSession.FreePort();
+        using (Server server = new Server(port))
+        {
+            MainGame.SignIn(port);
+            Assert.True(EngineLoop.RunUntil(() => UIMenu.instance.button.interactable, 300));
+            MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu/menuContainer UIMenu.clickDelegate type=menuEvt targetName=Settings",
+                "wait 3", "tap SettingsPanel(Clone)/disconnetButton", "wait 2", "tap UI_QuitPreEvent(Clone)/_logoutOrquit");
+            Assert.True(EngineLoop.RunUntil(SignInWaits, 60 * 30));
+
+            server.Answer("game/login/", (request, player) => Reply.Refused(-3));
+            PlayerInput.Step("tap " + QQButton);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TopTip>() != null, 300));
+            Assert.False(EngineLoop.RunUntil(() => Global.gameStatus != GameStatus.Login, 60 * 30));
+            Assert.NotNull(Object.FindObjectOfType<UILogin>());
+            PlayerPrefs.DeleteKey("Debug.Cgi");
+        }
+    }
 }
