@@ -62,6 +62,20 @@ public class CollectionTests
         Built(building, level);
     }
 
+    // The handbook's scroll, opened by its button on the handbook, closes by its own close button
+    [Fact]
+    public void TheHandbooksScrollClosesByItsCloseButton()
+    {
+        Assert.True(EngineLoop.RunUntil(() => UIMenu.instance.button.interactable && !Global.busy, 600));
+        MainGame.Steps("tap UI_Menu/button UIMenu.ToggleMenu", "wait 1", "tap UI_Menu UIMenu.clickDelegate type=menuEvt targetName=Handbook");
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIHandbook>() != null && !Global.locked, 600));
+        PlayerInput.Step("tap " + Handbook + " UIHandbook.OnBtnOpenScrollClick");
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<UIHandbookScroll>() != null && !Global.locked, 600));
+        MainGame.Steps("tap GlobalCanvas(Clone)/UI_HandbookScroll(Clone) UIHandbookScroll.OnBtnCloseClick", "wait 5");
+        Assert.Null(Object.FindObjectOfType<UIHandbookScroll>());
+        MainGame.Steps("tap " + Handbook + " UIHandbook.Close", "wait 3");
+    }
+
     // The player's building at that level on the server, and the game's island as the building's reply gives it
     void Built(int building, int level)
     {
