@@ -116,6 +116,18 @@ public class UnionTests
         Quit();
     }
 
+    // A second tap on a row's apply before the reply comes sends no second request
+    [Fact]
+    public void ASecondTapOnTheApplyBeforeItsReplySendsNoSecondRequest()
+    {
+        int asked = game.Server.Requests.Count(r => r.Path == "family/begJoin");
+        OpenList();
+        MainGame.Steps("tap " + Row + "/ApplyBtn", "tap " + Row + "/ApplyBtn", "wait 5");
+        Assert.Equal(asked + 1, game.Server.Requests.Count(r => r.Path == "family/begJoin"));
+        Assert.Same(game.Server.Players.Second.Union, game.Player.Union);
+        Quit();
+    }
+
     // A member's island, from his window: the friend's island window finds its prop buttons by their names, and its delete,
     // confirmed, spends a "broken" (held as a reward gives it) and ends the friendship on the server (relation/del/)
     [Fact]
