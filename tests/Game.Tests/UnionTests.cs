@@ -128,6 +128,22 @@ public class UnionTests
         Quit();
     }
 
+    // The ranking by stars, answered while the contribution's tab shows, is there when the stars' tab shows again
+    [Fact]
+    public void TheStarsRankingAnsweredOnTheContributionsTabShowsOnTheStarsTab()
+    {
+        Player second = game.Server.Players.Second;
+        Join();
+        const string Rank = "UI_UnionRankPanel(Clone)";
+        PlayerInput.Step("tap " + Panel + "/RankButton");
+        Assert.True(EngineLoop.RunUntil(() => PlayerInput.Find(Rank) != null && PlayerInput.Find(Rank).activeInHierarchy, 300));
+        MainGame.Steps("tap " + Rank + "/rankTabGroup/buttons1/button", "wait 2", "tap " + Rank + "/rankTabGroup/buttons0/button", "wait 2");
+        Assert.Equal(second.Union.Stars.ToString(), MainGame.Text(Rank + "/StarVlist/content/InnerList/PrefabRankItem(Clone)/NumLabel"));
+        Assert.Equal(second.Union.Stars.ToString(), MainGame.Text(Rank + "/myRank/NumLabel"));
+        MainGame.Steps("tap " + Rank + "/CloseBtn", "wait 1");
+        Quit();
+    }
+
     // A member's island, from his window: the friend's island window finds its prop buttons by their names, and its delete,
     // confirmed, spends a "broken" (held as a reward gives it) and ends the friendship on the server (relation/del/)
     [Fact]
