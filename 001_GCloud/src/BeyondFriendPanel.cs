@@ -251,13 +251,13 @@ public class BeyondFriendPanel:MonoBehaviour
     private IEnumerator ChangeRank()
     {
         yield return new WaitForSeconds(0.6f);
-        BeyondFriendRankItem item2;
+        BeyondFriendRankItem rankItem;
         for (int i = 0; i < friendItemList.Length; i++)
         {
-            item2 = friendItemList[i].GetComponent<BeyondFriendRankItem>();
-            if (item2.gameObject.activeSelf)
+            rankItem = friendItemList[i].GetComponent<BeyondFriendRankItem>();
+            if (rankItem.gameObject.activeSelf)
             {
-                item2.ChangeRank();
+                rankItem.ChangeRank();
             }
         }
     }

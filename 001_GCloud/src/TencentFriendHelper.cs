@@ -105,11 +105,11 @@ public class TencentFriendHelper : FriendBase
 		// Title and text are picked at the same random index N. The keys "tittleN" and "descN"
 		// must both exist for every N below the length of the desc array. An empty array makes
 		// Range(0, 0) return 0, so index 0 is requested.
-		string[] array = Language.GetArray(string.Format("Tencent.{0}.desc", feedType));
-		int num = UnityEngine.Random.Range(0, array.Length);
-		string text = Language.GetText(string.Format("Tencent.{0}.tittle{1}", feedType, num));
-		string text2 = Language.GetText(string.Format("Tencent.{0}.desc{1}", feedType, num));
-		return new System.Collections.Generic.KeyValuePair<string, string>(text, text2);
+		string[] descs = Language.GetArray(string.Format("Tencent.{0}.desc", feedType));
+		int index = UnityEngine.Random.Range(0, descs.Length);
+		string title = Language.GetText(string.Format("Tencent.{0}.tittle{1}", feedType, index));
+		string desc = Language.GetText(string.Format("Tencent.{0}.desc{1}", feedType, index));
+		return new System.Collections.Generic.KeyValuePair<string, string>(title, desc);
 	}
 
 	private void SetSharePhotoDic()
@@ -328,12 +328,12 @@ public class TencentFriendHelper : FriendBase
 	public override object GetShareBgPhoto(TencentShareType type)
 	{
 		string[] sharePhotoDic = GetSharePhotoDic(type);
-		// With an empty array, type falls back to Common. The later sharePhotoDic[num] and
+		// With an empty array, type falls back to Common. The later sharePhotoDic[index] and
 		// sharePhotoDic[0] would then index an empty array. Every registered array is non-empty.
-		int num = 1;
+		int index = 1;
 		if (sharePhotoDic.Length != 0)
 		{
-			num = UnityEngine.Random.Range(0, sharePhotoDic.Length);
+			index = UnityEngine.Random.Range(0, sharePhotoDic.Length);
 		}
 		else
 		{
@@ -343,39 +343,38 @@ public class TencentFriendHelper : FriendBase
 		{
 			// For FindIsland the island id picks the picture. For example, island 3 loads
 			// "findIsland_3", not an entry from the array.
-			num = Global.islandData.islandId;
+			index = Global.islandData.islandId;
 		}
-		string text = ((type != TencentShareType.FindIsland) ? sharePhotoDic[num] : num.ToString());
+		string picId = ((type != TencentShareType.FindIsland) ? sharePhotoDic[index] : index.ToString());
 		string picNameByShareType = GetPicNameByShareType(type);
-		string text2 = $"{picNameByShareType}_{text}";
-		object obj = ResourcePatchMgr.Instance.Load(text2);
-		if (obj != null)
+		string picName = $"{picNameByShareType}_{picId}";
+		object pic = ResourcePatchMgr.Instance.Load(picName);
+		if (pic != null)
 		{
-			return obj;
+			return pic;
 		}
 		// If the chosen picture is missing, fall back to the first entry. For FindIsland with
 		// island 7 this loads "findIsland_1".
-		num = 0;
-		text = sharePhotoDic[num];
-		text2 = $"{picNameByShareType}_{text}";
-		return ResourcePatchMgr.Instance.Load(text2);
+		index = 0;
+		picId = sharePhotoDic[index];
+		picName = $"{picNameByShareType}_{picId}";
+		return ResourcePatchMgr.Instance.Load(picName);
 	}
 
 	public override string GetSaveFilePath(bool isSave = false, TencentShareType mShareType = TencentShareType.None)
 	{
-		string text = null;
-		string text2 = null;
+		string dir = null;
 		if (isSave)
 		{
-			text = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, FriendsController.GetInstance().SaveSharePicFilesName);
+			dir = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, FriendsController.GetInstance().SaveSharePicFilesName);
 			Utils.CheckDirectory(FriendsController.GetInstance().SaveSharePicFilesName);
 			// Saved screenshots get a tick-stamped name so they never overwrite each other. Temp
 			// share files reuse one name per type and are overwritten.
-			return text + "/ScreenShot_" + System.DateTime.Now.Ticks + ".jpg";
+			return dir + "/ScreenShot_" + System.DateTime.Now.Ticks + ".jpg";
 		}
-		text = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, FriendsController.GetInstance().TempSharePicFilesName);
+		dir = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, FriendsController.GetInstance().TempSharePicFilesName);
 		Utils.CheckDirectory(FriendsController.GetInstance().TempSharePicFilesName);
-		return string.Format("{0}/syhm_share_{1}.jpg", text, GetPicNameByShareType(mShareType));
+		return string.Format("{0}/syhm_share_{1}.jpg", dir, GetPicNameByShareType(mShareType));
 	}
 
 	public string GetPicNameByShareType(TencentShareType type)

@@ -78,25 +78,25 @@ public class UIBackReward : MonoBehaviour
         List<string> propertyNames = new List<string>(PropertyNames.GetPropertyNames());
         // Fills slots in key order, skips keys that are not known properties, and drops rewards
         // beyond the number of slots.
-        foreach (string str2 in this._reward.Keys)
+        foreach (string key in this._reward.Keys)
         {
             if (index >= this.items.Length)
             {
                 break;
             }
-            if (!propertyNames.Contains(str2))
+            if (!propertyNames.Contains(key))
             {
                 continue;
             }
             this.items[index].gameObject.SetActive(true);
-            int imageID = Global.userData.GetUserPropertyData(str2).ImageID;
+            int imageID = Global.userData.GetUserPropertyData(key).ImageID;
             // Image ID 199 is shown with the icon for 102.
             if (imageID == 0xc7)
             {
                 imageID = 0x66;
             }
             this.items[index].GetComponentInChildren<ShopIconWrapper>().SetIcon(imageID.ToString());
-            this.items[index].GetComponentInChildren<Text>().text = Utils.FormatNum(JsonUtils.GetInt(this._reward, str2, 0));
+            this.items[index].GetComponentInChildren<Text>().text = Utils.FormatNum(JsonUtils.GetInt(this._reward, key, 0));
             index++;
         }
     }

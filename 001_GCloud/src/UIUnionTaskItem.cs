@@ -61,12 +61,12 @@ public class UIUnionTaskItem : UnityEngine.MonoBehaviour {
         _data = data;
         // The localized task name is itself a format string; its {0} receives the shortened target
         // count.
-        var str = Language.GetText(string.Format("ui.uniontask.taskname.{0}", data.TaskDesc));
-        var str2 = string.Format(str, ShortenMoney(data.Times));
+        var nameFormat = Language.GetText(string.Format("ui.uniontask.taskname.{0}", data.TaskDesc));
+        var desc = string.Format(nameFormat, ShortenMoney(data.Times));
         // Appends the progress as (done/target) in an orange rich-text color tag, both numbers
         // shortened the same way.
-        str2 = string.Format("{0}<color=#ec7413>({1}/{2})</color>", str2, ShortenMoney(data.RealTimes), ShortenMoney(data.Times));
-        DescLabel.text = str2;
+        desc = string.Format("{0}<color=#ec7413>({1}/{2})</color>", desc, ShortenMoney(data.RealTimes), ShortenMoney(data.Times));
+        DescLabel.text = desc;
         // Data.Scene is cast straight to JumpType, so it must hold a defined JumpType value for
         // the jump checks below to match.
         SkipType = (JumpType)data.Scene;

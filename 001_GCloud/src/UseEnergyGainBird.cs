@@ -73,27 +73,27 @@ public class UseEnergyGainBird
             this.requesting = false;
             // Counters are refreshed even when ret is nonzero, but only from positive values, so
             // missing fields keep the old state.
-            int num1 = JsonUtils.GetInt(json, "totalTimes", -1);
-            if (num1 > 0)
+            int times = JsonUtils.GetInt(json, "totalTimes", -1);
+            if (times > 0)
             {
-                this.rewardEnergy = num1;
+                this.rewardEnergy = times;
             }
-            num1 = JsonUtils.GetInt(json, "times", -1);
-            if (num1 > 0)
+            times = JsonUtils.GetInt(json, "times", -1);
+            if (times > 0)
             {
-                this.usedEnergy = this.rewardEnergy - num1;
+                this.usedEnergy = this.rewardEnergy - times;
             }
             if (JsonUtils.GetRequestRet(json) == 0)
             {
                 json = JsonUtils.GetJson(json, "data");
-                int num2 = JsonUtils.GetInt(json, "snowBall", 0);
+                int snowBalls = JsonUtils.GetInt(json, "snowBall", 0);
                 UserPropertyData shotBird = Global.userData.ShotBird;
                 // Only a larger snowBall total counts as gain; the difference is what flies into
                 // the activity center.
-                if (num2 > shotBird.Value)
+                if (snowBalls > shotBird.Value)
                 {
-                    ImageFlyIntoActivityCenter.OnGainShotBird(num2 - shotBird.ValueInt);
-                    shotBird.Value = num2;
+                    ImageFlyIntoActivityCenter.OnGainShotBird(snowBalls - shotBird.ValueInt);
+                    shotBird.Value = snowBalls;
                 }
             }
         });
