@@ -87,7 +87,7 @@ public class MapSwipeOperator : MonoBehaviour
 	{
 		// Fractional island position; island 1 sits at 0.015 and each island adds 0.026700433, so
 		// rotation 0.0684 reads as 3.0.
-		return (Rotation - 0.015f) / 0.026700433f + 1f;
+		return (Rotation - 0.015f) / RotationUnit + 1f;
 	}
 
 	public int CurrentIslandId
@@ -153,13 +153,12 @@ public class MapSwipeOperator : MonoBehaviour
 	public float GetRotationByIslandId(int islandId)
 	{
 		// Island 3 gives 0.015 + 2 * 0.0267 = 0.0684.
-		return (float)(0.0267004333f * (islandId - 1)) + 0.015f;
+		return RotationUnit * (islandId - 1) + 0.015f;
 	}
 
 	private int GetNearestIslandId()
 	{
-		int num = Mathf.RoundToInt((_rotation - 0.015f) / 0.026700433f);
-		return num + 1;
+		return Mathf.RoundToInt((_rotation - 0.015f) / RotationUnit) + 1;
 	}
 
 	public void SetOperateTarget(Transform target)
@@ -187,12 +186,12 @@ public class MapSwipeOperator : MonoBehaviour
 				// Speed is smoothed halfway toward this frame's vertical mouse rate, then halved;
 				// under 10 it counts as zero and beyond 350 it is capped.
 				_currentSwipeSpeed = Mathf.Lerp(_currentSwipeSpeed, Input.GetAxis("Mouse Y") / Time.deltaTime, 0.5f) * 0.5f;
-				float num = Mathf.Abs(_currentSwipeSpeed);
-				if (num <= 10f)
+				float speed = Mathf.Abs(_currentSwipeSpeed);
+				if (speed <= 10f)
 				{
 					_currentSwipeSpeed = 0f;
 				}
-				if (num > 350f)
+				if (speed > 350f)
 				{
 					_currentSwipeSpeed = ((!(_currentSwipeSpeed > 0f)) ? (-350f) : 350f);
 				}
@@ -204,8 +203,8 @@ public class MapSwipeOperator : MonoBehaviour
 			}
 			else
 			{
-				float num2 = Mathf.Abs(_currentSwipeSpeed);
-				if (num2 < Mathf.Epsilon)
+				float speed = Mathf.Abs(_currentSwipeSpeed);
+				if (speed < Mathf.Epsilon)
 				{
 					int nearestIslandId = GetNearestIslandId();
 					// _isSliding blocks a new snap until the next drag clears it.
@@ -214,19 +213,19 @@ public class MapSwipeOperator : MonoBehaviour
 						SlideToIsLand(nearestIslandId);
 					}
 				}
-				else if (num2 >= 100f)
+				else if (speed >= 100f)
 				{
 					// Release speed picks the jump: 100 or more moves three islands, 70 two, 10
 					// one; downward motion moves to higher ids.
 					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-3) : 3));
 					_currentSwipeSpeed = 0f;
 				}
-				else if (num2 >= 70f)
+				else if (speed >= 70f)
 				{
 					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-2) : 2));
 					_currentSwipeSpeed = 0f;
 				}
-				else if (num2 >= 10f)
+				else if (speed >= 10f)
 				{
 					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-1) : 1));
 					_currentSwipeSpeed = 0f;
@@ -245,12 +244,12 @@ public class MapSwipeOperator : MonoBehaviour
 			{
 				// Touch input is scaled by 0.3 rather than the mouse's 0.5.
 				_currentSwipeSpeed = Mathf.Lerp(_currentSwipeSpeed, Input.GetAxis("Mouse Y") / Time.deltaTime, 0.5f) * 0.3f;
-				float num = Mathf.Abs(_currentSwipeSpeed);
-				if (num <= 10f)
+				float speed = Mathf.Abs(_currentSwipeSpeed);
+				if (speed <= 10f)
 				{
 					_currentSwipeSpeed = 0f;
 				}
-				if (num > 350f)
+				if (speed > 350f)
 				{
 					_currentSwipeSpeed = ((!(_currentSwipeSpeed > 0f)) ? (-350f) : 350f);
 				}
@@ -263,12 +262,12 @@ public class MapSwipeOperator : MonoBehaviour
 				if (Input.GetTouch(0).phase == TouchPhase.Moved)
 				{
 					_currentSwipeSpeed = Mathf.Lerp(_currentSwipeSpeed, Input.GetAxis("Mouse Y") / Time.deltaTime, 0.5f) * 0.3f;
-					float num2 = Mathf.Abs(_currentSwipeSpeed);
-					if (num2 <= 10f)
+					float speed = Mathf.Abs(_currentSwipeSpeed);
+					if (speed <= 10f)
 					{
 						_currentSwipeSpeed = 0f;
 					}
-					if (num2 > 350f)
+					if (speed > 350f)
 					{
 						_currentSwipeSpeed = ((!(_currentSwipeSpeed > 0f)) ? (-350f) : 350f);
 					}
@@ -279,8 +278,8 @@ public class MapSwipeOperator : MonoBehaviour
 			}
 			else
 			{
-				float num3 = Mathf.Abs(_currentSwipeSpeed);
-				if (num3 < Mathf.Epsilon)
+				float speed = Mathf.Abs(_currentSwipeSpeed);
+				if (speed < Mathf.Epsilon)
 				{
 					int nearestIslandId = GetNearestIslandId();
 					if (!ApproximatelyEqualIslandRot(nearestIslandId) && !_isSliding)
@@ -288,17 +287,17 @@ public class MapSwipeOperator : MonoBehaviour
 						SlideToIsLand(nearestIslandId);
 					}
 				}
-				else if (num3 >= 100f)
+				else if (speed >= 100f)
 				{
 					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-3) : 3));
 					_currentSwipeSpeed = 0f;
 				}
-				else if (num3 >= 70f)
+				else if (speed >= 70f)
 				{
 					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-2) : 2));
 					_currentSwipeSpeed = 0f;
 				}
-				else if (num3 >= 10f)
+				else if (speed >= 10f)
 				{
 					SlideToIsLand(GetNearestIslandId() + ((!(_currentSwipeSpeed < 0f)) ? (-1) : 1));
 					_currentSwipeSpeed = 0f;
@@ -350,22 +349,22 @@ public class MapSwipeOperator : MonoBehaviour
 	private void Rebound(int islandId)
 	{
 		CurrentIslandId = islandId;
-		float num = 0.25f;
+		float overshootTime = 0.25f;
 		float timeOut = 0.25f;
 		if (islandId == 1 && !_isForward)
 		{
 			// Overshoot below island 1 scales with swipe speed: at 135 or more it aims for zero,
 			// which the clamp lifts to 0.009, then the second tween eases back to island 1's
 			// rotation.
-			float num2 = Mathf.Min(_currentSwipeSpeed / 135f, 1f);
-			float destRot = GetRotationByIslandId(1) * (1f - num2);
+			float overshoot = Mathf.Min(_currentSwipeSpeed / 135f, 1f);
+			float destRot = GetRotationByIslandId(1) * (1f - overshoot);
 			destRot = Mathf.Max(destRot, 0.009f);
 			destRot = Mathf.Min(destRot, GetRotationByIslandId(1));
 			KillLastTween();
 			_currentTween = DOTween.To(() => Rotation, delegate(float x)
 			{
 				Rotation = x;
-			}, destRot, num).SetEase(Ease.OutSine).OnComplete(delegate
+			}, destRot, overshootTime).SetEase(Ease.OutSine).OnComplete(delegate
 			{
 				destRot = GetRotationByIslandId(islandId);
 				_currentTween = DOTween.To(() => Rotation, delegate(float x)
@@ -382,8 +381,8 @@ public class MapSwipeOperator : MonoBehaviour
 			// Speed is negative when swiping forward, so dividing by -135 gives a positive
 			// fraction; at -135 the overshoot is the full 0.015 past the island, capped at
 			// _maxRotation.
-			float num3 = Mathf.Min(_currentSwipeSpeed / -135f, 1f);
-			float destRot2 = 0.015f * num3;
+			float overshoot = Mathf.Min(_currentSwipeSpeed / -135f, 1f);
+			float destRot2 = 0.015f * overshoot;
 			destRot2 += GetRotationByIslandId(islandId);
 			destRot2 = Mathf.Min(destRot2, _maxRotation);
 			destRot2 = Mathf.Max(destRot2, GetRotationByIslandId(islandId));
@@ -391,7 +390,7 @@ public class MapSwipeOperator : MonoBehaviour
 			_currentTween = DOTween.To(() => Rotation, delegate(float x)
 			{
 				Rotation = x;
-			}, destRot2, num).SetEase(Ease.OutSine).OnComplete(delegate
+			}, destRot2, overshootTime).SetEase(Ease.OutSine).OnComplete(delegate
 			{
 				destRot2 = GetRotationByIslandId(islandId);
 				// This return tween is not stored in _currentTween, so the swipe handlers may
@@ -435,9 +434,8 @@ public class MapSwipeOperator : MonoBehaviour
 		{
 			if (!ApproximatelyEqualIslandRot(islandId))
 			{
-				float num = 0.026700433f;
 				Global.locked = true;
-				moveTime = 0.5f * Mathf.Abs(destRot - Rotation) / num;
+				moveTime = 0.5f * Mathf.Abs(destRot - Rotation) / RotationUnit;
 				KillLastTween();
 				DOTween.To(() => Rotation, delegate(float x)
 				{
