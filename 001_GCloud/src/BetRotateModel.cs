@@ -57,7 +57,7 @@ public class BetRotateModel : MonoBehaviour {
         // place when the dial is first positioned.
         BetData.ResetStaticMultipleOnAwake(); //Note: 初始化最大可用档数
 
-        OnMultipleChange((int)1);
+        OnMultipleChange(1);
         EventCenter.AddListener("WheelMultipleChange", OnMultipleChange);
     }
 

@@ -293,7 +293,7 @@ public class MapModel
 		{
 			switch (JsonUtils.GetInt(js_result, "ret", int.MinValue))
 			{
-				case -500: Debug.LogError("获取大地图渔船的等级信息,服务器错误:" + (int)-500); break;
+				case -500: Debug.LogError("获取大地图渔船的等级信息,服务器错误:" + -500); break;
 				default: Debug.LogError("获取大地图渔船的等级信息失败:" + JsonUtils.GetInt(js_result, "ret", int.MinValue)); break;
 			}
 			mRequestSuccess = false;
@@ -407,7 +407,7 @@ public class MapModel
 		{
 			switch (JsonUtils.GetInt(js_result, "ret", int.MinValue))
 			{
-				case -500: Debug.LogError("获取鱼的总数,服务器错误:" + (int)-500); break;
+				case -500: Debug.LogError("获取鱼的总数,服务器错误:" + -500); break;
 				default: Debug.LogError("获取鱼的总数失败:" + JsonUtils.GetInt(js_result, "ret", int.MinValue)); break;
 			}
 		}
@@ -456,13 +456,13 @@ public class MapModel
 			switch (JsonUtils.GetInt(js_result, "ret", int.MinValue))
 			{
 				case -5:
-					Debug.LogError("收集鱼的总数,参数格式或数量不正确:" + (int)-500);
+					Debug.LogError("收集鱼的总数,参数格式或数量不正确:" + -500);
 					break;
 				case -40:
-					Debug.LogError("收集鱼的总数,数据更新失败:" + (int)-500);
+					Debug.LogError("收集鱼的总数,数据更新失败:" + -500);
 					break;
 				case -500:
-					Debug.LogError("收集鱼的总数,服务器错误:" + (int)-500);
+					Debug.LogError("收集鱼的总数,服务器错误:" + -500);
 					break;
 				default:
 					Debug.LogError("收集鱼的总数失败:" + JsonUtils.GetInt(js_result, "ret", int.MinValue));

@@ -292,7 +292,7 @@ public partial class MapScene
             Transform ship = GetShipPositonByNO(islandNo);
             if (ship != null && model.IslandInfos != null && model.IslandInfos[islandNo - 1].CurrentlLevel > 0)
             {
-                EventCenter.Invoke("MapFishFly", (object)ship);
+                EventCenter.Invoke("MapFishFly", ship);
             }
         }
     }
