@@ -63,7 +63,7 @@ public class FriendForMapInfo : MonoBehaviour
 	private void _Show(RectTransform target)
 	{
 		// Stops any running scale tween on rt so two tweens never fight over localScale.
-		KillHoteen();
+		KillHOTween();
 		// Re-showing for the same marker skips the grow animation; lastTarget is set only when the
 		// grow tween completes.
 		if (ZhanKai(target))
@@ -88,7 +88,7 @@ public class FriendForMapInfo : MonoBehaviour
 		if (!IsBusy)
 		{
 			IsBusy = true;
-			KillHoteen();
+			KillHOTween();
 			if (!base.gameObject.activeSelf)
 			{
 				SetGameActive(false);
@@ -122,7 +122,7 @@ public class FriendForMapInfo : MonoBehaviour
 		return target != lastTarget;
 	}
 
-	private void KillHoteen()
+	private void KillHOTween()
 	{
 		HOTween.Kill(rt);
 	}

@@ -40,7 +40,7 @@ public class NightSceneHangingStarItem : MonoBehaviour
 
     public void Show(float deley = 0f)
     {
-        StopCurgalveZamtion();
+        StopCurAnimation();
         gameObject.SetActive(true);
         tween = DOTween.To(setter, 0f, 1f, 0.3f)
             .SetDelay(deley)
@@ -50,7 +50,7 @@ public class NightSceneHangingStarItem : MonoBehaviour
 
     public void Hide(float deley = 0f)
     {
-        StopCurgalveZamtion();
+        StopCurAnimation();
         tween = DOTween.To(setter, 1f, 0f, 0.4f)
             .SetDelay(deley)
             .SetEase(Ease.InCubic)
@@ -81,7 +81,7 @@ public class NightSceneHangingStarItem : MonoBehaviour
             .SetLoops(-1, LoopType.Yoyo);
     }
 
-    private void StopCurgalveZamtion()
+    private void StopCurAnimation()
     {
         // Kills the twinkle loop and restores full alpha so a new show or hide starts from an
         // opaque star.
