@@ -13,6 +13,7 @@ public class UIUnionTaskItem : UnityEngine.MonoBehaviour {
     public JumpType SkipType;
     public UnityEngine.UI.Button SkipBtn;
     private UnionTaskInfoData _data;
+    private string[] moneyUnitsChinese = new string[] { "万", "亿", "兆" };
     private static XLua.__Gen_Hotfix_Delegate6 _c__Hitfix0_ctor;
     private static XLua.__Gen_Hotfix_Delegate6 __Hitfix0_Awake;
     private static XLua.__Gen_Hotfix_Delegate132 __Hitfix0_SetData;
@@ -76,19 +77,21 @@ public class UIUnionTaskItem : UnityEngine.MonoBehaviour {
         if (__Hitfix0_ShortenMoney != null) {
             return __Hitfix0_ShortenMoney.Invoke(this, num);
         }
-        // Repeatedly divides by 10000 until the value is at most 10000, then truncates: 25000
-        // gives 2.5 and so "2"; 123456789 gives 12345.6789, then 1.23456789, and so "1". Exactly
-        // 10000 stays "10000". No unit suffix is added.
+        // Repeatedly divides by 10000 until the value is at most 10000, then truncates and adds
+        // the unit: 25000 gives 2.5 and so "2万"; 123456789 gives 12345.6789, then 1.23456789, and
+        // so "1亿". Exactly 10000 stays "10000".
+        int index = -1;
         float val = num;
-        while (val > 10000)
+        while (val > 10000 && index < moneyUnitsChinese.Length - 1)
         {
+            index++;
             val /= 10000;
         }
         // The cast truncates toward zero; negative inputs never enter the loop and are only
         // truncated.
         val = (int)val;
 
-        return val.ToString();
+        return val.ToString() + (index < 0 ? "" : moneyUnitsChinese[index]);
     }
 
     public void DOScaleIcon() {
