@@ -140,8 +140,8 @@ public class WheelCanvas : MonoBehaviour {
 		while (nextEnergyTime > 0) {
 			if (!isSuperWheelCanvas) {
 				--Global.wheelData.nextEnergyTime;
-				nextEnergyTime = Global.wheelData.nextEnergyTime;
 			}
+			nextEnergyTime = Global.wheelData.nextEnergyTime;
 
 			nextTime.text = formatNextTime () + "  ";
 			addEnergyPertimes.text = "+" + Global.wheelData.Recover;
