@@ -307,11 +307,11 @@ public class HTTPOperation : IEnumerator
         {
             // Saved so a later resend of this url keeps the same "time" value.
             RequestTSDict[ _url ] = _requestTimestamp;
+            HTTP.errMsg = _errorInfo = "Request timeout.";
             if (HTTP.beforeCallback != null)
             {
                 HTTP.beforeCallback(SetJsonData, this);
             }
-            HTTP.errMsg = _errorInfo = "Request timeout.";
             _isDone = true;
             return false;
         }
