@@ -158,13 +158,14 @@ public class FucUnlockMgr : MonoSingleton<FucUnlockMgr> {
     public IEnumerator ReportFucId () {
         var data = new WWWForm ();
         data.AddField ("id", curUnlockData.id);
+        IsRequestSucess = false;
         var http = HTTP.Submit ("funcUnlock/set", data);
         Global.loadingActive = true;
         yield return http;
         Global.loadingActive = false;
         JsonData jsonData = http.GetJsonData ();
-        // A non-zero result code counts as a failure. isUnlock and IsRequestSucess are then left
-        // unchanged.
+        // A non-zero result code counts as a failure. isUnlock is then left unchanged and
+        // IsRequestSucess stays false.
         if (JsonUtils.GetRequestRet (jsonData) != 0) NetUtils.BadNetwork ();
         else {
             IsRequestSucess = true;
