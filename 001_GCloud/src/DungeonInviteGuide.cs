@@ -259,6 +259,7 @@ public class DungeonInviteGuide : MonoBehaviour
         }
 
         UIDungeonInvite.mInstance.GetInviteBtn().onClick.RemoveListener(UIDungeonInvite.mInstance.Hide);
+        UIDungeonInvite.mInstance.GetInviteBtn().onClick.AddListener(UIDungeonInvite.mInstance.Invite);
         UIDungeonInvite.mInstance.ActiveCloseBtn(true);
         this.click.Hide();
     }
