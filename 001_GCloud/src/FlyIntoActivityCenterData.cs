@@ -47,6 +47,10 @@ public class FlyIntoActivityCenterData
             {
                 dicData.Add(key,count);
             }
+            if (dicData[key] <= 0)
+            {
+                dicData.Remove(key);
+            }
         }
         return true;
     }

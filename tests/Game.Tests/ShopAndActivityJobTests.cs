@@ -1,5 +1,6 @@
 using System.Linq;
 using GameServer;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -226,6 +227,20 @@ public class ShopAndActivityJobTests
         Assert.Equal(mission + 1, game.Player.MainMission);
         Assert.Equal(diamonds + 10 * mission, game.Player.Diamond);
         MainGame.Steps("tap " + Centre + "/Close", "wait 2");
+    }
+
+    // Pieces from mail (the push, which the stand-in hasn't, given through the game's handler) fly into the activity centre:
+    // a count of none holds up no later piece, whose window shows its count and closes by its button
+    [Fact]
+    public void APieceOfNoneFromMailHoldsUpNoLaterPieceFlyingIntoTheActivityCentre()
+    {
+        Assert.True(EngineLoop.RunUntil(() => UIPuzzle.mPuzzleData != null && UIPuzzle.mPuzzleData.assetbundle != null && !Global.busy, 600));
+        UIPuzzle.mPuzzleData.ParsePiece(JsonMapper.ToObject("{\"picArr\":[{\"1\":0}]}"));
+        Assert.True(EngineLoop.RunUntil(() => !Global.locked, 300));
+        UIPuzzle.mPuzzleData.ParsePiece(JsonMapper.ToObject("{\"picArr\":[{\"2\":1}]}"));
+        Assert.True(EngineLoop.RunUntil(() => At("UI_PuzzlePieceGet(Clone)/count") != null && MainGame.Text("UI_PuzzlePieceGet(Clone)/count") == "X 1", 600));
+        MainGame.Steps("tap UI_PuzzlePieceGet(Clone)/btnClose", "wait 2");
+        Assert.True(EngineLoop.RunUntil(() => !Global.locked, 300));
     }
 
     // The discount opens the shop on its diamond tab and the privilege its platform's window; the first purchase offer is
