@@ -34,6 +34,10 @@ public class BlackMask : MonoBehaviour
 
     void cameraStartRender()
     {
+        if (null == cameraComponent)
+        {
+            return;
+        }
         cameraComponent.targetTexture = null;
     }
     
