@@ -349,7 +349,8 @@ public static class GuideServer
     LitJson.JsonData priceData = datas[9]["d"];
     long toMinus = JsonUtils.GetLong(priceData, "money", JsonUtils.GetLong(localData, "money", 0));
     // Starts from the scripted money, or the saved money if the script has none. It then takes off
-    // the value built so far beyond the starting buildings, plus one fixed price entry.
+    // the value built so far beyond the starting buildings, less one fixed price entry: the tutorial's
+    // guided purchase, which the scripted money has already paid.
     toMinus -= islandData.GetTotalPrice(null, null) - islandData.GetTotalPrice(initBuildingsLevel, new float[] { 1, 1, 1, 1, 1 }) - islandData.prices[2, 0];
     localData["money"] = Global.userData.Money.Value = toMinus;
     localData["energy"] = 0;
