@@ -83,6 +83,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
         _friendDict.Clear();
         _applyList.Clear();
         _applyAddUidSet.Clear();
+        _recommendList.Clear();
         _requestBadNet = false;
         _isRequestingFriendList = false;
         // Setting this to now rather than 0 means RefreshDataOnInconsistency does nothing during
@@ -156,9 +157,8 @@ public class FriendMgr : MonoSingleton<FriendMgr>
             //命运师
             if (JsonUtils.IsIncludeKey(json, "fate") && JsonUtils.IsIncludeKey(json["fate"], "fuid"))
             {
-                FriendData fateFriend = FormatNpcData();
+                FriendData fateFriend = FormatNpcData(JsonUtils.GetInt(json["fate"], "fuid", 2));
                 fateFriend.friendType = FriendType.Fate;
-                fateFriend.uid = JsonUtils.GetInt(json["fate"], "fuid", 2);
                 fateFriend.name = JsonUtils.GetString(json["fate"], "nick", "sys");
                 fateFriend.headUrl = JsonUtils.GetString(json["fate"], "fheadurl",
                     "http://img.example/head/7.png");
@@ -172,9 +172,8 @@ public class FriendMgr : MonoSingleton<FriendMgr>
             {
                 foreach (JsonData item in json["allUsers"])
                 {
-                    FriendData friend = FormatNpcData();
+                    FriendData friend = FormatNpcData(JsonUtils.GetInt(item, "uid"));
                     friend.friendType = FriendType.Relation;
-                    friend.uid = JsonUtils.GetInt(item, "uid");
                     friend.name = JsonUtils.GetString(item, "nick", "sys");
                     friend.headUrl = JsonUtils.GetString(item, "headurl", "http://img.example/head/7.png");
                     friend.star = JsonUtils.GetInt(item, "star");
@@ -211,9 +210,8 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                 //特殊儿童
                 if (JsonUtils.IsIncludeKey(json, "npcLily"))
                 {
-                    FriendData lucyFriend = FormatNpcData();
+                    FriendData lucyFriend = FormatNpcData(JsonUtils.GetInt(json["npcLily"], "uid", 7));
                     lucyFriend.friendType = FriendType.Special;
-                    lucyFriend.uid = JsonUtils.GetInt(json["npcLily"], "uid", 7);
                     lucyFriend.name = JsonUtils.GetString(json["npcLily"], "nick", "sys");
                     lucyFriend.headUrl = JsonUtils.GetString(json["npcLily"], "headurl", "http://img.example/head/7.png");
                     lucyFriend.star = JsonUtils.GetInt(json["npcLily"], "star");
@@ -223,9 +221,8 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                 //特殊儿童
                 if (JsonUtils.IsIncludeKey(json, "npcKoko"))
                 {
-                    FriendData kokoFriend = FormatNpcData();
+                    FriendData kokoFriend = FormatNpcData(JsonUtils.GetInt(json["npcKoko"], "uid", 8));
                     kokoFriend.friendType = FriendType.Special;
-                    kokoFriend.uid = JsonUtils.GetInt(json["npcKoko"], "uid", 8);
                     kokoFriend.name = JsonUtils.GetString(json["npcKoko"], "nick", "sys");
                     kokoFriend.headUrl = JsonUtils.GetString(json["npcKoko"], "headurl", "http://img.example/head/7.png");
                     kokoFriend.star = JsonUtils.GetInt(json["npcKoko"], "star");
@@ -235,9 +232,8 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                 //特殊儿童
                 if (JsonUtils.IsIncludeKey(json, "npcFang"))
                 {
-                    FriendData fangFriend = FormatNpcData();
+                    FriendData fangFriend = FormatNpcData(JsonUtils.GetInt(json["npcFang"], "uid", 9));
                     fangFriend.friendType = FriendType.Special;
-                    fangFriend.uid = JsonUtils.GetInt(json["npcFang"], "uid", 9);
                     fangFriend.name = JsonUtils.GetString(json["npcFang"], "nick", "sys");
                     fangFriend.headUrl = JsonUtils.GetString(json["npcFang"], "headurl", "http://img.example/head/7.png");
                     fangFriend.star = JsonUtils.GetInt(json["npcFang"], "star");
@@ -258,7 +254,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                 {
                     FriendData friend = new FriendData(item);
                     friend.friendType = FriendType.Relation;
-                    _friendDict.Add(friend.uid, friend);
+                    _friendDict[friend.uid] = friend;
                     if (!uidHash.Contains(friend.uid))
                         uidHash.Add(friend.uid);
                 }
@@ -279,8 +275,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
 
                 if (!_friendDict.ContainsKey(ownerUid))
                 {
-                    FriendData bossFriend = FormatNpcData();
-                    bossFriend.uid = ownerUid;
+                    FriendData bossFriend = FormatNpcData(ownerUid);
                     bossFriend.name = ownerName;
                     bossFriend.friendType = FriendType.union;
                     bossFriend.headUrl = JsonUtils.GetString(familyInfo, "headurl",
@@ -307,8 +302,7 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                         {
                             continue;
                         }
-                        FriendData uionFriend = FormatNpcData();
-                        uionFriend.uid = uid;
+                        FriendData uionFriend = FormatNpcData(uid);
                         uionFriend.friendType = FriendType.union;
                         if (!uidHash.Contains(uionFriend.uid))
                             uidHash.Add(uionFriend.uid);
@@ -329,13 +323,14 @@ public class FriendMgr : MonoSingleton<FriendMgr>
     }
 
     /// <summary>
-    /// Creates a blank FriendData and stores it in _friendDict at the uid it has right after
-    /// construction. Callers fill in the fields afterwards.
+    /// Creates a blank FriendData with the uid and stores it in _friendDict at that uid. Callers
+    /// fill in the other fields afterwards.
     /// </summary>
-    private FriendData FormatNpcData()
+    private FriendData FormatNpcData(int uid)
     {
         FriendData friend = new FriendData();
-        _friendDict[friend.uid] = friend;
+        friend.uid = uid;
+        _friendDict[uid] = friend;
         return friend;
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +56,32 @@ public class FriendTests
         Assert.True(Answer(done => friends.StartCoroutine(friends.AcceptFriendApply(third.Uid, done))));
         Assert.True(friends.HasFriendButUnion(third.Uid));
         Assert.Equal(0, friends.ApplyListCount);
+    }
+
+    // A friend list with the fate friend and the second player among the ranking's NPCs too, reloaded as the server's push of
+    // an agreed request reloads it: each is found by his own uid, the second is kept as a friend, and the next load goes out
+    [Fact]
+    public void AFriendListKeysTheFateFriendByHisUidAndKeepsAFriendTheRankingListsToo()
+    {
+        FriendMgr friends = FriendMgr.Instance;
+        Player second = game.Server.Players.Second;
+        const int fate = 90001;
+        game.Server.Answer("userdata/login/", (request, player) =>
+        {
+            JsonObject reply = GameServer.Friends.List(request, player);
+            reply["fate"] = new JsonObject { ["fuid"] = fate, ["nick"] = "Fate" };
+            reply["npcList"] = new JsonObject { ["npcWinSele"] = second.Card() };
+            return reply;
+        });
+        EventCenter.Invoke("OnPushFriendEvent", JsonMapper.ToObject("{\"action\":\"agree\"}"));
+        Assert.True(EngineLoop.RunUntil(() => friends.HasFriendIncludingUnion(fate), 300));
+        Assert.Equal("Fate", friends.GetFriendByUid(fate).name);
+        Assert.Equal(FriendType.Relation, friends.GetFriendByUid(second.Uid).friendType);
+
+        game.Server.Answer("userdata/login/", GameServer.Friends.List);
+        EventCenter.Invoke("OnPushFriendEvent", JsonMapper.ToObject("{\"action\":\"agree\"}"));
+        Assert.True(EngineLoop.RunUntil(() => !friends.HasFriendIncludingUnion(fate), 300));
+        Assert.True(friends.HasFriendButUnion(second.Uid));
     }
 
     [Fact]
