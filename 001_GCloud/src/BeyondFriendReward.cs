@@ -68,11 +68,11 @@ public class BeyondFriendReward : MonoBehaviour
             yield return request;
             GameObject go = Instantiate(request.asset as GameObject);
             mInstance = go.GetComponent<BeyondFriendReward>();
-            // Friend data is read only when the instance is created; later shows reuse it.
-            mInstance.SetData();
             Global.locked = false;
         }
 
+        // Friend data is read on each show, so a later show has the friend passed then.
+        mInstance.SetData();
         mInstance.ShowInternal();
     }
 
