@@ -50,7 +50,9 @@ public class FriendsList : MonoBehaviour
         list.ClearList();
         if (datas != null)
         {
-            list.Rebuild(datas.Length);
+            // The current search is run again over the new data, so no row comes from old results.
+            siftFriends.Clear();
+            OnSearchTextChange(searchInput.text);
         }
     }
 
@@ -140,9 +142,9 @@ public class FriendsList : MonoBehaviour
             }
         }
 
-        // Same non-zero count as the previous result is treated as unchanged and keeps the old
-        // rows and order.
-        if (this.siftFriends.Count > 0 && this.siftFriends.Count == siftFriends.Count)
+        // The same non-empty set of friends as the previous result is treated as unchanged and
+        // keeps the old rows and order.
+        if (this.siftFriends.Count > 0 && this.siftFriends.Count == siftFriends.Count && this.siftFriends.TrueForAll(siftFriends.Contains))
         {
             return;
         }
