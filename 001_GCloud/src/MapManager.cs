@@ -42,8 +42,9 @@ public class MapManager
 	{
 		//InitData
 		mapModel.Release();
-		// Unsubscribing here means this instance handles Logout only once.
+		// Unsubscribing here means this instance handles Logout only once; the next access makes a new one.
 		EventCenter.RemoveListener(EventNames.Logout.ToString(), OnLogout);
+		_instance = null;
 	}
 
 	public void StartGuide()
