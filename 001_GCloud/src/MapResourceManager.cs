@@ -18,12 +18,14 @@ public class MapResourceManager : CSharpSingleton<MapResourceManager> {
 		if (!_dicLoadedIslands.ContainsKey(islandId)) {
 			string assetBundleName = AssetBundleManager.GetIslandAsset(islandId).mapAssetBundle;
 			//判断是否已经有此ab包在加载
-			if (_dicAssetBundleOperationsIslands.ContainsKey(islandId)) {
+			if (_dicAssetBundleOperationsIslands.ContainsKey(islandId) && _dicAssetBundleOperationsIslands[islandId] != null) {
 			    Debug.Log("LoadIslandById", "_dicAssetBundleOperationsIslands ContainsKey:", islandId);
 				// The preload may have started this download without waiting for it, so the bundle
 				// can still be pending or may have failed.
 				yield return EnsureAndRetryIsland(assetBundleName, islandId);
-				yield return LoadIslandFromBundleAsync(_dicAssetBundleOperationsIslands[islandId].assetBundle, assetBundleName, islandId); //加载实例
+				if (_dicAssetBundleOperationsIslands[islandId] != null) {
+					yield return LoadIslandFromBundleAsync(_dicAssetBundleOperationsIslands[islandId].assetBundle, assetBundleName, islandId); //加载实例
+				}
 			} else {
 				//仅第一次检测ab需要等待检测是否存在
 				yield return WaitForLoadAseetBundle();
@@ -95,9 +97,11 @@ public class MapResourceManager : CSharpSingleton<MapResourceManager> {
 		if (!_dicLoadedScenes.ContainsKey(sceneId)) {
 			string assetBundleName = AssetBundleManager.GetSceneAsset (sceneId).mapSceneAssetBundle;
 			//判断是否已有ab包在加载
-			if (_dicAssetBundleOperationsScenes.ContainsKey (sceneId)) {
+			if (_dicAssetBundleOperationsScenes.ContainsKey (sceneId) && _dicAssetBundleOperationsScenes [sceneId] != null) {
 				yield return EnsureAndRetryScene (assetBundleName, sceneId);
-				yield return LoadSceneFromBundleAsync (_dicAssetBundleOperationsScenes [sceneId].assetBundle, assetBundleName, sceneId); //加载实例
+				if (_dicAssetBundleOperationsScenes [sceneId] != null) {
+					yield return LoadSceneFromBundleAsync (_dicAssetBundleOperationsScenes [sceneId].assetBundle, assetBundleName, sceneId); //加载实例
+				}
 			} else {
 				//仅第一次检测ab需要等待检测是否存在
 				yield return WaitForLoadAseetBundle();
