@@ -42,13 +42,13 @@ public class UIMapMainUserFishCountController : MonoBehaviour
         {
             // Killing with complete set to true jumps the old tween to its end first, so the text
             // and scale are not left partway.
-            DOTween.Kill(_currentNumberTweener, true);
+            _currentNumberTweener.Kill(true);
             _currentNumberTweener = null;
         }
 
         if (_currentScaleTweener != null)
         {
-            DOTween.Kill(_currentScaleTweener, true);
+            _currentScaleTweener.Kill(true);
             _currentScaleTweener = null;
         }
     }
@@ -58,9 +58,9 @@ public class UIMapMainUserFishCountController : MonoBehaviour
         var newFishCount = (long)arg;
         if (_fishCount != newFishCount)
         {
-            _targetFishCount = newFishCount;
-
             KillLastTween();
+
+            _targetFishCount = newFishCount;
 
             float totalTime = 1.0f;
             // The tween drives CurrentFishCount, which rewrites the text only when the value

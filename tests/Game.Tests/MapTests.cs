@@ -57,6 +57,16 @@ public class FishingTests
         MainGame.Steps("wait 5", Ship, "wait 5", "tap UIMapShipUpgrade(Clone)/ShipUpgradeItem#1/_buttonForClick", "wait 3");
         Assert.Single(game.Server.Requests, r => r.Path == "bigMap/buy");
         Assert.Equal(1, player.ShipLevels[0]);
+
+        // A second change of the fish while the count still runs to the first: it runs on to the last, its pulse back to size
+        Transform count = GameObject.Find("UIMapMain(Clone)/_componentUserFishCount/_textUserFishCount").transform;
+        Vector3 size = count.localScale;
+        Global.userData.Fish.Value += 1;
+        MainGame.Steps("wait 0.5");
+        Global.userData.Fish.Value += 1;
+        MainGame.Steps("wait 2");
+        Assert.Equal(Global.userData.Fish.Value.ToString(), MainGame.Text("UIMapMain(Clone)/_componentUserFishCount/_textUserFishCount"));
+        Assert.Equal(size, count.localScale);
     }
 }
 
