@@ -529,9 +529,9 @@ public class PuzzleData
         var assetPath = AssetBundleManager.AddAssetBundle(fileName);
         AssetBundleOperation operation = AssetBundleManager.Load(assetPath);
 
-        // At most three frames are waited in total, retrying by unloading and reloading when a
-        // finished load reports an error. An unfinished load after three frames leaves assetbundle
-        // null.
+        // The load is waited for until it finishes, retrying by unloading and reloading when a
+        // finished load reports an error; after the third error the reload is not waited for and
+        // assetbundle stays null.
         var maxTryCount = 3;
         while (maxTryCount > 0)
         {
@@ -543,10 +543,10 @@ public class PuzzleData
                 //上次失败，释放资源后重新加载
                 AssetBundleManager.Unload(assetPath, true);
                 operation = AssetBundleManager.Load(assetPath);
+                --maxTryCount;
             }
             
             yield return null;
-            --maxTryCount;
         }
 
         assetbundle = operation.assetBundle;
