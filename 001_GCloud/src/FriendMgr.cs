@@ -808,10 +808,11 @@ public class FriendMgr : MonoSingleton<FriendMgr>
                 {
                     TopTip.Show(Language.GetText("UI.MyFriends.deleteSucc"), 2f, null);
 
-                    // Only Nearby and Search entries are removed locally. Other types stay in the
-                    // dictionary until the next full reload.
+                    // Nearby, Search and Relation entries (the server's friends) are removed locally.
+                    // Other types stay in the dictionary until the next full reload.
                     if (_friendDict[uid].friendType == FriendType.Nearby ||
-                        _friendDict[uid].friendType == FriendType.Search)
+                        _friendDict[uid].friendType == FriendType.Search ||
+                        _friendDict[uid].friendType == FriendType.Relation)
                     {
                         _friendDict.Remove(uid);
                     }

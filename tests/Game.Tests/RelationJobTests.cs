@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,6 +53,7 @@ public class RelationJobTests
         Global.userData.Broken.Value = 1;
         Assert.True(FriendTests.Answer(done => FriendMgr.Instance.DeleteFriend(second.Uid, done)));
         Assert.DoesNotContain(second.Uid, me.FriendUids);
+        Assert.False(FriendMgr.Instance.HasFriendButUnion(second.Uid));
         Assert.Equal(0, Global.userData.Broken.ValueInt);
 
         // The strangers tab recommends both; the stranger's row asks him to be a friend
@@ -63,8 +65,10 @@ public class RelationJobTests
         Assert.True(EngineLoop.RunUntil(() => stranger.Requests.Contains(me.Uid), 300));
         MainGame.Steps("tap " + Friends + " UIMyFriends.OnBtnCloseClick");
         Assert.True(EngineLoop.RunUntil(() => !UIMyFriends.Active, 120));
-        // Friends again, on the server as on the client (which keeps a friend of the friend list till it loads it again)
+        // Friends again, on the server and, once it loads the friend list again, on the client
         GameServer.Friends.MakeFriends(me, second);
+        EventCenter.Invoke("OnPushFriendEvent", JsonMapper.ToObject("{\"action\":\"agree\"}"));
+        Assert.True(EngineLoop.RunUntil(() => FriendMgr.Instance.HasFriendButUnion(second.Uid), 300));
     }
 
     [Fact]
