@@ -160,7 +160,7 @@ public class MapResourceManager : CSharpSingleton<MapResourceManager> {
 		if (mapScene != null) {
 			return mapScene;
 		}
-		if (_dicAssetBundleOperationsScenes.ContainsKey (sceneId)) {
+		if (_dicAssetBundleOperationsScenes.ContainsKey (sceneId) && _dicAssetBundleOperationsScenes [sceneId] != null) {
 			return _dicAssetBundleOperationsScenes [sceneId].assetBundle;
 		} else {
 			return null;
